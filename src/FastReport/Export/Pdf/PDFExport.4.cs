@@ -1,0 +1,207 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Drawing;
+using FastReport.Utils;
+using FastReport.Export;
+using System.ComponentModel;
+using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
+using FastReport.TorlevikMod;
+
+
+namespace FastReport.Export.Pdf
+{
+#pragma warning disable 1591
+    public partial class PDFExport : ExportBase
+    {
+        /// <summary>
+        /// Records where the next object starts and returns its 1-based object number. Call it
+        /// before that object is written.
+        /// </summary>
+        private long AddObjectOffset()
+        {
+            ObjectOffsets.Add(OutputStream.Position);
+            return ObjectOffsets.Count;
+        }
+       
+
+        private class PDFOutlineNode
+        {
+            public String Title2;
+            public int PageNumber;
+            public float Top;
+            public long Offset;
+            public int ChildCount;
+            public int Level;
+
+            public PDFOutlineNode PrevSibling, NextSibling, FirstChild, LastChild, Parent;
+
+            public PDFOutlineNode()
+            {
+                Title2 = string.Empty;
+                Top = -1;
+                Offset = 0;
+                Level = 0;
+                ChildCount = 0;                
+            }
+        }
+
+        private class PDFImageObject
+        {
+            public Stream ImageStream;
+            public int Width;
+            public int Height;
+            public string ImageHash;
+            public long StreamLength;
+
+            public PDFImageObject(Stream stream, int width, int height)
+            {
+                this.ImageStream = stream;
+                Width = width;
+                Height = height;
+                ImageHash = ExportUtils.GetGuidForStream(stream); 
+            }
+
+            /// <summary>
+            /// Only content hashes are compared, not Width or Height. An image without a stream
+            /// never matches, not even another one without a stream.
+            /// </summary>
+            public bool IsSameImage(PDFImageObject other)
+            {
+                if (this.ImageStream != null && other.ImageStream != null)
+                    return this.ImageHash == other.ImageHash;                              
+                return false;
+            }
+        }
+        #region helper functions
+
+        string GetFillAlphaOperator(Color color)
+        {
+            StringBuilder sb = new StringBuilder();
+
+            // Alphas are keyed by their formatted string, so colours whose alphas format alike
+            // share one /gstN entry.
+            string alphaString = FloatToString(color.A / 255f);
+
+            int alpha = this.FillAlphaStates.IndexOf(alphaString);
+            if (alpha == -1)
+            {
+                this.FillAlphaStates.Add(alphaString);
+                alpha = this.FillAlphaStates.Count - 1;
+            }
+
+            // N is the 0-based index into FillAlphaStates, so that list's order must match the
+            // order the states are written out.
+            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" /gs gs");
+            return sb.ToString();
+        }
+
+        string GetColorOperators(Color color)
+        {
+            StringBuilder sb = new StringBuilder();
+
+            sb.Append(GetStrokeAlphaOperator(color))
+              .Append(ToRgbOperator(color)).AppendLine(" RG");
+
+            return sb.ToString();
+        }
+
+        string GetStrokeAlphaOperator(Color color)
+        {
+            StringBuilder sb = new StringBuilder();
+
+            string alphaString = FloatToString(color.A / 255f);
+
+            int alpha = this.ResourceValues.IndexOf(alphaString);
+            if (alpha == -1)
+            {
+                this.ResourceValues.Add(alphaString);
+                alpha = this.ResourceValues.Count - 1;
+            }
+
+            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" CS");
+
+            return sb.ToString();
+        }
+
+        string ToRgbOperator(Color color)
+        {           
+            // Black and white get the short gray operators.
+            if (color == Color.Black)
+                return "0 G";
+            
+            else if (color == Color.White)
+                return "1 G";
+            
+            else
+            {
+                StringBuilder sb = new StringBuilder(32);
+     
+                // Each channel is scaled to 0..1, so 128 gives about 0.502.
+                sb.Append(FloatToString(color.R / 255f, 3)).Append(" ");
+                sb.Append(FloatToString(color.G / 255f, 3)).Append(" ");
+                sb.Append(FloatToString(color.B / 255f, 3));
+
+                return sb.ToString();
+
+            }
+
+        }
+
+        /// <summary>
+        /// Size is not compared, so fonts that differ only in size count as the same.
+        /// </summary>
+        bool IsSameFont(Font font1, Font font2)
+        {
+            if (font1.Name == font2.Name &&
+                font1.Style.Equals(font2.Style))
+                return true;
+            else
+                return false;            
+        }
+
+        /// <summary>
+        /// Pads to the 10 digits a cross-reference entry needs, e.g. 1234 gives "0000001234". An
+        /// offset longer than 10 digits makes the pad count negative, and the string constructor
+        /// throws.
+        /// </summary>
+        string FormatOffset(long offset)
+        {
+            string str = offset.ToString();
+            return new string('0', 10 - str.Length) + str;
+        }
+
+        /// <summary>
+        /// The generation number is always 0, e.g. 5 gives "5 0 R".
+        /// </summary>
+        string FormatObjectId(long refObject)
+        {
+            StringBuilder sb = new StringBuilder(10);
+            sb.Append(refObject.ToString()).Append(" 0 R");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// e.g. 5 gives "5 0 obj".
+        /// </summary>
+        string FormatNumberLine(long refObject)
+        {
+            StringBuilder sb = new StringBuilder(8);         
+            sb.Append(refObject.ToString()).Append(" 0 obj");
+            return sb.ToString();
+        }
+
+        #endregion helper functions
+    }
+
+    internal class PDFExportAnnotation
+    {
+        public long Position;
+        public string Text;
+        public string Description;
+        public int Left;
+        public int Top;               
+    }
+#pragma warning restore 1591    
+}

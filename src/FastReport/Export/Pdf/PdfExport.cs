@@ -1,0 +1,452 @@
+#region Using directives
+
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Drawing;
+using System.Windows.Forms;
+using FastReport.Utils;
+using FastReport.Table;
+using FastReport.Export.TTF;
+
+#endregion
+
+namespace FastReport.Export.Pdf
+{
+    /// <summary>
+    /// Exports the prepared report to PDF format.
+    /// </summary>
+    public partial class PDFExport : ExportBase
+    {
+        #region Private Methods
+
+        private void ExportPage2(ReportPage page)
+        {
+            // These lists are reset for every page, so the resource dictionary built below names
+            // only what this page used.
+            EmbeddedFonts = new List<ExportTTFFont>();
+            FillAlphaStates = new List<string>();
+            ResourceValues = new List<string>();
+
+            ImageIndices = new List<int>();
+
+            // calculate visible page height and left offset in points
+            PageVisibleHeight = (page.PaperHeight - page.TopMargin) * MillimeterToPointScale;
+            PageLeftOffset = page.LeftMargin * MillimeterToPointScale;
+            // The visible height is the paper height less the top margin, converted from
+            // millimetres to points.
+            PageBreakPositions.Add(PageVisibleHeight);
+
+            long pageOffset = 0;
+            using (MemoryStream streamPage = new MemoryStream(65536))
+            {
+                // draw page fill as exported page background
+                if (ExportPageFill)
+                {
+                    TextObject textObject = new TextObject();
+                    try
+                    {
+                        textObject.Fill = page.Fill;
+
+                        // Negative offsets shift the object back over the left and top margins.
+                        // That way the fill covers the whole sheet, not just the printable area.
+                        // Values are converted from millimetres to points, then divided by
+                        // PixelScale into object units.
+                        textObject.Left = -PageLeftOffset / PixelScale;
+                        textObject.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
+                        textObject.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
+                        textObject.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
+                        WriteObject(streamPage, textObject, false);
+                    }
+                    finally
+                    {
+                        if (textObject != null) ((IDisposable)textObject).Dispose();
+                    }
+                }
+
+                // draw watermark
+                if (page.Watermark.Enabled)
+                {
+                    // Drawing order sets stacking: the fill first, then watermarks that are not on
+                    // top, then the page border, then report objects, then watermarks marked on
+                    // top. Anything drawn later covers what was drawn before it.
+                    if (!page.Watermark.ShowImageOnTop)
+                    {
+                        ExportWatermarkImage(streamPage, page);
+                    }
+                }
+
+                if (page.Watermark.Enabled)
+                {
+                    if (!page.Watermark.ShowTextOnTop)
+                    {
+                        ExportWatermarkText(streamPage, page);
+                    }
+                }
+
+                // Draw Border specified for Page.
+                if (page.Border.Lines != BorderLines.None)
+                {
+                    using (TextObject textObject = new TextObject())
+                    {
+                        textObject.Border = page.Border;
+
+                        textObject.Left = 0;
+                        textObject.Top = 0;
+                        // Unlike the fill, the border starts at 0,0 and spans only the area inside
+                        // all four margins.
+                        textObject.Width = (page.PaperWidth - page.LeftMargin - page.RightMargin) * MillimeterToPointScale / PixelScale;
+                        textObject.Height = (page.PaperHeight - page.TopMargin - page.BottomMargin) * MillimeterToPointScale / PixelScale;
+                        WriteObject(streamPage, textObject, true);
+                    }
+                }
+
+                // export all page objects
+                string tableBorder;
+                foreach (Base c in page.AllObjects)
+                {
+                    if (c is ReportComponentBase)
+                    {
+                        ReportComponentBase obj = (c as ReportComponentBase);
+                        // A cellular text object is exported through the object its GetTable
+                        // returns, so it can take the table path below.
+                        if (obj is CellularTextObject)
+                            obj = (obj as CellularTextObject).GetTable();
+                        // Cells are skipped here because ExportTableCells emits them with their
+                        // table. Drawing them here as well would export them twice.
+                        if (!(obj is TableCell))
+                        {
+                            if (obj is TableBase)
+                            {
+                                TableBase table = (obj as TableBase);
+                                // A table with no rows or no columns is not exported at all.
+                                if (table.ColumnCount > 0 && table.RowCount > 0)
+                                {
+                                    using (TextObject tableTextObject = new TextObject())
+                                    {
+                                        tableTextObject.Border = table.Border;
+                                        tableTextObject.Fill = table.Fill;
+                                        tableTextObject.FillColor = table.FillColor;
+                                        tableTextObject.Left = table.AbsLeft;
+                                        tableTextObject.Top = table.AbsTop;
+                                        float width = 0;
+                                        float height = 0;
+                                        for (int i = 0; i < table.ColumnCount; i++)
+                                        {
+                                            // The width is summed from the cells of row 0. It is
+                                            // then capped at the table width; for example, columns
+                                            // totalling 120 in a table 100 wide give 100.
+                                            width += table[i, 0].Width;
+                                        }
+                                        for (int i = 0; i < table.RowCount; i++)
+                                        {
+                                            height += table.Rows[i].Height;
+                                        }
+                                        tableTextObject.Width = width < table.Width ? width : table.Width;
+                                        tableTextObject.Height = height;
+                                        WriteObject(streamPage, tableTextObject, false);
+
+                                        // The outer border text is captured now but written after
+                                        // both cell passes, so it sits above the cell fills and
+                                        // cell borders.
+                                        tableBorder = GetBorderText(tableTextObject.Border, tableTextObject.AbsLeft, tableTextObject.AbsTop, tableTextObject.Width, tableTextObject.Height);
+                                    }
+                                    // Fills go first for every cell, then every cell border. This
+                                    // keeps a neighbouring cell's fill from covering a border that
+                                    // was already drawn.
+                                    ExportTableCells(streamPage, table, true);
+                                    ExportTableCells(streamPage, table, false);
+
+                                    Write(streamPage, tableBorder);
+                                }
+                            }
+                            else if (obj is TextObject)
+                            {
+                                WriteObject(streamPage, obj as TextObject, true);
+                            }
+                            else if (obj is BandBase)
+                            {
+                                WriteObject(streamPage, obj as BandBase);
+                            }
+                            else if (obj is LineObject)
+                            {
+                                WriteObject(streamPage, obj as LineObject);
+                            }
+                            else if (obj is ShapeObject)
+                            {
+                                WriteObject(streamPage, obj as ShapeObject);
+                            }
+                            else if (obj is RichObject)
+                            {
+                                WriteObject(streamPage, obj, true, RichObjectMode);
+                            }
+                            else
+                            {
+                                WriteObject(streamPage, obj, true, DefaultObjectMode);
+                            }
+                        }
+                    }
+                }
+
+                if (page.Watermark.Enabled)
+                {
+                    if (page.Watermark.ShowImageOnTop)
+                    {
+                        ExportWatermarkImage(streamPage, page);
+                    }
+                }
+                if (page.Watermark.Enabled)
+                {
+                    if (page.Watermark.ShowTextOnTop)
+                    {
+                        ExportWatermarkText(streamPage, page);
+                    }
+                }
+
+                // start new Pdf Object
+                pageOffset = AddObjectOffset();
+                WriteLine(OutputStream, FormatObjectId(pageOffset));
+                if (CompressPages)
+                {
+                    using (MemoryStream compressedPage = new MemoryStream())
+                    {
+                        ExportUtils.CompressStream(streamPage, compressedPage);
+                        StringBuilder compressedPageData = new StringBuilder(80);
+                        // When compressed, /Length must be the compressed byte count.
+                        // /DecodedLength records the size before compression.
+                        compressedPageData.Append("<< /Filter /FlateDecode /Length ").Append(compressedPage.Length.ToString());
+                        compressedPageData.Append("/DecodedLength ").Append(streamPage.Length.ToString()).AppendLine(" >>");
+                        compressedPageData.AppendLine("stream");
+
+                        Write(OutputStream, compressedPageData.ToString());
+                        if (EncryptContent)
+                            EncryptStream(compressedPage, OutputStream, EncryptionKey, pageOffset);
+                        else
+                            compressedPage.WriteTo(OutputStream);
+                    }
+                }
+                else
+                {
+                    StringBuilder pageData = new StringBuilder(80);
+                    pageData.Append("<< /Length ").Append(streamPage.Length.ToString()).AppendLine(" >>");
+                    pageData.AppendLine("stream");
+                    Write(OutputStream, pageData.ToString());
+                    if (EncryptContent)
+                        EncryptStream(streamPage, OutputStream, EncryptionKey, pageOffset);
+                    else
+                        streamPage.WriteTo(OutputStream);
+                }
+                // An end-of-line is written before endstream so the keyword starts on its own line
+                // after the stream data.
+                WriteLine(OutputStream, string.Empty);
+                WriteLine(OutputStream, "endstream");
+                WriteLine(OutputStream, "endobj");
+            }
+
+            // assign offsets to fonts that are not saved yet
+            if (EmbeddedFonts.Count > 0)
+            {
+                // Each font gets its object number once, the first time a page uses it. Marking it
+                // saved makes later pages reuse the same number.
+                foreach (ExportTTFFont font in EmbeddedFonts)
+                {
+                    if (!font.FontStreamSaved)
+                    {
+                        font.FontStreamOffset = AddObjectOffset();
+                        font.FontStreamSaved = true;
+                    }
+                }
+            }
+
+            // Write page object
+            long linkPagePosition = AddObjectOffset();
+            // The page object's number is kept in ObjectOffsets2.
+            ObjectOffsets2.Add(linkPagePosition);
+            WriteLine(OutputStream, FormatObjectId(linkPagePosition));
+            StringBuilder linkPageData = new StringBuilder(512);
+            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(63464)).AppendLine(ResourceStrings.StringLookup.GetString(152432));
+            linkPageData.Append(ResourceStrings.StringLookup.GetString(152455))
+                .Append(FloatToString(page.PaperWidth * MillimeterToPointScale))
+                .Append(" ");
+            linkPageData.Append(FloatToString(page.PaperHeight * MillimeterToPointScale)).AppendLine(ResourceStrings.StringLookup.GetString(152486));
+            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(152491)).AppendLine(ResourceStrings.StringLookup.GetString(152518));
+
+            if (EmbeddedFonts.Count > 0)
+            {
+                linkPageData.Append(ResourceStrings.StringLookup.GetString(152547));
+                using (List<ExportTTFFont>.Enumerator enumerator = EmbeddedFonts.GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        ExportTTFFont font = enumerator.Current;
+                        linkPageData.Append(font.PdfName).Append(" ")
+                            .Append(FormatNumberLine(font.FontStreamOffset)).Append(" ");
+                    }
+                }
+                linkPageData.AppendLine(" >>");
+            }
+            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(152566));
+            // The name of each transparency state and resource value ends in its list index i.
+            // Reordering these lists changes which name refers to which value.
+            for (int i = 0; i < FillAlphaStates.Count; i++)
+            {
+                linkPageData.Append(ResourceStrings.StringLookup.GetString(152593)).Append(i.ToString())
+                    .Append(ResourceStrings.StringLookup.GetString(152600)).Append(FillAlphaStates[i]).AppendLine(" >>");
+            }
+            for (int i = 0; i < ResourceValues.Count; i++)
+            {
+                linkPageData.Append(ResourceStrings.StringLookup.GetString(152593)).Append(i.ToString())
+                    .Append(ResourceStrings.StringLookup.GetString(152653)).Append(ResourceValues[i]).AppendLine(" >>");
+            }
+            linkPageData.AppendLine(">>");
+
+            linkPageData.Append(ResourceStrings.StringLookup.GetString(152706));
+            // Each image entry is named from its index in Images, and its StreamLength value is
+            // written as the reference.
+            using (List<int>.Enumerator enumerator = ImageIndices.GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    int imageIndex = enumerator.Current;
+                    linkPageData.Append(ResourceStrings.StringLookup.GetString(152731)).Append(imageIndex.ToString()).Append(" ")
+                        .Append(FormatNumberLine(Images[imageIndex].StreamLength)).Append(" ");
+                }
+            }
+            linkPageData.AppendLine(" >>");
+            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(152738));
+            linkPageData.AppendLine(">>");
+
+            linkPageData.Append(ResourceStrings.StringLookup.GetString(152799)).AppendLine(FormatNumberLine(pageOffset));
+            // Pending annotation references go into this page only. They are cleared afterwards so
+            // they do not carry over to the next page.
+            if (AnnotationRefs.Length > 0)
+            {
+                linkPageData.AppendLine(GetContentText());
+                AnnotationRefs.Length = 0;
+            }
+            linkPageData.AppendLine(">>");
+            linkPageData.AppendLine("endobj");
+            Write(OutputStream, linkPageData.ToString());
+        }
+
+        private void ExportWatermarkText(System.IO.Stream stream, ReportPage page)
+        {
+            if (!string.IsNullOrEmpty(page.Watermark.Text))
+            {
+                using (TextObject b = new TextObject())
+                {
+                    b.HorzAlign = HorzAlign.Center;
+                    b.VertAlign = VertAlign.Center;
+                    // The watermark text box covers the whole sheet, margins included, and is
+                    // centred both ways.
+                    b.Left = -PageLeftOffset / PixelScale;
+                    b.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
+                    b.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
+                    b.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
+                    b.Text = page.Watermark.Text;
+                    b.TextFill = page.Watermark.TextFill;
+                    if (page.Watermark.TextRotation == WatermarkTextRotation.Vertical)
+                    {
+                        b.Angle = 270;
+                    }
+                    else if (page.Watermark.TextRotation == WatermarkTextRotation.ForwardDiagonal)
+                    {
+                        // 57.29577951308232 converts radians to degrees. The height-to-width ratio
+                        // fixes the diagonal's angle whatever the units. For A4 (210×297 mm),
+                        // atan(297/210) gives 54.7°, cast to 54, so forward diagonal is 306 and
+                        // backward diagonal is 54.
+                        b.Angle = 360 - (int)(Math.Atan(b.Height / b.Width) * 57.29577951308232);
+                    }
+                    else if (page.Watermark.TextRotation == WatermarkTextRotation.BackwardDiagonal)
+                    {
+                        b.Angle = (int)(Math.Atan(b.Height / b.Width) * 57.29577951308232);
+                    }
+                    b.Font = page.Watermark.Font;
+                    // A text colour is only taken from a solid fill; other fill types leave
+                    // TextColor unchanged.
+                    if (page.Watermark.TextFill is SolidFill)
+                    {
+                        b.TextColor = (page.Watermark.TextFill as SolidFill).Color;
+                    }
+                    // The transparent background means only the text is drawn over the page.
+                    b.Fill = new SolidFill(Color.Transparent);
+                    b.FillColor = Color.Transparent;
+                    WriteObject(stream, b, false);
+                }
+            }
+        }
+
+        private void ExportWatermarkImage(Stream stream, ReportPage page)
+        {
+            if (page.Watermark.Image != null)
+            {
+                using (PictureObject b = new PictureObject())
+                {
+                    b.Left = -PageLeftOffset / PixelScale;
+                    b.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
+                    b.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
+                    b.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
+
+                    b.SizeMode = PictureBoxSizeMode.Normal;
+                    // The bitmap size is the box size truncated to whole units, and it starts
+                    // cleared to transparent. The watermark image is drawn into it at scale 1.
+                    b.Image = new Bitmap((int)b.Width, (int)b.Height);
+                    using (Graphics g = Graphics.FromImage(b.Image))
+                    {
+                        g.Clear(Color.Transparent);
+                        page.Watermark.DrawImage(
+                            new FRPaintEventArgs(g, 1, 1, this.Report.GraphicCache),
+                            new RectangleF(0, 0, b.Width, b.Height), this.Report,
+                            true);
+                    }
+                    b.Transparency = page.Watermark.ImageTransparency;
+
+                    b.Fill = new SolidFill(Color.Transparent);
+                    b.FillColor = Color.Transparent;
+                    WriteObject(stream, b, false, DefaultObjectMode);
+                }
+            }
+        }
+
+        /// <summary>
+        /// When drawCells is true, only cell fills and content are written. When it is false, only
+        /// cell borders are written. Each cell's position is set from running column and row totals
+        /// before either pass.
+        /// </summary>
+        private void ExportTableCells(Stream stream, TableBase table, bool drawCells)
+        {
+            float num = 0.0f;
+            for (int index1 = 0; index1 < table.RowCount; ++index1)
+            {
+                float num1 = 0.0f;
+                for (int index2 = 0; index2 < table.ColumnCount; ++index2)
+                {
+                    // Cells covered by another cell's span are skipped. The column width is still
+                    // added below, so the cells that follow keep their positions.
+                    if (!table.IsInsideSpan(table[index2, index1]))
+                    {
+                        TableCell tableCel = table[index2, index1];
+                        tableCel.Left = num1;
+                        tableCel.Top = num;
+                        if (drawCells)
+                        {
+                            // The border is removed for the fill pass and restored afterwards from
+                            // a clone, so the cell keeps its border for the border pass.
+                            Border border = tableCel.Border.Clone();
+                            tableCel.Border.Lines = BorderLines.None;
+                            WriteObject(stream, tableCel, false);
+                            tableCel.Border = border;
+                        }
+                        else
+                            Write(stream, GetBorderText(tableCel.Border, tableCel.AbsLeft, tableCel.AbsTop, tableCel.Width, tableCel.Height));
+                    }
+                    num1 += table.Columns[index2].Width;
+                }
+                num += table.Rows[index1].Height;
+            }
+        }
+
+        #endregion
+    }
+}
