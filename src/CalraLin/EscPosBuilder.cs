@@ -20,6 +20,11 @@ public sealed class EscPosBuilder
         System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
     }
 
+    /// <summary>
+    /// Calling any static member runs the static constructor first, which registers the code pages.
+    /// </summary>
+    public static void RegisterEncodings() { }
+
     public EscPosBuilder(int codePage, bool fontB, TickxPrinterCommands commands)
     {
         Commands = commands ?? throw new System.ArgumentNullException(nameof(commands));
@@ -219,7 +224,7 @@ public sealed class EscPosBuilder
         byte[] bytes = System.Text.Encoding.ASCII.GetBytes(data);
         // The length goes out as one byte, so after the "{B" prefix the data can be at most 255
         // bytes.
-        if (bytes.Length > 255) throw new System.ArgumentException(CalraLin.TickxReportI18n.L("Barcode zu lang.", "Barcode too long.", "Barcode te lang.", "Code-barres trop long."));
+        if (bytes.Length > 255) throw new System.ArgumentException(Localization.Texts.Pick("Barcode zu lang.", "Barcode too long.", "Barcode te lang.", "Code-barres trop long."));
 
         SelectJustification(align, leftDots);
         // Height and module width are clamped to 1..255 and 2..6 so that they fit the one-byte

@@ -38,7 +38,7 @@ public class TickxDataSetProvider : ITickxDataProvider {
         // Items row.
         string[] parts = complexName.Split('.');
         DataTable table = DataSet.Tables[parts[0]];
-        if (table == null || parts.Length < 2) throw new System.Collections.Generic.KeyNotFoundException(((LocaleInfo.Translation.Get("Unbekannte Spalte: ", "Unknown column: ", "Onbekende kolom: ", "Colonne inconnue : ")) + complexName));
+        if (table == null || parts.Length < 2) throw new System.Collections.Generic.KeyNotFoundException(((Localization.Texts.Pick("Unbekannte Spalte: ", "Unknown column: ", "Onbekende kolom: ", "Colonne inconnue : ")) + complexName));
         // A row index only applies to the table being iterated; a negative row or any other table
         // falls back to row 0.
         int target = string.Equals(parts[0], dataSource, StringComparison.OrdinalIgnoreCase) && row >= 0 ? row : 0;
@@ -50,7 +50,7 @@ public class TickxDataSetProvider : ITickxDataProvider {
         for (int i = 1; i < parts.Length - 1 && current != null; i++) current = FindParent(current, parts[i]);
         if (current == null) return null;
         string column = parts[parts.Length - 1];
-        if (!current.Table.Columns.Contains(column)) throw new System.Collections.Generic.KeyNotFoundException(((LocaleInfo.Translation.Get("Unbekannte Spalte: ", "Unknown column: ", "Onbekende kolom: ", "Colonne inconnue : ")) + complexName));
+        if (!current.Table.Columns.Contains(column)) throw new System.Collections.Generic.KeyNotFoundException(((Localization.Texts.Pick("Unbekannte Spalte: ", "Unknown column: ", "Onbekende kolom: ", "Colonne inconnue : ")) + complexName));
         return current[column];
     }
     
@@ -63,7 +63,7 @@ public class TickxDataSetProvider : ITickxDataProvider {
             if (string.Equals(relation.ParentTable.TableName, name, StringComparison.OrdinalIgnoreCase) ||
                 string.Equals(relation.RelationName, name, StringComparison.OrdinalIgnoreCase)) return row.GetParentRow(relation);
         }
-        throw new KeyNotFoundException((LocaleInfo.Translation.Get("Keine Relation zu ", "No relation to ", "Geen relatie naar ", "Aucune relation vers ")) + name + " (" + row.Table.TableName + ")");
+        throw new KeyNotFoundException((Localization.Texts.Pick("Keine Relation zu ", "No relation to ", "Geen relatie naar ", "Aucune relation vers ")) + name + " (" + row.Table.TableName + ")");
     }
     
     public virtual object GetParameterValue(string name) {
@@ -81,7 +81,7 @@ public class TickxDataSetProvider : ITickxDataProvider {
             Functions.TryGetValue(name, out function)) return function(args);
         // args must not be null, since its Length is read both for the lookup and for this
         // message.
-        throw new MissingMethodException((LocaleInfo.Translation.Get("Funktion von der Kasse nicht bereitgestellt: ", "Function not provided by the POS: ", "Functie niet geleverd door de kassa: ", "Fonction non fournie par la caisse : ")) + name + "/" + args.Length);
+        throw new MissingMethodException((Localization.Texts.Pick("Funktion von der Kasse nicht bereitgestellt: ", "Function not provided by the POS: ", "Functie niet geleverd door de kassa: ", "Fonction non fournie par la caisse : ")) + name + "/" + args.Length);
     }
 }
 }

@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Xml.Linq;
-using CalraLin.Language;
 
 namespace CalraLin;
 
@@ -182,9 +181,9 @@ public sealed class TickxDocument
     public static TickxDocument Load(string xml)
     {
         var root = XDocument.Parse(xml).Root
-                   ?? throw new FormatException(BilingualText.Choose("Keine TICKX-Datei.", "Not a TICKX file.", "Geen TICKX-bestand.", "Ce n'est pas un fichier TICKX."));
+                   ?? throw new FormatException(Localization.Texts.Pick("Keine TICKX-Datei.", "Not a TICKX file.", "Geen TICKX-bestand.", "Ce n'est pas un fichier TICKX."));
         if (root.Name.LocalName != "Tickx")
-            throw new FormatException(BilingualText.Choose("Keine TICKX-Datei.", "Not a TICKX file.", "Geen TICKX-bestand.", "Ce n'est pas un fichier TICKX."));
+            throw new FormatException(Localization.Texts.Pick("Keine TICKX-Datei.", "Not a TICKX file.", "Geen TICKX-bestand.", "Ce n'est pas un fichier TICKX."));
         var doc = new TickxDocument
         {
             Version = Int(root, "Version", 1)
@@ -193,7 +192,7 @@ public sealed class TickxDocument
         // is never silently dropped. A file with no Version attribute is read as version 1.
         if (doc.Version > CurrentVersion)
             throw new FormatException(
-                BilingualText.Choose("TICKX-Version nicht unterstützt: ", "Unsupported TICKX version: ",
+                Localization.Texts.Pick("TICKX-Version nicht unterstützt: ", "Unsupported TICKX version: ",
                     "Niet-ondersteunde TICKX-versie: ", "Version TICKX non supportée : ") + doc.Version);
         doc.Name = Attr(root, "Name"); doc.Columns = Int(root, "Columns", 48); doc.DotsPerLine = Int(root, "DotsPerLine", 576);
         // Unlike the field default "LIGNES_V", a missing DataSource loads as null. Save writes

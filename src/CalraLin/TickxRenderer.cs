@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using IxtaLia.Runtime;
 
 namespace CalraLin;
 
@@ -8,7 +7,7 @@ namespace CalraLin;
 public static class TickxRenderer {
 
     public static void Render(TickxDocument doc, ITickxDataProvider data, EscPosBuilder output) {
-        TickxContext ctx = new TickxContext(doc, data);
+        TickxValueResolver ctx = new TickxValueResolver(doc, data);
         if(doc.TitleBeforeHeader) {
             RenderSection(doc, doc.Title, ctx, output);
         }
@@ -18,15 +17,15 @@ public static class TickxRenderer {
         }
         int rows = data.GetRowCount(doc.DataSource);
         for(int row = 0; row < rows; row++) {
-            ctx.DataRow = row;
-            ctx.Row++;
+            ctx.RowIndex = row;
+            ctx.RowNumber++;
             if(doc.DataFilter != null && !AsBool(ctx.Evaluate(doc.DataFilter))) {
-                ctx.Row--;
+                ctx.RowNumber--;
             } else {
                 RenderSection(doc, doc.Data, ctx, output);
             }
         }
-        ctx.DataRow = -1;
+        ctx.RowIndex = -1;
         RenderSection(doc, doc.Summary, ctx, output);
         RenderSection(doc, doc.Footer, ctx, output);
     }
@@ -38,7 +37,7 @@ public static class TickxRenderer {
         return value is bool b ? b : System.Convert.ToBoolean(value);
     }
 
-    private static void RenderSection(TickxDocument doc, TickxSection section, TickxContext ctx, EscPosBuilder output) {
+    private static void RenderSection(TickxDocument doc, TickxSection section, TickxValueResolver ctx, EscPosBuilder output) {
         foreach(TickxLine line in section.Lines) {
             List<(TickxText text, List<string> lines)> wrapped = new List<(TickxText, List<string>)>();
             List<TickxItem> others = new List<TickxItem>();
@@ -75,7 +74,7 @@ public static class TickxRenderer {
     }
 
     /// <summary>Umbricht einen Text an der Breite seines Textfelds.</summary>
-    private static List<string> WrapText(TickxText text, TickxContext ctx) {
+    private static List<string> WrapText(TickxText text, TickxValueResolver ctx) {
         int capacity = System.Math.Max(1, text.DoubleWidth ? text.Width / 2 : text.Width);
         List<string> lines = new List<string>();
         if(text.FillChar != '\0') {
@@ -202,7 +201,7 @@ public static class TickxRenderer {
         return null;
     }
 
-    private static void RenderItem(TickxDocument doc, TickxItem item, TickxContext ctx, EscPosBuilder output) {
+    private static void RenderItem(TickxDocument doc, TickxItem item, TickxValueResolver ctx, EscPosBuilder output) {
         int dotCol = item.Col * doc.DotsPerChar;
         if(item is TickxBarcode barcode) {
             string? value = barcode.Literal;

@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Security.Cryptography;
-using IxtaLia.Runtime;
+using Localization;
 
 namespace CalraLin;
 

@@ -56,7 +56,7 @@ internal sealed class TickxValueResolver
             case CalraLin.TickxValueKind.Parameter: return GetParameterValue(Ref.Name);
             default:
                 if (CompiledExpressions == null)
-                    throw new System.InvalidOperationException(CalraLin.TickxReportI18n.L(
+                    throw new System.InvalidOperationException(Localization.Texts.Pick(
                         "Das Ticket enthält keine kompilierten Ausdrücke.",
                         "The ticket contains no compiled expressions.",
                         "Het ticket bevat geen gecompileerde expressies.",
@@ -71,7 +71,7 @@ internal sealed class TickxValueResolver
                     // object and source parts.
                     Expressions.TryGetValue(Ref.ExpressionId, out CalraLin.TickxExpressionInfo? expr);
                     throw new System.InvalidOperationException(
-                        CalraLin.TickxReportI18n.L("Fehler im Ausdruck", "Error in expression", "Fout in expressie", "Erreur dans l'expression")
+                        Localization.Texts.Pick("Fehler im Ausdruck", "Error in expression", "Fout in expressie", "Erreur dans l'expression")
                         + " " + expr?.ObjectName + " : " + expr?.Source + " : " + e.Message, e);
                 }
         }
