@@ -32,7 +32,7 @@ namespace FastReport.Design
         {
           if (Selection[0].HasFlag(Flags.CanDelete))
           {
-            if (Selection[0].HasRestriction(Restrictions.DontDelete))
+            if (Selection[0].HasRestriction(FastReport.Restrictions.DontDelete))
             {
               result = false;
             }
@@ -59,7 +59,7 @@ namespace FastReport.Design
       {
         if (obj.HasFlag(Flags.CanDelete))
         {
-          if (!obj.HasRestriction(Restrictions.DontDelete))
+          if (!obj.HasRestriction(FastReport.Restrictions.DontDelete))
           {
             // An inherited object ends the loop with a warning. Objects deleted before it stay
             // deleted, and SetModified is not reached.

@@ -41,7 +41,7 @@ namespace FastReport.Design
 			panel.TabItem = this;
 			AttachedControl = panel;
 		}
-		public void AddToTabStrip(TabControl tabControl)
+		public void AddToTabStrip(FastReport.DevComponents.DotNetBar.TabControl tabControl)
 		{
 			TabControlPanel panel = AttachedControl as TabControlPanel;
 

@@ -33,7 +33,7 @@ namespace FastReport.Design
     /// </summary>
     public override void Invoke()
     {
-      if (!Selection[0].HasRestriction(Restrictions.DontEdit))
+      if (!Selection[0].HasRestriction(FastReport.Restrictions.DontEdit))
       {
         // The report is marked modified only when the editor reports a change.
         if ((Selection[0] as IHasEditor).InvokeEditor())

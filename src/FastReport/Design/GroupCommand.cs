@@ -63,6 +63,7 @@ namespace FastReport.Design
         if (c != null && c.HasFlag(Flags.CanGroup))
           c.GroupIndex = newIndex;
       }
+      SetModified("Group");
     }
   }
 }

@@ -27,6 +27,7 @@ namespace FastReport.Design
         if (obj is ComponentBase)
           (obj as ComponentBase).GroupIndex = 0;
       }
+      SetModified("Ungroup");
     }
   }
 }

@@ -118,6 +118,8 @@ namespace FastReport.Forms
 
       // Index 0 is always Custom, and TextBox_TextChanged relies on that.
       int index = cbPaperSize.Items.Add(res.Get("Custom"));
+      // With no printer installed there is no paper list (PaperSizes throws): only Custom is offered.
+      if (printerSettings.IsValid)
       foreach (PaperSize paperSize in printerSettings.PaperSizes)
       {
         index = cbPaperSize.Items.Add(paperSize.PaperName);
@@ -165,7 +167,7 @@ namespace FastReport.Forms
 
     private void cbPaperSize_SelectedIndexChanged(object sender, EventArgs e)
     {
-      if (fLockChanges)
+      if (fLockChanges || !printerSettings.IsValid)
         return;
 
       foreach (PaperSize paperSize in printerSettings.PaperSizes)
@@ -352,7 +354,7 @@ namespace FastReport.Forms
       // lblWidth
       // 
       this.lblWidth.AutoSize = true;
-      this.lblWidth.Location = new Point(8, 76);
+      this.lblWidth.Location = new Point(8, 52);
       this.lblWidth.Name = "lblWidth";
       this.lblWidth.Size = new Size(38, 13);
       this.lblWidth.TabIndex = 2;
@@ -361,7 +363,7 @@ namespace FastReport.Forms
       // lblHeight
       // 
       this.lblHeight.AutoSize = true;
-      this.lblHeight.Location = new Point(8, 52);
+      this.lblHeight.Location = new Point(8, 76);
       this.lblHeight.Name = "lblHeight";
       this.lblHeight.Size = new Size(35, 13);
       this.lblHeight.TabIndex = 1;

@@ -76,7 +76,7 @@ namespace FastReport.Forms
       string[] chars = FRichObject.Brackets.Split(',');
       Code.FindTextArgs args = new Code.FindTextArgs
       {
-        Text = fRichTextBox.Rtf,
+        Text = fRichTextBox.Text,
         OpenBracket = chars[0],
         CloseBracket = chars[1],
         StartIndex = index

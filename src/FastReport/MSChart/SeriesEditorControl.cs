@@ -100,21 +100,21 @@ namespace FastReport.MSChart
             markerStyleBox.Items.AddRange(System.Enum.GetNames(typeof(System.Windows.Forms.DataVisualization.Charting.MarkerStyle)));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(236593));
-            dataPage.Text = res.Get("");
-            dataCaption1.Text = res.Get(StringLookup.Get(2129));
-            dataCaption2.Text = res.Get(StringLookup.Get(236472));
-            dataCaption3.Text = res.Get(StringLookup.Get(52605));
-            dataCaption4.Text = res.Get(StringLookup.Get(30502));
-            dataCaption5.Text = res.Get(StringLookup.Get(237552));
-            dataCaption6.Text = res.Get(StringLookup.Get(237573));
-            dataCaption7.Text = res.Get(StringLookup.Get(237594));
-            dataCaption8.Text = res.Get(StringLookup.Get(237613));
+            pgGeneral.Text = res.Get("");
+            nameLabel.Text = res.Get(StringLookup.Get(2129));
+            filterLabel.Text = res.Get(StringLookup.Get(236472));
+            colorColumnLabel.Text = res.Get(StringLookup.Get(52605));
+            xValueLabel.Text = res.Get(StringLookup.Get(30502));
+            yValue1Label.Text = res.Get(StringLookup.Get(237552));
+            yValue2Label.Text = res.Get(StringLookup.Get(237573));
+            yValue3Label.Text = res.Get(StringLookup.Get(237594));
+            yValue4Label.Text = res.Get(StringLookup.Get(237613));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(237632));
-            optionsPage.Text = res.Get("");
+            pgAppearance.Text = res.Get("");
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(236728));
-            sortGroupPage.Text = res.Get("");
+            pgDataProcessing.Text = res.Get("");
             sortByLabel.Text = res.Get(StringLookup.Get(174268));
             sortOrderLabel.Text = res.Get(StringLookup.Get(209189));
             groupByLabel.Text = res.Get(StringLookup.Get(236239));
@@ -122,47 +122,47 @@ namespace FastReport.MSChart
             groupFunctionLabel.Text = res.Get(StringLookup.Get(236281));
             collectLabel.Text = res.Get(StringLookup.Get(237721));
             collectValueLabel.Text = res.Get(StringLookup.Get(31045));
-            collectCaption1.Text = res.Get(StringLookup.Get(237744));
-            collectCaption2.Text = res.Get(StringLookup.Get(237771));
+            collectedItemTextLabel.Text = res.Get(StringLookup.Get(237744));
+            collectedItemColorLabel.Text = res.Get(StringLookup.Get(237771));
             pieExplodeLabel.Text = res.Get(StringLookup.Get(237800));
             pieExplodeValueLabel.Text = res.Get(StringLookup.Get(31045));
             // This caption comes from the global resources even though res is pointing at the sort
             // and group section here.
-            sortGroupCaption.Text = FastReport.Utils.Res.Get(StringLookup.Get(233678));
+            groupLine.Text = FastReport.Utils.Res.Get(StringLookup.Get(233678));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(237815));
-            appearancePage.Text = res.Get("");
-            appearanceCaption1.Text = res.Get(StringLookup.Get(53850));
-            appearanceCaption2.Text = resC.Get(StringLookup.Get(52605));
-            appearanceCaption3.Text = resC.Get(StringLookup.Get(219180));
-            appearanceCaption4.Text = resC.Get(StringLookup.Get(219209));
-            appearanceCaption5.Text = resC.Get(StringLookup.Get(219226));
-            appearanceCaption6.Text = resC.Get(StringLookup.Get(52281));
-            appearanceCaption7.Text = resC.Get(StringLookup.Get(52304));
-            appearanceCaption8.Text = resC.Get(StringLookup.Get(52327));
-            appearanceCaption9.Text = resC.Get(StringLookup.Get(219361));
-            appearanceCaption10.Text = resC.Get(StringLookup.Get(219384));
+            pgColors.Text = res.Get("");
+            paletteLabel.Text = res.Get(StringLookup.Get(53850));
+            colorLabel.Text = resC.Get(StringLookup.Get(52605));
+            backSecondaryColorLabel.Text = resC.Get(StringLookup.Get(219180));
+            backGradientStyleLabel.Text = resC.Get(StringLookup.Get(219209));
+            backHatchStyleLabel.Text = resC.Get(StringLookup.Get(219226));
+            borderColorLabel.Text = resC.Get(StringLookup.Get(52281));
+            borderDashStyleLabel.Text = resC.Get(StringLookup.Get(52304));
+            borderWidthLabel.Text = resC.Get(StringLookup.Get(52327));
+            shadowColorLabel.Text = resC.Get(StringLookup.Get(219361));
+            shadowOffsetLabel.Text = resC.Get(StringLookup.Get(219384));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(237912));
-            labelPage.Text = res.Get("");
-            labelCaption1.Text = res.Get(StringLookup.Get(238001));
-            labelCaption2.Text = res.Get(StringLookup.Get(238020));
-            labelCaption3.Text = resC.Get(StringLookup.Get(31217));
-            labelCaption4.Text = resC.Get(StringLookup.Get(14988));
-            labelCaption5.Text = resC.Get(StringLookup.Get(62361));
-            labelCaption6.Text = resC.Get(StringLookup.Get(62342));
-            labelCaption7.Text = resC.Get(StringLookup.Get(52281));
-            labelCaption8.Text = resC.Get(StringLookup.Get(52304));
-            labelCaption9.Text = resC.Get(StringLookup.Get(52327));
+            pgLabels.Text = res.Get("");
+            labelPresetLabel.Text = res.Get(StringLookup.Get(238001));
+            labelTextLabel.Text = res.Get(StringLookup.Get(238020));
+            labelFormatLabel.Text = resC.Get(StringLookup.Get(31217));
+            fontLabel.Text = resC.Get(StringLookup.Get(14988));
+            labelForeColorLabel.Text = resC.Get(StringLookup.Get(62361));
+            labelBackColorLabel.Text = resC.Get(StringLookup.Get(62342));
+            labelBorderColorLabel.Text = resC.Get(StringLookup.Get(52281));
+            labelBorderDashStyleLabel.Text = resC.Get(StringLookup.Get(52304));
+            labelBorderWidthLabel.Text = resC.Get(StringLookup.Get(52327));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(238035));
-            markerPage.Text = res.Get("");
-            markerCaption1.Text = res.Get(StringLookup.Get(2457));
-            markerCaption2.Text = res.Get(StringLookup.Get(31538));
-            markerCaption3.Text = res.Get(StringLookup.Get(238126));
-            markerCaption4.Text = res.Get(StringLookup.Get(52605));
-            markerCaption5.Text = resC.Get(StringLookup.Get(52281));
-            markerCaption6.Text = resC.Get(StringLookup.Get(52327));
+            pgMarkers.Text = res.Get("");
+            markerStyleLabel.Text = res.Get(StringLookup.Get(2457));
+            markerSizeLabel.Text = res.Get(StringLookup.Get(31538));
+            markerStepLabel.Text = res.Get(StringLookup.Get(238126));
+            markerColorLabel.Text = res.Get(StringLookup.Get(52605));
+            markerBorderColorLabel.Text = resC.Get(StringLookup.Get(52281));
+            markerBorderWidthLabel.Text = resC.Get(StringLookup.Get(52327));
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace FastReport.MSChart
         {
             // The name goes onto PlotSeries, while the value and expression fields in the handlers
             // below go onto EditedSeries.
-            PlotSeries.Name = nameBox.Text;
+            PlotSeries.Name = nameTextBox.Text;
             RefreshChart();
         }
 
@@ -209,7 +209,7 @@ namespace FastReport.MSChart
 
         void OnColorTextChanged(object sender, System.EventArgs e)
         {
-            EditedSeries.Color = colorBox.Text;
+            EditedSeries.Color = colorColumnBox.Text;
             RefreshChart();
         }
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using FastReport.Utils;
 using FastReport.DevComponents.Editors;
 using FastReport.Design.ToolWindows;
-using FastReport.Design.Toolbars;
 using FastReport.Forms;
 using FastReport.Dialog;
 using FastReport.Data;

@@ -212,7 +212,7 @@ namespace FastReport.Design.StandardDesigner
         ButtonCenterHorizontally, ButtonSpaceHorizontally, ButtonIncreaseHorizontalSpacing, ButtonDecreaseHorizontalSpacing,
         ButtonSpaceVertically, ButtonIncreaseVerticalSpacing, ButtonDecreaseVerticalSpacing, ButtonRemoveVerticalSpacing,
         ButtonCenterVerticallyHorizontal, ButtonCenterVertically,
-        ButtonBringToFront, ButtonSendToBack, btnFormatPainter
+        ButtonBringToFront, ButtonSendToBack
       });
     }
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Drawing;
 using System.Drawing.Imaging;
-using FastReport.Design.ReportTree;
 using FastReport.Utils;
 using FastReport.Design.ToolWindows;
 using FastReport.DevComponents.DotNetBar;
@@ -177,7 +176,7 @@ namespace FastReport.Design.StandardDesigner
 
       this.Items.AddRange(new BaseItem[] {
         newButton, openButton, saveButton, saveAllButton, previewButton, newPageButton, newDialogButton, deletePageButton, pageSetupButton,
-        cutButton, copyButton, pasteButton, formatPainterButton, undoButton, redoButton, groupButton, ungroupButton, btnOptions, restartFactureEtMiseEnErreurButton});
+        cutButton, copyButton, pasteButton, formatPainterButton, undoButton, redoButton, groupButton, ungroupButton, btnOptions});
 
       // Localize writes the text of every button field, so it must run after all of them are
       // created.

@@ -225,8 +225,8 @@ namespace FastReport.Design.ExportPlugins.RDL
 
         private void ExportPageSettings()
         {
-            _writer.WriteLine("\t<Width>" + UnitsConverter.ExportFixedUnits(_page.PaperHeight) + "</Width>");
-            _writer.WriteLine("\t<Height>" + UnitsConverter.ExportFixedUnits(_page.PaperWidth) + "</Height>");
+            _writer.WriteLine("\t<Width>" + UnitsConverter.ExportFixedUnits(_page.PaperWidth) + "</Width>");
+            _writer.WriteLine("\t<Height>" + UnitsConverter.ExportFixedUnits(_page.PaperHeight) + "</Height>");
         }
         #endregion
 

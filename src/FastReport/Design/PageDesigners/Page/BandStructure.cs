@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using FastReport.Utils;
 using FastReport.Design;
-using FastReport.Design.ReportDesigner;
 using FastReport.Forms;
-using FastReport.DataStructures;
 using FastReport.DevComponents.DotNetBar;
 
 #endregion

@@ -597,7 +597,7 @@ namespace FastReport.Design.PageDesigners.Page
             base.UpdateContent();
             UpdateText();
             // The insert button on the bands panel mirrors the designer's insert-band command.
-            Rulers.Bands.cmdInsert.Enabled = Designer.cmdInsertBand.Enabled;
+            Rulers.Bands.ConfigureButton.Enabled = Designer.cmdInsertBand.Enabled;
             // The bands panel is hidden while the ruler runs full width.
             Rulers.SetBandsVisible(!ReportWorkspace.FullWidthRuler);
             Rulers.Refresh();
@@ -609,7 +609,7 @@ namespace FastReport.Design.PageDesigners.Page
             base.Localize();
             // Band panel defaults are restored before the menus are relabelled. UpdateContent then
             // refreshes the caption and rulers in the new language.
-            Rulers.Bands.RestoreDefaultSettings();
+            Rulers.Bands.UpdateButtonText();
             LocalizeMenuItems();
             UpdateContent();
         }

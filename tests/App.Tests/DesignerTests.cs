@@ -1,0 +1,133 @@
+using System.IO;
+using FastReport;
+using FastReport.Design;
+using FastReport.Design.StandardDesigner;
+using Xunit;
+
+namespace App.Tests
+{
+    // The designer's commands on a report opened in the designer control.
+    public class DesignerTests
+    {
+        private static TextObject AddText(BandBase band, float left)
+        {
+            TextObject obj = new TextObject();
+            obj.Parent = band;
+            obj.CreateUniqueName();
+            obj.Left = left;
+            obj.Width = 50;
+            obj.Height = 20;
+            return obj;
+        }
+
+        private static void Select(Designer designer, params Base[] objects)
+        {
+            designer.SelectedObjects.Clear();
+            designer.SelectedObjects.AddRange(objects);
+            designer.SelectionChanged(null);
+        }
+
+        private static DataBand DataBandOf(Report report)
+        {
+            return (report.Pages[0] as ReportPage).Bands[0] as DataBand;
+        }
+
+        [Fact]
+        public void MovedObjectIsSavedAndUndoRedoFollowTheChange()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                TextObject text = AddText(DataBandOf(report), 10);
+                designer.Report = report;
+                Assert.False(designer.Modified);
+                Assert.False(designer.cmdUndo.Enabled);
+
+                text.Left = 100;
+                designer.SetModified(null, "Move");
+                Assert.True(designer.Modified);
+                Assert.True(designer.cmdUndo.Enabled);
+                Assert.False(designer.cmdRedo.Enabled);
+
+                string file = Path.Combine(Path.GetTempPath(), "designer-test.frx");
+                report.FileName = file;
+                designer.cmdSave.Invoke();
+                Assert.False(designer.Modified);
+                Report loaded = new Report();
+                loaded.Load(file);
+                Assert.Equal(100f, (loaded.FindObject(text.Name) as TextObject).Left);
+
+                designer.cmdUndo.Invoke();
+                Assert.Equal(10f, (report.FindObject(text.Name) as TextObject).Left);
+                Assert.True(designer.cmdRedo.Enabled);
+                designer.cmdRedo.Invoke();
+                Assert.Equal(100f, (report.FindObject(text.Name) as TextObject).Left);
+            }
+        }
+
+        [Fact]
+        public void GroupTakesTheSmallestFreeIndexAndNeedsTwoObjects()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                DataBand band = DataBandOf(report);
+                TextObject a = AddText(band, 0), b = AddText(band, 60), c = AddText(band, 120), d = AddText(band, 180);
+                a.GroupIndex = 1;
+                b.GroupIndex = 3;
+                designer.Report = report;
+
+                Select(designer, c);
+                Assert.False(designer.cmdGroup.Enabled);
+                Select(designer, c, d);
+                Assert.True(designer.cmdGroup.Enabled);
+                designer.cmdGroup.Invoke();
+                Assert.Equal(2, c.GroupIndex);
+                Assert.Equal(2, d.GroupIndex);
+
+                designer.cmdUngroup.Invoke();
+                Assert.Equal(0, c.GroupIndex);
+                Assert.Equal(3, b.GroupIndex);
+            }
+        }
+
+        [Fact]
+        public void DeleteSkipsRestrictedObjectsAndIsDisabledForOneOfThem()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                DataBand band = DataBandOf(report);
+                TextObject kept = AddText(band, 0), deleted = AddText(band, 60);
+                kept.Restrictions = Restrictions.DontDelete;
+                designer.Report = report;
+
+                Select(designer, kept);
+                Assert.False(designer.cmdDelete.Enabled);
+                Select(designer, kept, deleted);
+                Assert.True(designer.cmdDelete.Enabled);
+                designer.cmdDelete.Invoke();
+                Assert.Same(band, kept.Parent);
+                Assert.Null(report.FindObject(deleted.Name));
+
+            }
+        }
+
+        [Fact]
+        public void RecentFilesKeepEightWithoutDuplicatesNewestLast()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                for (int i = 1; i <= 9; i++)
+                    designer.cmdRecentFiles.AddRecentFile("r" + i + ".frx");
+                designer.cmdRecentFiles.AddRecentFile("r5.frx");
+                designer.cmdRecentFiles.AddRecentFile("");
+                Assert.Equal(new[] { "r2.frx", "r3.frx", "r4.frx", "r6.frx", "r7.frx", "r8.frx", "r9.frx", "r5.frx" }, designer.RecentFiles);
+                // without a report the list is not offered
+                Assert.False(designer.cmdRecentFiles.Enabled);
+                designer.Report = ReportTab.CreateNewReport();
+                Assert.True(designer.cmdRecentFiles.Enabled);
+            }
+        }
+    }
+}

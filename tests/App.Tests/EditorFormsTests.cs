@@ -1,0 +1,217 @@
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FastReport;
+using FastReport.Controls;
+using FastReport.Data;
+using FastReport.Dialog;
+using FastReport.Format;
+using FastReport.Forms;
+using FastReport.Map;
+using FastReport.Map.Forms;
+using FastReport.Preview;
+using FastReport.MSChart;
+using Xunit;
+
+namespace App.Tests
+{
+    // The report dialogs and object editors: what they write back into the report.
+    public class EditorFormsTests
+    {
+        private static T Field<T>(object obj, string name)
+        {
+            return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
+        }
+
+        private static Report OrdersReport()
+        {
+            DataTable table = new DataTable("Orders");
+            table.Columns.Add("Name", typeof(string));
+            table.Rows.Add("A");
+            table.Rows.Add("B");
+            table.Rows.Add("A");
+            Report report = new Report();
+            report.RegisterData(table, "Orders");
+            ReportPage page = new ReportPage { Name = "Page1" };
+            report.Pages.Add(page);
+            new DataBand { Name = "Data", Height = 20 }.Parent = page;
+            return report;
+        }
+
+        [Fact]
+        public void FormatEditorGivesTheChosenPageFormatPerExpressionAndLeavesTheObjectAlone()
+        {
+            TextObject text = new TextObject { Text = "[a] [b]" };
+            text.Formats.Add(new NumberFormat());
+            using (FormatEditorForm form = new FormatEditorForm())
+            {
+                form.TextObject = text;
+                Field<PageControl>(form, "pcFormats").ActivePageIndex = 2;
+
+                FormatCollection formats = form.Formats;
+                Assert.IsType<CurrencyFormat>(formats[0]);
+                Assert.IsType<GeneralFormat>(formats[1]);
+                Assert.IsType<NumberFormat>(text.Formats[0]);
+            }
+        }
+
+        [Fact]
+        public void StyleEditedInTheEditorLandsInTheReportStylesOnOk()
+        {
+            Report report = new Report();
+            report.Styles.Add(new Style { Name = "Heading", ApplyFont = true });
+            using (StyleEditorForm form = new StyleEditorForm(report))
+            {
+                form.Show();
+                // the edit controls follow the selected style after the form's update timer
+                System.Threading.Thread.Sleep(100);
+                Application.DoEvents();
+                Field<CheckBox>(form, "chStyleOptFont").Checked = false;
+                Assert.True(report.Styles[0].ApplyFont);
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+            }
+            Assert.Equal("Heading", report.Styles[0].Name);
+            Assert.False(report.Styles[0].ApplyFont);
+        }
+
+        [Fact]
+        public void ConnectionFormListsTheRegisteredConnectionTypes()
+        {
+            global::App.Export.Excel.Bootstrap.Initialize();
+            using (ConnectionForm form = new ConnectionForm())
+            {
+                ComboBox types = Field<ComboBox>(form, "cbConnections");
+                Assert.Contains(types.Items.Cast<FastReport.Utils.ObjectInfo>(), i => i.Object == typeof(XmlDataConnection));
+                Assert.IsType<XmlDataConnection>(form.Connection);
+            }
+        }
+
+        [Fact]
+        public void ColumnPickedInTheDropDownBecomesTheBracketedText()
+        {
+            using (DataColumnComboBox box = new DataColumnComboBox())
+            {
+                box.Report = OrdersReport();
+                DataTreeView tree = Field<DataColumnDropDown>(box, "dropDown").TreeView;
+                // the tree reports a selection once it has a window, as when the drop-down is open
+                System.IntPtr handle = tree.Handle;
+                tree.SelectedNode = tree.Nodes[1].Nodes[0].Nodes[0];
+                Assert.Equal("[Orders.Name]", box.Text);
+            }
+        }
+
+        [Fact]
+        public void DataSelectorListsEachValueOnceAndAllMovedValuesAreTheFilter()
+        {
+            Report report = OrdersReport();
+            DataSelectorControl selector = new DataSelectorControl { DataColumn = "Orders.Name" };
+            selector.Parent = report.FindObject("Data");
+            int changes = 0;
+            selector.FilterChanged += (s, e) => changes++;
+            selector.FillData();
+            typeof(DataSelectorControl).GetMethod("OnButtonLeftAllClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(selector, new object[] { null, null });
+            Assert.Equal(new[] { "A", "B" }, (string[])selector.Value);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void PageSetupTurnedToLandscapeSwapsThePaperOnOk()
+        {
+            ReportPage page = (ReportPage)OrdersReport().Pages[0];
+            page.PaperWidth = 210;
+            page.PaperHeight = 297;
+            using (PreviewPageSetupForm form = new PreviewPageSetupForm())
+            {
+                form.Page = page;
+                form.Show();
+                Field<RadioButton>(form, "rbLandscape").Checked = true;
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+            }
+            Assert.True(page.Landscape);
+            Assert.Equal(297f, page.PaperWidth, 1);
+            Assert.Equal(210f, page.PaperHeight, 1);
+        }
+
+        [Fact]
+        public void RichTextEditedIsWrittenBackAsRtfOnOk()
+        {
+            RichObject rich = new RichObject { Text = "old" };
+            rich.Parent = OrdersReport().FindObject("Data");
+            using (RichEditorForm form = new RichEditorForm(rich))
+            {
+                form.Show();
+                Field<FRRichTextBox>(form, "fRichTextBox").Text = "new text";
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+            }
+            Assert.StartsWith(@"{\rtf", rich.Text);
+            Assert.Contains("new text", rich.Text);
+        }
+
+        [Fact]
+        public void SeriesSortOrderIsOfferedOnlyWhenTheSeriesIsSorted()
+        {
+            MSChartSeries series = new MSChartSeries();
+            using (SeriesEditorControl editor = new SeriesEditorControl())
+            {
+                editor.Series = series;
+                ComboBox sortBy = Field<ComboBox>(editor, "sortByBox");
+                Assert.False(Field<ComboBox>(editor, "sortOrderBox").Enabled);
+                sortBy.SelectedIndex = (int)SortBy.YValue;
+                Assert.Equal(SortBy.YValue, series.SortBy);
+                Assert.True(Field<ComboBox>(editor, "sortOrderBox").Enabled);
+            }
+        }
+
+        [Fact]
+        public void ColorRangeValueTypedWithACommaIsStoredOnLeaving()
+        {
+            ColorRange range = new ColorRange { StartValue = 1 };
+            using (ColorRangePanel panel = new ColorRangePanel(range))
+            {
+                int changes = 0;
+                panel.RangeChanged += (s, e) => changes++;
+                TextBox start = Field<TextBox>(panel, "tbStartValue");
+                start.Text = "2,5";
+                typeof(ColorRangePanel).GetMethod("tbStartValue_Leave", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(panel, new object[] { start, System.EventArgs.Empty });
+                Assert.Equal(2.5, range.StartValue);
+                Assert.Equal("2.5", start.Text);
+                Assert.Equal(1, changes);
+            }
+        }
+
+        [Fact]
+        public void AddLayerFormAddsAnApplicationDataLayerOnOk()
+        {
+            MapObject map = new MapObject();
+            using (AddLayerForm form = new AddLayerForm())
+            {
+                form.Map = map;
+                form.Show();
+                Field<RadioButton>(form, "rbProviderData").Checked = true;
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+            }
+            Assert.Equal(1, map.Layers.Count);
+            Assert.Equal(SpatialSource.ApplicationData, map.Layers[0].SpatialSource);
+        }
+
+        [Fact]
+        public void PreviewPagesWrapIntoRowsThatFitTheWidth()
+        {
+            PreviewPages pages = new PreviewPages();
+            for (int i = 0; i < 3; i++)
+                pages.AddPage(new System.Drawing.SizeF(100, 100), 1);
+            pages.ArrangePages(250, new System.Drawing.Point(10, 10));
+            Assert.True(pages.AreInSameRow(0, 1));
+            Assert.False(pages.AreInSameRow(1, 2));
+            System.Drawing.Rectangle third = pages.GetPageBounds(2);
+            Assert.Equal(2, pages.GetPageIndexAt(third.Left + 5, third.Top + 5));
+        }
+    }
+}
