@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -83,11 +84,13 @@ namespace App.Tests
       ObjectInfo info = RegisteredObjects.Add(typeof(TestObject), "Tests,Group", 5);
       RegisteredObjects.Add(typeof(TestObject), "Tests,Group", 5);
 
-      Assert.Single(RegisteredObjects.Find("Tests,Group").Items);
+      List<ObjectInfo> all = new List<ObjectInfo>();
+      RegisteredObjects.Objects.EnumItems(all);
+      Assert.Single(all.FindAll(i => i.Object == typeof(TestObject)));
+      Assert.Contains(all, i => i.Name == "Group" && i.Items.Contains(info));
       Assert.Same(info, RegisteredObjects.FindObject(new TestObject()));
       Assert.Equal("Objects,TestObject", info.Text);
       Assert.Null(RegisteredObjects.FindObject(new Version()));
-      Assert.Null(RegisteredObjects.Find("Tests,Nothing"));
     }
 
     [Fact]

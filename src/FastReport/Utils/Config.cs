@@ -74,7 +74,7 @@ namespace FastReport.Utils
     }
 
     /// <summary>Reads the settings file; with no file the tree is empty.</summary>
-    public static void Load()
+    private static void Load()
     {
       string file = Path.Combine(Folder, FileName);
       if (File.Exists(file))

@@ -13,20 +13,11 @@ namespace FastReport.Utils
     public string Name { get; set; } = "";
     public string Text { get; set; } = "";
     public Type Object { get; set; }
-    public int ImageIndex { get; set; } = -1;
     public Image Image { get; set; }
-    public ObjectInfo Parent { get; private set; }
     public List<ObjectInfo> Items { get; } = new List<ObjectInfo>();
 
-    internal ObjectInfo AddItem(ObjectInfo item)
-    {
-      item.Parent = this;
-      Items.Add(item);
-      return item;
-    }
-
     /// <summary>The child of that name, or null.</summary>
-    public ObjectInfo FindItem(string name)
+    internal ObjectInfo FindItem(string name)
     {
       foreach (ObjectInfo item in Items)
         if (item.Name == name)
@@ -68,7 +59,7 @@ namespace FastReport.Utils
           child = new ObjectInfo();
           child.Name = name;
           child.Text = name;
-          node.AddItem(child);
+          node.Items.Add(child);
         }
         node = child;
       }
@@ -87,11 +78,10 @@ namespace FastReport.Utils
       {
         info = new ObjectInfo();
         info.Name = obj.Name;
-        group.AddItem(info);
+        group.Items.Add(info);
       }
       info.Object = obj;
       info.Text = text ?? "Objects," + obj.Name;
-      info.ImageIndex = imageIndex;
       info.Image = imageIndex >= 0 ? Res.GetImage(imageIndex) : null;
       return info;
     }
@@ -101,22 +91,8 @@ namespace FastReport.Utils
     {
       ObjectInfo info = GetPath(path);
       info.Text = text;
-      info.ImageIndex = imageIndex;
       info.Image = imageIndex >= 0 ? Res.GetImage(imageIndex) : null;
       return info;
-    }
-
-    /// <summary>The node of a comma path, or null.</summary>
-    public static ObjectInfo Find(string path)
-    {
-      ObjectInfo node = Objects;
-      foreach (string name in path.Split(','))
-      {
-        node = node.FindItem(name);
-        if (node == null)
-          return null;
-      }
-      return node;
     }
 
     /// <summary>The first node (depth-first) registered for the exact type of the object, or null.</summary>
