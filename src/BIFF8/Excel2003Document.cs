@@ -209,7 +209,7 @@ namespace BIFF8
         {
             MyRes res = new MyRes("Export");
             string Name = res.Get("Excel2003Name");
-            return Name;
+            return Name + " (*.xls)|*.xls";
         }
         #endregion
 

@@ -27,7 +27,7 @@ namespace FastReport
     public ChildBand Child
     {
       get { return child; }
-      set { SetSubBand(ref child, value); }
+      set { SetChild(ref child, value); }
     }
 
     /// <summary>Horizontal guides of the band, in pixels from its top.</summary>
@@ -55,22 +55,6 @@ namespace FastReport
       objects = new ObjectCollection(this);
       Flags = Flags.CanDelete | Flags.CanCopy | Flags.CanResize | Flags.CanEdit;
       Height = 37.8f;
-    }
-
-    /// <summary>Sets a band kept in a property of this one (child, header, footer...).</summary>
-    protected void SetSubBand<T>(ref T field, T value) where T : BandBase
-    {
-      if (field == value)
-        return;
-      if (field != null && field.parent == this)
-        field.parent = null;
-      if (value != null)
-      {
-        if (value.parent != null && value.parent != this)
-          value.parent.RemoveChild(value);
-        value.parent = this;
-      }
-      field = value;
     }
 
     public override void GetChildObjects(ObjectCollection list)
@@ -109,14 +93,7 @@ namespace FastReport
 
     public override void SetChildOrder(Base child, int order)
     {
-      if (!objects.Contains(child))
-        return;
-      if (order > objects.Count - 1)
-        order = objects.Count - 1;
-      if (order < 0)
-        order = 0;
-      objects.Remove(child);
-      objects.Insert(order, child);
+      objects.SetOrder(child, order);
     }
 
     public override float AbsLeft
@@ -188,14 +165,14 @@ namespace FastReport
     public DataHeaderBand Header
     {
       get { return header; }
-      set { SetSubBand(ref header, value); }
+      set { SetChild(ref header, value); }
     }
 
     [Browsable(false)]
     public DataFooterBand Footer
     {
       get { return footer; }
-      set { SetSubBand(ref footer, value); }
+      set { SetChild(ref footer, value); }
     }
 
     public override void GetChildObjects(ObjectCollection list)
@@ -303,21 +280,21 @@ namespace FastReport
     public GroupHeaderBand NestedGroup
     {
       get { return nestedGroup; }
-      set { SetSubBand(ref nestedGroup, value); }
+      set { SetChild(ref nestedGroup, value); }
     }
 
     [Browsable(false)]
     public DataBand Data
     {
       get { return data; }
-      set { SetSubBand(ref data, value); }
+      set { SetChild(ref data, value); }
     }
 
     [Browsable(false)]
     public GroupFooterBand GroupFooter
     {
       get { return groupFooter; }
-      set { SetSubBand(ref groupFooter, value); }
+      set { SetChild(ref groupFooter, value); }
     }
 
     /// <summary>The data band at the end of the nested groups.</summary>

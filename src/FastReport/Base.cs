@@ -152,9 +152,18 @@ namespace FastReport
       return (restrictions & restriction) != 0;
     }
 
+    /// <summary>The list of the children, for an object that keeps them all in one list (else null).</summary>
+    internal virtual FRCollectionBase ChildList
+    {
+      get { return null; }
+    }
+
     /// <summary>Adds the direct children to list.</summary>
     public virtual void GetChildObjects(ObjectCollection list)
     {
+      if (ChildList != null)
+        foreach (Base c in ChildList)
+          list.Add(c);
     }
 
     public virtual bool CanContain(Base child)
@@ -164,10 +173,14 @@ namespace FastReport
 
     public virtual void AddChild(Base child)
     {
+      if (ChildList != null)
+        ChildList.Add(child);
     }
 
     public virtual void RemoveChild(Base child)
     {
+      if (ChildList != null)
+        ChildList.Remove(child);
     }
 
     public virtual int GetChildOrder(Base child)
@@ -177,6 +190,26 @@ namespace FastReport
 
     public virtual void SetChildOrder(Base child, int order)
     {
+    }
+
+    /// <summary>Makes this object the parent of child, taking it out of its former parent.</summary>
+    internal void Adopt(Base child)
+    {
+      if (child.parent != null && child.parent != this)
+        child.parent.RemoveChild(child);
+      child.parent = this;
+    }
+
+    /// <summary>Sets a child kept in a property of this object (a band of a page, the child band of a band...).</summary>
+    protected void SetChild<T>(ref T field, T value) where T : Base
+    {
+      if (field == value)
+        return;
+      if (field != null && field.parent == this)
+        field.parent = null;
+      if (value != null)
+        Adopt(value);
+      field = value;
     }
 
     /// <summary>The children written to a report file.</summary>

@@ -27,12 +27,7 @@ namespace FastReport
     protected override void OnInsert(int index, object value)
     {
       if (owner != null)
-      {
-        Base c = (Base)value;
-        if (c.parent != null && c.parent != owner)
-          c.parent.RemoveChild(c);
-        c.parent = owner;
-      }
+        owner.Adopt((Base)value);
     }
 
     protected override void OnRemoveComplete(int index, object value)
@@ -75,6 +70,28 @@ namespace FastReport
     public bool Contains(Base value)
     {
       return List.Contains(value);
+    }
+
+    /// <summary>The first object of the given name, or null.</summary>
+    public Base FindByName(string name)
+    {
+      foreach (Base c in this)
+        if (c.Name == name)
+          return c;
+      return null;
+    }
+
+    /// <summary>Moves value to index, kept within the list; nothing when value is not in it.</summary>
+    public void SetOrder(Base value, int index)
+    {
+      if (!Contains(value))
+        return;
+      if (index > Count - 1)
+        index = Count - 1;
+      if (index < 0)
+        index = 0;
+      Remove(value);
+      Insert(index, value);
     }
   }
 

@@ -173,14 +173,7 @@ namespace FastReport
 
     public override void SetChildOrder(Base child, int order)
     {
-      if (!pages.Contains(child))
-        return;
-      if (order > pages.Count - 1)
-        order = pages.Count - 1;
-      if (order < 0)
-        order = 0;
-      pages.Remove(child);
-      pages.Insert(order, child);
+      pages.SetOrder(child, order);
     }
 
     /// <summary>Finds an object of the report or of its dictionary by name.</summary>

@@ -119,21 +119,21 @@ namespace FastReport
     public ReportTitleBand ReportTitle
     {
       get { return reportTitle; }
-      set { SetBand(ref reportTitle, value); }
+      set { SetChild(ref reportTitle, value); }
     }
 
     [Browsable(false)]
     public PageHeaderBand PageHeader
     {
       get { return pageHeader; }
-      set { SetBand(ref pageHeader, value); }
+      set { SetChild(ref pageHeader, value); }
     }
 
     [Browsable(false)]
     public ColumnHeaderBand ColumnHeader
     {
       get { return columnHeader; }
-      set { SetBand(ref columnHeader, value); }
+      set { SetChild(ref columnHeader, value); }
     }
 
     /// <summary>The data and group bands, in print order.</summary>
@@ -147,28 +147,28 @@ namespace FastReport
     public ColumnFooterBand ColumnFooter
     {
       get { return columnFooter; }
-      set { SetBand(ref columnFooter, value); }
+      set { SetChild(ref columnFooter, value); }
     }
 
     [Browsable(false)]
     public ReportSummaryBand ReportSummary
     {
       get { return reportSummary; }
-      set { SetBand(ref reportSummary, value); }
+      set { SetChild(ref reportSummary, value); }
     }
 
     [Browsable(false)]
     public PageFooterBand PageFooter
     {
       get { return pageFooter; }
-      set { SetBand(ref pageFooter, value); }
+      set { SetChild(ref pageFooter, value); }
     }
 
     [Browsable(false)]
     public OverlayBand Overlay
     {
       get { return overlay; }
-      set { SetBand(ref overlay, value); }
+      set { SetChild(ref overlay, value); }
     }
 
     /// <summary>The paper width in pixels.</summary>
@@ -185,21 +185,6 @@ namespace FastReport
     {
       get { return paperHeight * PixelsPerMm; }
       set { }
-    }
-
-    private void SetBand<T>(ref T field, T value) where T : BandBase
-    {
-      if (field == value)
-        return;
-      if (field != null && field.parent == this)
-        field.parent = null;
-      if (value != null)
-      {
-        if (value.parent != null && value.parent != this)
-          value.parent.RemoveChild(value);
-        value.parent = this;
-      }
-      field = value;
     }
 
     public ReportPage()
@@ -265,15 +250,7 @@ namespace FastReport
 
     public override void SetChildOrder(Base child, int order)
     {
-      BandBase band = child as BandBase;
-      if (!bands.Contains(band))
-        return;
-      if (order > bands.Count - 1)
-        order = bands.Count - 1;
-      if (order < 0)
-        order = 0;
-      bands.Remove(band);
-      bands.Insert(order, band);
+      bands.SetOrder(child as BandBase, order);
     }
 
     public override void Draw(FRPaintEventArgs e)

@@ -152,25 +152,14 @@ namespace FastReport
       Styles = new StyleCollection(this);
     }
 
-    public override void GetChildObjects(ObjectCollection list)
+    internal override FRCollectionBase ChildList
     {
-      foreach (Style s in Styles)
-        list.Add(s);
+      get { return Styles; }
     }
 
     public override bool CanContain(Base child)
     {
       return child is Style;
-    }
-
-    public override void AddChild(Base child)
-    {
-      Styles.Add(child);
-    }
-
-    public override void RemoveChild(Base child)
-    {
-      Styles.Remove(child);
     }
   }
 }

@@ -60,12 +60,9 @@ namespace FastReport.Data
     {
     }
 
-    public Column FindByName(string name)
+    public new Column FindByName(string name)
     {
-      foreach (Column c in this)
-        if (c.Name == name)
-          return c;
-      return null;
+      return base.FindByName(name) as Column;
     }
 
     public Column FindByAlias(string alias)

@@ -104,25 +104,14 @@ namespace FastReport.Data
       dataSet = null;
     }
 
-    public override void GetChildObjects(ObjectCollection list)
+    internal override FRCollectionBase ChildList
     {
-      foreach (Base t in tables)
-        list.Add(t);
+      get { return tables; }
     }
 
     public override bool CanContain(Base child)
     {
       return child is TableDataSource;
-    }
-
-    public override void AddChild(Base child)
-    {
-      tables.Add(child);
-    }
-
-    public override void RemoveChild(Base child)
-    {
-      tables.Remove(child);
     }
 
     protected override void Dispose(bool disposing)

@@ -71,25 +71,14 @@ namespace FastReport.Data
       }
     }
 
-    public override void GetChildObjects(ObjectCollection list)
+    internal override FRCollectionBase ChildList
     {
-      foreach (Column c in columns)
-        list.Add(c);
+      get { return columns; }
     }
 
     public override bool CanContain(Base child)
     {
       return child is Column;
-    }
-
-    public override void AddChild(Base child)
-    {
-      columns.Add(child);
-    }
-
-    public override void RemoveChild(Base child)
-    {
-      columns.Remove(child);
     }
   }
 

@@ -61,18 +61,12 @@ namespace FastReport.Data
 
     public Parameter FindParameter(string name)
     {
-      foreach (Parameter p in parameters)
-        if (p.Name == name)
-          return p;
-      return null;
+      return parameters.FindByName(name) as Parameter;
     }
 
     public Total FindTotal(string name)
     {
-      foreach (Total t in totals)
-        if (t.Name == name)
-          return t;
-      return null;
+      return totals.FindByName(name) as Total;
     }
 
     /// <summary>Registers a table of the application as a data source of that name.</summary>

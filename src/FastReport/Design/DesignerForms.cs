@@ -11,31 +11,33 @@ namespace FastReport.Forms
   /// <summary>
   /// A plain dialog of the designer: a client area for the caller's controls and OK/Cancel buttons at the bottom right.
   /// </summary>
-  internal class DesignerDialog : Form
+  internal class DesignerDialog : BaseDialogForm
   {
-    protected Button btnOk;
-    protected Button btnCancel;
-
     protected DesignerDialog(int width, int height)
     {
-      Font = DrawUtils.DefaultFont;
-      FormBorderStyle = FormBorderStyle.FixedDialog;
-      MaximizeBox = false;
-      MinimizeBox = false;
-      ShowInTaskbar = false;
-      StartPosition = FormStartPosition.CenterParent;
       ClientSize = new Size(width, height);
-      btnOk = new Button();
-      btnOk.Text = Res.Get("Buttons,OK");
-      btnOk.DialogResult = DialogResult.OK;
       btnOk.SetBounds(width - 166, height - 34, 75, 26);
-      btnCancel = new Button();
-      btnCancel.Text = Res.Get("Buttons,Cancel");
-      btnCancel.DialogResult = DialogResult.Cancel;
       btnCancel.SetBounds(width - 83, height - 34, 75, 26);
-      Controls.AddRange(new Control[] { btnOk, btnCancel });
-      AcceptButton = btnOk;
-      CancelButton = btnCancel;
+      base.Localize();
+    }
+
+    /// <summary>Makes a button of the client area.</summary>
+    protected static Button NewButton(string text, int x, int y, int width, EventHandler click)
+    {
+      Button button = new Button();
+      button.Text = text;
+      button.SetBounds(x, y, width, 26);
+      button.Click += click;
+      return button;
+    }
+
+    /// <summary>Makes a check box of the client area.</summary>
+    internal static CheckBox NewCheckBox(string text, int x, int y, int width)
+    {
+      CheckBox checkBox = new CheckBox();
+      checkBox.Text = text;
+      checkBox.SetBounds(x, y, width, 20);
+      return checkBox;
     }
   }
 
@@ -172,21 +174,10 @@ namespace FastReport.Forms
       lblReplace.SetBounds(12, 42, 80, 20);
       tbReplace = new TextBox();
       tbReplace.SetBounds(96, 40, 160, 20);
-      cbMatchCase = new CheckBox();
-      cbMatchCase.Text = res.Get("MatchCase");
-      cbMatchCase.SetBounds(96, 68, 160, 20);
-      btnFindNext = new Button();
-      btnFindNext.Text = res.Get("FindNext");
-      btnFindNext.SetBounds(268, 10, 84, 26);
-      btnFindNext.Click += (s, e) => FindNext();
-      btnReplace = new Button();
-      btnReplace.Text = res.Get("Replace");
-      btnReplace.SetBounds(268, 38, 84, 26);
-      btnReplace.Click += btnReplace_Click;
-      btnReplaceAll = new Button();
-      btnReplaceAll.Text = res.Get("ReplaceAll");
-      btnReplaceAll.SetBounds(268, 66, 84, 26);
-      btnReplaceAll.Click += btnReplaceAll_Click;
+      cbMatchCase = NewCheckBox(res.Get("MatchCase"), 96, 68, 160);
+      btnFindNext = NewButton(res.Get("FindNext"), 268, 10, 84, (s, e) => FindNext());
+      btnReplace = NewButton(res.Get("Replace"), 268, 38, 84, btnReplace_Click);
+      btnReplaceAll = NewButton(res.Get("ReplaceAll"), 268, 66, 84, btnReplaceAll_Click);
       Controls.AddRange(new Control[] { lblFind, tbFind, lblReplace, tbReplace, cbMatchCase, btnFindNext, btnReplace, btnReplaceAll });
       btnOk.Visible = false;
       btnCancel.Text = Res.Get("Buttons,Close");
@@ -364,14 +355,8 @@ namespace FastReport.Forms
         cbBands.Items.Add(Res.Get("Bands," + key));
       lbData = new ListBox();
       lbData.SetBounds(186, 8, 166, 180);
-      Button btnAdd = new Button();
-      btnAdd.Text = Res.Get("Bands,Data");
-      btnAdd.SetBounds(186, 194, 80, 26);
-      btnAdd.Click += btnAddData_Click;
-      Button btnDelete = new Button();
-      btnDelete.Text = Res.Get("Buttons,Delete");
-      btnDelete.SetBounds(272, 194, 80, 26);
-      btnDelete.Click += btnDeleteData_Click;
+      Button btnAdd = NewButton(Res.Get("Bands,Data"), 186, 194, 80, btnAddData_Click);
+      Button btnDelete = NewButton(Res.Get("Buttons,Delete"), 272, 194, 80, btnDeleteData_Click);
       Controls.AddRange(new Control[] { cbBands, lbData, btnAdd, btnDelete });
     }
   }
@@ -451,14 +436,8 @@ namespace FastReport.Forms
       lbGroups.SetBounds(8, 8, 250, 150);
       tbCondition = new TextBox();
       tbCondition.SetBounds(8, 166, 250, 20);
-      Button btnAdd = new Button();
-      btnAdd.Text = Res.Get("Buttons,Add");
-      btnAdd.SetBounds(266, 164, 86, 26);
-      btnAdd.Click += btnAdd_Click;
-      Button btnRemove = new Button();
-      btnRemove.Text = Res.Get("Buttons,Delete");
-      btnRemove.SetBounds(266, 8, 86, 26);
-      btnRemove.Click += btnRemove_Click;
+      Button btnAdd = NewButton(Res.Get("Buttons,Add"), 266, 164, 86, btnAdd_Click);
+      Button btnRemove = NewButton(Res.Get("Buttons,Delete"), 266, 8, 86, btnRemove_Click);
       Controls.AddRange(new Control[] { lbGroups, tbCondition, btnAdd, btnRemove });
       UpdateList();
     }
@@ -616,15 +595,9 @@ namespace FastReport.Design.PageDesigners.Page
       cbUnits.DropDownStyle = ComboBoxStyle.DropDownList;
       cbUnits.Items.AddRange(new object[] { res.Get("Millimeters"), res.Get("Centimeters"), res.Get("Inches"), res.Get("HundrethsOfInch") });
       cbUnits.SetBounds(12, 12, 160, 20);
-      cbSnap = new CheckBox();
-      cbSnap.Text = Res.Get("Designer,Options,ReportPage,SnapToGrid");
-      cbSnap.SetBounds(12, 44, 300, 20);
-      cbGrid = new CheckBox();
-      cbGrid.Text = Res.Get("Designer,Options,ReportPage,ShowGrid");
-      cbGrid.SetBounds(12, 68, 300, 20);
-      cbGuides = new CheckBox();
-      cbGuides.Text = Res.Get("Designer,Options,ReportPage,ShowGuides");
-      cbGuides.SetBounds(12, 92, 300, 20);
+      cbSnap = FastReport.Forms.DesignerDialog.NewCheckBox(Res.Get("Designer,Options,ReportPage,SnapToGrid"), 12, 44, 300);
+      cbGrid = FastReport.Forms.DesignerDialog.NewCheckBox(Res.Get("Designer,Options,ReportPage,ShowGrid"), 12, 68, 300);
+      cbGuides = FastReport.Forms.DesignerDialog.NewCheckBox(Res.Get("Designer,Options,ReportPage,ShowGuides"), 12, 92, 300);
       page.Controls.AddRange(new Control[] { cbUnits, cbSnap, cbGrid, cbGuides });
       tc1.TabPages.Add(page);
     }
@@ -715,9 +688,7 @@ namespace FastReport.Forms
       foreach (LineStyle style in Enum.GetValues(typeof(LineStyle)))
         cbStyle.Items.Add(style);
       cbStyle.SetBounds(12, 100, 200, 20);
-      cbShadow = new CheckBox();
-      cbShadow.Text = res.Get("Shadow");
-      cbShadow.SetBounds(12, 130, 200, 20);
+      cbShadow = NewCheckBox(res.Get("Shadow"), 12, 130, 200);
       Controls.AddRange(new Control[] { btnColor, udWidth, cbStyle, cbShadow });
     }
   }
@@ -757,10 +728,7 @@ namespace FastReport.Forms
       sample = new Panel();
       sample.BorderStyle = BorderStyle.FixedSingle;
       sample.SetBounds(12, 12, 60, 40);
-      Button btnColor = new Button();
-      btnColor.Text = Res.Get("Forms,FillEditor,Color");
-      btnColor.SetBounds(84, 18, 100, 26);
-      btnColor.Click += (s, e) =>
+      Button btnColor = NewButton(Res.Get("Forms,FillEditor,Color"), 84, 18, 100, (s, e) =>
       {
         using (ColorDialog dialog = new ColorDialog())
         {
@@ -771,10 +739,8 @@ namespace FastReport.Forms
             cbNone.Checked = false;
           }
         }
-      };
-      cbNone = new CheckBox();
-      cbNone.Text = Res.Get("Forms,FillEditor,NoFill");
-      cbNone.SetBounds(12, 62, 200, 20);
+      });
+      cbNone = NewCheckBox(Res.Get("Forms,FillEditor,NoFill"), 12, 62, 200);
       Controls.AddRange(new Control[] { sample, btnColor, cbNone });
     }
   }

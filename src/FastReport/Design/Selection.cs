@@ -34,40 +34,66 @@ namespace FastReport.Design
   }
 
   /// <summary>
-  /// The selected components (objects on the page; not bands, not the page) and the layout toolbar's operations on them.
+  /// The selected objects of type T that a toolbar acts on.
   /// </summary>
-  public class SelectedComponents
+  public abstract class SelectedObjectsBase<T> where T : Base
   {
     private Designer designer;
 
-    private List<ComponentBase> List
+    /// <summary>Gets the designer.</summary>
+    protected Designer Designer
+    {
+      get { return designer; }
+    }
+
+    /// <summary>Gets a value indicating that the selected object is one to act on.</summary>
+    protected abstract bool Accepts(Base obj);
+
+    /// <summary>Gets the selected objects to act on.</summary>
+    protected List<T> List
     {
       get
       {
-        List<ComponentBase> list = new List<ComponentBase>();
+        List<T> list = new List<T>();
         foreach (Base obj in designer.SelectedObjects)
         {
-          if (obj is ComponentBase && !(obj is PageBase) && !(obj is BandBase))
-            list.Add(obj as ComponentBase);
+          if (obj is T && Accepts(obj))
+            list.Add(obj as T);
         }
         return list;
       }
     }
 
-    /// <summary>Gets the number of selected components.</summary>
+    /// <summary>Gets the number of selected objects to act on.</summary>
     public int Count
     {
       get { return List.Count; }
     }
 
-    /// <summary>Gets the first selected component, or null.</summary>
-    public ComponentBase First
+    /// <summary>Gets the first one, or null.</summary>
+    public T First
     {
       get
       {
-        List<ComponentBase> list = List;
+        List<T> list = List;
         return list.Count > 0 ? list[0] : null;
       }
+    }
+
+    protected SelectedObjectsBase(Designer designer)
+    {
+      this.designer = designer;
+    }
+  }
+
+  /// <summary>
+  /// The selected components (objects on the page; not bands, not the page) and the layout toolbar's operations on them.
+  /// </summary>
+  public class SelectedComponents : SelectedObjectsBase<ComponentBase>
+  {
+    protected override bool Accepts(Base obj)
+    {
+      return !(obj is PageBase) && !(obj is BandBase);
     }
 
     private float Snap
@@ -77,21 +103,42 @@ namespace FastReport.Design
 
     private void Done(string action)
     {
-      designer.SetModified(null, action);
+      Designer.SetModified(null, action);
     }
 
-    private List<ComponentBase> SortedByLeft()
+    // the position and the size of a component along one axis, and a move along it
+    private static float Pos(ComponentBase c, bool vertical)
+    {
+      return vertical ? c.AbsTop : c.AbsLeft;
+    }
+
+    private static float Size(ComponentBase c, bool vertical)
+    {
+      return vertical ? c.Height : c.Width;
+    }
+
+    private static void Move(ComponentBase c, bool vertical, float delta)
+    {
+      if (vertical)
+        c.Top += delta;
+      else
+        c.Left += delta;
+    }
+
+    private List<ComponentBase> Sorted(bool vertical)
     {
       List<ComponentBase> list = List;
-      list.Sort((a, b) => a.AbsLeft.CompareTo(b.AbsLeft));
+      list.Sort((a, b) => Pos(a, vertical).CompareTo(Pos(b, vertical)));
       return list;
     }
 
-    private List<ComponentBase> SortedByTop()
+    // moves each component so that its edge (or center) lines up with the first selected one's
+    private void Align(bool vertical, Func<ComponentBase, float> edge)
     {
-      List<ComponentBase> list = List;
-      list.Sort((a, b) => a.AbsTop.CompareTo(b.AbsTop));
-      return list;
+      ComponentBase first = First;
+      foreach (ComponentBase c in List)
+        Move(c, vertical, edge(first) - edge(c));
+      Done("Align");
     }
 
     /// <summary>Aligns the left edges to the grid.</summary>
@@ -119,55 +166,37 @@ namespace FastReport.Design
     /// <summary>Aligns the left edges to the first selected one's.</summary>
     public void AlignLeft()
     {
-      ComponentBase first = First;
-      foreach (ComponentBase c in List)
-        c.Left += first.AbsLeft - c.AbsLeft;
-      Done("Align");
+      Align(false, c => c.AbsLeft);
     }
 
     /// <summary>Aligns the horizontal centers to the first selected one's.</summary>
     public void AlignCenter()
     {
-      ComponentBase first = First;
-      foreach (ComponentBase c in List)
-        c.Left += (first.AbsLeft + first.Width / 2) - (c.AbsLeft + c.Width / 2);
-      Done("Align");
+      Align(false, c => c.AbsLeft + c.Width / 2);
     }
 
     /// <summary>Aligns the right edges to the first selected one's.</summary>
     public void AlignRight()
     {
-      ComponentBase first = First;
-      foreach (ComponentBase c in List)
-        c.Left += (first.AbsLeft + first.Width) - (c.AbsLeft + c.Width);
-      Done("Align");
+      Align(false, c => c.AbsLeft + c.Width);
     }
 
     /// <summary>Aligns the top edges to the first selected one's.</summary>
     public void AlignTop()
     {
-      ComponentBase first = First;
-      foreach (ComponentBase c in List)
-        c.Top += first.AbsTop - c.AbsTop;
-      Done("Align");
+      Align(true, c => c.AbsTop);
     }
 
     /// <summary>Aligns the vertical centers to the first selected one's.</summary>
     public void AlignMiddle()
     {
-      ComponentBase first = First;
-      foreach (ComponentBase c in List)
-        c.Top += (first.AbsTop + first.Height / 2) - (c.AbsTop + c.Height / 2);
-      Done("Align");
+      Align(true, c => c.AbsTop + c.Height / 2);
     }
 
     /// <summary>Aligns the bottom edges to the first selected one's.</summary>
     public void AlignBottom()
     {
-      ComponentBase first = First;
-      foreach (ComponentBase c in List)
-        c.Top += (first.AbsTop + first.Height) - (c.AbsTop + c.Height);
-      Done("Align");
+      Align(true, c => c.AbsTop + c.Height);
     }
 
     /// <summary>Gives every selected component the first one's width.</summary>
@@ -225,156 +254,103 @@ namespace FastReport.Design
     }
 
     // sets the gaps between neighbours (ordered by position) to the given value, or adds delta to them
-    private void SetHorizontalSpacing(float? gap, float delta)
+    private void SetSpacing(bool vertical, float? gap, float delta)
     {
-      List<ComponentBase> list = SortedByLeft();
+      List<ComponentBase> list = Sorted(vertical);
       for (int i = 1; i < list.Count; i++)
       {
         ComponentBase prev = list[i - 1];
         ComponentBase c = list[i];
-        float current = c.AbsLeft - (prev.AbsLeft + prev.Width);
+        float end = Pos(prev, vertical) + Size(prev, vertical);
+        float current = Pos(c, vertical) - end;
         float wanted = gap.HasValue ? gap.Value : current + delta;
-        c.Left += prev.AbsLeft + prev.Width + wanted - c.AbsLeft;
+        Move(c, vertical, end + wanted - Pos(c, vertical));
       }
+      Done("Align");
     }
 
-    private void SetVerticalSpacing(float? gap, float delta)
+    // makes the gaps equal, keeping the first and the last components
+    private void Space(bool vertical)
     {
-      List<ComponentBase> list = SortedByTop();
-      for (int i = 1; i < list.Count; i++)
-      {
-        ComponentBase prev = list[i - 1];
-        ComponentBase c = list[i];
-        float current = c.AbsTop - (prev.AbsTop + prev.Height);
-        float wanted = gap.HasValue ? gap.Value : current + delta;
-        c.Top += prev.AbsTop + prev.Height + wanted - c.AbsTop;
-      }
+      List<ComponentBase> list = Sorted(vertical);
+      float total = 0;
+      foreach (ComponentBase c in list)
+        total += Size(c, vertical);
+      ComponentBase last = list[list.Count - 1];
+      float gap = (Pos(last, vertical) + Size(last, vertical) - Pos(list[0], vertical) - total) / (list.Count - 1);
+      SetSpacing(vertical, gap, 0);
     }
 
     /// <summary>Makes the horizontal gaps equal, keeping the leftmost and rightmost components.</summary>
     public void SpaceHorizontally()
     {
-      List<ComponentBase> list = SortedByLeft();
-      float total = 0;
-      foreach (ComponentBase c in list)
-        total += c.Width;
-      ComponentBase last = list[list.Count - 1];
-      float gap = (last.AbsLeft + last.Width - list[0].AbsLeft - total) / (list.Count - 1);
-      SetHorizontalSpacing(gap, 0);
-      Done("Align");
+      Space(false);
     }
 
     /// <summary>Increases the horizontal gaps by a grid step.</summary>
     public void IncreaseHorizontalSpacing()
     {
-      SetHorizontalSpacing(null, Snap);
-      Done("Align");
+      SetSpacing(false, null, Snap);
     }
 
     /// <summary>Decreases the horizontal gaps by a grid step.</summary>
     public void DecreaseHorizontalSpacing()
     {
-      SetHorizontalSpacing(null, -Snap);
-      Done("Align");
+      SetSpacing(false, null, -Snap);
     }
 
     /// <summary>Removes the horizontal gaps.</summary>
     public void RemoveHorizontalSpacing()
     {
-      SetHorizontalSpacing(0, 0);
-      Done("Align");
+      SetSpacing(false, 0, 0);
     }
 
     /// <summary>Makes the vertical gaps equal, keeping the topmost and bottommost components.</summary>
     public void SpaceVertically()
     {
-      List<ComponentBase> list = SortedByTop();
-      float total = 0;
-      foreach (ComponentBase c in list)
-        total += c.Height;
-      ComponentBase last = list[list.Count - 1];
-      float gap = (last.AbsTop + last.Height - list[0].AbsTop - total) / (list.Count - 1);
-      SetVerticalSpacing(gap, 0);
-      Done("Align");
+      Space(true);
     }
 
     /// <summary>Increases the vertical gaps by a grid step.</summary>
     public void IncreaseVerticalSpacing()
     {
-      SetVerticalSpacing(null, Snap);
-      Done("Align");
+      SetSpacing(true, null, Snap);
     }
 
     /// <summary>Decreases the vertical gaps by a grid step.</summary>
     public void DecreaseVerticalSpacing()
     {
-      SetVerticalSpacing(null, -Snap);
-      Done("Align");
+      SetSpacing(true, null, -Snap);
     }
 
     /// <summary>Removes the vertical gaps.</summary>
     public void RemoveVerticalSpacing()
     {
-      SetVerticalSpacing(0, 0);
-      Done("Align");
+      SetSpacing(true, 0, 0);
     }
 
     /// <summary>Initializes a new instance of the <see cref="SelectedComponents"/> class.</summary>
-    public SelectedComponents(Designer designer)
+    public SelectedComponents(Designer designer) : base(designer)
     {
-      this.designer = designer;
     }
   }
 
   /// <summary>
   /// The selected report components (bands included); the style toolbar and the border toolbar act on them.
   /// </summary>
-  public class SelectedReportComponents
+  public class SelectedReportComponents : SelectedObjectsBase<ReportComponentBase>
   {
-    private Designer designer;
     private bool multiUpdate;
 
-    /// <summary>Gets the selected report components.</summary>
-    protected List<ReportComponentBase> List
+    protected override bool Accepts(Base obj)
     {
-      get
-      {
-        List<ReportComponentBase> list = new List<ReportComponentBase>();
-        foreach (Base obj in designer.SelectedObjects)
-        {
-          if (obj is ReportComponentBase && !obj.HasRestriction(Restrictions.DontModify))
-            list.Add(obj as ReportComponentBase);
-        }
-        return list;
-      }
-    }
-
-    /// <summary>Gets the designer.</summary>
-    protected Designer Designer
-    {
-      get { return designer; }
-    }
-
-    /// <summary>Gets the number of selected report components.</summary>
-    public int Count
-    {
-      get { return List.Count; }
+      return !obj.HasRestriction(Restrictions.DontModify);
     }
 
     /// <summary>Gets a value indicating that there is something to act on.</summary>
     public bool Enabled
     {
       get { return Count > 0; }
-    }
-
-    /// <summary>Gets the first one, or null.</summary>
-    public ReportComponentBase First
-    {
-      get
-      {
-        List<ReportComponentBase> list = List;
-        return list.Count > 0 ? list[0] : null;
-      }
     }
 
     /// <summary>Changes are recorded as one action by the caller.</summary>
@@ -387,7 +363,7 @@ namespace FastReport.Design
     protected void Done(string action)
     {
       if (!multiUpdate)
-        designer.SetModified(null, action);
+        Designer.SetModified(null, action);
     }
 
     /// <summary>Sets the style.</summary>
@@ -466,47 +442,19 @@ namespace FastReport.Design
     }
 
     /// <summary>Initializes a new instance of the <see cref="SelectedReportComponents"/> class.</summary>
-    public SelectedReportComponents(Designer designer)
+    public SelectedReportComponents(Designer designer) : base(designer)
     {
-      this.designer = designer;
     }
   }
 
   /// <summary>
   /// The selected text objects; the text toolbar acts on them.
   /// </summary>
-  public class SelectedTextObjects
+  public class SelectedTextObjects : SelectedObjectsBase<TextObject>
   {
-    private Designer designer;
-
-    private List<TextObject> List
+    protected override bool Accepts(Base obj)
     {
-      get
-      {
-        List<TextObject> list = new List<TextObject>();
-        foreach (Base obj in designer.SelectedObjects)
-        {
-          if (obj is TextObject && !obj.HasRestriction(Restrictions.DontModify))
-            list.Add(obj as TextObject);
-        }
-        return list;
-      }
-    }
-
-    /// <summary>Gets the first one, or null.</summary>
-    public TextObject First
-    {
-      get
-      {
-        List<TextObject> list = List;
-        return list.Count > 0 ? list[0] : null;
-      }
-    }
-
-    /// <summary>Gets the number of selected text objects.</summary>
-    public int Count
-    {
-      get { return List.Count; }
+      return !obj.HasRestriction(Restrictions.DontModify);
     }
 
     /// <summary>Gets a value indicating that there is something to act on.</summary>
@@ -517,7 +465,7 @@ namespace FastReport.Design
 
     private void Done()
     {
-      designer.SetModified(null, "Change");
+      Designer.SetModified(null, "Change");
     }
 
     /// <summary>Sets the font name.</summary>
@@ -593,9 +541,8 @@ namespace FastReport.Design
     }
 
     /// <summary>Initializes a new instance of the <see cref="SelectedTextObjects"/> class.</summary>
-    public SelectedTextObjects(Designer designer)
+    public SelectedTextObjects(Designer designer) : base(designer)
     {
-      this.designer = designer;
     }
   }
 

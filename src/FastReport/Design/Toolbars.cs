@@ -196,6 +196,18 @@ namespace FastReport.Design.StandardDesigner
       Designer.SelectedReportComponents.SetBorderStyle((LineStyle)(sender as ButtonItem).Tag);
     }
 
+    // one sub-item a value, the value kept in its Tag
+    private void AddSubItems(ButtonItem button, System.Collections.IEnumerable values, EventHandler click)
+    {
+      foreach (object value in values)
+      {
+        ButtonItem item = CreateButton("", null, click);
+        item.Text = value.ToString();
+        item.Tag = value;
+        button.SubItems.Add(item);
+      }
+    }
+
     public override void SelectionChanged()
     {
       base.SelectionChanged();
@@ -238,21 +250,9 @@ namespace FastReport.Design.StandardDesigner
       FillColorButton.BeginGroup = true;
       LineColorButton = CreateButton("LineColor", Res.GetImage(39), LineColor_Click);
       LineWidthButton = CreateButton("LineWidth", Res.GetImage(71), null);
-      foreach (float width in new float[] { 0.25f, 0.5f, 1, 1.5f, 2, 3, 4, 5 })
-      {
-        ButtonItem item = CreateButton("", null, LineWidth_Click);
-        item.Text = width.ToString();
-        item.Tag = width;
-        LineWidthButton.SubItems.Add(item);
-      }
+      AddSubItems(LineWidthButton, new float[] { 0.25f, 0.5f, 1, 1.5f, 2, 3, 4, 5 }, LineWidth_Click);
       LineStyleButton = CreateButton("LineStyle", Res.GetImage(85), null);
-      foreach (LineStyle style in new LineStyle[] { LineStyle.Solid, LineStyle.Dash, LineStyle.Dot, LineStyle.DashDot, LineStyle.DashDotDot, LineStyle.Double })
-      {
-        ButtonItem item = CreateButton("", null, LineStyle_Click);
-        item.Text = style.ToString();
-        item.Tag = style;
-        LineStyleButton.SubItems.Add(item);
-      }
+      AddSubItems(LineStyleButton, new LineStyle[] { LineStyle.Solid, LineStyle.Dash, LineStyle.Dot, LineStyle.DashDot, LineStyle.DashDotDot, LineStyle.Double }, LineStyle_Click);
       Items.AddRange(new BaseItem[] { TopLineButton, BottomLineButton, LeftLineButton, RightLineButton, AllLinesButton, NoLinesButton,
         FillColorButton, LineColorButton, LineWidthButton, LineStyleButton, HelpButton });
       Localize();

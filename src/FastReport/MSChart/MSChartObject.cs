@@ -127,10 +127,9 @@ namespace FastReport.MSChart
       series = new SeriesCollection(this);
     }
 
-    public override void GetChildObjects(ObjectCollection list)
+    internal override FRCollectionBase ChildList
     {
-      foreach (Base s in series)
-        list.Add(s);
+      get { return series; }
     }
 
     public override bool CanContain(Base child)

@@ -262,25 +262,14 @@ namespace FastReport.Map
       layers.Add(layer);
     }
 
-    public override void GetChildObjects(ObjectCollection list)
+    internal override FRCollectionBase ChildList
     {
-      foreach (Base l in layers)
-        list.Add(l);
+      get { return layers; }
     }
 
     public override bool CanContain(Base child)
     {
       return child is MapLayer;
-    }
-
-    public override void AddChild(Base child)
-    {
-      layers.Add(child);
-    }
-
-    public override void RemoveChild(Base child)
-    {
-      layers.Remove(child);
     }
 
     public override void Draw(FRPaintEventArgs e)

@@ -42,25 +42,14 @@ namespace FastReport.Table
       get { return cells[col] as TableCell; }
     }
 
-    public override void GetChildObjects(ObjectCollection list)
+    internal override FRCollectionBase ChildList
     {
-      foreach (Base c in cells)
-        list.Add(c);
+      get { return cells; }
     }
 
     public override bool CanContain(Base child)
     {
       return child is TableCell;
-    }
-
-    public override void AddChild(Base child)
-    {
-      cells.Add(child);
-    }
-
-    public override void RemoveChild(Base child)
-    {
-      cells.Remove(child);
     }
   }
 
@@ -77,17 +66,27 @@ namespace FastReport.Table
       get { return Parent == null ? null : Parent.Parent as TableBase; }
     }
 
+    // the table and the cell's column and row in it; false when the cell lies in no table
+    private bool Locate(out TableBase table, out int col, out int row)
+    {
+      table = Table;
+      col = row = -1;
+      if (table == null)
+        return false;
+      table.GetAddress(this, out col, out row);
+      return true;
+    }
+
     /// <summary>The cell whose span covers this one's place (this cell itself when none does).</summary>
     [Browsable(false)]
     public TableCell CellReal
     {
       get
       {
-        TableBase table = Table;
-        if (table == null)
-          return this;
+        TableBase table;
         int col, row;
-        table.GetAddress(this, out col, out row);
+        if (!Locate(out table, out col, out row))
+          return this;
         return table.GetSpanningCell(col, row) ?? this;
       }
     }
@@ -96,15 +95,11 @@ namespace FastReport.Table
     {
       get
       {
-        TableBase table = Table;
-        if (table == null)
-          return base.AbsLeft;
+        TableBase table;
         int col, row;
-        table.GetAddress(this, out col, out row);
-        float x = table.AbsLeft;
-        for (int i = 0; i < col; i++)
-          x += table.Columns[i].Width;
-        return x;
+        if (!Locate(out table, out col, out row))
+          return base.AbsLeft;
+        return table.SumWidths(table.AbsLeft, 0, col);
       }
     }
 
@@ -112,15 +107,11 @@ namespace FastReport.Table
     {
       get
       {
-        TableBase table = Table;
-        if (table == null)
-          return base.AbsTop;
+        TableBase table;
         int col, row;
-        table.GetAddress(this, out col, out row);
-        float y = table.AbsTop;
-        for (int i = 0; i < row; i++)
-          y += table.Rows[i].Height;
-        return y;
+        if (!Locate(out table, out col, out row))
+          return base.AbsTop;
+        return table.SumHeights(table.AbsTop, 0, row);
       }
     }
 
@@ -130,15 +121,11 @@ namespace FastReport.Table
     {
       get
       {
-        TableBase table = Table;
-        if (table == null)
-          return base.Width;
+        TableBase table;
         int col, row;
-        table.GetAddress(this, out col, out row);
-        float w = 0;
-        for (int i = col; i < col + ColSpan && i < table.Columns.Count; i++)
-          w += table.Columns[i].Width;
-        return w;
+        if (!Locate(out table, out col, out row))
+          return base.Width;
+        return table.SumWidths(0, col, col + ColSpan);
       }
       set { base.Width = value; }
     }
@@ -149,15 +136,11 @@ namespace FastReport.Table
     {
       get
       {
-        TableBase table = Table;
-        if (table == null)
-          return base.Height;
+        TableBase table;
         int col, row;
-        table.GetAddress(this, out col, out row);
-        float h = 0;
-        for (int i = row; i < row + RowSpan && i < table.Rows.Count; i++)
-          h += table.Rows[i].Height;
-        return h;
+        if (!Locate(out table, out col, out row))
+          return base.Height;
+        return table.SumHeights(0, row, row + RowSpan);
       }
       set { base.Height = value; }
     }
@@ -269,27 +252,31 @@ namespace FastReport.Table
     [Browsable(false)]
     public override float Width
     {
-      get
-      {
-        float w = 0;
-        foreach (TableColumn c in columns)
-          w += c.Width;
-        return w;
-      }
+      get { return SumWidths(0, 0, columns.Count); }
       set { }
     }
 
     [Browsable(false)]
     public override float Height
     {
-      get
-      {
-        float h = 0;
-        foreach (TableRow r in rows)
-          h += r.Height;
-        return h;
-      }
+      get { return SumHeights(0, 0, rows.Count); }
       set { }
+    }
+
+    /// <summary>start plus the widths of the columns from (inclusive) to (exclusive).</summary>
+    internal float SumWidths(float start, int from, int to)
+    {
+      for (int i = from; i < to && i < columns.Count; i++)
+        start += columns[i].Width;
+      return start;
+    }
+
+    /// <summary>start plus the heights of the rows from (inclusive) to (exclusive).</summary>
+    internal float SumHeights(float start, int from, int to)
+    {
+      for (int i = from; i < to && i < rows.Count; i++)
+        start += rows[i].Height;
+      return start;
     }
 
     protected TableBase()

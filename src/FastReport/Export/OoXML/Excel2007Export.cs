@@ -133,7 +133,7 @@ namespace FastReport.Export.OoXML
                     foreach (OoXMLSheet sheet in WorkBook.PackedSheets)
                     {
                         sw.Write("<Override PartName=" + QuoteText("xl/" + sheet.SheetPartName) +
-                            " ContentType=" + Quote(sheet.SheetEnd) + "/>");
+                            " ContentType=" + Quote(sheet.RelationType) + "/>");
                         sw.Write("<Override PartName=" +
                             QuoteText("xl/drawings/drawing" + sheet.SheetIndexText + ".xml") +
                             " ContentType=" + Quote(this.drawing.RelationType) + "/>");
@@ -182,7 +182,7 @@ namespace FastReport.Export.OoXML
                     foreach (OoXMLSheet docWorkSheet in WorkBook.PackedSheets)
                     {
                         sw2.WriteLine("<Relationship Id=" + Quote(docWorkSheet.ReferenceID) +
-                            " Type=" + Quote(docWorkSheet.SheetStart) +
+                            " Type=" + Quote(docWorkSheet.ContentType) +
                             " Target=" + Quote(docWorkSheet.SheetPartName) + "/>");
                     }
                     sw2.WriteLine("<Relationship Id=\"rIdSharedStrings\" Type=" + Quote(sharedstrings.ContentType) +
@@ -344,6 +344,7 @@ namespace FastReport.Export.OoXML
             DirectoryInfo xlDir = Directory.CreateDirectory(this.FTempFolder + @"\xl");
             Directory.CreateDirectory(this.FTempFolder + @"\xl\printerSettings");
             Directory.CreateDirectory(this.FTempFolder + @"\_rels");
+            Directory.CreateDirectory(this.FTempFolder + @"\xl\_rels");
             DirectoryInfo docProps = Directory.CreateDirectory(this.FTempFolder + @"\docProps");
             DirectoryInfo workSheets = Directory.CreateDirectory(this.FTempFolder + @"\xl\worksheets");
             DirectoryInfo workSheetsRels = Directory.CreateDirectory(this.FTempFolder + @"\xl\worksheets\_rels");

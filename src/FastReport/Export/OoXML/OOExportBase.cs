@@ -44,11 +44,11 @@ namespace FastReport.Export.OoXML
         }
 
         /// <summary>
-        /// Prefixes a backslash and a quote but appends only a quote, so abc becomes \"abc".
+        /// Quotes a part name as an absolute package path, so abc becomes "/abc".
         /// </summary>
         internal string QuoteText(string aInputlString)
         {
-            return @"\""" + aInputlString + @"""";
+            return @"""/" + aInputlString + @"""";
         }
     }
 }

@@ -17,14 +17,14 @@ namespace FastReport.Export.OoXML
 
 		private Excel2007Export export;
 
-		public int PageIndex
+		public int PicturesCount
 		{
 			get => pictureCount;
 		}
 
 		public override string ContentType => "<Default Extension=\"png\" ContentType=\"image/png\"/><Override PartName=\"/xl/drawings/drawing1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>";
 
-		public override string RelationType => "<Relationship Id=\"rId";
+		public override string RelationType => "application/vnd.openxmlformats-officedocument.drawing+xml";
 
 		public override string PartName => "Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing\"/>";
 
@@ -51,7 +51,7 @@ namespace FastReport.Export.OoXML
 			}
 		}
 
-		public void ExportImageObject(ExportIEMObject obj, int column, int row, int width, int height)
+		public void AddCell(ExportIEMObject obj, int column, int row, int width, int height)
 		{
 			// The counter is raised before use, so numbering starts at 1. The file name,
 			// relationship id and shape id all share this number.

@@ -91,6 +91,16 @@ namespace FastReport.Export.OoXML
         }
 
 
+        public override string ContentType
+        {
+            get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet"; }
+        }
+
+        public override string RelationType
+        {
+            get { return "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml"; }
+        }
+
         // Header string for each "sheet%d.xml" file 
         public override string SheetStart
         {

@@ -58,7 +58,7 @@ namespace FastReport.Export.OoXML
         {
             // A random folder name under the temp folder keeps concurrent exports from sharing or
             // overwriting each other's parts.
-            FTempFolder = Config.GetTempFolder() + Path.GetRandomFileName();
+            FTempFolder = Config.GetTempFolder() + Path.GetRandomFileName() + "/";
             PicturesCount = 0;
             HumanReadable = false;
             _properties = new OoXMLCoreDocumentProperties();

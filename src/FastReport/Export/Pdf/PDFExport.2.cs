@@ -6,7 +6,7 @@ namespace FastReport.Export.Pdf
 	using System.IO;
 	using System.Drawing.Imaging;
 	using Preview;
-	using TypeConverter;
+	using TypeConverters;
 	using FastReport.Utils;
 	using System.Drawing.Drawing2D;
 	using FastReport.Export.TTF;

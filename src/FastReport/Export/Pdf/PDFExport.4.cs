@@ -93,7 +93,7 @@ namespace FastReport.Export.Pdf
 
             // N is the 0-based index into FillAlphaStates, so that list's order must match the
             // order the states are written out.
-            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" /gs gs");
+            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" gs");
             return sb.ToString();
         }
 
@@ -120,19 +120,19 @@ namespace FastReport.Export.Pdf
                 alpha = this.ResourceValues.Count - 1;
             }
 
-            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" CS");
+            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" gs");
 
             return sb.ToString();
         }
 
         string ToRgbOperator(Color color)
         {           
-            // Black and white get the short gray operators.
+            // Black and white are written directly.
             if (color == Color.Black)
-                return "0 G";
+                return "0 0 0";
             
             else if (color == Color.White)
-                return "1 G";
+                return "1 1 1";
             
             else
             {
@@ -173,22 +173,22 @@ namespace FastReport.Export.Pdf
         }
 
         /// <summary>
-        /// The generation number is always 0, e.g. 5 gives "5 0 R".
+        /// The generation number is always 0, e.g. 5 gives "5 0 obj".
         /// </summary>
         string FormatObjectId(long refObject)
         {
             StringBuilder sb = new StringBuilder(10);
-            sb.Append(refObject.ToString()).Append(" 0 R");
+            sb.Append(refObject.ToString()).Append(" 0 obj");
             return sb.ToString();
         }
 
         /// <summary>
-        /// e.g. 5 gives "5 0 obj".
+        /// The generation number is always 0, e.g. 5 gives "5 0 R".
         /// </summary>
         string FormatNumberLine(long refObject)
         {
             StringBuilder sb = new StringBuilder(8);         
-            sb.Append(refObject.ToString()).Append(" 0 obj");
+            sb.Append(refObject.ToString()).Append(" 0 R");
             return sb.ToString();
         }
 

@@ -58,6 +58,21 @@ namespace FastReport.Design.PageDesigners.Page
     private List<ComponentBase> attached = new List<ComponentBase>();
     private List<bool> attachedByBottom = new List<bool>();
 
+    // keeps c when its start edge (or its end edge: by bottom) lies on the guide
+    private void Attach(ComponentBase c, float start, float size, float guide)
+    {
+      if (Math.Abs(start - guide) < 0.01f)
+      {
+        attached.Add(c);
+        attachedByBottom.Add(false);
+      }
+      else if (Math.Abs(start + size - guide) < 0.01f)
+      {
+        attached.Add(c);
+        attachedByBottom.Add(true);
+      }
+    }
+
     // page guides (vertical lines)
     public void BeginUndoableAction(int guideIndex)
     {
@@ -69,16 +84,7 @@ namespace FastReport.Design.PageDesigners.Page
         if (obj is ComponentBase && !(obj is BandBase))
         {
           ComponentBase c = obj as ComponentBase;
-          if (Math.Abs(c.AbsLeft - guide) < 0.01f)
-          {
-            attached.Add(c);
-            attachedByBottom.Add(false);
-          }
-          else if (Math.Abs(c.AbsLeft + c.Width - guide) < 0.01f)
-          {
-            attached.Add(c);
-            attachedByBottom.Add(true);
-          }
+          Attach(c, c.AbsLeft, c.Width, guide);
         }
       }
     }
@@ -103,18 +109,8 @@ namespace FastReport.Design.PageDesigners.Page
       foreach (Base obj in band.Objects)
       {
         ComponentBase c = obj as ComponentBase;
-        if (c == null)
-          continue;
-        if (Math.Abs(c.Top - guide) < 0.01f)
-        {
-          attached.Add(c);
-          attachedByBottom.Add(false);
-        }
-        else if (Math.Abs(c.Top + c.Height - guide) < 0.01f)
-        {
-          attached.Add(c);
-          attachedByBottom.Add(true);
-        }
+        if (c != null)
+          Attach(c, c.Top, c.Height, guide);
       }
     }
 
