@@ -19,6 +19,8 @@ namespace FastReport.Export
   public class ExportIEMStyle
   {
     public Font Font { get; set; } = new Font("Arial", 10);
+    /// <summary>The font, under the name the XLS font record reads.</summary>
+    internal Font c1436dae477f3455e654a8dac6ddafb91 => Font;
     public Color TextColor { get; set; } = Color.Black;
     public Color FillColor { get; set; } = Color.Transparent;
     public HorzAlign HAlign { get; set; }
@@ -92,8 +94,10 @@ namespace FastReport.Export
     private int[,] cells = new int[0, 0];
     private float totalHeight;
 
-    // settings of the callers; the grid does not depend on them
-    public float cWidthMultiplier = 1;
+    /// <summary>Column positions are snapped to multiples of this step in pixels (0: no snapping), so
+    /// edges closer than the step share a column.</summary>
+    public float cWidthMultiplier = 0;
+    // settings of the callers that the grid does not depend on
     public bool CustomExcel2007or2010ThisIsAHackOfHack { get; set; }
     public bool SpaceColumnsEqually { get; set; }
     public bool FillArea { get; set; }
@@ -147,6 +151,9 @@ namespace FastReport.Export
         if (obj == null || obj is BandBase || obj.Width <= 0 || obj.Height <= 0)
           continue;
         if (DataOnlyExportFlag && !(obj.Parent is DataBand))
+          continue;
+        // a table is exported through its cells
+        if (obj is FastReport.Table.TableBase)
           continue;
         if (obj is TextObject)
           AddText((TextObject)obj, totalHeight);
@@ -241,6 +248,13 @@ namespace FastReport.Export
       o.Style = styles[index];
     }
 
+    private float SnapX(float value)
+    {
+      if (cWidthMultiplier > 0)
+        value = (float)Math.Round(value / cWidthMultiplier) * cWidthMultiplier;
+      return (float)Math.Round(value, 1);
+    }
+
     private static void AddPos(List<float> list, float value)
     {
       value = (float)Math.Round(value, 1);
@@ -258,8 +272,8 @@ namespace FastReport.Export
       AddPos(yPos, 0);
       foreach (ExportIEMObject o in objects)
       {
-        AddPos(xPos, o.Left);
-        AddPos(xPos, o.Right);
+        AddPos(xPos, SnapX(o.Left));
+        AddPos(xPos, SnapX(o.Right));
         AddPos(yPos, o.Top);
         AddPos(yPos, o.Bottom);
       }
@@ -271,9 +285,9 @@ namespace FastReport.Export
       {
         ExportIEMObject o = objects[i];
         o.Counter = 0;
-        o.X = xPos.BinarySearch((float)Math.Round(o.Left, 1));
+        o.X = xPos.BinarySearch(SnapX(o.Left));
         o.Y = yPos.BinarySearch((float)Math.Round(o.Top, 1));
-        o.DX = xPos.BinarySearch((float)Math.Round(o.Right, 1)) - o.X;
+        o.DX = xPos.BinarySearch(SnapX(o.Right)) - o.X;
         o.DY = yPos.BinarySearch((float)Math.Round(o.Bottom, 1)) - o.Y;
         // an object overlapping one placed before it is left out
         bool free = o.DX > 0 && o.DY > 0;

@@ -41,6 +41,7 @@ namespace FastReport.Forms
       gbPageRange.Controls.Add(rbAll);
       panPages.Dock = DockStyle.Fill;
       panPages.Controls.Add(gbPageRange);
+      pcPages.SelectorWidth = 0;
       pcPages.Controls.Add(panPages);
       cbOpenAfter.AutoSize = true;
       Controls.Add(pcPages);

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using FastReport.Utils;
 using FastReport.Data;
-using FastReport.Bars;
+using FastReport.DevComponents.DotNetBar;
 using App.Export.Excel;
 
 namespace FastReport.MSChart

@@ -1,5 +1,6 @@
 using DevComponents.DotNetBar;
 using FastReport;
+using FastReport.TorlevikMod;
 using TorlevikApi;
 using TorlevikUi;
 using TorlevikUi._BaseClasses;

@@ -17,6 +17,10 @@ namespace FastReport.Export.OoXML
         // File.Temp 
         protected String FTempFolder;
 
+        // The major and minor latin fonts of a presentation's theme, and the font scheme's name.
+        internal static readonly string[] FontMapTableAll = { "Arial", "Arial" };
+        internal static readonly string myFontDesc = "Office";
+
         // constructor
         public OOExportBase()
             : base()

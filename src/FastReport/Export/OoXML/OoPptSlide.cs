@@ -432,7 +432,7 @@ namespace FastReport.Export.OoXML
             {
                 WritePicture(++shapeIndex, pptExport.SlideLayouts[0] as OoPptSlideLayout);
             }
-            using (FileStream slideFile = new FileStream(pptExport.TempFolder + "/media/image" + SlideFileName, FileMode.Create))
+            using (FileStream slideFile = new FileStream(pptExport.TempFolder + "/" + FileName, FileMode.Create))
             using (StreamWriter fileStream = new StreamWriter(slideFile))
             {
                 fileStream.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
@@ -503,14 +503,6 @@ namespace FastReport.Export.OoXML
                         else if (reportComp is PictureObject)
                         {
                             WriteImageToSlide(fileStream, ++shapeIndex, reportComp as PictureObject, "rect");
-                        }
-                        else if (reportComp is FastReport.Barcode.BarcodeObject)
-                        {
-                            WriteImageToSlide(fileStream, ++shapeIndex, reportComp, "rect");
-                        }
-                        else if (reportComp is ZipCodeObject)
-                        {
-                            WriteImageToSlide(fileStream, ++shapeIndex, reportComp, "rect");
                         }
                         else if (reportComp is FastReport.MSChart.MSChartObject)
                         {

@@ -171,18 +171,18 @@ namespace FastReport.Export.OoXML
         {
           sw.WriteLine(ZipArchive.OoxXmlHeader);
           sw.WriteLine(OoXMLStrings.c_strRelationsRelationsTagHdr);
-          sw.WriteLine("  <Relationship Id=\"rId1\" Type=\"" +
+          sw.WriteLine("  <Relationship Id=\"rId1\" Type=" +
               Quote(FAppProperty.ContentType) +
-              "\"  Target=\"" + Quote(FAppProperty.FileName) +
-              "\"/>");
-          sw.WriteLine("  <Relationship Id=\"rId2\" Type=\"" +
+              "  Target=" + Quote(FAppProperty.FileName) +
+              "/>");
+          sw.WriteLine("  <Relationship Id=\"rId2\" Type=" +
               Quote(FCoreDocProperty.ContentType) +
-              "\"  Target=\"" + Quote(FCoreDocProperty.FileName) +
-              "\"/>");
-          sw.WriteLine("  <Relationship Id=\"rId3\" Type=\"" +
+              "  Target=" + Quote(FCoreDocProperty.FileName) +
+              "/>");
+          sw.WriteLine("  <Relationship Id=\"rId3\" Type=" +
               Quote(FPresentation.ContentType) +
-              "\"  Target=\"" + Quote(FPresentation.FileName) +
-              "\"/>");
+              "  Target=" + Quote(FPresentation.FileName) +
+              "/>");
           sw.WriteLine("</Relationships>");
         }
     }
@@ -201,9 +201,9 @@ namespace FastReport.Export.OoXML
           {
             curLayOut = layouts[i] as OoPptSlideLayout;
 
-            sw.Write("<Override PartName=\"" + QuoteText(curLayOut.FileName) +
-                "\" ContentType=\"" +
-                Quote(curLayOut.RelationshipType) + "\"/>");
+            sw.Write("<Override PartName=" + QuoteText(curLayOut.FileName) +
+                " ContentType=" +
+                Quote(curLayOut.RelationshipType) + "/>");
 
             ++i;
           }
@@ -215,9 +215,9 @@ namespace FastReport.Export.OoXML
           {
             curSlide = slides[j] as OoPptSlide;
 
-            sw.Write("<Override PartName=\"" + QuoteText(curSlide.SlideFileName) +
-                "\" ContentType=\"" +
-                Quote(curSlide.RelationsFolder) + "\"/>");
+            sw.Write("<Override PartName=" + QuoteText(curSlide.FileName) +
+                " ContentType=" +
+                Quote(curSlide.RelationshipType) + "/>");
             ++j;
           }
 
@@ -228,23 +228,23 @@ namespace FastReport.Export.OoXML
           sw.Write("<Default Extension=\"jpeg\" ContentType=\"image/jpeg\"/>");
           sw.Write("<Default Extension=\"png\" ContentType=\"image/png\"/>");
 
-          sw.Write("<Override PartName=\"" + QuoteText(FPresentation.FileName) +
-               "\" ContentType=\"" + Quote(FPresentation.RelationshipType) + "\"/>");
-          sw.Write("<Override PartName=\"" + QuoteText(FCoreDocProperty.FileName) +
-               "\" ContentType=\"" + Quote(FCoreDocProperty.RelationshipType) + "\"/>");
-          sw.Write("<Override PartName=\"" + QuoteText(FAppProperty.FileName) +
-               "\" ContentType=\"" + Quote(FAppProperty.RelationshipType) + "\"/>");
-          sw.Write("<Override PartName=\"" + QuoteText(MasterSlide.FileName) +
-               "\" ContentType=\"" + Quote(MasterSlide.RelationshipType) + "\"/>");
+          sw.Write("<Override PartName=" + QuoteText(FPresentation.FileName) +
+               " ContentType=" + Quote(FPresentation.RelationshipType) + "/>");
+          sw.Write("<Override PartName=" + QuoteText(FCoreDocProperty.FileName) +
+               " ContentType=" + Quote(FCoreDocProperty.RelationshipType) + "/>");
+          sw.Write("<Override PartName=" + QuoteText(FAppProperty.FileName) +
+               " ContentType=" + Quote(FAppProperty.RelationshipType) + "/>");
+          sw.Write("<Override PartName=" + QuoteText(MasterSlide.FileName) +
+               " ContentType=" + Quote(MasterSlide.RelationshipType) + "/>");
 
-          sw.Write("<Override PartName=\"" + QuoteText(FTableStyles.FileName) +
-               "\" ContentType=\"" + Quote(FTableStyles.RelationshipType) + "\"/>");
-          sw.Write("<Override PartName=\"" + QuoteText(FViewProps.FileName) +
-               "\" ContentType=\"" + Quote(FViewProps.RelationshipType) + "\"/>");
-          sw.Write("<Override PartName=\"" + QuoteText(FPresProperties.FileName) +
-               "\" ContentType=\"" + Quote(FPresProperties.RelationshipType) + "\"/>");
-          sw.Write("<Override PartName=\"" + QuoteText(FThemes.FileName) +
-               "\" ContentType=\"" + Quote(FThemes.RelationshipType) + "\"/>");
+          sw.Write("<Override PartName=" + QuoteText(FTableStyles.FileName) +
+               " ContentType=" + Quote(FTableStyles.RelationshipType) + "/>");
+          sw.Write("<Override PartName=" + QuoteText(FViewProps.FileName) +
+               " ContentType=" + Quote(FViewProps.RelationshipType) + "/>");
+          sw.Write("<Override PartName=" + QuoteText(FPresProperties.FileName) +
+               " ContentType=" + Quote(FPresProperties.RelationshipType) + "/>");
+          sw.Write("<Override PartName=" + QuoteText(FThemes.FileName) +
+               " ContentType=" + Quote(FThemes.RelationshipType) + "/>");
 
           sw.Write("</Types>");
         }
@@ -307,6 +307,7 @@ namespace FastReport.Export.OoXML
     protected override void Start()
     {
       DirectoryInfo TempFolderInfo = Directory.CreateDirectory(FTempFolder);
+      Directory.CreateDirectory(FTempFolder + "/_rels");
 
       DirectoryInfo SlideLayoutsDirInfo
         = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideLayoutsDir);
@@ -364,7 +365,7 @@ namespace FastReport.Export.OoXML
 
     protected override string GetFileFilter()
     {
-      return Res.Get("FilterXlsx");
+      return new MyRes("FileFilters").Get("PowerPoint2007");
     }
 
     public override void Serialize(FRWriter writer)

@@ -78,8 +78,8 @@ namespace FastReport.Export.Pdf
     private string docAuthor = "";
     private string docSubject = "";
     private string docKeywords = "";
-    private string docCreator = "FastReport";
-    private string docProducer = "FastReport";
+    private string docCreator = "";
+    private string docProducer = "";
     private bool AllowPrinting = true;
     private bool AllowModifying = true;
     private bool AllowCopying = true;

@@ -47,8 +47,8 @@ namespace FastReport.Export.TTF
       get { return sourceFont; }
     }
 
-    /// <summary>The font file fontconfig matches to the family and style.</summary>
-    public string FileName
+    // The font file fontconfig matches to the family and style.
+    private string FileName
     {
       get
       {
