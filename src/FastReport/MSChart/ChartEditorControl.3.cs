@@ -57,13 +57,13 @@ namespace FastReport.MSChart
             titleFontButton.Image = Res.GetImage(59);
 
             //
-            // cbAppearance
+            // comboBoxSortOrder
             //
             res1 = new MyRes(StringLookup.Get(182190));
-            cbAppearance.Items.Clear();
+            comboBoxSortOrder.Items.Clear();
             // Three fixed entries in this order. Code that maps the selected index back to a
             // setting depends on both the order and the count.
-            cbAppearance.Items.AddRange(new object[] {
+            comboBoxSortOrder.Items.AddRange(new object[] {
                                                   res1.Get(StringLookup.Get(182252)),
                                                   res1.Get(StringLookup.Get(174294)),
                                                   res1.Get(StringLookup.Get(174313))});
@@ -111,76 +111,76 @@ namespace FastReport.MSChart
                                                  StringLookup.Get(218621), 
                                                  StringLookup.Get(51872)});
             //
-            // cbTitleBackGradientStyle
+            // cbAreaBackGradientStyle
             //
-            cbTitleBackGradientStyle.Items.Clear();
+            cbAreaBackGradientStyle.Items.Clear();
             // Filled separately from cbBackGradientStyle with the same names, so the two lists
             // match only while both are built from the same enum.
-            cbTitleBackGradientStyle.Items.AddRange(Enum.GetNames(typeof(GradientStyle)));
+            cbAreaBackGradientStyle.Items.AddRange(Enum.GetNames(typeof(GradientStyle)));
             //
-            // cbTitleBackHatchStyle
+            // cbAreaBackHatchStyle
             //
-            cbTitleBackHatchStyle.Items.Clear();
-            cbTitleBackHatchStyle.Items.AddRange(Enum.GetNames(typeof(ChartHatchStyle)));
+            cbAreaBackHatchStyle.Items.Clear();
+            cbAreaBackHatchStyle.Items.AddRange(Enum.GetNames(typeof(ChartHatchStyle)));
             //
-            // cbTitleBorderStyle
+            // cbAreaBorderStyle
             //
-            cbTitleBorderStyle.Items.Clear();
-            cbTitleBorderStyle.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
+            cbAreaBorderStyle.Items.Clear();
+            cbAreaBorderStyle.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
             //
-            // cbLegendPosition
+            // cbAreaLightStyle
             //
-            cbLegendPosition.Items.Clear();
-            cbLegendPosition.Items.AddRange(Enum.GetNames(typeof(LightStyle)));
+            cbAreaLightStyle.Items.Clear();
+            cbAreaLightStyle.Items.AddRange(Enum.GetNames(typeof(LightStyle)));
             //
-            // cbGridInterval
+            // cbAxisIntervalType
             //
-            cbGridInterval.Items.Clear();
-            cbGridInterval.Items.AddRange(Enum.GetNames(typeof(DateTimeIntervalType)));
+            cbAxisIntervalType.Items.Clear();
+            cbAxisIntervalType.Items.AddRange(Enum.GetNames(typeof(DateTimeIntervalType)));
             //
-            // cbGridLineStyle
+            // cbAxisStyle
             //
-            cbGridLineStyle.Items.Clear();
-            cbGridLineStyle.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
+            cbAxisStyle.Items.Clear();
+            cbAxisStyle.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
             //
             // labelMarkCombo
             //
             labelMarkCombo.Items.Clear();
             labelMarkCombo.Items.AddRange(Enum.GetNames(typeof(LabelMarkStyle)));
             //
-            // cbSideMarksType
+            // comboBoxGrid
             //
             res1 = new MyRes(StringLookup.Get(218632));
 
-            // res1 here is the category created just above. cbMarksStyle below reuses it with the
+            // res1 here is the category created just above. comboBoxTickMark below reuses it with the
             // same two keys, so both lists show the same entries. A new assignment to res1 between
             // the two would change only the second list.
-            cbSideMarksType.Items.Clear();
-            cbSideMarksType.Items.AddRange(new object[] {
+            comboBoxGrid.Items.Clear();
+            comboBoxGrid.Items.AddRange(new object[] {
                                                       res1.Get(StringLookup.Get(218715)),
                                                       res1.Get(StringLookup.Get(218726))});
             //
-            // cbMarksStyle
+            // comboBoxTickMark
             //
-            cbMarksStyle.Items.Clear();
-            cbMarksStyle.Items.AddRange(new object[] {
+            comboBoxTickMark.Items.Clear();
+            comboBoxTickMark.Items.AddRange(new object[] {
                                                                          res1.Get(StringLookup.Get(218715)),
                                                                          res1.Get(StringLookup.Get(218726))});
             //
-            // cbVertIntervalType
+            // gridLineDashStyleCombo
             //
-            cbVertIntervalType.Items.Clear();
-            cbVertIntervalType.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
+            gridLineDashStyleCombo.Items.Clear();
+            gridLineDashStyleCombo.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
             //
-            // cbVertTickMarksStyle
+            // tickMarkStyleCombo
             //
-            cbVertTickMarksStyle.Items.Clear();
-            cbVertTickMarksStyle.Items.AddRange(Enum.GetNames(typeof(TickMarkStyle)));
+            tickMarkStyleCombo.Items.Clear();
+            tickMarkStyleCombo.Items.AddRange(Enum.GetNames(typeof(TickMarkStyle)));
             //
-            // cbHorIntervalType
+            // tickMarkLineDashStyleCombo
             //
-            cbHorIntervalType.Items.Clear();
-            cbHorIntervalType.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
+            tickMarkLineDashStyleCombo.Items.Clear();
+            tickMarkLineDashStyleCombo.Items.AddRange(Enum.GetNames(typeof(ChartDashStyle)));
             //
             // intervalOffsetTypeCombo
             //
@@ -232,14 +232,14 @@ namespace FastReport.MSChart
             textLineAlignmentCombo.Items.Clear();
             textLineAlignmentCombo.Items.AddRange(Enum.GetNames(typeof(StringAlignment)));
 
-            // New category for the cbIAreaLabelFont entries. The enum-filled lists that follow do
+            // New category for the legendStyleCombo entries. The enum-filled lists that follow do
             // not read res1, so only its three items depend on this assignment.
             res1 = new MyRes(StringLookup.Get(218737));
             //
-            // cbIAreaLabelFont
+            // legendStyleCombo
             //
-            cbIAreaLabelFont.Items.Clear();
-            cbIAreaLabelFont.Items.AddRange(new object[] {
+            legendStyleCombo.Items.Clear();
+            legendStyleCombo.Items.AddRange(new object[] {
                                                                         res1.Get(StringLookup.Get(218824)),
                                                                         res1.Get(StringLookup.Get(218847)),
                                                                         res1.Get(StringLookup.Get(218864))});
@@ -465,7 +465,7 @@ namespace FastReport.MSChart
             //
             btX2Font.Text = res1.Get(StringLookup.Get(219606));
 
-            // Same category string as the one used for cbSideMarksType. A fresh MyRes is built
+            // Same category string as the one used for comboBoxGrid. A fresh MyRes is built
             // from it rather than reusing that earlier instance.
             res1 = new MyRes(StringLookup.Get(218632));
             //
@@ -495,9 +495,9 @@ namespace FastReport.MSChart
             //
             gbAxis.Text = res1.Get("");
             //
-            // chkAxisEnabled
+            // chkAxisVisible
             //
-            chkAxisEnabled.Text = res1.Get(StringLookup.Get(31067));
+            chkAxisVisible.Text = res1.Get(StringLookup.Get(31067));
             //
             // lAxisTitle
             //
@@ -527,9 +527,9 @@ namespace FastReport.MSChart
             //
             lAxisLineWidth.Text = res.Get(StringLookup.Get(219889));
             //
-            // chkAxisLogarithmic
+            // chkAxisLog
             //
-            chkAxisLogarithmic.Text = res1.Get(StringLookup.Get(53044));
+            chkAxisLog.Text = res1.Get(StringLookup.Get(53044));
             //
             // chkAxisReversed
             //
@@ -658,9 +658,9 @@ namespace FastReport.MSChart
             //
             lTickMarksStyle.Text = res1.Get(StringLookup.Get(220483));
             //
-            // chkTickMarksEnabled
+            // tickMarksEnabledCheckBox
             //
-            chkTickMarksEnabled.Text = res1.Get(StringLookup.Get(31067));
+            tickMarksEnabledCheckBox.Text = res1.Get(StringLookup.Get(31067));
             //
             // lTickMarksSize
             //
@@ -775,7 +775,7 @@ namespace FastReport.MSChart
             //
             lStripWidth.Text = res1.Get(StringLookup.Get(220999));
 
-            // Same category string as the cbIAreaLabelFont block. The keys here are looked up
+            // Same category string as the legendStyleCombo block. The keys here are looked up
             // under it.
             res1 = new MyRes(StringLookup.Get(218737));
             //
@@ -804,9 +804,9 @@ namespace FastReport.MSChart
             //
             lLegendDocking.Text = res.Get(StringLookup.Get(2229));
             //
-            // chkLegendDockInside
+            // dockedInsideCheckBox
             //
-            chkLegendDockInside.Text = res.Get(StringLookup.Get(221156));
+            dockedInsideCheckBox.Text = res.Get(StringLookup.Get(221156));
             //
             // lLegendHint
             //

@@ -16,12 +16,12 @@ namespace FastReport.MSChart
                 return;
 
             // The combo item text is the data source name used for the lookup.
-            FastReport.Data.DataSourceBase dataSource = Report.GetDataSource(cbData.Items[cbData.SelectedIndex] as string);
+            FastReport.Data.DataSourceBase dataSource = Report.GetDataSource(this.dataSource.Items[this.dataSource.SelectedIndex] as string);
             // The same source goes to the chart object and both auto-series pickers so their
             // column lists follow the chosen source.
             ChartObject.DataSource = dataSource;
-            columnSeries.DataSource = dataSource;
-            colorSeries.DataSource = dataSource;
+            exprAutoSeriesColumn.DataSource = dataSource;
+            exprAutoSeriesColor.DataSource = dataSource;
             
             OnChanged();
             
@@ -44,13 +44,13 @@ namespace FastReport.MSChart
 
         private void OnAutoSeriesColumnChanged(object sender, EventArgs e)
         {
-            ChartObject.AutoSeriesColumn = columnSeries.Text;
+            ChartObject.AutoSeriesColumn = exprAutoSeriesColumn.Text;
             OnChanged();
         }
 
         private void OnAutoSeriesColorChanged(object sender, EventArgs e)
         {
-            ChartObject.AutoSeriesColor = colorSeries.Text;
+            ChartObject.AutoSeriesColor = exprAutoSeriesColor.Text;
             OnChanged();
         }
 
@@ -59,13 +59,13 @@ namespace FastReport.MSChart
             // The combo item order must match the SortOrder declaration order, since the index is
             // cast directly, so index 0 becomes the member with value 0.
             ChartObject.AutoSeriesSortOrder =
-        (SortOrder)cbSeriesSortOrder.SelectedIndex;
+        (SortOrder)comboBoxSortOrder.SelectedIndex;
             OnChanged();
         }
 
         private void OnAlignXValuesChanged(object sender, EventArgs e)
         {
-            ChartObject.AlignXValues = cbPointsAlign.Checked;
+            ChartObject.AlignXValues = chkAlignXValues.Checked;
             OnChanged();
         }
 
@@ -151,7 +151,7 @@ namespace FastReport.MSChart
         {   
             if (isUpdating)
                 return;
-            Chart.BackColor = ccBack.Color;
+            Chart.BackColor = cdBackColor.Color;
             OnChanged();
         }
 
@@ -159,7 +159,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            Chart.BackSecondaryColor = ccBackSecondary.Color;
+            Chart.BackSecondaryColor = cdBackSecondaryColor.Color;
             OnChanged();
         }
         
@@ -171,7 +171,7 @@ namespace FastReport.MSChart
             // The combo entries must be in GradientStyle declaration order, because the selected
             // index is cast straight to the enum. The same rule holds for every SelectedIndex cast
             // below.
-            Chart.BackGradientStyle = (System.Windows.Forms.DataVisualization.Charting.GradientStyle)cbBackGradient.SelectedIndex;
+            Chart.BackGradientStyle = (System.Windows.Forms.DataVisualization.Charting.GradientStyle)cbBackGradientStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -179,7 +179,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            Chart.BackHatchStyle = (System.Windows.Forms.DataVisualization.Charting.ChartHatchStyle)cbBackHatch.SelectedIndex;
+            Chart.BackHatchStyle = (System.Windows.Forms.DataVisualization.Charting.ChartHatchStyle)cbBackHatchStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -187,7 +187,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            Chart.BorderSkin.SkinStyle = (System.Windows.Forms.DataVisualization.Charting.BorderSkinStyle)cbBackFrame.SelectedIndex;
+            Chart.BorderSkin.SkinStyle = (System.Windows.Forms.DataVisualization.Charting.BorderSkinStyle)cbBorderSkinStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -195,7 +195,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            Chart.BorderlineColor = ccBackBorder.Color;
+            Chart.BorderlineColor = cdBorderColor.Color;
             OnChanged();
         }
 
@@ -203,7 +203,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            Chart.BorderlineDashStyle = (System.Windows.Forms.DataVisualization.Charting.ChartDashStyle)cbBackBorderLineType.SelectedIndex;
+            Chart.BorderlineDashStyle = (System.Windows.Forms.DataVisualization.Charting.ChartDashStyle)cbBorderStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -212,7 +212,7 @@ namespace FastReport.MSChart
             if (isUpdating)
                 return;
             // The decimal from the numeric control is truncated toward zero, so 2.7 becomes 2.
-            Chart.BorderlineWidth = (int)nBackBorderWidth.Value;
+            Chart.BorderlineWidth = (int)nudBorderWidth.Value;
             OnChanged();
         }
 
@@ -220,7 +220,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            Chart.Palette = (System.Windows.Forms.DataVisualization.Charting.ChartColorPalette)cbBackPalette.SelectedIndex;
+            Chart.Palette = (System.Windows.Forms.DataVisualization.Charting.ChartColorPalette)cbPalette.SelectedIndex;
             OnChanged();
         }
 
@@ -239,7 +239,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BackColor = ccAreaBack.Color;
+            ActiveChartArea.BackColor = cdAreaBackColor.Color;
             OnChanged();
         }
 
@@ -247,7 +247,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BackSecondaryColor = ccAreaSecondary.Color;
+            ActiveChartArea.BackSecondaryColor = cdAreaBackSecondaryColor.Color;
             OnChanged();
         }
 
@@ -255,7 +255,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BackGradientStyle = (System.Windows.Forms.DataVisualization.Charting.GradientStyle)cbAreaBackGradient.SelectedIndex;
+            ActiveChartArea.BackGradientStyle = (System.Windows.Forms.DataVisualization.Charting.GradientStyle)cbAreaBackGradientStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -263,7 +263,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BackHatchStyle = (System.Windows.Forms.DataVisualization.Charting.ChartHatchStyle)cbAreaBackHatch.SelectedIndex;
+            ActiveChartArea.BackHatchStyle = (System.Windows.Forms.DataVisualization.Charting.ChartHatchStyle)cbAreaBackHatchStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -271,7 +271,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BorderColor = ccAreaBorder.Color;
+            ActiveChartArea.BorderColor = cdAreaBorderColor.Color;
             OnChanged();
         }
 
@@ -279,7 +279,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BorderDashStyle = (System.Windows.Forms.DataVisualization.Charting.ChartDashStyle)cbAreaBorderLineType.SelectedIndex;
+            ActiveChartArea.BorderDashStyle = (System.Windows.Forms.DataVisualization.Charting.ChartDashStyle)cbAreaBorderStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -287,7 +287,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.BorderWidth = (int)nAreaBorderWidth.Value;
+            ActiveChartArea.BorderWidth = (int)nudAreaBorderWidth.Value;
             OnChanged();
         }
 
@@ -295,7 +295,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.ShadowColor = ccAreaShadow.Color;
+            ActiveChartArea.ShadowColor = cdAreaShadowColor.Color;
             OnChanged();
         }
 
@@ -304,7 +304,7 @@ namespace FastReport.MSChart
             if (isUpdating)
                 return;
             // The decimal is truncated to an int, so 3.9 gives an offset of 3.
-            ActiveChartArea.ShadowOffset = (int)nAreaShadowThickness.Value;
+            ActiveChartArea.ShadowOffset = (int)nudAreaShadowOffset.Value;
             OnChanged();
         }
 
@@ -312,7 +312,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.Area3DStyle.Enable3D = cb3D.Checked;
+            ActiveChartArea.Area3DStyle.Enable3D = chkArea3D.Checked;
             OnChanged();
         }
 
@@ -324,13 +324,13 @@ namespace FastReport.MSChart
             // this handler and write the value twice. The flag is cleared again before OnChanged,
             // so change notification still runs.
             isUpdating = true;
-            if (sender == n3DAngle)
-                n3DAngle_.Value = (decimal)n3DAngle.Value;
+            if (sender == nudAreaInclination1)
+                nudAreaInclination2.Value = (decimal)nudAreaInclination1.Value;
             else
-                n3DAngle.Value = (int)n3DAngle_.Value;
-            // Read the value back from n3DAngle after the sync so the same integer reaches the
+                nudAreaInclination1.Value = (int)nudAreaInclination2.Value;
+            // Read the value back from nudAreaInclination1 after the sync so the same integer reaches the
             // chart whichever control was edited.
-            ActiveChartArea.Area3DStyle.Inclination = (int)n3DAngle.Value;
+            ActiveChartArea.Area3DStyle.Inclination = (int)nudAreaInclination1.Value;
             isUpdating = false;
 
             OnChanged();
@@ -343,11 +343,11 @@ namespace FastReport.MSChart
             // Same pairing as inclination: the flag stops the mirrored control's event from
             // looping back into this handler.
             isUpdating = true;
-            if (sender == n3DRotation)
-                n3DRotation_.Value = (decimal)n3DRotation.Value;
+            if (sender == nudAreaRotation1)
+                nudAreaRotation2.Value = (decimal)nudAreaRotation1.Value;
             else
-                n3DRotation.Value = (int)n3DRotation_.Value;
-            ActiveChartArea.Area3DStyle.Rotation = (int)n3DRotation.Value;
+                nudAreaRotation1.Value = (int)nudAreaRotation2.Value;
+            ActiveChartArea.Area3DStyle.Rotation = (int)nudAreaRotation1.Value;
             isUpdating = false;
 
             OnChanged();
@@ -360,11 +360,11 @@ namespace FastReport.MSChart
             // Same pairing as inclination: the flag stops the mirrored control's event from
             // looping back into this handler.
             isUpdating = true;
-            if (sender == n3DPerspective)
-                n3DPerspective_.Value = (decimal)n3DPerspective.Value;
+            if (sender == nudAreaPerspective1)
+                nudAreaPerspective2.Value = (decimal)nudAreaPerspective1.Value;
             else
-                n3DPerspective.Value = (int)n3DPerspective_.Value;
-            ActiveChartArea.Area3DStyle.Perspective = (int)n3DPerspective.Value;
+                nudAreaPerspective1.Value = (int)nudAreaPerspective2.Value;
+            ActiveChartArea.Area3DStyle.Perspective = (int)nudAreaPerspective1.Value;
             isUpdating = false;
 
             OnChanged();
@@ -374,7 +374,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.Area3DStyle.WallWidth = (int)n3DWallWidth.Value;
+            ActiveChartArea.Area3DStyle.WallWidth = (int)nudAreaWallWidth.Value;
             OnChanged();
         }
 
@@ -382,7 +382,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.Area3DStyle.PointDepth = (int)n3dPointDepth.Value;
+            ActiveChartArea.Area3DStyle.PointDepth = (int)nudAreaPointDepth.Value;
             OnChanged();
         }
 
@@ -390,7 +390,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.Area3DStyle.LightStyle = (System.Windows.Forms.DataVisualization.Charting.LightStyle)cb3dLightStyle.SelectedIndex;
+            ActiveChartArea.Area3DStyle.LightStyle = (System.Windows.Forms.DataVisualization.Charting.LightStyle)cbAreaLightStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -398,7 +398,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ActiveChartArea.Area3DStyle.IsClustered = cb3dClustered.Checked;
+            ActiveChartArea.Area3DStyle.IsClustered = chkAreaCluster.Checked;
             OnChanged();
         }
 
@@ -440,7 +440,7 @@ namespace FastReport.MSChart
                 return;
             // Checked maps to Auto rather than True, so the chart still decides whether the axis
             // is drawn. Unchecked forces False.
-            SelectedAxis.Enabled = cbAxesEnabled.Checked ? AxisEnabled.Auto : AxisEnabled.False;
+            SelectedAxis.Enabled = chkAxisVisible.Checked ? AxisEnabled.Auto : AxisEnabled.False;
             OnChanged();
         }
 
@@ -448,7 +448,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.IsMarginVisible = cbAxesLinesMargin.Checked;
+            SelectedAxis.IsMarginVisible = chkAxisMargin.Checked;
             OnChanged();
         }
 
@@ -456,7 +456,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.IsLogarithmic = cbAxesLinesLog.Checked;
+            SelectedAxis.IsLogarithmic = chkAxisLog.Checked;
             OnChanged();
         }
 
@@ -464,7 +464,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.IsReversed = cbAxesLinesReversed.Checked;
+            SelectedAxis.IsReversed = chkAxisReversed.Checked;
             OnChanged();
         }
 
@@ -474,7 +474,7 @@ namespace FastReport.MSChart
                 return;
             // The decimal converts to double without rounding to a whole number, so fractional
             // intervals such as 0.5 are kept.
-            SelectedAxis.Interval = (double)nAxesLinesInterval.Value;
+            SelectedAxis.Interval = (double)nudAxisInterval.Value;
             OnChanged();
         }
 
@@ -482,7 +482,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.IntervalType = (System.Windows.Forms.DataVisualization.Charting.DateTimeIntervalType)cbAxesLinesType.SelectedIndex;
+            SelectedAxis.IntervalType = (System.Windows.Forms.DataVisualization.Charting.DateTimeIntervalType)cbAxisIntervalType.SelectedIndex;
             OnChanged();
         }
 
@@ -490,7 +490,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.IsInterlaced = cbAxeslinesInterlaced.Checked;
+            SelectedAxis.IsInterlaced = chkAxisInterlaced.Checked;
             OnChanged();
         }
 
@@ -498,7 +498,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.LineColor = ccAxesLinesColor.Color;
+            SelectedAxis.LineColor = cdAxisColor.Color;
             OnChanged();
         }
 
@@ -506,7 +506,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.LineDashStyle = (System.Windows.Forms.DataVisualization.Charting.ChartDashStyle)cbAxesLinesBorderStyle.SelectedIndex;
+            SelectedAxis.LineDashStyle = (System.Windows.Forms.DataVisualization.Charting.ChartDashStyle)cbAxisStyle.SelectedIndex;
             OnChanged();
         }
 
@@ -514,7 +514,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.LineWidth = (int)cbAxesLinesWidth.Value;
+            SelectedAxis.LineWidth = (int)nudAxisWidth.Value;
             OnChanged();
         }
 
@@ -522,7 +522,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.InterlacedColor = ccAxesBar1.Color;
+            SelectedAxis.InterlacedColor = cdAxisInterlacedColor.Color;
             OnChanged();
         }
     }

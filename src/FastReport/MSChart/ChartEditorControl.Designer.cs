@@ -58,7 +58,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.Title = titleTextBox.Text;
+            SelectedAxis.Title = tbTitle.Text;
             OnChanged();
         }
 
@@ -80,7 +80,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedAxis.TitleForeColor = titleForeColorBox.Color;
+            SelectedAxis.TitleForeColor = cdTitleFont.Color;
             OnChanged();
         }
 

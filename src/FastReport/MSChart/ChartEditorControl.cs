@@ -88,8 +88,8 @@ namespace FastReport.MSChart
 			get 
 			{
 				// -1 means nothing is selected.
-				if (comboBoxStripLine.SelectedIndex != -1)
-					return SelectedAxis.StripLines[comboBoxStripLine.SelectedIndex];
+				if (stripLinesListBox.SelectedIndex != -1)
+					return SelectedAxis.StripLines[stripLinesListBox.SelectedIndex];
 				else
 					return null;
 			}
@@ -99,8 +99,8 @@ namespace FastReport.MSChart
 		{
 			get 
 			{
-				if (comboBoxCustomLabel.SelectedIndex != -1)
-					return SelectedAxis.CustomLabels[comboBoxCustomLabel.SelectedIndex];
+				if (customLabelsListBox.SelectedIndex != -1)
+					return SelectedAxis.CustomLabels[customLabelsListBox.SelectedIndex];
 				else
 					return null;
 			}
@@ -172,7 +172,7 @@ namespace FastReport.MSChart
 			// NumericUpDown.Value throws if the chart value lies outside the control's Minimum and
 			// Maximum.
 			nudBorderWidth.Value = Chart.BorderlineWidth;
-			cbPallete.SelectedIndex = (int)Chart.Palette;
+			cbPalette.SelectedIndex = (int)Chart.Palette;
 			// Only the first legend is edited. With no legend the whole group is disabled and its
 			// controls keep old values.
 			if (ChartLegend == null)
@@ -180,11 +180,11 @@ namespace FastReport.MSChart
 			else
 			{
 				gbLegend.Enabled = true;
-				chkLegendShow.Checked = ChartLegend.Enabled;
-				cbLegendStyle.SelectedIndex = (int)ChartLegend.LegendStyle;
+				legendEnabledCheckBox.Checked = ChartLegend.Enabled;
+				legendStyleCombo.SelectedIndex = (int)ChartLegend.LegendStyle;
 				UpdateLegendButtons();
 				// Checked only when docked inside with no named chart area.
-				chkLegendDocked.Checked = ChartLegend.IsDockedInsideChartArea && 
+				dockedInsideCheckBox.Checked = ChartLegend.IsDockedInsideChartArea && 
 					ChartLegend.DockedToChartArea == "NotSet";
 				backColorBox.Color = ChartLegend.BackColor;
 				backSecondaryColorBox.Color = ChartLegend.BackSecondaryColor;
@@ -330,34 +330,34 @@ namespace FastReport.MSChart
 			nudAxisWidth.Value = (decimal)SelectedAxis.LineWidth;
 			chkAxisInterlaced.Checked = SelectedAxis.IsInterlaced;
 			cdAxisInterlacedColor.Color = SelectedAxis.InterlacedColor;
-			chkLabelStyleEnabled.Checked = SelectedAxis.LabelStyle.Enabled;
-			tbLabelStyleFormat.Text = SelectedAxis.LabelStyle.Format;
-			tbLabelStyleFont.Text = Converter.ToString(SelectedAxis.LabelStyle.Font);
-			cdLabelStyleFont.Color = SelectedAxis.LabelStyle.ForeColor;
-			nudLabelStyleAngle.Value = SelectedAxis.LabelStyle.Angle;
+			labelEnabledCheckBox.Checked = SelectedAxis.LabelStyle.Enabled;
+			labelFormatTextBox.Text = SelectedAxis.LabelStyle.Format;
+			labelFontTextBox.Text = Converter.ToString(SelectedAxis.LabelStyle.Font);
+			labelStyleForeColorBox.Color = SelectedAxis.LabelStyle.ForeColor;
+			labelAngleUpDown.Value = SelectedAxis.LabelStyle.Angle;
 			tbTitle.Text = SelectedAxis.Title;
-			tbTitleFont.Text = Converter.ToString(SelectedAxis.TitleFont);
+			titleFontTextBox.Text = Converter.ToString(SelectedAxis.TitleFont);
 			cdTitleFont.Color = SelectedAxis.TitleForeColor;
 			// Both selectors are reset to index 0 so that the major grid and the major tick mark
 			// are loaded below.
 			comboBoxGrid.SelectedIndex = 0;
 			comboBoxTickMark.SelectedIndex = 0;
-			comboBoxCustomLabel.Items.Clear();
+			customLabelsListBox.Items.Clear();
 			foreach (CustomLabel cl in SelectedAxis.CustomLabels)
 			{
 				// Every item gets the same caption, so the list position is the only link to the
 				// label index.
-				comboBoxCustomLabel.Items.Add(Res.Get("Chart,Area,Axis,CustomLabels,Item"));
+				customLabelsListBox.Items.Add(Res.Get("Chart,Area,Axis,CustomLabels,Item"));
 			}
-			if (comboBoxCustomLabel.Items.Count > 0)
-				comboBoxCustomLabel.SelectedIndex = 0;
-			comboBoxStripLine.Items.Clear();
+			if (customLabelsListBox.Items.Count > 0)
+				customLabelsListBox.SelectedIndex = 0;
+			stripLinesListBox.Items.Clear();
 			foreach (StripLine sl in SelectedAxis.StripLines)
 			{
-				comboBoxStripLine.Items.Add(Res.Get("Chart,Area,Axis,StripLines,Item"));
+				stripLinesListBox.Items.Add(Res.Get("Chart,Area,Axis,StripLines,Item"));
 			}
-			if (comboBoxStripLine.Items.Count > 0)
-				comboBoxStripLine.SelectedIndex = 0;
+			if (stripLinesListBox.Items.Count > 0)
+				stripLinesListBox.SelectedIndex = 0;
 			// The flag is cleared before the nested loaders because each one sets and clears it
 			// itself.
 			isUpdating = false;
@@ -374,21 +374,21 @@ namespace FastReport.MSChart
 		{
 			isUpdating = true;
 			chkGridEnabled.Checked = SelectedGrid.Enabled;
-			panColor.Color = SelectedGrid.LineColor;
-			cbGridStyle.SelectedIndex = (int)SelectedGrid.LineDashStyle;
-			nudGridWidth.Value = (decimal)SelectedGrid.LineWidth;
+			gridLineColorBox.Color = SelectedGrid.LineColor;
+			gridLineDashStyleCombo.SelectedIndex = (int)SelectedGrid.LineDashStyle;
+			gridLineWidthUpDown.Value = (decimal)SelectedGrid.LineWidth;
 			isUpdating = false;
 		}
 
 		private void LoadTickMarkSettings()
 		{
 			isUpdating = true;
-			chkTMEnabled.Checked = SelectedTickMark.Enabled;
-			cbMarkStyle.SelectedIndex = (int)SelectedTickMark.TickMarkStyle;
-			nudMarkSize.Value = (decimal)SelectedTickMark.Size;
-			cdMarkColor.Color = SelectedTickMark.LineColor;
-			cbMarkDashStyle.SelectedIndex = (int)SelectedTickMark.LineDashStyle;
-			nudMarkWidth.Value = (decimal)SelectedTickMark.LineWidth;
+			tickMarksEnabledCheckBox.Checked = SelectedTickMark.Enabled;
+			tickMarkStyleCombo.SelectedIndex = (int)SelectedTickMark.TickMarkStyle;
+			tickMarkSizeUpDown.Value = (decimal)SelectedTickMark.Size;
+			tickMarkLineColorBox.Color = SelectedTickMark.LineColor;
+			tickMarkLineDashStyleCombo.SelectedIndex = (int)SelectedTickMark.LineDashStyle;
+			tickMarkLineWidthUpDown.Value = (decimal)SelectedTickMark.LineWidth;
 			isUpdating = false;
 		}
 	}
