@@ -179,7 +179,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedGrid.Enabled = gridEnabledCheckBox.Checked;
+            SelectedGrid.Enabled = chkGridEnabled.Checked;
             OnChanged();
         }
 

@@ -119,7 +119,7 @@ namespace FastReport.MSChart
     /// <summary>An expression whose values each make a series, from the first series as template.</summary>
     public string AutoSeriesColumn { get; set; } = "";
     public string AutoSeriesColor { get; set; } = "";
-    public ChartSortOrder AutoSeriesSortOrder { get; set; }
+    public System.Windows.Forms.SortOrder AutoSeriesSortOrder { get; set; }
 
     public MSChartObject()
     {
