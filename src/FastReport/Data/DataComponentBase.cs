@@ -113,9 +113,6 @@ namespace FastReport.Data
   {
     public TotalType TotalType { get; set; }
     public string Expression { get; set; } = "";
-    /// <summary>The data band whose rows are totalled.</summary>
-    public DataBand Evaluator { get; set; }
-
     [Browsable(false)]
     public object Value { get; set; }
   }

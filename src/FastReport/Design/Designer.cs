@@ -281,11 +281,6 @@ namespace FastReport.Design
       get { return useFormatPainter; }
     }
 
-    internal ReportComponentBase FormatPainterSource
-    {
-      get { return formatPainterSource; }
-    }
-
     /// <summary>Gets a value indicating that the designer is locked (no updates are drawn).</summary>
     [Browsable(false)]
     public bool IsLocked
@@ -639,6 +634,7 @@ namespace FastReport.Design
       // the document tabs fill what the menu, toolbars and status bar leave
       tabs = new FastReport.DevComponents.DotNetBar.TabControl();
       tabs.Dock = DockStyle.Fill;
+      tabs.SelectedTabChanged += tabs_SelectedTabChanged;
       Controls.Add(tabs);
 
       toolbar = new DotNetBarManager();

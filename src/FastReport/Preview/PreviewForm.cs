@@ -127,19 +127,3 @@ namespace FastReport.Preview
     }
   }
 }
-
-namespace FastReport
-{
-  public partial class Report
-  {
-    /// <summary>Shows the prepared pages in a preview window.</summary>
-    public void ShowPrepared()
-    {
-      using (Preview.PreviewForm form = new Preview.PreviewForm(this))
-      {
-        form.KeyPreview = true;
-        form.ShowDialog();
-      }
-    }
-  }
-}

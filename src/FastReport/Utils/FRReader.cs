@@ -30,9 +30,6 @@ namespace FastReport.Utils
     /// <summary>The root element of the document.</summary>
     public XmlElement Root { get { return doc.DocumentElement; } }
 
-    /// <summary>The element being read.</summary>
-    public XmlElement CurItem { get { return curItem; } }
-
     public FRReader(Report report)
     {
       this.report = report;
@@ -56,20 +53,9 @@ namespace FastReport.Utils
       return curItem.GetAttribute(name);
     }
 
-    public bool ReadBool(string name)
-    {
-      string s = ReadStr(name);
-      return s == "true" || s == "True";
-    }
-
     public int ReadInt(string name)
     {
       return (int)PropertyIO.FromText(ReadStr(name), typeof(int));
-    }
-
-    public float ReadFloat(string name)
-    {
-      return (float)PropertyIO.FromText(ReadStr(name), typeof(float));
     }
 
     /// <summary>Reads obj from the current element, then its children from the child elements.</summary>

@@ -22,9 +22,6 @@ namespace FastReport.Utils
     /// <summary>An object of the written one's type with default values; only differing values are written.</summary>
     public object DiffObject { get; set; }
 
-    /// <summary>The element being written.</summary>
-    public XmlElement CurItem { get { return curItem; } }
-
     public FRWriter()
     {
       doc = new XmlDocument();
@@ -84,20 +81,9 @@ namespace FastReport.Utils
       WriteStr(name, value.ToString(CultureInfo.InvariantCulture));
     }
 
-    public void WriteFloat(string name, float value)
-    {
-      WriteStr(name, value.ToString(CultureInfo.InvariantCulture));
-    }
-
     public void WriteValue(string name, object value)
     {
       WriteStr(name, PropertyIO.ToText(value));
-    }
-
-    /// <summary>Writes a reference to another report object by its name.</summary>
-    public void WriteRef(string name, Base value)
-    {
-      WriteStr(name, value == null ? "" : value.Name);
     }
 
     /// <summary>Writes the public properties of obj whose values differ from those of diff.</summary>
