@@ -213,5 +213,32 @@ namespace App.Tests
             System.Drawing.Rectangle third = pages.GetPageBounds(2);
             Assert.Equal(2, pages.GetPageIndexAt(third.Left + 5, third.Top + 5));
         }
+
+        [Fact]
+        public void PreviewStepsThroughThePagesAndShowsTheCurrentOne()
+        {
+            Report report = new Report();
+            for (int i = 0; i < 3; i++)
+                report.Pages.Add(new ReportPage { Name = "Page" + i });
+            Assert.True(report.Prepare());
+            using (PreviewForm form = new PreviewForm(report))
+            {
+                form.Show();
+                ToolStrip tools = form.Controls.OfType<ToolStrip>().Single();
+                ScrollableControl surface = form.Controls.OfType<Panel>().Single();
+                ToolStripItem label = tools.Items[4];
+                Assert.Equal("Page 1 of 3", label.Text);
+                tools.Items[2].PerformClick();
+                Assert.Equal("Page 2 of 3", label.Text);
+                int second = surface.AutoScrollPosition.Y;
+                Assert.True(second < 0);
+                tools.Items[3].PerformClick();
+                Assert.Equal("Page 3 of 3", label.Text);
+                Assert.True(surface.AutoScrollPosition.Y < second);
+                tools.Items[1].PerformClick();
+                Assert.Equal("Page 2 of 3", label.Text);
+                Assert.Equal(second, surface.AutoScrollPosition.Y);
+            }
+        }
     }
 }

@@ -450,7 +450,7 @@ namespace FastReport.Forms
       // textLabel4
       // 
       this.textLabel4.AutoSize = true;
-      this.textLabel4.Location = new Point(160, 48);
+      this.textLabel4.Location = new Point(160, 24);
       this.textLabel4.Name = "textLabel4";
       this.textLabel4.Size = new Size(41, 13);
       this.textLabel4.TabIndex = 6;
@@ -466,7 +466,7 @@ namespace FastReport.Forms
       // textLabel2
       // 
       this.textLabel2.AutoSize = true;
-      this.textLabel2.Location = new Point(160, 24);
+      this.textLabel2.Location = new Point(160, 48);
       this.textLabel2.Name = "textLabel2";
       this.textLabel2.Size = new Size(32, 13);
       this.textLabel2.TabIndex = 4;
@@ -482,7 +482,7 @@ namespace FastReport.Forms
       // textLabel3
       // 
       this.textLabel3.AutoSize = true;
-      this.textLabel3.Location = new Point(8, 48);
+      this.textLabel3.Location = new Point(8, 24);
       this.textLabel3.Name = "textLabel3";
       this.textLabel3.Size = new Size(25, 13);
       this.textLabel3.TabIndex = 2;
@@ -498,7 +498,7 @@ namespace FastReport.Forms
       // textLabel
       // 
       this.textLabel.AutoSize = true;
-      this.textLabel.Location = new Point(8, 24);
+      this.textLabel.Location = new Point(8, 48);
       this.textLabel.Name = "textLabel";
       this.textLabel.Size = new Size(26, 13);
       this.textLabel.TabIndex = 0;

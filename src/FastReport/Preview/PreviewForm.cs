@@ -15,6 +15,8 @@ namespace FastReport.Preview
     private Dictionary<int, ReportPage> pages = new Dictionary<int, ReportPage>();
     private PreviewSurface surface;
     private float zoom = 1;
+    private int currentPage;
+    private ToolStripLabel lblPage = new ToolStripLabel();
     private static readonly Point Offset = new Point(10, 10);
 
     private class PreviewSurface : Panel
@@ -24,6 +26,9 @@ namespace FastReport.Preview
         SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
         AutoScroll = true;
         BackColor = SystemColors.AppWorkspace;
+        // Selectable, so that the wheel and the keys reach it.
+        SetStyle(ControlStyles.Selectable, true);
+        TabStop = true;
       }
     }
 
@@ -37,7 +42,18 @@ namespace FastReport.Preview
       surface.Dock = DockStyle.Fill;
       surface.Paint += Surface_Paint;
       surface.Resize += (s, e) => UpdateLayout();
+      surface.Scroll += (s, e) => FollowScroll();
+      surface.MouseWheel += (s, e) => FollowScroll();
+      surface.MouseDown += Surface_MouseDown;
+      ToolStrip tools = new ToolStrip();
+      tools.Items.Add(Res.Get("Preview,First"), null, (s, e) => GoToPage(0));
+      tools.Items.Add(Res.Get("Preview,Prior"), null, (s, e) => GoToPage(currentPage - 1));
+      tools.Items.Add(Res.Get("Preview,Next"), null, (s, e) => GoToPage(currentPage + 1));
+      tools.Items.Add(Res.Get("Preview,Last"), null, (s, e) => GoToPage(layout.Count - 1));
+      tools.Items.Add(lblPage);
+      KeyPreview = true;
       Controls.Add(surface);
+      Controls.Add(tools);
       UpdateLayout();
     }
 
@@ -63,6 +79,45 @@ namespace FastReport.Preview
       layout.ArrangePages(Math.Max(1, surface.ClientSize.Width - Offset.X * 2), Offset);
       surface.AutoScrollMinSize = layout.GetPreviewSize(Offset);
       surface.Invalidate();
+      UpdatePageInfo();
+    }
+
+    private void UpdatePageInfo()
+    {
+      lblPage.Text = String.Format(Res.Get("Preview,PageOfN"), currentPage + 1, report.PreparedPages.Count);
+    }
+
+    /// <summary>Scrolls the page's row to the top of the view and makes the page current.</summary>
+    private void GoToPage(int index)
+    {
+      if (layout.Count == 0)
+        return;
+      index = Math.Max(0, Math.Min(index, layout.Count - 1));
+      surface.AutoScrollPosition = new Point(-surface.AutoScrollPosition.X, layout.GetPageBounds(index).Top - Offset.Y);
+      currentPage = index;
+      UpdatePageInfo();
+    }
+
+    /// <summary>The current page follows the scroll: the first page of the row at the top of the view,
+    /// unless the current page stands in that row.</summary>
+    private void FollowScroll()
+    {
+      if (layout.Count == 0)
+        return;
+      int index = layout.GetRowStartIndexNear(-surface.AutoScrollPosition.Y);
+      if (!layout.AreInSameRow(index, currentPage))
+        currentPage = index;
+      UpdatePageInfo();
+    }
+
+    private void Surface_MouseDown(object sender, MouseEventArgs e)
+    {
+      surface.Focus();
+      if (layout.Count == 0)
+        return;
+      Point scroll = surface.AutoScrollPosition;
+      currentPage = layout.GetPageIndexAt(e.X - scroll.X, e.Y - scroll.Y);
+      UpdatePageInfo();
     }
 
     private void Surface_Paint(object sender, PaintEventArgs e)
@@ -104,6 +159,13 @@ namespace FastReport.Preview
     protected override void OnKeyDown(KeyEventArgs e)
     {
       base.OnKeyDown(e);
+      switch (e.KeyCode)
+      {
+        case Keys.Home: GoToPage(0); return;
+        case Keys.End: GoToPage(layout.Count - 1); return;
+        case Keys.PageUp: GoToPage(currentPage - 1); return;
+        case Keys.PageDown: GoToPage(currentPage + 1); return;
+      }
       if (e.KeyCode == Keys.Add || e.KeyCode == Keys.Oemplus)
         zoom *= 1.25f;
       else if (e.KeyCode == Keys.Subtract || e.KeyCode == Keys.OemMinus)
