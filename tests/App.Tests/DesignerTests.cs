@@ -1,7 +1,13 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using App.Export.Excel;
 using FastReport;
 using FastReport.Design;
+using FastReport.Design.PageDesigners.Code;
 using FastReport.Design.StandardDesigner;
+using FastReport.Utils;
 using Xunit;
 
 namespace App.Tests
@@ -9,6 +15,12 @@ namespace App.Tests
     // The designer's commands on a report opened in the designer control.
     public class DesignerTests
     {
+        // the bands drawn in the band structure are the registered ones
+        static DesignerTests()
+        {
+            Bootstrap.Initialize();
+        }
+
         private static TextObject AddText(BandBase band, float left)
         {
             TextObject obj = new TextObject();
@@ -30,6 +42,21 @@ namespace App.Tests
         private static DataBand DataBandOf(Report report)
         {
             return (report.Pages[0] as ReportPage).Bands[0] as DataBand;
+        }
+
+        private class KeyDesigner : DesignerControl
+        {
+            // the path a key press takes through the designer from the focused control inside it
+            public bool Press(Keys keys)
+            {
+                Message msg = Message.Create(Handle, 0x100, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero);
+                return ProcessCmdKey(ref msg, keys);
+            }
+        }
+
+        private static Form LastOpenForm()
+        {
+            return Application.OpenForms[Application.OpenForms.Count - 1];
         }
 
         [Fact]
@@ -128,6 +155,104 @@ namespace App.Tests
                 designer.Report = ReportTab.CreateNewReport();
                 Assert.True(designer.cmdRecentFiles.Enabled);
             }
+        }
+
+        [Fact]
+        public void SaveOnCloseWritesTheOpenReportToItsOwnFile()
+        {
+            string a = Path.Combine(Path.GetTempPath(), "close-a.frx"), b = Path.Combine(Path.GetTempPath(), "close-b.frx");
+            ReportTab.CreateNewReport().Save(a);
+            ReportTab.CreateNewReport().Save(b);
+            string before = File.ReadAllText(a);
+            Report report = new Report();
+            report.Load(a);
+            using (ReportDesignerForm form = new ReportDesignerForm(report, new EnvironmentSettings(), "", a))
+            {
+                form.Show();
+                form.designer.cmdOpen.LoadFile(b);
+                AddText(DataBandOf(report), 10);
+                form.designer.SetModified(null, "Insert");
+                // the first button of the save prompt: save
+                Timer answer = new Timer { Interval = 100 };
+                answer.Tick += (s, e) => { answer.Stop(); LastOpenForm().Controls.OfType<Button>().First().PerformClick(); };
+                answer.Start();
+                form.Close();
+            }
+            Assert.Equal(before, File.ReadAllText(a));
+            Assert.Contains("TextObject", File.ReadAllText(b));
+        }
+
+        [Fact]
+        public void FindShowsThePageOfTheFoundObjectAndCloseClosesTheWindow()
+        {
+            using (Form host = new Form())
+            using (DesignerControl designer = new DesignerControl())
+            {
+                host.Controls.Add(designer);
+                host.Show();
+                Report report = ReportTab.CreateNewReport();
+                ReportPage page2 = new ReportPage();
+                report.Pages.Add(page2);
+                ReportTab.SetDefaultBands(page2);
+                TextObject zebra = AddText(page2.Bands[0] as DataBand, 10);
+                zebra.Text = "Zebra";
+                designer.Report = report;
+
+                designer.cmdFind.Invoke();
+                Form find = LastOpenForm();
+                find.Controls.OfType<TextBox>().First().Text = "zeb";
+                (find.AcceptButton as Button).PerformClick();
+                Assert.Same(page2, designer.ActiveReportTab.ActivePage);
+                Assert.Same(zebra, designer.SelectedObjects[0]);
+                (find.CancelButton as Button).PerformClick();
+                Assert.True(find.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void CtrlSInTheCodeEditorSavesTheScriptWhileCtrlZStaysWithTheEditor()
+        {
+            using (Form host = new Form())
+            using (KeyDesigner designer = new KeyDesigner())
+            {
+                host.Controls.Add(designer);
+                host.Show();
+                Report report = ReportTab.CreateNewReport();
+                report.FileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".frx");
+                designer.Report = report;
+                designer.ActiveReportTab.ActivePage = null;
+                CodePageDesigner code = designer.ActiveReportTab.ActivePageDesigner as CodePageDesigner;
+                code.Editor.Focus();
+                code.Editor.Selection.InsertString("// checked\r\n");
+
+                Assert.False(designer.Press(Keys.Control | Keys.Z));
+                Assert.True(designer.Press(Keys.Control | Keys.S));
+                Assert.Contains("// checked", File.ReadAllText(report.FileName));
+            }
+        }
+
+        [Fact]
+        public void DataHeaderGoesToTheSelectedDataBandAndNowhereElse()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                designer.Report = report;
+                ObjectInfo header = new ObjectInfo { Object = typeof(DataHeaderBand) };
+                designer.InsertObject(header, InsertFrom.NewObject);
+                Assert.DoesNotContain(report.AllObjects.Cast<Base>(), o => o is DataHeaderBand);
+
+                Select(designer, DataBandOf(report));
+                designer.InsertObject(header, InsertFrom.NewObject);
+                Assert.NotNull(DataBandOf(report).Header);
+            }
+        }
+
+        [Fact]
+        public void TheFileMenuReadsFile()
+        {
+            using (DesignerControl designer = new DesignerControl())
+                Assert.Equal("File", designer.MainMenu.miFile.Text);
         }
     }
 }

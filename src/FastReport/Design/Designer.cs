@@ -418,8 +418,11 @@ namespace FastReport.Design
     /// <inheritdoc/>
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
-      // Ctrl+Shift+S and the other shortcuts of the menu work also when it is hidden
-      if (!(FindFocused(this) is TextBoxBase) && !(FindFocused(this) is ComboBox) && (keyData & Keys.Control) != 0)
+      // Ctrl+Shift+S and the other shortcuts of the menu work also when it is hidden, wherever the focus is;
+      // Ctrl+Z, Ctrl+Y and Ctrl+A stay with a focused text box or combo box
+      Keys key = keyData & Keys.KeyCode;
+      bool editKey = key == Keys.Z || key == Keys.Y || key == Keys.A;
+      if (!(editKey && (FindFocused(this) is TextBoxBase || FindFocused(this) is ComboBox)) && (keyData & Keys.Control) != 0)
       {
         KeyEventArgs e = new KeyEventArgs(keyData);
         Designer_KeyDown(this, e);

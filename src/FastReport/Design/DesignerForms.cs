@@ -102,6 +102,7 @@ namespace FastReport.Forms
         if (Matches(list[index]))
         {
           lastIndex = index;
+          designer.ActiveReportTab.ActivePage = list[index].Page;
           designer.SelectedObjects.Clear();
           designer.SelectedObjects.Add(list[index]);
           designer.SelectionChanged(null);
@@ -160,7 +161,7 @@ namespace FastReport.Forms
       tbFind.Focus();
     }
 
-    public SearchReplaceForm(Designer designer) : base(360, 150)
+    public SearchReplaceForm(Designer designer) : base(380, 150)
     {
       this.designer = designer;
       MyRes res = new MyRes("Forms,SearchReplace");
@@ -175,12 +176,14 @@ namespace FastReport.Forms
       tbReplace = new TextBox();
       tbReplace.SetBounds(96, 40, 160, 20);
       cbMatchCase = NewCheckBox(res.Get("MatchCase"), 96, 68, 160);
-      btnFindNext = NewButton(res.Get("FindNext"), 268, 10, 84, (s, e) => FindNext());
-      btnReplace = NewButton(res.Get("Replace"), 268, 38, 84, btnReplace_Click);
-      btnReplaceAll = NewButton(res.Get("ReplaceAll"), 268, 66, 84, btnReplaceAll_Click);
+      btnFindNext = NewButton(res.Get("FindNext"), 268, 10, 104, (s, e) => FindNext());
+      btnReplace = NewButton(res.Get("Replace"), 268, 38, 104, btnReplace_Click);
+      btnReplaceAll = NewButton(res.Get("ReplaceAll"), 268, 66, 104, btnReplaceAll_Click);
       Controls.AddRange(new Control[] { lblFind, tbFind, lblReplace, tbReplace, cbMatchCase, btnFindNext, btnReplace, btnReplaceAll });
       btnOk.Visible = false;
       btnCancel.Text = Res.Get("Buttons,Close");
+      // the form is shown modeless: Close and Esc close it
+      btnCancel.Click += (s, e) => Close();
       AcceptButton = btnFindNext;
     }
   }

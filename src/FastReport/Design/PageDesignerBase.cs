@@ -102,7 +102,15 @@ namespace FastReport.Design
       Base obj = Activator.CreateInstance(info.Object) as Base;
       if (obj is BandBase)
       {
-        obj.Parent = page;
+        // a band the page can't hold goes to the selected band or the first of its parents that can hold it
+        Base parent = page;
+        if (!page.CanContain(obj))
+          parent = designer.SelectedObjects.Count > 0 ? designer.SelectedObjects[0] : null;
+        while (parent != null && !parent.CanContain(obj))
+          parent = parent.Parent;
+        if (parent == null)
+          return;
+        obj.Parent = parent;
         obj.CreateUniqueName();
         (obj as BandBase).Height = (obj as BandBase).GetPreferredSize().Height;
         designer.SetModified(null, "Insert");

@@ -41,10 +41,11 @@ namespace FastReport.Design
       get { return report; }
     }
 
-    /// <summary>Gets the active page, or null.</summary>
+    /// <summary>Gets the active page, or null; setting it shows the page's tab.</summary>
     public PageBase ActivePage
     {
       get { return activePageDesigner == null ? null : activePageDesigner.Page; }
+      set { pageTabs.SelectedIndex = report.Pages.IndexOf(value) + 1; }
     }
 
     /// <summary>Gets the designer of the active page.</summary>

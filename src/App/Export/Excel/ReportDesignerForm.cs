@@ -92,15 +92,18 @@ namespace App.Export.Excel
                     // The answer decides the close: 1 saves, 3 keeps the form open, and any other
                     // answer closes without saving.
                     int num = TorlevikUi.Dialogs.Answer3Buttons(TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 9), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 2), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 3), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 1));
-                    // A file name with this prefix is written as the report's serialized text
-                    // through StrToFile. Any other name goes through Report.Save.
-                    if ((num == 1) && this.fileName.StartsWith(StringLookup.Get(0x1475)))
+                    // The open report goes to its own file (Open, New and Save As change it). A file
+                    // name with this prefix is written as the report's serialized text through
+                    // StrToFile. Any other goes through the designer's Save, which asks for a file when
+                    // the report has none; the form stays open when nothing was saved.
+                    string file = this.report.FileName;
+                    if ((num == 1) && file.StartsWith(StringLookup.Get(0x1475)))
                     {
-                        TorlevikApi.Api.StrToFile(this.report.SaveToString(), this.fileName);
+                        TorlevikApi.Api.StrToFile(this.report.SaveToString(), file);
                     }
-                    else if ((num == 1) && !this.fileName.StartsWith(StringLookup.Get(0x1475)))
+                    else if ((num == 1) && !file.StartsWith(StringLookup.Get(0x1475)))
                     {
-                        this.report.Save(this.fileName);
+                        e.Cancel = !this.designer.c609c57993eef54c777d5855177597745.Save(false);
                     }
                     else if (num == 3)
                     {

@@ -203,6 +203,13 @@ namespace FastReport.Design.PageDesigners.Page
         UpdateControlPosition();
       }
 
+      protected override void OnMouseDown(MouseEventArgs e)
+      {
+        base.OnMouseDown(e);
+        // a click beside the page gives the keyboard to the page, as a click on it does
+        control.Focus();
+      }
+
       protected override void OnPaint(PaintEventArgs e)
       {
         base.OnPaint(e);
