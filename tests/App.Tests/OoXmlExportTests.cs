@@ -64,6 +64,11 @@ namespace App.Tests
                 Assert.Contains("t=\"n\"><v>42</v>", sheet);
                 Assert.Contains("<mergeCell ref=", sheet);
                 Assert.Contains("/xl/workbook.xml", Part(zip, "[Content_Types].xml"));
+                Assert.DoesNotContain("RelationshipTarget", Part(zip, "xl/_rels/workbook.xml.rels"));
+                // the box's picture: its drawing part under the name the content types give, its relationships in _rels
+                Assert.Contains("/xl/drawings/drawing1.xml\"", Part(zip, "[Content_Types].xml"));
+                Assert.Contains("rIdimage1.png", Part(zip, "xl/drawings/drawing1.xml"));
+                Assert.Contains("../media/image1.png", Part(zip, "xl/drawings/_rels/drawing1.xml.rels"));
             }
         }
 

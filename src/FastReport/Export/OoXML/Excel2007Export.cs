@@ -177,8 +177,6 @@ namespace FastReport.Export.OoXML
                     sw2.WriteLine("<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">");
                     sw2.WriteLine("<Relationship Id=\"rId1\" Type=" + Quote(documentStyles.ContentType) +
                         " Target=" + Quote(documentStyles.PartName) + "/>");
-                    sw2.WriteLine("<Relationship Id=\"rId2\" Type=" + Quote("RelationshipType") +
-                        " Target=" + Quote("RelationshipTarget") + "/>");
                     foreach (OoXMLSheet docWorkSheet in WorkBook.PackedSheets)
                     {
                         sw2.WriteLine("<Relationship Id=" + Quote(docWorkSheet.ReferenceID) +

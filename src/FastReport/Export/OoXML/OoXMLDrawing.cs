@@ -119,10 +119,10 @@ namespace FastReport.Export.OoXML
 			StringBuilder stringBuilder2 = relationsData.Append("</Relationships>");
 			if (pictureCount != 0)
 			{
-				DirectoryInfo directoryInfo = Directory.CreateDirectory(export.TempFolder + "/xl/_rels/drawings");
+				DirectoryInfo directoryInfo = Directory.CreateDirectory(export.TempFolder + "/xl/drawings/_rels");
 				Directory.CreateDirectory(export.TempFolder + "/xl/media");
 				DirectoryInfo directoryInfo2 = Directory.CreateDirectory(export.TempFolder + "/xl/drawings");
-				using (FileStream stream = new FileStream(export.TempFolder + "/xl/drawings/" + fileName + ".xml.rels", FileMode.Create))
+				using (FileStream stream = new FileStream(export.TempFolder + "/xl/drawings/_rels/drawing" + fileName + ".xml.rels", FileMode.Create))
 				{
 					using (StreamWriter streamWriter = new StreamWriter(stream))
 					{
@@ -131,7 +131,7 @@ namespace FastReport.Export.OoXML
 						streamWriter.WriteLine(relationsData);
 					}
 				}
-				using (FileStream stream2 = new FileStream(export.TempFolder + "/xl/drawings/" + fileName + ".xml", FileMode.Create))
+				using (FileStream stream2 = new FileStream(export.TempFolder + "/xl/drawings/drawing" + fileName + ".xml", FileMode.Create))
 				{
 					using (StreamWriter streamWriter2 = new StreamWriter(stream2))
 					{
