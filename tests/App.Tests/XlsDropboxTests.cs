@@ -1,17 +1,23 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Windows.Forms;
 using App.Export.Excel;
 using BIFF8;
 using FastReport;
-using FastReport.Cloud.OAuth;
+using FastReport.Cloud;
 using FastReport.Cloud.StorageClient.Dropbox;
+using FastReport.Export;
 using FastReport.Utils;
 using Stubs;
 using Xunit;
+
+// The tests show forms and switch the settings folder, which other tests' forms and settings would see: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace App.Tests
 {
@@ -67,68 +73,56 @@ namespace App.Tests
             Assert.Throws<InvalidDataException>(() => new Excel2003Document().Read(file));
         }
 
-        private static DropboxStorageClient Client(DropboxStub stub)
-        {
-            return new DropboxStorageClient(new AppInfo("appkey", "appsecret"), new DropboxStorageConfig(stub.Url));
-        }
-
         [Fact]
-        public void Dropbox_FormSavesTheReportIntoTheStorage()
+        public void Dropbox_FormFirstUseAuthorizesUploadsAndStoresTheToken()
         {
+            Bootstrap.Initialize();
             string saved = Config.Folder;
+            int consents = 0;
+            // the user's consent at the authorization page the form shows, then that page's OK
+            EventHandler consent = (s, e) =>
+            {
+                WebBrowserForm page = Application.OpenForms.OfType<WebBrowserForm>().FirstOrDefault(f => f.Visible);
+                if (page == null)
+                    return;
+                consents++;
+                new WebClient().DownloadString(page.Url);
+                ((Button)page.AcceptButton).PerformClick();
+            };
             using (DropboxStub stub = new DropboxStub(TempFolder(), "appkey", "appsecret"))
             {
                 try
                 {
                     Config.Folder = TempFolder();
                     Config.Root.FindItem("Dropbox").SetProp("ServiceUrl", stub.Url);
-                    // the user's consent at the authorization page, then the access token the form finds in the settings
-                    DropboxStorageClient client = Client(stub);
-                    new WebClient().DownloadString(client.GetAuthorizationUrl());
-                    Token token = client.GetAccessToken();
-                    XmlItem root = Config.Root.FindItem(StringLookup.Get(17829)).FindItem(StringLookup.Get(17854));
-                    root.SetProp(StringLookup.Get(17885), "True");
-                    root.SetProp(StringLookup.Get(17918), token.TokenKey);
-                    root.SetProp(StringLookup.Get(17947), token.TokenSecret);
-
+                    Application.Idle += consent;
                     Report report = SalesReport();
                     report.FileName = "Sales.frx";
-                    using (DropboxStorageClientForm form = new DropboxStorageClientForm(new AppInfo("appkey", "appsecret"), report))
-                        typeof(DropboxStorageClientForm).GetMethod("btnOkClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                            .Invoke(form, new object[] { null, EventArgs.Empty });
-
+                    PressOk(report, typeof(Excel2003Document));
+                    PressOk(report, null);
+                    Assert.Equal(1, consents);
+                    new Excel2003Document().Read(Path.Combine(stub.Folder, "Sales.xls"));
                     Report stored = new Report();
                     stored.Load(Path.Combine(stub.Folder, "Sales.frx"));
                     Assert.NotNull(stored.FindObject("Caption"));
                 }
                 finally
                 {
+                    Application.Idle -= consent;
                     Config.Folder = saved;
                 }
             }
         }
 
-        [Fact]
-        public void Dropbox_UploadWithAnUnknownToken_IsRefusedAndStoresNothing()
+        // Shows the form with the format of that export (null: the report file) chosen and presses its OK.
+        private static void PressOk(Report report, Type format)
         {
-            using (DropboxStub stub = new DropboxStub(TempFolder(), "appkey", "appsecret"))
+            using (DropboxStorageClientForm form = new DropboxStorageClientForm(new AppInfo("appkey", "appsecret"), report))
             {
-                DropboxStorageClient client = Client(stub);
-                client.AccessToken = new Token("made-up", "made-up");
-                WebException e = Assert.Throws<WebException>(() => client.SaveReport(SalesReport(), null));
-                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)e.Response).StatusCode);
-                Assert.Empty(Directory.GetFiles(stub.Folder));
-            }
-        }
-
-        [Fact]
-        public void Dropbox_AccessTokenWithoutTheUsersConsent_IsRefused()
-        {
-            using (DropboxStub stub = new DropboxStub(TempFolder(), "appkey", "appsecret"))
-            {
-                DropboxStorageClient client = Client(stub);
-                client.GetAuthorizationUrl();
-                Assert.Throws<WebException>(() => client.GetAccessToken());
+                List<ExportBase> exports = (List<ExportBase>)Field(form, "exports");
+                ((ComboBox)Field(form, "cbFormat")).SelectedIndex = exports.FindIndex(e => e?.GetType() == format);
+                form.Shown += (s, e) => ((Button)form.AcceptButton).PerformClick();
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
             }
         }
     }

@@ -1,4 +1,7 @@
+using BIFF8;
 using FastReport;
+using FastReport.Export.OoXML;
+using FastReport.Export.Pdf;
 using FastReport.Utils;
 
 namespace App.Export.Excel
@@ -29,6 +32,12 @@ namespace App.Export.Excel
       RegisteredObjects.Add(typeof(LineObject), "ReportPage", 105, "Objects,Shapes,Line");
       RegisteredObjects.Add(typeof(CheckBoxObject), "ReportPage", 124, "Objects,CheckBox");
       RegisteredObjects.Add(typeof(RichObject), "ReportPage", 126, "Objects,RichText");
+      // The exports, which the Dropbox form offers as file formats.
+      RegisteredObjects.Add(typeof(PDFExport), "Export", -1);
+      RegisteredObjects.Add(typeof(Excel2007Export), "Export", -1);
+      RegisteredObjects.Add(typeof(PowerPoint2007Export), "Export", -1);
+      RegisteredObjects.Add(typeof(XPSExport), "Export", -1);
+      RegisteredObjects.Add(typeof(Excel2003Document), "Export", -1);
     }
   }
 }

@@ -241,10 +241,9 @@ namespace FastReport.Cloud.StorageClient.Dropbox
                 OAuth.Token token = DropboxStorageClient.GetAccessToken();
             }
 	        bool result2 = DropboxStorageClient.SaveReport(Report, exports[cbFormat.SelectedIndex]);
-	        // Setting OK before Close makes the FormClosing handler write keys, tokens and proxy
-	        // settings to the configuration.
+	        // Setting OK closes the dialog: the FormClosing handler writes keys, tokens and proxy
+	        // settings to the configuration, or keeps the dialog open on a wrong port.
 	        DialogResult = DialogResult.OK;
-	        Close();
 	    }
 
 		protected override void Dispose(bool disposing)
@@ -280,6 +279,8 @@ namespace FastReport.Cloud.StorageClient.Dropbox
 			// btnOk
 			// 
 			this.btnOk.Location = new System.Drawing.Point(368, 138);
+			// btnOkClick does the work and closes the form (under Mono a DialogResult here closes it before btnOkClick runs).
+			this.btnOk.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.btnOk.Click += new System.EventHandler(this.btnOkClick);
 			// 
 			// btnCancel
