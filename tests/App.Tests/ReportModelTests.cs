@@ -63,6 +63,7 @@ namespace App.Tests
                 Assert.Equal(BorderLines.Bottom, ((TextObject)loaded.FindObject("TitleText")).Border.Lines);
                 Assert.Equal(ShapeKind.Ellipse, ((ShapeObject)loaded.FindObject("Box")).Shape);
                 Assert.Equal(14, loaded.Styles.Find("Heading").Font.Size);
+                Assert.Equal("Arial", loaded.Styles.Find("Heading").Font.OriginalFontName);
             }
             finally
             {

@@ -209,7 +209,12 @@ namespace FastReport.Utils
       if (value is IFormattable && !(value is Enum))
         return ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture);
       TypeConverter conv = TypeDescriptor.GetConverter(value.GetType());
-      return conv.ConvertToInvariantString(value);
+      string text = conv.ConvertToInvariantString(value);
+      // A font keeps the name the report gave it, not the family this machine put in its place.
+      Font font = value as Font;
+      if (font != null && !String.IsNullOrEmpty(font.OriginalFontName))
+        text = font.OriginalFontName + text.Substring(font.Name.Length);
+      return text;
     }
 
     public static object FromText(string text, Type type)
