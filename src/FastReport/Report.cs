@@ -116,6 +116,12 @@ namespace FastReport
       get { return graphicCache; }
     }
 
+    // the report objects, bands, exports and connections are registered when a report or the designer is first used
+    static Report()
+    {
+      App.Export.Excel.Bootstrap.Initialize();
+    }
+
     public Report()
     {
       pages = new PageCollection(this);

@@ -1,8 +1,18 @@
+using System;
+using System.Data;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using FastReport;
 using FastReport.Design;
+using FastReport.Design.PageDesigners.Code;
+using FastReport.Design.PageDesigners.Page;
 using FastReport.Design.StandardDesigner;
+using FastReport.Design.ToolWindows;
+using FastReport.Forms;
+using FastReport.Utils;
 using Xunit;
+using static App.Tests.EditorFormsTests;
 
 namespace App.Tests
 {
@@ -127,6 +137,138 @@ namespace App.Tests
                 Assert.False(designer.cmdRecentFiles.Enabled);
                 designer.Report = ReportTab.CreateNewReport();
                 Assert.True(designer.cmdRecentFiles.Enabled);
+            }
+        }
+
+        // the designer on a shown form, as a program shows it, on a new report; its data window
+        private static ToolWindowBase OnForm(Form form, out DesignerControl designer)
+        {
+            designer = new DesignerControl { Dock = DockStyle.Fill };
+            form.Controls.Add(designer);
+            designer.Report = ReportTab.CreateNewReport();
+            form.Show();
+            return designer.Plugins.Find("DictionaryWindow") as ToolWindowBase;
+        }
+
+        [Fact]
+        public void DataWindowIsShownAtFirstAndStaysHiddenByItsButton()
+        {
+            string saved = Config.Folder;
+            Config.Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                DesignerControl designer;
+                using (Form form = new Form())
+                {
+                    ToolWindowBase window = OnForm(form, out designer);
+                    designer.RestoreConfig();
+                    Assert.True(window.Visible);
+                    window.Controls.OfType<Button>().Single().PerformClick();
+                    Assert.False(window.Visible);
+                    designer.SaveConfig();
+                }
+                using (Form form = new Form())
+                {
+                    ToolWindowBase window = OnForm(form, out designer);
+                    designer.RestoreConfig();
+                    Assert.False(window.Visible);
+                }
+            }
+            finally
+            {
+                Config.Folder = saved;
+            }
+        }
+
+        [Fact]
+        public void PageUnitsAreReadBackAtTheNextStart()
+        {
+            string saved = Config.Folder;
+            Config.Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                using (DesignerControl designer = new DesignerControl())
+                {
+                    designer.Report = ReportTab.CreateNewReport();
+                    ReportWorkspace.ReportSettings.PageUnits = PageUnits.Inches;
+                    // as the designer form closes: the reports first, then the settings
+                    designer.CloseAll();
+                    designer.SaveConfig();
+                }
+                ReportWorkspace.ReportSettings.PageUnits = PageUnits.Centimeters;
+                using (DesignerControl designer = new DesignerControl())
+                {
+                    designer.Report = ReportTab.CreateNewReport();
+                    designer.RestoreConfig();
+                    Assert.Equal(PageUnits.Inches, ReportWorkspace.ReportSettings.PageUnits);
+                }
+            }
+            finally
+            {
+                ReportWorkspace.ReportSettings.PageUnits = PageUnits.Centimeters;
+                Config.Folder = saved;
+            }
+        }
+
+        [Fact]
+        public void ScriptEditRefreshesTheDataWindow()
+        {
+            using (Form form = new Form())
+            {
+                ToolWindowBase window = OnForm(form, out DesignerControl designer);
+                window.Show();
+                DataTable table = new DataTable();
+                table.Columns.Add("Name");
+                designer.Report.RegisterData(table, "Orders");
+                Field<TabControl>(designer.ActiveReportTab, "pageTabs").SelectedIndex = 0;
+                (designer.ActiveReportTab.ActivePageDesigner as CodePageDesigner).Editor.Text += "//";
+                Assert.Equal("Orders", Field<TreeView>(window, "tree").Nodes[0].Nodes[0].Text);
+            }
+        }
+
+        [Fact]
+        public void AddDataAddsTheXmlConnectionMadeInTheForm()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "designer-test.xml");
+            File.WriteAllText(file, "<People><Person><Name>Ann</Name></Person></People>");
+            using (Form form = new Form())
+            {
+                ToolWindowBase window = OnForm(form, out DesignerControl designer);
+                window.Show();
+                EventHandler fill = null;
+                fill = (s, e) =>
+                {
+                    ConnectionForm dialog = Application.OpenForms.OfType<ConnectionForm>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    Application.Idle -= fill;
+                    Field<TextBox>(Field<Control>(dialog, "FEditor"), "tbFile").Text = file;
+                    Field<Button>(dialog, "btnOk").PerformClick();
+                };
+                Application.Idle += fill;
+                designer.cmdAddData.Invoke();
+                Assert.NotNull(designer.Report.GetDataSource("Person"));
+                Assert.Equal("Person", Field<TreeView>(window, "tree").Nodes[0].Nodes[0].Text);
+            }
+        }
+
+        [Fact]
+        public void FirstReportRegistersTheObjects()
+        {
+            AppDomain domain = AppDomain.CreateDomain("fresh", null,
+                new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(DesignerTests).Assembly.Location) });
+            try
+            {
+                domain.DoCallBack(() =>
+                {
+                    new Report();
+                    AppDomain.CurrentDomain.SetData("text", RegisteredObjects.FindObject(new TextObject()) != null);
+                });
+                Assert.True((bool)domain.GetData("text"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
             }
         }
     }

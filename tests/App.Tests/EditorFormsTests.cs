@@ -19,7 +19,7 @@ namespace App.Tests
     // The report dialogs and object editors: what they write back into the report.
     public class EditorFormsTests
     {
-        private static T Field<T>(object obj, string name)
+        internal static T Field<T>(object obj, string name)
         {
             return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
         }

@@ -401,7 +401,11 @@ namespace FastReport.Design
     {
       docTabs.Remove(doc);
       if (doc is ReportTab)
+      {
+        // the page designers' settings go to the config before the tab goes (DesignerForm closes all tabs before SaveConfig)
+        (doc as ReportTab).SaveState();
         (doc as ReportTab).Release();
+      }
       doc.CloseTab();
       selectedObjects.Clear();
     }
@@ -611,6 +615,11 @@ namespace FastReport.Design
     {
     }
     #endregion
+
+    static Designer()
+    {
+      App.Export.Excel.Bootstrap.Initialize();
+    }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="Designer"/> class.

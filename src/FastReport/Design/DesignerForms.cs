@@ -458,7 +458,8 @@ namespace FastReport.Forms
     {
       using (ConnectionForm form = new ConnectionForm())
       {
-        form.Connection = Connection;
+        if (Connection != null)
+          form.Connection = Connection;
         if (ConnectionFixed)
           form.ConnectionFixed = true;
         if (form.ShowDialog() != DialogResult.OK || form.Connection == null)

@@ -420,6 +420,7 @@ namespace FastReport.Design.ToolWindows
   {
     private Designer designer;
     private bool canHide;
+    private Button closeButton;
 
     /// <summary>Gets the designer.</summary>
     public Designer Designer
@@ -431,7 +432,7 @@ namespace FastReport.Design.ToolWindows
     public bool CanHide
     {
       get { return canHide; }
-      set { canHide = value; }
+      set { canHide = value; closeButton.Visible = value; }
     }
 
     /// <summary>Gets or sets the image.</summary>
@@ -468,13 +469,25 @@ namespace FastReport.Design.ToolWindows
     }
 
     /// <inheritdoc/>
-    public virtual void SaveState()
+    protected override void OnPaint(PaintEventArgs e)
     {
+      base.OnPaint(e);
+      TextRenderer.DrawText(e.Graphics, Text, Font, new Point(2, 4), ForeColor);
     }
 
     /// <inheritdoc/>
+    public virtual void SaveState()
+    {
+      Config.Root.FindItem("Designer").FindItem(Name).SetProp("Visible", Visible ? "True" : "False");
+    }
+
+    /// <summary>Shows the window unless it was hidden when the layout was saved.</summary>
     public virtual void RestoreState()
     {
+      if (Config.Root.FindItem("Designer").FindItem(Name).GetProp("Visible") == "False")
+        Hide();
+      else
+        Show();
     }
 
     /// <inheritdoc/>
@@ -521,6 +534,11 @@ namespace FastReport.Design.ToolWindows
       this.designer = designer;
       canHide = true;
       Shortcut = eShortcut.None;
+      // the caption strip at the top shows the title and the button that hides the window
+      Padding = new Padding(0, 22, 0, 0);
+      closeButton = new Button { Text = "x", Bounds = new Rectangle(Width - 22, 1, 20, 20), Anchor = AnchorStyles.Top | AnchorStyles.Right };
+      closeButton.Click += (s, e) => Hide();
+      Controls.Add(closeButton);
     }
   }
 }

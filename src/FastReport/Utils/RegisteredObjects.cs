@@ -38,8 +38,8 @@ namespace FastReport.Utils
 
   /// <summary>
   /// The registry through which the program finds its report objects, bands, exports and data connections: a tree
-  /// whose groups are named by comma paths ("ReportPage", "ReportPage,Shapes"). The program registers what it holds at
-  /// start-up (App.Export.Excel.Bootstrap.Initialize).
+  /// whose groups are named by comma paths ("ReportPage", "ReportPage,Shapes"). The program registers what it holds when
+  /// a report or the designer is first used (App.Export.Excel.Bootstrap.Initialize).
   /// </summary>
   public static class RegisteredObjects
   {

@@ -192,7 +192,7 @@ namespace FastReport.Design.PageDesigners.Code
     private void codeEditor_TextChanged(object sender, EventArgs e)
     {
       // Either plugin may be absent, and a missing one is skipped.
-      IDesignerPlugin plugin = Designer.Plugins.Find("DictionaryPlugin");
+      IDesignerPlugin plugin = Designer.Plugins.Find("DictionaryWindow");
       if (plugin != null)
         plugin.UpdateContent();
       plugin = Designer.Plugins.Find("ErrorsPlugin");

@@ -6,6 +6,7 @@ using FastReport.Utils;
 using System.ComponentModel;
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using FastReport.DevComponents.DotNetBar;
 
@@ -570,14 +571,34 @@ namespace FastReport.Design.PageDesigners.Page
         /// <inheritdoc/>
         public override void RestoreState()
         {
-            // Only the splitter position is read back here, even though SaveState writes many more
-            // values.
             XmlItem item = Config.Root.FindItem("Designer").FindItem(Name);
             string split = item.GetProp("Splitter");
             // An empty value means nothing was saved yet. A non-integer value makes int.Parse
             // throw.
             if (split != "")
                 Rulers.SplitterDistance = int.Parse(split);
+            if (item.GetProp("Zoom") == "")
+                return;
+            ReportWorkspaceSettings settings = ReportWorkspace.ReportSettings;
+            NumberFormatInfo format = CultureInfo.InvariantCulture.NumberFormat;
+            if (item.GetProp("Units") != "")
+                settings.PageUnits = (PageUnits)Enum.Parse(typeof(PageUnits), item.GetProp("Units"));
+            settings.Zoom = float.Parse(item.GetProp("Zoom"), format);
+            settings.RulerZoom = float.Parse(item.GetProp("RulerZoom"), format);
+            settings.GridSize = float.Parse(item.GetProp("GridSize"), format);
+            settings.ReportSize = float.Parse(item.GetProp("ReportSize"), format);
+            settings.ShowPageMargins = item.GetProp("ShowPageMargins") == "True";
+            ReportWorkspace.ShowMargins = item.GetProp("ShowMarginsGuides") == "True";
+            ReportWorkspace.ShowColumnsMargins = item.GetProp("ShowColumnsMargins") == "True";
+            ReportWorkspace.ShowGuides = item.GetProp("ShowGuides") == "True";
+            ReportWorkspace.ShowVertRuler = item.GetProp("CreateVertRuler") == "True";
+            ReportWorkspace.FullWidthRuler = item.GetProp("FullWidthRuler") == "True";
+            ReportWorkspace.FullHeightRuler = item.GetProp("FullHeightRuler") == "True";
+            // written as "Color [Name]"
+            Color rulers = Color.FromName(item.GetProp("RulersColor").Replace("Color [", "").TrimEnd(']'));
+            if (rulers.IsKnownColor)
+                ReportWorkspace.RulersColor = rulers;
+            UpdateContent();
         }
 
         /// <inheritdoc/>

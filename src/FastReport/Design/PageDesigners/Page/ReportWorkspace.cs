@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using FastReport.Data;
+using FastReport.DevComponents.DotNetBar;
 using FastReport.Utils;
 
 namespace FastReport.Design.PageDesigners.Page
@@ -912,8 +913,15 @@ namespace FastReport.Design.PageDesigners.Page
         return;
       if (e.Button == MouseButtons.Right)
       {
-        UpdateContextMenu();
-        contextMenu.Show(this, e.Location);
+        // the selected object's own menu, as the band structure shows it; the workspace's own menu for the page
+        ContextMenuBar menu = Selection.Count == 0 || Selection.IsPageSelected ? null : Selection[0].GetContextMenu();
+        if (menu != null)
+          (menu.Items[0] as PopupItem).PopupMenu(PointToScreen(e.Location));
+        else
+        {
+          UpdateContextMenu();
+          contextMenu.Show(this, e.Location);
+        }
         return;
       }
       Mode m = mode;
@@ -1102,6 +1110,9 @@ namespace FastReport.Design.PageDesigners.Page
       BandBase band = BandAt(p.Y / ZoomFactor);
       if (item == null || band == null || item.Obj is DataSourceBase)
         return;
+      // a data band with no data source yet prints the rows of the dropped column's source
+      if (band is DataBand && (band as DataBand).DataSource == null && item.Obj is Column)
+        (band as DataBand).DataSource = (item.Obj as Column).Parent as DataSourceBase;
       TextObject text = new TextObject();
       text.Text = "[" + item.Text + "]";
       text.Left = Snap(p.X / ZoomFactor);
