@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
-using App.Export.Excel;
 using BIFF8;
 using FastReport;
 using FastReport.Cloud;
@@ -76,7 +75,6 @@ namespace App.Tests
         [Fact]
         public void Dropbox_FormFirstUseAuthorizesUploadsAndStoresTheToken()
         {
-            Bootstrap.Initialize();
             string saved = Config.Folder;
             int consents = 0;
             // the user's consent at the authorization page the form shows, then that page's OK
