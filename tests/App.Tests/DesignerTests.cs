@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -383,6 +384,139 @@ namespace App.Tests
             finally
             {
                 AppDomain.Unload(domain);
+            }
+        }
+
+        // a left click on the shown page's workspace at a place in page units, as the mouse gives it
+        private static void Click(DesignerControl designer, float x, float y)
+        {
+            ReportWorkspace workspace = (designer.ActiveReportTab.ActivePageDesigner as ReportPageDesigner).Workspace;
+            int px = (int)(x * ReportWorkspace.ZoomFactor), py = (int)(y * ReportWorkspace.ZoomFactor);
+            Message down = Message.Create(workspace.Handle, 0x201, (IntPtr)1, (IntPtr)((py << 16) | px));
+            workspace.WindowTarget.OnMessage(ref down);
+        }
+
+        private static T InsertFromTheMenu<T>(DesignerControl designer, float x, float y) where T : Base
+        {
+            designer.InsertObject(new ObjectInfo { Object = typeof(T) }, InsertFrom.NewObject);
+            Click(designer, x, y);
+            return designer.Report.AllObjects.OfType<T>().Last();
+        }
+
+        [Fact]
+        public void SubreportFromTheMenuGetsAPageOfItsOwnThatPrintsInPlace()
+        {
+            using (Form form = new Form())
+            {
+                OnForm(form, out DesignerControl designer);
+                Report report = designer.Report;
+                DataBand data = DataBandOf(report);
+                SubreportObject subreport = InsertFromTheMenu<SubreportObject>(designer, 10, data.Top + 2);
+
+                Assert.Same(data, subreport.Parent);
+                Assert.Same(subreport, subreport.ReportPage.Subreport);
+                Assert.Equal(3, Field<TabControl>(designer.ActiveReportTab, "pageTabs").TabPages.Count);
+                new TextObject { Name = "Inner", Text = "inside", Width = 50, Height = 20 }.Parent = subreport.ReportPage.Bands[0];
+                Report loaded = new Report();
+                loaded.LoadFromString(report.SaveToString());
+                Assert.Same(loaded.FindObject("Inner").Page, (loaded.FindObject(subreport.Name) as SubreportObject).ReportPage);
+                loaded.Prepare();
+                Assert.Equal(1, loaded.PreparedPages.Count);
+                using (ReportPage page = loaded.PreparedPages.GetPage(0))
+                {
+                    int host = page.Bands.Cast<BandBase>().ToList().FindIndex(b => b.Name == data.Name);
+                    Assert.Equal("inside", ((TextObject)page.Bands[host + 1].Objects[0]).Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void TableAndMatrixFromTheMenuHaveCellsAndTheMatrixCellsItsMenu()
+        {
+            using (Form form = new Form())
+            {
+                OnForm(form, out DesignerControl designer);
+                DataBand data = DataBandOf(designer.Report);
+                FastReport.Table.TableObject table = InsertFromTheMenu<FastReport.Table.TableObject>(designer, 10, data.Top + 2);
+                Assert.True(table.ColumnCount > 1 && table.RowCount > 1 && table.Width > 0 && table.Height > 0);
+                Assert.Equal(table.ColumnCount * table.RowCount, table.AllObjects.OfType<FastReport.Table.TableCell>().Select(c => c.Name).Distinct().Count());
+
+                FastReport.Matrix.MatrixObject matrix = InsertFromTheMenu<FastReport.Matrix.MatrixObject>(designer, 400, data.Top + 2);
+                Select(designer, matrix[1, 1]);
+                Assert.IsAssignableFrom<FastReport.Matrix.MatrixCellMenuBase>(matrix[1, 1].GetContextMenu().Items[0]);
+            }
+        }
+
+        [Fact]
+        public void GroupHeaderFromTheMenuTakesTheSelectedDataBandAndPrintsEachGroup()
+        {
+            DataTable items = new DataTable("Items");
+            items.Columns.Add("Kind", typeof(string));
+            foreach (string kind in new[] { "A", "A", "B" })
+                items.Rows.Add(kind);
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                report.RegisterData(items, "Items");
+                DataBand data = DataBandOf(report);
+                data.DataSource = report.GetDataSource("Items");
+                designer.Report = report;
+                Select(designer, data);
+                designer.InsertObject(new ObjectInfo { Object = typeof(GroupHeaderBand) }, InsertFrom.NewObject);
+
+                GroupHeaderBand group = (report.Pages[0] as ReportPage).Bands.OfType<GroupHeaderBand>().Single();
+                Assert.Same(data, group.Data);
+                group.Condition = "[Items.Kind]";
+                report.Prepare();
+                using (ReportPage page = report.PreparedPages.GetPage(0))
+                    Assert.Equal(2, page.Bands.OfType<GroupHeaderBand>().Count());
+            }
+        }
+
+        [Fact]
+        public void ViewSwitchesShowTheMarginsAndTheRulersAndTheVerticalOneIsKept()
+        {
+            string saved = Config.Folder;
+            Config.Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                using (Form form = new Form())
+                {
+                    OnForm(form, out DesignerControl designer);
+                    ReportPageDesigner page = designer.ActiveReportTab.ActivePageDesigner as ReportPageDesigner;
+                    Func<int> edge = () =>
+                    {
+                        using (Bitmap bmp = new Bitmap(page.Workspace.Width, page.Workspace.Height))
+                        {
+                            page.Workspace.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+                            return Enumerable.Range(0, bmp.Height).Count(y => bmp.GetPixel(0, y).ToArgb() == Color.Red.ToArgb());
+                        }
+                    };
+                    Assert.True(edge() > 0);
+                    // the View menu is opened, then each switch clicked
+                    ToolStripMenuItem view = Field<ToolStripMenuItem>(designer.MainMenu.miView, "StripItem");
+                    foreach (string item in new[] { "FMenuShowMarginsItem", "FMenuHorzRulerItem", "FMenuVertRulerItem" })
+                    {
+                        view.ShowDropDown();
+                        Field<ToolStripItem>(Field<FastReport.DevComponents.DotNetBar.ButtonItem>(page, item), "StripItem").PerformClick();
+                    }
+                    Assert.Equal(0, edge());
+                    Assert.False(page.Rulers.HorizontalRuler.Visible || page.Rulers.VerticalRuler.Visible);
+                    designer.CloseAll();
+                    designer.SaveConfig();
+                }
+                ReportWorkspace.ShowVertRuler = true;
+                using (Form form = new Form())
+                {
+                    OnForm(form, out DesignerControl designer);
+                    designer.RestoreConfig();
+                    Assert.False((designer.ActiveReportTab.ActivePageDesigner as ReportPageDesigner).Rulers.VerticalRuler.Visible);
+                }
+            }
+            finally
+            {
+                ReportWorkspace.ShowMargins = ReportWorkspace.ShowHorzRuler = ReportWorkspace.ShowVertRuler = true;
+                Config.Folder = saved;
             }
         }
     }

@@ -104,12 +104,19 @@ namespace FastReport.Design
       {
         // a band the page can't hold goes to the selected band or the first of its parents that can hold it
         Base parent = page;
+        Base selected = designer.SelectedObjects.Count > 0 ? designer.SelectedObjects[0] : null;
         if (!page.CanContain(obj))
-          parent = designer.SelectedObjects.Count > 0 ? designer.SelectedObjects[0] : null;
+          parent = selected;
         while (parent != null && !parent.CanContain(obj))
           parent = parent.Parent;
         if (parent == null)
           return;
+        // a group header takes the selected data band, as the group expert does
+        if (obj is GroupHeaderBand && selected is DataBand)
+        {
+          parent = selected.Parent;
+          selected.Parent = obj;
+        }
         obj.Parent = parent;
         obj.CreateUniqueName();
         (obj as BandBase).Height = (obj as BandBase).GetPreferredSize().Height;

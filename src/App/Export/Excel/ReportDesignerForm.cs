@@ -21,6 +21,7 @@ namespace App.Export.Excel
             this.report = report;
             this.title = title;
             this.fileName = fileName;
+            Bootstrap.Initialize();
             this.InitializeComponent();
             // If no style matches, the designer keeps the Office2007Black default set in
             // InitializeComponent.

@@ -318,13 +318,13 @@ namespace FastReport.Design.PageDesigners.Page
         private void MenuHorzRulerItemClick(object sender, EventArgs e)
         {
             ReportWorkspace.ShowHorzRuler = FMenuHorzRulerItem.Checked;
-            Workspace.Refresh();
+            Rulers.Refresh();
         }
 
         private void MenuVertRulerItemClick(object sender, EventArgs e)
         {
             ReportWorkspace.ShowVertRuler = FMenuVertRulerItem.Checked;
-            Workspace.Refresh();
+            Rulers.Refresh();
         }
 
         private void MenuRestoreRulersClick(object sender, EventArgs e)

@@ -584,6 +584,8 @@ namespace FastReport.Design.PageDesigners.Page
       {
         obj.Parent = band;
         obj.CreateUniqueName();
+        foreach (Base child in obj.AllObjects)
+          child.CreateUniqueName();
         Selection.Add(obj);
       }
       Designer.SetModified(null, source == InsertFrom.NewObject ? "Insert" : "Paste");
@@ -613,11 +615,32 @@ namespace FastReport.Design.PageDesigners.Page
         obj.Height = Units.Centimeters * 0.5f;
       obj.Left = Snap(p.X);
       obj.Top = Math.Max(0, Snap(p.Y - band.Top));
+      // a new matrix gets its template, a new table a few cells, a new subreport a page of its own
+      if (obj is Matrix.MatrixObject)
+        (obj as Matrix.MatrixObject).BuildTemplate();
+      else if (obj is Table.TableBase)
+      {
+        (obj as Table.TableBase).ColumnCount = 3;
+        (obj as Table.TableBase).RowCount = 3;
+      }
+      SubreportObject subreport = obj as SubreportObject;
+      if (subreport != null)
+      {
+        subreport.ReportPage = new ReportPage();
+        Designer.ActiveReport.Pages.Add(subreport.ReportPage);
+        subreport.ReportPage.CreateUniqueName();
+        DataBand data = new DataBand();
+        subreport.ReportPage.Bands.Add(data);
+        data.CreateUniqueName();
+        data.Height = data.GetPreferredSize().Height;
+      }
       Selection.Clear();
       Selection.Add(band);
       ObjectCollection list = new ObjectCollection();
       list.Add(obj);
       Paste(list, InsertFrom.NewObject);
+      if (subreport != null)
+        Designer.ActiveReportTab.InitPages(Designer.ActiveReport.Pages.IndexOf(ReportPage));
     }
 
     public void Cut()
@@ -744,6 +767,15 @@ namespace FastReport.Design.PageDesigners.Page
       }
       DrawSelection(g);
       g.DrawRectangle(SystemPens.ControlDarkDark, 0, 0, Width - 1, Height - 1);
+      // the workspace is the area inside the page margins: its edges are drawn as the margin lines
+      if (ShowMargins)
+      {
+        using (Pen pen = new Pen(Color.Red))
+        {
+          pen.DashStyle = DashStyle.Dash;
+          g.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+        }
+      }
     }
     #endregion
 

@@ -43,15 +43,16 @@ namespace FastReport.Design.PageDesigners.Page
 
     private void UpdateRulerPos()
     {
-      // hRuler also runs above the vertical ruler's column, so its origin is offset by that width.
+      // hRuler also runs above the vertical ruler's column, so its origin is offset by that width when it is shown.
       // workspace.Left is negative while scrolled.
-      hRuler.Origin = workspace.Left + 24;    // 24 is Width of vRuler
+      hRuler.Origin = workspace.Left + (ReportWorkspace.ShowVertRuler ? 24 : 0);    // 24 is Width of vRuler
       hRuler.Refresh();
       
       vRuler.Origin = workspace.Top;
       vRuler.Refresh();
 
-      tree.ScrollOffset = workspace.Top;
+      // the tree's boxes start below a 24 px button, as the workspace does below hRuler when it is shown
+      tree.ScrollOffset = workspace.Top - (ReportWorkspace.ShowHorzRuler ? 0 : 24);
       tree.Refresh();
     }
 
@@ -75,6 +76,10 @@ namespace FastReport.Design.PageDesigners.Page
 
     public override void Refresh()
     {
+      // the rulers follow the view switches
+      hRuler.Visible = ReportWorkspace.ShowHorzRuler;
+      vRuler.Visible = ReportWorkspace.ShowVertRuler;
+      UpdateRulerPos();
       base.Refresh();
       workspace.Refresh();
       hRuler.Refresh();
