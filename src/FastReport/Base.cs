@@ -327,7 +327,7 @@ namespace FastReport
     }
 
     /// <summary>Deletes the object from its parent.</summary>
-    public void Delete()
+    public virtual void Delete()
     {
       SetParent(null);
       Dispose();

@@ -426,7 +426,32 @@ namespace App.Tests
                 {
                     int host = page.Bands.Cast<BandBase>().ToList().FindIndex(b => b.Name == data.Name);
                     Assert.Equal("inside", ((TextObject)page.Bands[host + 1].Objects[0]).Text);
+                    Assert.Empty(page.Bands[host].Objects.OfType<SubreportObject>());
                 }
+            }
+        }
+
+        [Fact]
+        public void DeletingASubreportTakesItsPageAlongAndUndoBringsBothBack()
+        {
+            using (Form form = new Form())
+            {
+                OnForm(form, out DesignerControl designer);
+                Report report = designer.Report;
+                SubreportObject subreport = InsertFromTheMenu<SubreportObject>(designer, 10, DataBandOf(report).Top + 2);
+                TabControl tabs = Field<TabControl>(designer.ActiveReportTab, "pageTabs");
+                designer.SelectedObjects.Clear();
+                designer.SelectedObjects.Add(subreport);
+                Control workspace = (designer.ActiveReportTab.ActivePageDesigner as ReportPageDesigner).Workspace;
+                Message delete = Message.Create(workspace.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+                workspace.WindowTarget.OnMessage(ref delete);
+
+                Assert.Equal(1, report.Pages.Count);
+                Assert.Equal(2, tabs.TabPages.Count);
+                designer.cmdUndo.Invoke();
+                SubreportObject restored = report.AllObjects.OfType<SubreportObject>().Single();
+                Assert.Same(restored, restored.ReportPage.Subreport);
+                Assert.Equal(3, tabs.TabPages.Count);
             }
         }
 

@@ -55,6 +55,7 @@ namespace FastReport.Design
       if (Selection.IsPageSelected || Selection.IsReportSelected)
         return;
 
+      int pageCount = Report.Pages.Count;
       foreach (Base obj in Selection)
       {
         if (obj.HasFlag(Flags.CanDelete))
@@ -73,6 +74,9 @@ namespace FastReport.Design
           }
         }
       }
+      // a deleted subreport takes its page along: rebuild the page tabs
+      if (Report.Pages.Count != pageCount)
+        ActiveReportTab.InitPages(Report.Pages.IndexOf(ActiveReportTab.ActivePage));
       SetModified("Delete");
     }
   }

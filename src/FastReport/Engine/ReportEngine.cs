@@ -235,7 +235,8 @@ namespace FastReport.Engine
       page.Bands.Add(copy);
       foreach (Base obj in band.Objects)
       {
-        if (!(obj is ReportComponentBase) || !(obj as ReportComponentBase).Visible)
+        // a subreport prints its page's bands (see ShowBand), not itself
+        if (!(obj is ReportComponentBase) || obj is SubreportObject || !(obj as ReportComponentBase).Visible)
           continue;
         Base objCopy = (Base)Activator.CreateInstance(obj.GetType());
         objCopy.AssignAll(obj);
