@@ -100,9 +100,8 @@ public sealed class TickxDocument
                 // MaxLines is always written. Load falls back to 1 only when the attribute is
                 // absent.
                 e.Add(new XAttribute("MaxLines", t.MaxLines));
-                // MinLines is written only above 1. Load reads a missing MinLines as 0, so a saved
-                // value of 1 comes back as 0.
-                if (t.MinLines > 1) e.Add(new XAttribute("MinLines", t.MinLines));
+                // MinLines is written only above 0, the value load reads for a missing MinLines.
+                if (t.MinLines > 0) e.Add(new XAttribute("MinLines", t.MinLines));
                 SaveFormat(e, "HideZeros", t.HideZeros);
                 if (!string.IsNullOrEmpty(t.HideValue)) e.Add(new XAttribute("HideValue", t.HideValue));
                 if (!string.IsNullOrEmpty(t.NullValue)) e.Add(new XAttribute("NullValue", t.NullValue));

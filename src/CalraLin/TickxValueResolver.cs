@@ -127,8 +127,8 @@ internal sealed class TickxValueResolver
         if (type == typeof(System.DateTime)) return System.DateTime.MinValue;
         if (type == typeof(System.TimeSpan)) return System.TimeSpan.Zero;
         if (type == typeof(bool)) return false;
-        // For other value types, zero is converted to the target; for example, int gives 0 and
-        // decimal gives 0m. Classes and nullable types give null.
-        return type.IsClass || System.Nullable.GetUnderlyingType(type) != null ? null : System.Convert.ChangeType(0, type, System.Globalization.CultureInfo.InvariantCulture);
+        // Other value types give their default; for example, int gives 0, decimal gives 0m and
+        // Guid gives Guid.Empty. Classes and nullable types give null.
+        return type.IsClass || System.Nullable.GetUnderlyingType(type) != null ? null : System.Activator.CreateInstance(type);
     }
 }

@@ -117,6 +117,19 @@ public class TickxTests
     }
 
     [Fact]
+    public void T2_BuildTicket_gives_an_empty_value_column_its_type_default()
+    {
+        var doc = new TickxDocument { Columns = 40 };
+        doc.DataColumns.Add(new TickxDataInfo { Name = "LIGNES_V.Id", TypeName = "System.Guid" });
+        doc.Data.Lines.Add(Line(Text(0, 40, TickxAlign.Left, Col("LIGNES_V.Id"))));
+        var ds = new DataSet();
+        ds.Tables.Add("LIGNES_V").Columns.Add("Id", typeof(Guid));
+        ds.Tables["LIGNES_V"]!.Rows.Add(DBNull.Value);
+        string text = TickxPrinter.ToText(TickxPrinter.BuildTicket(doc, new TickxDataSetProvider(ds), Settings, Commands()));
+        Assert.Contains(Guid.Empty.ToString(), text);
+    }
+
+    [Fact]
     public void T3_ToText_shows_commands_as_labels_and_text_in_the_code_page()
     {
         byte[] bytes = TickxPrinterCommands.Parse("chr(27)+'@'+'Gr'+chr(129)+'n'+chr(10)+chr(29)+'V'+chr(0)");
