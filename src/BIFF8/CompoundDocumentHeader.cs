@@ -91,7 +91,7 @@ namespace BIFF8 {
 			difatSectorCount = ReadUint();
 			difat = ReadInts(difat.Length);
 			for (int i = 0; i < fatSectorCount; i++) {
-				if (i >= 190) {
+				if (i >= difat.Length) {
 					throw new Exception(StringLookup.Get(69358));
 				}
 				int sector = difat[i];
@@ -155,7 +155,7 @@ namespace BIFF8 {
 				}
 				count++;
 				if (count != miniFatSectorCount) {
-					c = AllocateSector(c);
+					c = NextSector(c);
 				}
 			}
 		}
@@ -276,7 +276,7 @@ namespace BIFF8 {
 			return current;
 		}
 		private void AddDataBlock() {
-			if (fatSectorCount > 109) {
+			if (fatSectorCount >= difat.Length) {
 				throw new Exception(StringLookup.Get(69513));
 			}
 			int count = SectorSize / 4;
@@ -295,6 +295,15 @@ namespace BIFF8 {
 			}
 			miniFat.AddRange(a);
 			miniFatSectorCount++;
+			// A table past its first sector (allocated in Reset) gets the next sector of its chain now,
+			// so that Write saves the sector table with the chain in it.
+			if (miniFatSectorCount > 1) {
+				int c = miniFatStart;
+				while ((int) fat[c] >= 0) {
+					c = (int) fat[c];
+				}
+				AllocateSector(c);
+			}
 		}
 	}
 }

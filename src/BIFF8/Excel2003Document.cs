@@ -33,11 +33,11 @@ namespace BIFF8
         /// </summary>
         public void Read(string FileName)
         {
-            FileStream fsSource;
-
-            fsSource = File.Open(FileName, FileMode.Open);
-
-            m_Data = new CompoundDocumentHeader(fsSource);
+            // The header keeps the whole file in memory, so the file is only read and is closed at once.
+            using (FileStream fsSource = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                m_Data = new CompoundDocumentHeader(fsSource);
+            }
             m_Data.Read();
 
             //Read all directory entries
@@ -84,8 +84,6 @@ namespace BIFF8
                     }
                 }
             }
-            
-            fsSource.Close();
         }
 
         /// <summary>
@@ -124,14 +122,11 @@ namespace BIFF8
         {
             Save();
 
-            FileStream fsTarget;
-
             // FileMode.Create replaces any existing file of that name.
-            fsTarget = File.Open(FileName, FileMode.Create, FileAccess.ReadWrite);
-
-            m_Data.WriteTo(fsTarget);
-
-            fsTarget.Close();
+            using (FileStream fsTarget = File.Open(FileName, FileMode.Create, FileAccess.ReadWrite))
+            {
+                m_Data.WriteTo(fsTarget);
+            }
         }
         #endregion
 

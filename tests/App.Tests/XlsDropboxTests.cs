@@ -65,11 +65,44 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Xls_ReadingAFileThatIsNoCompoundDocument_IsRefused()
+        public void Xls_ReadingAFileThatIsNoCompoundDocument_IsRefusedAndLeavesTheFileFree()
         {
             string file = Path.Combine(TempFolder(), "not.xls");
             File.WriteAllBytes(file, new byte[1024]);
             Assert.Throws<InvalidDataException>(() => new Excel2003Document().Read(file));
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite).Dispose();
+        }
+
+        [Fact]
+        public void Xls_FileOpenInAnotherProgram_IsRead()
+        {
+            Report report = SalesReport();
+            report.Prepare();
+            string file = Path.Combine(TempFolder(), "sales.xls");
+            new Excel2003Document().Export(report, file);
+            using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                new Excel2003Document().Read(file);
+        }
+
+        [Fact]
+        public void Xls_SavedWithAShortSectorTableOfTwoSectors_ReadsBackItsStreams()
+        {
+            Report report = SalesReport();
+            report.Prepare();
+            string folder = TempFolder();
+            Excel2003Document document = new Excel2003Document();
+            document.Export(report, Path.Combine(folder, "sales.xls"));
+            // two streams of 4000 bytes take 126 short sectors, the workbook a few more: past the 128 one sector lists
+            document.CreateStreams();
+            byte[] data = Enumerable.Range(0, 4000).Select(i => (byte)i).ToArray();
+            ((Stream)Field(document, "m_Summary")).Write(data, 0, data.Length);
+            ((Stream)Field(document, "m_DocSummary")).Write(data, 0, data.Length);
+            document.SaveFile(Path.Combine(folder, "large.xls"));
+
+            Excel2003Document read = new Excel2003Document();
+            read.Read(Path.Combine(folder, "large.xls"));
+            Assert.Equal(data, ((MemoryStream)Field(read, "m_Summary")).ToArray());
+            Assert.Equal(data, ((MemoryStream)Field(read, "m_DocSummary")).ToArray());
         }
 
         [Fact]
