@@ -133,7 +133,7 @@ namespace BIFF8 {
 			WriteUint(difatSectorCount);
 			WriteInts(difat);
 			for (int i = 0; i < fatSectorCount; i++) {
-				if (i >= 190) {
+				if (i >= difat.Length) {
 					throw new Exception(StringLookup.Get(69358));
 				}
 				int sector = difat[i];
