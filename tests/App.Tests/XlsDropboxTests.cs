@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
+using App.Export.Excel;
 using BIFF8;
 using FastReport;
 using FastReport.Cloud;
@@ -62,6 +63,112 @@ namespace App.Tests
             Assert.Contains("Sales report", strings.Cast<string>());
             Assert.Single(sheets);
             Assert.Equal("Sales", Field(sheets[0], "sheetName"));
+        }
+
+        [Fact]
+        public void Xls_ExportedRowsReadBackWithTheirOwnCellsAndNumbers()
+        {
+            Report report = SalesReport();
+            BandBase title = ((ReportPage)report.Pages[0]).ReportTitle;
+            new TextObject { Name = "Region", Text = "North", Top = 20, Width = 200, Height = 20 }.Parent = title;
+            new TextObject { Name = "Units", Text = "7", Left = 200, Top = 20, Width = 100, Height = 20 }.Parent = title;
+            report.Prepare();
+            string file = Path.Combine(TempFolder(), "sales.xls");
+            new Excel2003Document().Export(report, file);
+
+            Excel2003Document document = new Excel2003Document();
+            document.Read(file);
+            SheetBlock sheet = (SheetBlock)((ArrayList)Field(Field(document, "m_Wb"), "sheets"))[0];
+            List<RowRecord> rows = sheet.Cast<DbCellRecord>().SelectMany(block => block.Cast<RowRecord>()).ToList();
+            Assert.Equal(2, rows.Count);
+            foreach (RowRecord row in rows)
+            {
+                Assert.Equal(new[] { typeof(SharedStringRecord), typeof(RkRecord), typeof(BlankCellRecord) }, row.Cast<object>().Select(cell => cell.GetType()));
+                Assert.All(row.Cast<object>(), cell => Assert.Equal(Field(row, "rowIndex"), Field(cell, "row")));
+            }
+            // currency numbers in whole cents, both flag bits set
+            Assert.Equal((4200u << 2) | 3, Field(rows[0][1], "rkValue"));
+            Assert.Equal((700u << 2) | 3, Field(rows[1][1], "rkValue"));
+        }
+
+        [Fact]
+        public void Xls_RowWithoutCellsInABlock_KeepsTheRowsAfterItReadable()
+        {
+            BiffWriter workbook = new BiffWriter(new CompoundDocumentHeader(), new DirectoryEntry("Workbook", DirectoryEntry.DirEntryType.UseStream));
+            SheetBlock sheet = new SheetBlock("Data");
+            int[] cells = { 2, 0, 1 };
+            for (ushort r = 0; r < cells.Length; r++)
+            {
+                RowRecord row = new RowRecord(r, 0, 2, 300, 320u);
+                for (ushort c = 0; c < cells[r]; c++)
+                    row.Add(new BlankCellRecord(r, c, 0));
+                sheet.AddCellRecord(row);
+            }
+            sheet.WriteBoundSheet(workbook);
+            sheet.WriteBlock(workbook);
+            workbook.Entry.StreamSize = (uint)workbook.Length;
+            workbook.Position = 0;
+
+            workbook.ParseWorkbookStream(workbook.Entry);
+            SheetBlock read = (SheetBlock)((ArrayList)Field(workbook, "sheets"))[0];
+            Assert.Equal(cells, ((DbCellRecord)read[0]).Cast<RowRecord>().Select(row => row.Count));
+        }
+
+        [Fact]
+        public void Xls_IndexAndNumberCell_WriteTheValuesTheyHold()
+        {
+            // an INDEX record body for rows 0 to 40 (two row blocks) with the blocks' positions
+            StreamHelper index = new StreamHelper();
+            index.Skip(4);
+            foreach (uint value in new uint[] { 0, 40, 0, 1000, 2000 })
+                index.WriteUint(value);
+            index.Position = 0;
+            SheetBlock sheet = new SheetBlock();
+            sheet.ReadIndex(index);
+            StreamHelper written = new StreamHelper();
+            sheet.WriteIndex(written);
+            Assert.Equal(index.ToArray(), written.ToArray().Skip(4));
+
+            // a number cell keeps the integer flag (bit 1): 5 is (5 << 2) | 2
+            StreamHelper cell = new StreamHelper();
+            new RkRecord(0, 0, 0, 5f).Write(cell);
+            Assert.Equal(22u, BitConverter.ToUInt32(cell.ToArray(), 10));
+        }
+
+        [Fact]
+        public void Xls_RegularStreamStartingAtSectorZero_LoadsWhole()
+        {
+            // 4096 bytes (the regular-size minimum) in the chain 0, 3, 4 ... 9, each sector filled with its number
+            CompoundDocumentHeader header = new CompoundDocumentHeader();
+            byte[] data = Enumerable.Range(0, 4096).Select(i => (byte)(i / 512)).ToArray();
+            for (int i = 0, sector = 0; i < 8; i++)
+            {
+                if (i > 0)
+                    sector = header.AllocateSector(sector);
+                header.SeekToSector(sector);
+                header.Write(data, i * 512, 512);
+            }
+            DirectoryEntry entry = new DirectoryEntry("Workbook", DirectoryEntry.DirEntryType.UseStream) { StartSector = 0, StreamSize = 4096 };
+            Assert.Equal(data, new SectorChainStream(header, entry).ToArray());
+        }
+
+        [Fact]
+        public void Xls_DrawingReaderReadsASecondPictureAfterTheFirst()
+        {
+            // two pictures' drawing records, each a shape container with its property table (with string data)
+            ShapeDrawingWriter picture = new ShapeDrawingWriter();
+            picture.Configure(new ExportIEMObject(), 0, 1, 1, 2, 2);
+            StreamHelper stream = new StreamHelper();
+            picture.WriteDrawingRecords(stream, false);
+            picture.WriteDrawingRecords(stream, false);
+            stream.Position = 0;
+            ShapeDrawingWriter reader = new ShapeDrawingWriter();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(0xEC, stream.ReadUshort());
+                reader.ReadDrawingRecord(stream, stream.ReadUshort());
+            }
+            Assert.Equal(stream.Length, stream.Position);
         }
 
         [Fact]

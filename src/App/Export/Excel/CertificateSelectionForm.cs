@@ -260,15 +260,22 @@ namespace App.Export.Excel
 				Dialogs.Stop(ex.Message + (ex.InnerException != null ? StringLookup.Get(14796) + ex.InnerException.Message : ""));
 				flag = false;
 			}
+			finally
+			{
+				// Also reached by the returns inside the try.
+				if (!flag)
+				{
+					try
+					{
+						System.IO.File.Delete(text);
+					}
+					catch
+					{
+					}
+				}
+			}
 			if (!flag)
 			{
-				try
-				{
-					System.IO.File.Delete(text);
-				}
-				catch
-				{
-				}
 				return;
 			}
 			Api.FileDelete(pdfFilePath);
@@ -369,7 +376,7 @@ namespace App.Export.Excel
 			certificateFileTextBox.Storage = BindableTextBoxFile.StorageEnum.FilePath;
 			passwordTextBox.Border.Class = StringLookup.Get(242316);
 			passwordTextBox.Border.CornerType = eCornerType.Square;
-			passwordTextBox.CharacterCasing = CharacterCasing.Upper;
+			passwordTextBox.CharacterCasing = CharacterCasing.Normal;
 			passwordTextBox.Location = new Point(149, 58);
 			passwordTextBox.Name = StringLookup.Get(255519);
 			passwordTextBox.PasswordChar = '●';

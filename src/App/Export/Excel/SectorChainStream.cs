@@ -35,9 +35,10 @@ namespace App.Export.Excel
             }
             else
             {
-                // Follows the regular chain until NextSector returns a non-positive value. The
-                // length only limits how much of the last sector is kept.
-                while (msb > 0)
+                // Follows the regular chain from any sector, zero included, until NextSector returns
+                // a negative value (end of chain). The length only limits how much of the last
+                // sector is kept.
+                while (msb >= 0)
                 {
                     owner.SeekToSector(msb);
 

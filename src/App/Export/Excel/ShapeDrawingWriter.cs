@@ -91,6 +91,9 @@ namespace App.Export.Excel
                         shapeCount = stream.ReadUint();
                         lastShapeId = stream.ReadUint();
                         break;
+                    default:
+                        stream.Skip((int)recordLength);
+                        break;
                 }
                 length -= (recordLength + 8);
             }
@@ -118,7 +121,11 @@ namespace App.Export.Excel
                         break;
 
                     case OptRecord:
-                        uint remaining = recordLength;
+                        // The headers alone, 6 bytes for each of the properties counted in the upper 12
+                        // bits of the version word; complex data after them is part of recordLength.
+                        uint remaining = (uint)(version >> 4) * 6;
+                        // Replaces the properties of a shape read before, as its other fields are.
+                        properties.Clear();
                         while (remaining > 0)
                         {
                             EscherRecord property = new EscherRecord();

@@ -133,7 +133,8 @@ internal class SheetBlock : ArrayList
          uint blockCount = (LastRow - FirstRow - 1) / 32 + 1;
          // For example, 3 blocks give 16 + 3 * 4 = 28 bytes.
          uint recordSize = 16 + blockCount * 4;
-         dbCellPositions = new uint[blockCount];
+         // Positions read with the index are kept; any missing ones are written as zero.
+         Array.Resize(ref dbCellPositions, (int)blockCount);
          stream.WriteUshort((ushort)recordSize);
          stream.c84cf65fdd17fd580cf86bdcf92ceccca(4);
          stream.WriteUint(FirstRow);

@@ -14,8 +14,8 @@ namespace App.Export.Excel
 		internal RkRecord() { }
 
 		/// <summary>
-		/// Number cell: the fraction is cut off and the value shifted left two bits so the two low
-		/// flag bits stay clear, e.g. 5.7f becomes 5, stored as 20.
+		/// Number cell: the fraction is cut off and the value shifted left two bits with the integer
+		/// flag (bit 1) set, e.g. 5.7f becomes 5, stored as (5 << 2) | 2 = 22.
 		/// </summary>
 		internal RkRecord(ushort rowIndex, ushort columnIndex,
             ushort formatIndex, float value)
@@ -25,6 +25,7 @@ namespace App.Export.Excel
 			xfIndex = formatIndex;
 			rkValue = (uint)value;
 			rkValue <<= 2;	// number
+			rkValue |= 2;	// integer
 		}
 
 		internal RkRecord(ushort rowIndex, ushort columnIndex,
@@ -57,6 +58,7 @@ namespace App.Export.Excel
 
 		internal override void Read(BIFF8.StreamHelper stream)
 		{
+			position = stream.Position;
 			row = stream.ReadUshort();
 			column = stream.ReadUshort();
 			xfIndex = stream.ReadUshort();
@@ -65,6 +67,7 @@ namespace App.Export.Excel
 
 		internal override void Write(BIFF8.StreamHelper stream)
 		{
+			position = stream.Position;
 			stream.WriteUshort(638);
 			// Body length: three ushorts plus one uint.
 			stream.WriteUshort(10);
@@ -72,6 +75,7 @@ namespace App.Export.Excel
 			stream.WriteUshort(column);
 			stream.WriteUshort(xfIndex);
 			stream.WriteUint(rkValue);
+			recordSize = (ushort)(stream.Position - position);
 		}
 	}
 
@@ -261,21 +265,22 @@ namespace App.Export.Excel
 			stream.WriteUshort(length);
 			RowRecord firstRow;
 			// Needs at least one row, and that row must already be written so dataStartPosition is
-			// set.
+			// set. The offset runs back from the start of this record, 4 bytes before the position,
+			// to the start of the first row record, 20 bytes before its dataStartPosition.
 			firstRow = this[0] as RowRecord;
-			uint rowOffset = (uint)(stream.Position - firstRow.dataStartPosition);
+			uint rowOffset = (uint)(stream.Position + 16 - firstRow.dataStartPosition);
 			stream.WriteUint(rowOffset);
-			ushort cellOffset = (ushort)(this.Count * 16);
+			// The first cell offset counts from the start of the second row record, past the other
+			// rows' 20 bytes each.
+			ushort cellOffset = (ushort)((this.Count - 1) * 20);
 			foreach (RowRecord row in this)
 			{
-				// Only rows that have cells write an offset; the next offset is the size of this
-				// row's first cell record.
-				if (row.Count != 0)
-				{
-					BiffRecord firstCell = row[0] as BiffRecord;
-					stream.WriteUshort(cellOffset);
-					cellOffset = firstCell.recordSize;
-				}
+				// Every row writes an offset; the next offset is the size of all this row's cell
+				// records, none for a row without cells.
+				stream.WriteUshort(cellOffset);
+				cellOffset = 0;
+				foreach (BiffRecord cell in row)
+					cellOffset += cell.recordSize;
 			}
 		}
 	}
