@@ -111,10 +111,16 @@ namespace App.Tests
                 designer.cmdGroup.Invoke();
                 Assert.Equal(2, c.GroupIndex);
                 Assert.Equal(2, d.GroupIndex);
+                Assert.True(designer.Modified);
 
                 designer.cmdUngroup.Invoke();
                 Assert.Equal(0, c.GroupIndex);
                 Assert.Equal(3, b.GroupIndex);
+                // each is a step of its own to undo
+                designer.cmdUndo.Invoke();
+                Assert.Equal(2, (report.FindObject(c.Name) as TextObject).GroupIndex);
+                designer.cmdUndo.Invoke();
+                Assert.Equal(0, (report.FindObject(c.Name) as TextObject).GroupIndex);
             }
         }
 
@@ -499,6 +505,34 @@ namespace App.Tests
         }
 
         [Fact]
+        public void GuideClickedOnTheRulerAtHalfZoomIsAddedWhereverOnThePage()
+        {
+            using (Form form = new Form { Size = new Size(1000, 800) })
+            {
+                OnForm(form, out DesignerControl designer);
+                ReportPageDesigner page = designer.ActiveReportTab.ActivePageDesigner as ReportPageDesigner;
+                ReportWorkspace.ReportSettings.Zoom = 0.5f;
+                try
+                {
+                    page.UpdateContent();
+                    HorzRuler ruler = page.Rulers.HorizontalRuler;
+                    // three quarters across the page, in the ruler's strip
+                    int x = (int)(ruler.Origin + page.Workspace.Width * 0.75f);
+                    foreach (int msg in new[] { 0x201, 0x202 })
+                    {
+                        Message click = Message.Create(ruler.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((10 << 16) | x));
+                        ruler.WindowTarget.OnMessage(ref click);
+                    }
+                    Assert.Equal(1, page.Workspace.ReportPage.Guides?.Count ?? 0);
+                }
+                finally
+                {
+                    ReportWorkspace.ReportSettings.Zoom = 1;
+                }
+            }
+        }
+
+        [Fact]
         public void ViewSwitchesShowTheMarginsAndTheRulersAndTheVerticalOneIsKept()
         {
             string saved = Config.Folder;
@@ -520,6 +554,14 @@ namespace App.Tests
                     Assert.True(edge() > 0);
                     // the View menu is opened, then each switch clicked
                     ToolStripMenuItem view = Field<ToolStripMenuItem>(designer.MainMenu.miView, "StripItem");
+                    Func<bool> rulerItems = () =>
+                    {
+                        view.ShowDropDown();
+                        view.HideDropDown();
+                        return Field<FastReport.DevComponents.DotNetBar.ButtonItem>(page, "FMenuRestoreRulers").Enabled &&
+                            Field<FastReport.DevComponents.DotNetBar.ButtonItem>(page, "FMenuClearRulersItem").Enabled;
+                    };
+                    Assert.True(rulerItems());
                     foreach (string item in new[] { "FMenuShowMarginsItem", "FMenuHorzRulerItem", "FMenuVertRulerItem" })
                     {
                         view.ShowDropDown();
@@ -527,6 +569,7 @@ namespace App.Tests
                     }
                     Assert.Equal(0, edge());
                     Assert.False(page.Rulers.HorizontalRuler.Visible || page.Rulers.VerticalRuler.Visible);
+                    Assert.False(rulerItems());
                     designer.CloseAll();
                     designer.SaveConfig();
                 }

@@ -86,10 +86,10 @@ namespace FastReport.Controls
     public DataColumnComboBox()
     {
       textBox = new TextBox();
-      textBox.BorderStyle = BorderStyle.None;
-      // The height is read after removing the border, because the borderless box is shorter.
+      // The height is read before removing the border, because the borderless box is shorter.
       // SetBoundsCore uses this value.
       editorHeight = textBox.Height;
+      textBox.BorderStyle = BorderStyle.None;
       textBox.TextChanged += new EventHandler(TextBox_TextChanged);
       Controls.Add(textBox);
 

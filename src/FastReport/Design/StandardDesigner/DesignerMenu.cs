@@ -377,7 +377,7 @@ namespace FastReport.Design.StandardDesigner
     public void Localize()
     {
       MyRes res = new MyRes("Designer,Menu");
-      miFile.Text = res.Get("");
+      miFile.Text = res.Get("File");
       miFileNew.Text = res.Get("New");
       miFileOpen.Text = res.Get("Open");
       miFileClose.Text = res.Get("Close");

@@ -198,7 +198,7 @@ namespace FastReport.Design.PageDesigners.Page
       {
         // The 24 matches the configure button's height, so boxes start below the button; the
         // scroll offset then shifts everything vertically.
-        int offsetY = 24 + ScrollOffset - 2;
+        int offsetY = 24 + ScrollOffset;
         RectangleF rect1 = new RectangleF(node.Left, node.Top + offsetY, Width - node.Left - 1, node.Height);
         BandBase band_caption = null;
         // The caption comes from the first group header or data band; otherwise it is the node's
@@ -227,7 +227,7 @@ namespace FastReport.Design.PageDesigners.Page
             ObjectInfo info = RegisteredObjects.FindObjectInfo(band);
             String text = Res.Get(info.Text);
             if (band.GetAlias() != "")
-                text += " (" + band.GetAlias();
+                text += " (" + band.GetAlias() + ")";
             float height = DrawUtils.MeasureString(g, text, DrawUtils.DefaultReportFont, textRect, format).Height;
             // Text taller than its slot is not vertically centered, so it starts at the top
             // instead of being clipped on both sides.
@@ -236,7 +236,7 @@ namespace FastReport.Design.PageDesigners.Page
             TextRenderer.DrawText(g, text, DrawUtils.DefaultReportFont, new Rectangle((int)textRect.Left, (int)textRect.Top, (int)textRect.Width, (int)textRect.Height),
               SystemColors.WindowText, flags);
             if (band.IsAncestor)
-              g.DrawImage(Res.GetImage(99), (int)(node.Left + Width - 10), (int)(band.Top * zoom + offsetY + 3));
+              g.DrawImage(Res.GetImage(99), (int)(Width - 10), (int)(band.Top * zoom + offsetY + 3));
           }
         }
       }

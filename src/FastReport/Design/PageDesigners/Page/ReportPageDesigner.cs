@@ -298,9 +298,9 @@ namespace FastReport.Design.PageDesigners.Page
             FMenuHorzRulerItem.Checked = ReportWorkspace.ShowHorzRuler;
             bool showVert = ReportWorkspace.ShowVertRuler;
             FMenuVertRulerItem.Checked = showVert;
-            // Restore and Clear rulers are only enabled while the vertical ruler is hidden.
-            FMenuRestoreRulers.Enabled = !showVert;
-            FMenuClearRulersItem.Enabled = !showVert;
+            // Restore and Clear rulers are only enabled while the vertical ruler is shown.
+            FMenuRestoreRulers.Enabled = showVert;
+            FMenuClearRulersItem.Enabled = showVert;
             FContextMenuMillimetersItem.Checked = ReportWorkspace.ReportSettings.PageUnits == PageUnits.Millimeters;
             FContextMenuCentimetersItem.Checked = ReportWorkspace.ReportSettings.PageUnits == PageUnits.Centimeters;
             FContextMenuInchesItem.Checked = ReportWorkspace.ReportSettings.PageUnits == PageUnits.Inches;

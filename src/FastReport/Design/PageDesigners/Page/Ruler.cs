@@ -186,6 +186,7 @@ namespace FastReport.Design.PageDesigners.Page
                     graphics.DrawLine(pen, Origin + i, 6 + (13 - lineType) / 2, Origin + i, 6 + (13 - lineType) / 2 + lineType - 1);
                 }
             }
+            font.Dispose();
         }
         private void DrawGuides(System.Drawing.Graphics graphics)
         {
@@ -311,7 +312,7 @@ namespace FastReport.Design.PageDesigners.Page
             else
             {
                 float guide = (e.X - Origin) / ReportWorkspace.ScaleX;
-                if (guide < Workspace.Width && e.Y > 5)
+                if (guide < Workspace.Width / ReportWorkspace.ScaleX && e.Y > 5)
                 {
                     // New guides are added only by clicks in the band 5 < Y < 20.
                     if (e.Y < 20)

@@ -113,6 +113,7 @@ namespace FastReport.Design.PageDesigners.Page
 
         lineValue++;
       }
+      font.Dispose();
     }
 
     private void DrawBandGuides(Graphics g, BandBase band)
