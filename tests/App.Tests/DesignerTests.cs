@@ -544,5 +544,31 @@ namespace App.Tests
                 Config.Folder = saved;
             }
         }
+
+        [Fact]
+        public void SaveAsRdlWritesTheTextsAsXmlText()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                AddText(DataBandOf(report), 10).Text = "Q&A <1>";
+                string file = Path.Combine(Path.GetTempPath(), "designer-test.rdl");
+                File.Delete(file);
+                // the Yes (default button) of the export's warning
+                EventHandler yes = (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible)?.AcceptButton as Button)?.PerformClick();
+                Application.Idle += yes;
+                try
+                {
+                    (designer.Plugins.Find("RDLExportPlugin") as FastReport.Design.ExportPlugins.ExportPlugin).SaveReport(report, file);
+                }
+                finally
+                {
+                    Application.Idle -= yes;
+                }
+                System.Xml.XmlDocument rdl = new System.Xml.XmlDocument();
+                rdl.Load(file);
+                Assert.Contains(rdl.GetElementsByTagName("Value").Cast<System.Xml.XmlNode>(), v => v.InnerText == "Q&A <1>");
+            }
+        }
     }
 }

@@ -27,7 +27,10 @@ namespace App.Tests
             report.Pages.Add(page);
             page.ReportTitle = new ReportTitleBand { Name = "Title", Height = 40 };
             new TextObject { Name = "TitleText", Text = "Sales report", Width = 300, Height = 20 }.Parent = page.ReportTitle;
-            new ShapeObject { Name = "Box", Left = 400, Width = 40, Height = 30 }.Parent = page.ReportTitle;
+            ShapeObject box = new ShapeObject { Name = "Box", Left = 400, Width = 40, Height = 30 };
+            box.Border.Lines = BorderLines.All;
+            box.Border.Color = System.Drawing.Color.Red;
+            box.Parent = page.ReportTitle;
             DataBand data = new DataBand { Name = "Data", Height = 20, DataSource = report.GetDataSource("Sales") };
             data.Parent = page;
             new TextObject { Name = "Who", Text = "[Sales.Name]", Width = 150, Height = 20 }.Parent = data;
@@ -36,10 +39,10 @@ namespace App.Tests
             return report;
         }
 
-        private static ZipArchive Export(ExportBase export)
+        private static ZipArchive Export(ExportBase export, Report report = null)
         {
             MemoryStream stream = new MemoryStream();
-            Sales().Export(export, stream);
+            (report ?? Sales()).Export(export, stream);
             return new ZipArchive(new MemoryStream(stream.ToArray()));
         }
 
@@ -68,6 +71,8 @@ namespace App.Tests
                 // the box's picture: its drawing part under the name the content types give, its relationships in _rels
                 Assert.Contains("/xl/drawings/drawing1.xml\"", Part(zip, "[Content_Types].xml"));
                 Assert.Contains("rIdimage1.png", Part(zip, "xl/drawings/drawing1.xml"));
+                // its outline colour: six hex digits
+                Assert.Contains("<a:srgbClr val=\"ff0000\" />", Part(zip, "xl/drawings/drawing1.xml"));
                 Assert.Contains("../media/image1.png", Part(zip, "xl/drawings/_rels/drawing1.xml.rels"));
             }
         }
@@ -83,6 +88,21 @@ namespace App.Tests
                 Assert.Contains("r:id=\"rId6\"", Part(zip, "ppt/presentation.xml"));
                 Assert.Contains("Target=\"slides/slide1.xml\"", Part(zip, "ppt/_rels/presentation.xml.rels"));
                 Assert.Contains("/ppt/slides/slide1.xml", Part(zip, "[Content_Types].xml"));
+            }
+        }
+
+        [Fact]
+        public void ExportingAgainWithTheSameObjectWritesTheReportOnlyOnce()
+        {
+            Report report = Sales();
+            foreach (ExportBase export in new ExportBase[] { new Excel2007Export(), new PowerPoint2007Export(), new XPSExport() })
+            {
+                string[] parts = export is Excel2007Export ? new[] { "xl/workbook.xml", "xl/worksheets/sheet1.xml", "xl/sharedStrings.xml", "xl/styles.xml" } :
+                    export is XPSExport ? new[] { "Documents/1/FixedDoc.fdoc" } : new[] { "ppt/presentation.xml", "[Content_Types].xml" };
+                using (ZipArchive first = Export(export, report))
+                using (ZipArchive second = Export(export, report))
+                    foreach (string part in parts)
+                        Assert.Equal(Part(first, part), Part(second, part));
             }
         }
 

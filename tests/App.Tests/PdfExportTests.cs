@@ -21,7 +21,7 @@ namespace App.Tests
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        private static Report TwoPageReport()
+        private static Report TwoPageReport(string url = null)
         {
             Report report = new Report();
             for (int i = 1; i <= 2; i++)
@@ -30,18 +30,21 @@ namespace App.Tests
                 report.Pages.Add(page);
                 ReportTitleBand band = new ReportTitleBand { Name = "Title" + i, Height = 40 };
                 band.Parent = page;
-                new TextObject { Name = "Text" + i, Width = 300, Height = 20, Text = "Sales page " + i }.Parent = band;
+                TextObject text = new TextObject { Name = "Text" + i, Width = 300, Height = 20, Text = "Sales page " + i };
+                text.Parent = band;
+                if (url != null)
+                    text.Hyperlink = new Hyperlink { Kind = HyperlinkKind.URL, Value = url };
             }
             report.Prepare();
             return report;
         }
 
-        private static string Export(PDFExport export)
+        private static string Export(PDFExport export, string url = null)
         {
             export.Compressed = false;
             using (MemoryStream stream = new MemoryStream())
             {
-                export.Export(TwoPageReport(), stream);
+                export.Export(TwoPageReport(url), stream);
                 return ExportUtils.GetString(stream.ToArray());
             }
         }
@@ -73,6 +76,15 @@ namespace App.Tests
             RC4 rc4 = new RC4();
             rc4.SetKey(MD5.Create().ComputeHash(key));
             Assert.Contains("(Sales page 1) Tj", ExportUtils.GetString(rc4.Transform(data)));
+        }
+
+        [Fact]
+        public void UrlLinkIsAnEscapedStringThatIsEncryptedWithTheDocument()
+        {
+            const string url = "http://example.com/q?a=(1)\\b";
+            string pdf = Export(new PDFExport(), url);
+            Assert.Equal(2, Regex.Matches(pdf, Regex.Escape("http://example.com/q?a=\\(1\\)\\\\b")).Count);
+            Assert.DoesNotContain("example.com", Export(new PDFExport { UserPassword = "secret" }, url));
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Dropbox_FormFirstUseAuthorizesUploadsAndStoresTheToken()
+        public void Dropbox_FormFirstUseThroughAProxyWithoutPortAuthorizesUploadsAndStoresTheToken()
         {
             string saved = Config.Folder;
             int consents = 0;
@@ -96,7 +96,7 @@ namespace App.Tests
                     Application.Idle += consent;
                     Report report = SalesReport();
                     report.FileName = "Sales.frx";
-                    PressOk(report, typeof(Excel2003Document));
+                    PressOk(report, typeof(Excel2003Document), "127.0.0.1");
                     PressOk(report, null);
                     Assert.Equal(1, consents);
                     new Excel2003Document().Read(Path.Combine(stub.Folder, "Sales.xls"));
@@ -112,11 +112,57 @@ namespace App.Tests
             }
         }
 
+        [Fact]
+        public void Dropbox_WrongProxyPortOrRefusedConsent_KeepsTheFormOpenAndSavesNothing()
+        {
+            string saved = Config.Folder;
+            // the OK of the port warning; the user's consent at the authorization page or its Cancel
+            bool consent = false;
+            EventHandler answer = (s, e) =>
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                WebBrowserForm page = top as WebBrowserForm;
+                if (page != null && consent)
+                    new WebClient().DownloadString(page.Url);
+                if (top != null)
+                    ((Button)(page != null && !consent ? page.CancelButton : top.AcceptButton)).PerformClick();
+            };
+            using (DropboxStub stub = new DropboxStub(TempFolder(), "appkey", "appsecret"))
+            {
+                try
+                {
+                    Config.Folder = TempFolder();
+                    Config.Root.FindItem("Dropbox").SetProp("ServiceUrl", stub.Url);
+                    Application.Idle += answer;
+                    DropboxStorageClientForm form = new DropboxStorageClientForm(new AppInfo("appkey", "appsecret"), SalesReport());
+                    form.Show();
+                    // a wrong port stops before the authorization page; a right one, where the consent is refused
+                    foreach (string port in new[] { "80a", "" })
+                    {
+                        consent = port != "";
+                        ((TextBox)Field(form, "tbProxyIP")).Text = "127.0.0.1";
+                        ((TextBox)Field(form, "tbPort")).Text = port;
+                        ((Button)form.AcceptButton).PerformClick();
+                        Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                        Assert.False(((DropboxStorageClient)Field(form, "DropboxStorageClient")).IsUserAuthorized);
+                        Assert.Empty(Directory.GetFiles(stub.Folder));
+                    }
+                    form.Dispose();
+                }
+                finally
+                {
+                    Application.Idle -= answer;
+                    Config.Folder = saved;
+                }
+            }
+        }
+
         // Shows the form with the format of that export (null: the report file) chosen and presses its OK.
-        private static void PressOk(Report report, Type format)
+        private static void PressOk(Report report, Type format, string proxy = "")
         {
             using (DropboxStorageClientForm form = new DropboxStorageClientForm(new AppInfo("appkey", "appsecret"), report))
             {
+                ((TextBox)Field(form, "tbProxyIP")).Text = proxy;
                 List<ExportBase> exports = (List<ExportBase>)Field(form, "exports");
                 ((ComboBox)Field(form, "cbFormat")).SelectedIndex = exports.FindIndex(e => e?.GetType() == format);
                 form.Shown += (s, e) => ((Button)form.AcceptButton).PerformClick();

@@ -349,6 +349,14 @@ namespace FastReport.Export.OoXML
             DirectoryInfo xlDrawings = Directory.CreateDirectory(this.FTempFolder + @"\xl\drawings");
 
             DirectoryInfo media = Directory.CreateDirectory(this.FTempFolder + @"\xl\media");
+
+            // Each run starts from an empty workbook, so running this export again writes only the
+            // pages of that run.
+            mapSheets.Clear();
+            this.sharedstrings = new OoXMLSharedStringTable();
+            this.sharedURLS = new OoXMLSharedURLTable();
+            this.documentStyles = new OoXMLDocumentStyles();
+            this.WorkBook = new OoXMLWorkbook();
         }
 
         protected override void ExportPage(int pageNo)

@@ -430,7 +430,7 @@ namespace FastReport.Export.OoXML
             int shapeIndex = 0;
             foreach (OoPptSlideLayout pptSlideLayout in pptExport.SlideLayouts)
             {
-                WritePicture(++shapeIndex, pptExport.SlideLayouts[0] as OoPptSlideLayout);
+                WritePicture(++shapeIndex, pptSlideLayout);
             }
             using (FileStream slideFile = new FileStream(pptExport.TempFolder + "/" + FileName, FileMode.Create))
             using (StreamWriter fileStream = new StreamWriter(slideFile))

@@ -43,7 +43,6 @@ namespace FastReport.Export.OoXML
 			if (style.Border.Lines == BorderLines.All)
 			{
                 StringBuilder stringBuilder = drawingData.AppendFormat("<a:ln w=\"{0}\"><a:solidFill><a:srgbClr val=\"", style.Border.LeftLine.Width);
-                StringBuilder stringBuilder2 = drawingData.Append("000000");
                 StringBuilder stringBuilder3 = drawingData.AppendFormat("{0:x2}{1:x2}{2:x2}", style.Border.LeftLine.Color.R, style.Border.LeftLine.Color.G, style.Border.LeftLine.Color.B);
                 drawingData.Append("\" /></a:solidFill>");
                 StringBuilder stringBuilder4 = drawingData.Append(GetLineDash(style.Border.LeftLine.Style));

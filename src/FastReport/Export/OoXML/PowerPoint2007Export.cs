@@ -50,7 +50,7 @@ namespace FastReport.Export.OoXML
 
     internal ReportPage CurrentPage
     {
-      get { return GetPage(0); }
+      get { return GetPage(currentPageNo); }
     }
 
     internal long PaperWidthEmu
@@ -87,6 +87,7 @@ namespace FastReport.Export.OoXML
       set { FUsedBundsCnt = value; }
     }
 
+    private int currentPageNo;
     private int FMaxSlideId;
     private int FUsedBundsCnt;
     private int fMaxUsedBandID;
@@ -329,6 +330,13 @@ namespace FastReport.Export.OoXML
         = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideMastersRelsDir);
       DirectoryInfo ThemesDirInfo
         = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strThemesDir);
+
+      // Each run starts without the slides of an earlier run of this export.
+      slides.Clear();
+      ShapeCount = 0;
+      foreach (int id in new ArrayList(FPresentation.Relations.Keys))
+        if (FPresentation.Relations[id] is OoPptSlide)
+          FPresentation.Relations.Remove(id);
     }
 
     protected override void ExportPage(int pageNo)
@@ -337,6 +345,7 @@ namespace FastReport.Export.OoXML
       // width of 210 mm gives 7,560,000 EMU. The cast to long drops any fraction. These fields are
       // overwritten on every page, so the EMU properties always hold the values from the latest
       // call.
+      currentPageNo = pageNo;
       slideSizeX = (long)(CurrentPage.PaperWidth * 36000);
       slideSizeY = (long)(CurrentPage.PaperHeight * 36000);
 

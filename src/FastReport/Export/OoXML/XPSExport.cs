@@ -186,6 +186,8 @@ namespace FastReport.Export.OoXML
             DirectoryInfo elsut = Directory.CreateDirectory ( FTempFolder + ( ResourceText.DIR_XPS_FIXEDDOCUMENTSEQUENCE + ResourceText.DIR_XPS_RESOURCES ) );
             DirectoryInfo ekuws = Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_FONTS );
             DirectoryInfo pages = Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_PAGES );
+            // Each run lists only its own pages, also when this export runs again.
+            _fixedDocument = new XPS_FixedDocument();
         }
 
         /// <summary>

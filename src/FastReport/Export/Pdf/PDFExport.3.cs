@@ -38,7 +38,7 @@ namespace FastReport.Export.Pdf
                 {
                     WriteLine(OutputStream, StringLookup.GetString(154288));
                     WriteLine(OutputStream, StringLookup.GetString(154317));
-                    WriteLine(OutputStream, StringLookup.GetString(154328) + annotation.Description + StringLookup.GetString(4847));
+                    WriteLine(OutputStream, StringLookup.GetString(154328) + EscapeString(EncryptContent ? EncryptString(annotation.Description, EncryptionKey, annotation.Position) : annotation.Description) + StringLookup.GetString(4847));
                     WriteLine(OutputStream, StringLookup.GetString(154341));
                     WriteLine(OutputStream, StringLookup.GetString(154368));
                     WriteLine(OutputStream, StringLookup.GetString(63459));

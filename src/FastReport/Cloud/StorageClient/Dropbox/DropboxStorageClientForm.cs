@@ -219,8 +219,10 @@ namespace FastReport.Cloud.StorageClient.Dropbox
 				    {
 				        FRMessageBox.Warning(Res.Get(StringLookup.Get(17991)));
 				        tbPort.Focus();
+				        this.Cursor = Cursors.Default;
+				        return;
 				    }
-				    else
+				    else if (!string.IsNullOrEmpty(tbPort.Text))
 				    {
 				        port = System.Convert.ToInt32(tbPort.Text);
 				    }
@@ -230,7 +232,12 @@ namespace FastReport.Cloud.StorageClient.Dropbox
                 var authorization_url = DropboxStorageClient.GetAuthorizationUrl();
                 var authorizeDialog = new WebBrowserForm(authorization_url);
                 DialogResult result = authorizeDialog.ShowDialog();
-                
+                // Without the user's consent nothing is authorized or saved, and the dialog stays open.
+                if (result != DialogResult.OK)
+                {
+                    this.Cursor = Cursors.Default;
+                    return;
+                }
                 DropboxStorageClient.IsUserAuthorized = true;
             }
 

@@ -33,17 +33,19 @@ namespace FastReport.Design.ExportPlugins.RDL
         #region common methods
 
         /// <summary>
-        /// Replaces a line break and five symbols with RDL char markup holding each symbol's code
+        /// Escapes the XML special characters (&amp; &lt; &gt; and quotes), then replaces a line
+        /// break and five symbols with RDL char markup holding each symbol's code
         /// point. For example, "A\r\nB©" becomes "A&lt;char value='10'/&gt;B&lt;char
         /// value='169'/&gt;". Only Environment.NewLine is matched, so on Windows a lone "\n" passes
         /// through unchanged. A null string throws NullReferenceException from Replace.
         /// </summary>
         private string CheckForSpecialCases(string originalString)
         {
+            originalString = System.Security.SecurityElement.Escape(originalString);
             originalString = originalString.Replace(Environment.NewLine, "<char value='10'/>");
             originalString = originalString.Replace("©", "<char value='169'/>");
             originalString = originalString.Replace("®", "<char value='174'/>");
-            originalString = originalString.Replace("˚", "<char value='176'/>");
+            originalString = originalString.Replace("°", "<char value='176'/>");
             originalString = originalString.Replace("µ", "<char value='181'/>");
             originalString = originalString.Replace("·", "<char value='183'/>");
             return originalString;
@@ -267,7 +269,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t\t\t<Visible>" + UnitsConverter.ExportBoolNotSmall(axis.Enabled) + "</Visible>");
             _writer.WriteLine("\t\t\t\t\t<Style>");
 
-            _writer.WriteLine("\t\t\t\t\t\t<Title>" + axis.Title + "</Title>");
+            _writer.WriteLine("\t\t\t\t\t\t<Title>" + System.Security.SecurityElement.Escape(axis.Title) + "</Title>");
             _writer.WriteLine("\t\t\t\t\t\t<Style>");
             _writer.WriteLine("\t\t\t\t\t\t\t<FontStyle>" + UnitsConverter.ExportTextType(axis.TitleFont.Style) + "</FontStyle>");
             _writer.WriteLine("\t\t\t\t\t\t\t<FontFamily>" + UnitsConverter.ExportFont(axis.TitleFont.FontFamily) + "</FontFamily>");
@@ -282,9 +284,9 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t\t\t<MajorGridLines>");
             ExportAxisGrid(axis.MajorGrid);
             _writer.WriteLine("\t\t\t\t\t</MajorGridLines>");
-            _writer.WriteLine("\t\t\t\t\t<MinorTickMarks Visible=\"True\">");
+            _writer.WriteLine("\t\t\t\t\t<MinorGridLines>");
             ExportAxisGrid(axis.MinorGrid);
-            _writer.WriteLine("\t\t\t\t\t</MinorTickMarks>");
+            _writer.WriteLine("\t\t\t\t\t</MinorGridLines>");
             _writer.WriteLine("\t\t\t\t\t<Reverse>" + UnitsConverter.ExportBool(axis.IsReversed) + "</Reverse>");
             _writer.WriteLine("\t\t\t\t\t<Interlaced>" + UnitsConverter.ExportBool(axis.IsInterlaced) + "</Interlaced>");
             _writer.WriteLine("\t\t\t\t</Axis>");
@@ -495,7 +497,7 @@ namespace FastReport.Design.ExportPlugins.RDL
 
             _writer.WriteLine("\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
             _writer.WriteLine("\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t<Value>" + reportObject.Text + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t<Subtotal>");
@@ -510,7 +512,7 @@ namespace FastReport.Design.ExportPlugins.RDL
 
             _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
             _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + reportObject.Text + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t</Subtotal>");
@@ -552,7 +554,7 @@ namespace FastReport.Design.ExportPlugins.RDL
 
             _writer.WriteLine("\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
             _writer.WriteLine("\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t<Value>" + reportObject.Text + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t<Subtotal>");
@@ -567,7 +569,7 @@ namespace FastReport.Design.ExportPlugins.RDL
 
             _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
             _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + reportObject.Text + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t</Subtotal>");
@@ -614,7 +616,7 @@ namespace FastReport.Design.ExportPlugins.RDL
 
             _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
             _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + reportObject.Text + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t</MatrixCell>");
@@ -684,7 +686,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             ExportChartPosition();
 
             _writer.WriteLine("\t<Source>External</Source>");
-            _writer.WriteLine("\t<Value>" + picture.ImageLocation + "</Value>");
+            _writer.WriteLine("\t<Value>" + System.Security.SecurityElement.Escape(picture.ImageLocation) + "</Value>");
             _writer.WriteLine("\t<Sizing>" + UnitsConverter.ExportSizing(picture.SizeMode) + "</Sizing>");
             _writer.WriteLine("</Image>");
         }
@@ -949,7 +951,7 @@ namespace FastReport.Design.ExportPlugins.RDL
         private void ExportReportSettings()
         {
             _writer.WriteLine("\t\t<Description>" + CheckForSpecialCases(this.Report.ReportInfo.Description) + "</Description>");
-            _writer.WriteLine("\t\t<Author>" + this.Report.ReportInfo.Author + "</Author>");
+            _writer.WriteLine("\t\t<Author>" + System.Security.SecurityElement.Escape(this.Report.ReportInfo.Author) + "</Author>");
 
             ExportPageSettings();
 
