@@ -469,6 +469,10 @@ namespace App.Tests
                 FastReport.Matrix.MatrixObject matrix = InsertFromTheMenu<FastReport.Matrix.MatrixObject>(designer, 400, data.Top + 2);
                 Select(designer, matrix[1, 1]);
                 Assert.IsAssignableFrom<FastReport.Matrix.MatrixCellMenuBase>(matrix[1, 1].GetContextMenu().Items[0]);
+                matrix.Data.Cells.Add(new FastReport.Matrix.MatrixCellDescriptor());
+                matrix.BuildTemplate();
+                Select(designer, matrix[1, 1]);
+                Assert.Equal("Custom", Field<FastReport.DevComponents.DotNetBar.ButtonItem>(matrix[1, 1].GetContextMenu().Items[0], "miFCustom").Text);
             }
         }
 

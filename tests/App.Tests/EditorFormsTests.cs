@@ -12,6 +12,7 @@ using FastReport.Map;
 using FastReport.Map.Forms;
 using FastReport.Preview;
 using FastReport.MSChart;
+using System.Windows.Forms.DataVisualization.Charting;
 using Xunit;
 
 namespace App.Tests
@@ -57,6 +58,20 @@ namespace App.Tests
         }
 
         [Fact]
+        public void FormatEditorNoneCurrencySymbolIsAnEmptySymbol()
+        {
+            TextObject text = new TextObject { Text = "[a]" };
+            text.Formats.Add(new CurrencyFormat());
+            using (FormatEditorForm form = new FormatEditorForm())
+            {
+                form.TextObject = text;
+                Field<CheckBox>(form, "cbCurrencyUseLocale").Checked = false;
+                Field<ComboBox>(form, "cbxCurrencySymbol").SelectedIndex = 2;
+                Assert.Equal("", ((CurrencyFormat)form.Formats[0]).CurrencySymbol);
+            }
+        }
+
+        [Fact]
         public void StyleEditedInTheEditorLandsInTheReportStylesOnOk()
         {
             Report report = new Report();
@@ -85,6 +100,22 @@ namespace App.Tests
                 ComboBox types = Field<ComboBox>(form, "cbConnections");
                 Assert.Contains(types.Items.Cast<FastReport.Utils.ObjectInfo>(), i => i.Object == typeof(XmlDataConnection));
                 Assert.IsType<XmlDataConnection>(form.Connection);
+            }
+        }
+
+        [Fact]
+        public void ConnectionFormFixedOnAGivenConnectionPaintsItsType()
+        {
+            global::App.Export.Excel.Bootstrap.Initialize();
+            XmlDataConnection connection = new XmlDataConnection();
+            using (ConnectionForm form = new ConnectionForm())
+            {
+                form.Connection = connection;
+                form.ConnectionFixed = true;
+                ComboBox types = Field<ComboBox>(form, "cbConnections");
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(types.Width, types.Height))
+                    types.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height));
+                Assert.Same(connection, form.Connection);
             }
         }
 
@@ -153,9 +184,10 @@ namespace App.Tests
         }
 
         [Fact]
-        public void SeriesSortOrderIsOfferedOnlyWhenTheSeriesIsSorted()
+        public void SeriesSortOrderIsOfferedOnlyWhenTheSeriesIsSortedAndPicksApplyAtOnce()
         {
             MSChartSeries series = new MSChartSeries();
+            series.SeriesSettings.YValueType = ChartValueType.Date;
             using (SeriesEditorControl editor = new SeriesEditorControl())
             {
                 editor.Series = series;
@@ -164,6 +196,16 @@ namespace App.Tests
                 sortBy.SelectedIndex = (int)SortBy.YValue;
                 Assert.Equal(SortBy.YValue, series.SortBy);
                 Assert.True(Field<ComboBox>(editor, "sortOrderBox").Enabled);
+                Field<ComboBox>(editor, "sortOrderBox").SelectedIndex = 1;
+                Assert.Equal(ChartSortOrder.Descending, series.SortOrder);
+                Field<ComboBox>(editor, "groupFunctionBox").SelectedIndex = 2;
+                Assert.Equal(TotalType.Max, series.GroupFunction);
+
+                // the y list has no String entry: the entry after its place is DateTime
+                ComboBox yType = Field<ComboBox>(editor, "yValueTypeBox");
+                Assert.Equal(8, yType.SelectedIndex);
+                yType.SelectedIndex = 7;
+                Assert.Equal(ChartValueType.DateTime, series.SeriesSettings.YValueType);
             }
         }
 

@@ -132,8 +132,10 @@ namespace FastReport.Forms
             e.DrawBackground();
             if (e.Index >= 0)
             {
+                // In fixed mode the only item is the connection's text, not an ObjectInfo.
                 ObjectInfo info = cbConnections.Items[e.Index] as ObjectInfo;
-                TextRenderer.DrawText(e.Graphics, Res.TryGet(info.Text), e.Font, e.Bounds.Location,
+                string text = info != null ? Res.TryGet(info.Text) : cbConnections.Items[e.Index].ToString();
+                TextRenderer.DrawText(e.Graphics, text, e.Font, e.Bounds.Location,
                     e.ForeColor);
             }
         }

@@ -410,7 +410,10 @@ namespace FastReport.Forms
 
     private void cbxCurrencySymbol_TextChanged(object sender, EventArgs e)
     {
-      CurrentCurrency.CurrencySymbol = cbxCurrencySymbol.Text;
+      if (cbxCurrencySymbol.Text == Res.Get("Misc,Utils,NoneSeparator"))
+        CurrentCurrency.CurrencySymbol = "";
+      else
+        CurrentCurrency.CurrencySymbol = cbxCurrencySymbol.Text;
       UpdateSample();
     }
 

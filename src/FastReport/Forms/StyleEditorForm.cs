@@ -107,7 +107,7 @@ namespace FastReport.Forms
             butStyleFont.Text = res.Get("EditFont");
             butStyleTextFill.Image = Res.GetImage(23);
             butStyleTextFill.Text = res.Get("StyleSolidFill");
-            this.textObject.Text = Res.Get("PropStrings,Navigator,ShowEmptyPages");
+            this.textObject.Text = res.Get("Sample");
         }
 
         #region Private Methods

@@ -725,7 +725,7 @@ namespace FastReport.MSChart
             sortOrderBox.Name = StringLookup.Get(239718);
             sortOrderBox.Size = new Size(172, 21);
             sortOrderBox.TabIndex = 19;
-            sortOrderBox.Leave += new EventHandler(OnSortOrderChanged);
+            sortOrderBox.SelectedIndexChanged += new EventHandler(OnSortOrderChanged);
             // 
             // sortByBox
             // 
@@ -783,7 +783,7 @@ namespace FastReport.MSChart
             groupFunctionBox.Name = StringLookup.Get(239908);
             groupFunctionBox.Size = new Size(172, 21);
             groupFunctionBox.TabIndex = 21;
-            groupFunctionBox.Leave += new EventHandler(OnGroupFunctionChanged);
+            groupFunctionBox.SelectedIndexChanged += new EventHandler(OnGroupFunctionChanged);
             // 
             // groupFunctionLabel
             // 

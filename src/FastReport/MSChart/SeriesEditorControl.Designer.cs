@@ -12,7 +12,9 @@ namespace FastReport.MSChart
     {
       if (suppressEvents)
         return;
-      PlotSeries.YValueType = (ChartValueType)yValueTypeBox.SelectedIndex;
+      // The y list has no String entry, so from its place on each entry stands one value higher.
+      int index = yValueTypeBox.SelectedIndex;
+      PlotSeries.YValueType = (ChartValueType)(index < (int)ChartValueType.String ? index : index + 1);
       UpdateSample();
     }
 

@@ -210,7 +210,7 @@ namespace FastReport.MSChart
       yValue4Box.Text = EditedSeries.YValue4;
       filterBox.Text = EditedSeries.Filter;
       SelectIndex(xValueTypeBox, (int)PlotSeries.XValueType);
-      SelectIndex(yValueTypeBox, (int)PlotSeries.YValueType);
+      SelectIndex(yValueTypeBox, (int)PlotSeries.YValueType - (PlotSeries.YValueType > ChartValueType.String ? 1 : 0));
       SelectIndex(xAxisTypeBox, (int)PlotSeries.XAxisType);
       SelectIndex(yAxisTypeBox, (int)PlotSeries.YAxisType);
       SelectIndex(sortByBox, (int)EditedSeries.SortBy);

@@ -217,7 +217,7 @@ namespace FastReport.Matrix
       miFCount = CreateButton(null, res.Get("Func,Count"), miFunction_Click);
       miFCount.AutoCheckOnClick = true;
       miFCount.Tag = MatrixAggregateFunction.Count;
-      miFCustom = CreateButton(null, res.Get("Func,None"), miFunction_Click);
+      miFCustom = CreateButton(null, res.Get("Func,Custom"), miFunction_Click);
       miFCustom.AutoCheckOnClick = true;
       miFCustom.Tag = MatrixAggregateFunction.Custom;
 
