@@ -47,12 +47,10 @@ namespace BIFF8 {
 			}
 		}
 		public int SectorOffset(int c) {
-			int r = 512 + c * this.SectorSize;
-			return r;
+			return 512 + c * this.SectorSize;
 		}
 		public int ShortSectorOffset(int c) {
-			int r = c * this.ShortSectorSize;
-			return r;
+			return c * this.ShortSectorSize;
 		}
 		public int NextSector(int c) {
 			if (c < 0 || c >= fat.Count) {
@@ -94,9 +92,7 @@ namespace BIFF8 {
 				if (i >= difat.Length) {
 					throw new Exception(StringLookup.Get(69358));
 				}
-				int sector = difat[i];
-				int pos = this.SectorOffset(sector);
-				Position = pos;
+				Position = this.SectorOffset(difat[i]);
 				fat.AddRange(new ArrayList(ReadInts(SectorSize / 4)));
 			}
 			if (miniFatSectorCount > (uint) fat.Count) {
@@ -107,8 +103,7 @@ namespace BIFF8 {
 				if (c < 0 || c >= fat.Count) {
 					throw new InvalidDataException("Sector index is outside the sector table.");
 				}
-				int pos = this.SectorOffset(c);
-				Position = pos;
+				Position = this.SectorOffset(c);
 				miniFat.AddRange(new ArrayList(ReadInts(SectorSize / 4)));
 				c = NextSector(c);
 			}
@@ -136,22 +131,17 @@ namespace BIFF8 {
 				if (i >= difat.Length) {
 					throw new Exception(StringLookup.Get(69358));
 				}
-				int sector = difat[i];
-				int pos = this.SectorOffset(sector);
-				Position = pos;
+				Position = this.SectorOffset(difat[i]);
 				for (int j = 0; j < SectorSize / 4; j++) {
-					int v = (int) fat[i * SectorSize / 4 + j];
-					WriteInt(v);
+					WriteInt((int) fat[i * SectorSize / 4 + j]);
 				}
 			}
 			int n = SectorSize / 4;
 			int c = miniFatStart;
 			for (int count = 0; count < miniFatSectorCount; ) {
-				int pos = this.SectorOffset(c);
-				Position = pos;
+				Position = this.SectorOffset(c);
 				for (int j = 0; j < n; j++) {
-					int v = (int) miniFat[count * n + j];
-					WriteInt(v);
+					WriteInt((int) miniFat[count * n + j]);
 				}
 				count++;
 				if (count != miniFatSectorCount) {

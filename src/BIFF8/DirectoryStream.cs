@@ -49,25 +49,25 @@ namespace BIFF8 {
 			}
 		}
 
-		internal DirectoryEntry AddStreamEntry(string name, SectorChainStream a, int leftSibling, int rightSibling) {
-			DirectoryEntry dir = a.Entry;
+		internal DirectoryEntry AddStreamEntry(string name, SectorChainStream stream, int leftSibling, int rightSibling) {
+			DirectoryEntry dir = stream.Entry;
 			dir.Name = name;
 			dir.EntryType = DirectoryEntry.DirEntryType.UseStream;
-			dir.StreamSize = (uint) a.Length;
+			dir.StreamSize = (uint) stream.Length;
 			dir.LeftSiblingId = leftSibling;
 			dir.RightSiblingId = rightSibling;
 			dir.NodeColor = 1;
-			a.Position = 0;
-			a.Entry = dir;
+			stream.Position = 0;
+			stream.Entry = dir;
 			this.Add(dir);
 			return dir;
 		}
 		internal DirectoryEntry AddRootStorage(string name) {
-			CompoundStream ss = this.header.ContentStream;
+			CompoundStream content = this.header.ContentStream;
 			DirectoryEntry d = new DirectoryEntry();
 			d.Name = name;
 			d.EntryType = DirectoryEntry.DirEntryType.RootStorage;
-			d.StreamSize = (uint) ss.Length;
+			d.StreamSize = (uint) content.Length;
 			d.StartSector = (uint) this.header.WriteContentStream();
 			d.ChildId = 3;
 			d.NodeColor = 1;

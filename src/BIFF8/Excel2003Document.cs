@@ -15,7 +15,7 @@ namespace BIFF8
     /// </summary>
     public class Excel2003Document : ExportBase
     {
-        ExportMatrix AExportMatrix;
+        ExportMatrix m_Matrix;
         CompoundDocumentHeader m_Data;
         DirectoryStream m_AllDirEntries;
         BiffWriter m_Wb;
@@ -102,7 +102,7 @@ namespace BIFF8
             // Keep this order: fill the workbook from the matrix and commit all three streams,
             // then add their directory entries, save the directory, and only then write the
             // header.
-            m_Wb.WriteMatrix(AExportMatrix);
+            m_Wb.WriteMatrix(m_Matrix);
 
             m_Wb.Commit();
             m_Summary.Commit();
@@ -158,22 +158,22 @@ namespace BIFF8
         protected override void Start()
         {
             // create an exporter
-            AExportMatrix = new ExportMatrix();
+            m_Matrix = new ExportMatrix();
 
             //Export all settings
-            AExportMatrix.ExportPageMargins = true;
+            m_Matrix.ExportPageMargins = true;
             // Navigation, pictures and in-place editing stay out of the matrix; margins, page
             // breaks and object formatting go in.
-            AExportMatrix.ExportNavigation = false;
-            AExportMatrix.ExportPageBreaks = true;
-            AExportMatrix.ExportObjectFormatting = true;
-            AExportMatrix.Report = this.Report;
-            AExportMatrix.Pictures = false;
-            AExportMatrix.ExportObjectEditing = false;
+            m_Matrix.ExportNavigation = false;
+            m_Matrix.ExportPageBreaks = true;
+            m_Matrix.ExportObjectFormatting = true;
+            m_Matrix.Report = this.Report;
+            m_Matrix.Pictures = false;
+            m_Matrix.ExportObjectEditing = false;
 
-            AExportMatrix.OutlineSize = 409;
+            m_Matrix.OutlineSize = 409;
 
-            AExportMatrix.MagicRatio = 0.5f;
+            m_Matrix.MagicRatio = 0.5f;
         }
 
         protected override void ExportPage(int pageNo)
@@ -181,14 +181,14 @@ namespace BIFF8
             using (ReportPage page = GetPage(pageNo))
             {
                 // The page is disposed as soon as AddPage returns.
-                AExportMatrix.AddPage(page);
+                m_Matrix.AddPage(page);
             }
         }
 
         protected override void Finish()
         {
             // Build runs once, after every page has been added.
-            AExportMatrix.Build();
+            m_Matrix.Build();
 
             // A fresh header and fresh streams are created for each export, so nothing from an
             // earlier Read or export is carried over.
@@ -203,8 +203,7 @@ namespace BIFF8
         protected override string GetFileFilter()
         {
             MyRes res = new MyRes("Export");
-            string Name = res.Get("Excel2003Name");
-            return Name + " (*.xls)|*.xls";
+            return res.Get("Excel2003Name") + " (*.xls)|*.xls";
         }
         #endregion
 

@@ -111,10 +111,6 @@ namespace BIFF8 {
 			Skip(count);
 		}
 
-		internal void c84cf65fdd17fd580cf86bdcf92ceccca(int count) {
-			Skip(count);
-		}
-
 		/// <summary>
 		/// Reads a BIFF8 unicode string: a character count (one byte when shortCount, else two), an
 		/// option byte (bit 0: two-byte characters) and the characters.
@@ -136,7 +132,7 @@ namespace BIFF8 {
 		/// <summary>
 		/// Writes a string as ReadUnicodeString reads it, always with two-byte characters.
 		/// </summary>
-		internal void c7cfa7f25c2a221d057acbf0cb4eb438c(string text, bool shortCount) {
+		internal void WriteUnicodeString(string text, bool shortCount) {
 			if (shortCount) {
 				WriteByte((byte) text.Length);
 			}
@@ -147,8 +143,8 @@ namespace BIFF8 {
 			WriteBytes(Encoding.Unicode.GetBytes(text));
 		}
 
-		/// <summary>The number of bytes c7cfa7f25c2a221d057acbf0cb4eb438c writes for text.</summary>
-		internal int c9f7ff425dde3978dd743266903da3ebc(string text, bool shortCount) {
+		/// <summary>The number of bytes WriteUnicodeString writes for text.</summary>
+		internal int UnicodeStringSize(string text, bool shortCount) {
 			return (shortCount ? 2 : 3) + text.Length * 2;
 		}
 	}

@@ -3,7 +3,7 @@ namespace IxtaLia.Support {
 		static bool developerMachineChecked;
 		static bool developerMachine;
 		internal static string ResourceName(string name) {
-			return "Torlevik" + "Reporting" + "."+ name ;
+			return "TorlevikReporting." + name;
 		}
 		internal static bool IsDeveloperMachine() {
 			if(!developerMachineChecked) {

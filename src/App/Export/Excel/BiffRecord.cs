@@ -579,9 +579,9 @@ namespace App.Export.Excel
 			}
 			else
 			{
-				stream.WriteUshort((ushort)(2 + stream.c9f7ff425dde3978dd743266903da3ebc(name, false)));
+				stream.WriteUshort((ushort)(2 + stream.UnicodeStringSize(name, false)));
 				stream.WriteUshort(xfIndex);
-				stream.c7cfa7f25c2a221d057acbf0cb4eb438c(name, false);
+				stream.WriteUnicodeString(name, false);
 			}
 		}
 	}

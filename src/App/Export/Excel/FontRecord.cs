@@ -47,7 +47,7 @@ namespace App.Export.Excel {
         /// </summary>
         internal void Deserialize(BIFF8.StreamHelper stream) {
             // The read order mirrors Serialize field for field, including the
-            // c84cf65fdd17fd580cf86bdcf92ceccca(1) call before the name.
+            // Skip(1) call before the name.
             Height = stream.ReadUshort();
             Attributes = stream.ReadUshort();
             ColorIndex = stream.ReadUshort();
@@ -56,7 +56,7 @@ namespace App.Export.Excel {
             Underline = (byte)stream.ReadByte();
             Italic = (byte)stream.ReadByte();
             Strikeout = (byte)stream.ReadByte();
-            stream.c84cf65fdd17fd580cf86bdcf92ceccca(1);
+            stream.Skip(1);
             FontName = stream.ReadUnicodeString(true);
         }
 
@@ -77,8 +77,8 @@ namespace App.Export.Excel {
             stream.WriteByte(Underline);
             stream.WriteByte(Italic);
             stream.WriteByte(Strikeout);
-            stream.c84cf65fdd17fd580cf86bdcf92ceccca(1);
-            stream.c7cfa7f25c2a221d057acbf0cb4eb438c(FontName, true);
+            stream.Skip(1);
+            stream.WriteUnicodeString(FontName, true);
         }
     }
 }

@@ -13,12 +13,12 @@ namespace App.Export.Excel {
         internal void Serialize(BIFF8.StreamHelper stream) {
             stream.WriteUshort(1054);
             // The length is 2 bytes for formatIndex plus the size
-            // c9f7ff425dde3978dd743266903da3ebc reports for the string. It uses the same false
+            // UnicodeStringSize reports for the string. It uses the same false
             // flag as the write below, so the two agree.
-            ushort recordLength = (ushort)(2 + (ushort)stream.c9f7ff425dde3978dd743266903da3ebc(formatString, false));
+            ushort recordLength = (ushort)(2 + (ushort)stream.UnicodeStringSize(formatString, false));
             stream.WriteUshort(recordLength);
             stream.WriteUshort(formatIndex);
-            stream.c7cfa7f25c2a221d057acbf0cb4eb438c(formatString, false);
+            stream.WriteUnicodeString(formatString, false);
         }
     }
 }

@@ -101,12 +101,12 @@ internal class SheetBlock : ArrayList
       stream.WriteUint(sheetStreamPosition);
       stream.WriteByte(sheetVisibility);
       stream.WriteByte(sheetType);
-      stream.c7cfa7f25c2a221d057acbf0cb4eb438c(sheetName, true);
+      stream.WriteUnicodeString(sheetName, true);
    }
 
    internal void ReadIndex(StreamHelper stream)
    {
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(4);
+      stream.Skip(4);
       FirstRow = stream.ReadUint();
       LastRow = stream.ReadUint();
       defaultColumnWidthPosition = stream.ReadUint();
@@ -136,7 +136,7 @@ internal class SheetBlock : ArrayList
          // Positions read with the index are kept; any missing ones are written as zero.
          Array.Resize(ref dbCellPositions, (int)blockCount);
          stream.WriteUshort((ushort)recordSize);
-         stream.c84cf65fdd17fd580cf86bdcf92ceccca(4);
+         stream.Skip(4);
          stream.WriteUint(FirstRow);
          stream.WriteUint(LastRow);
          stream.WriteUint(defaultColumnWidthPosition);
@@ -146,7 +146,7 @@ internal class SheetBlock : ArrayList
       else
       {
          stream.WriteUshort(0x10);
-         stream.c84cf65fdd17fd580cf86bdcf92ceccca(4);
+         stream.Skip(4);
          stream.WriteUint(FirstRow);
          stream.WriteUint(LastRow);
          stream.WriteUint(defaultColumnWidthPosition);
@@ -192,7 +192,7 @@ internal class SheetBlock : ArrayList
       dimensionLastRow = stream.ReadUint();
       dimensionFirstColumn = stream.ReadUshort();
       dimensionLastColumn = stream.ReadUshort();
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(2);
+      stream.Skip(2);
    }
 
    internal void WriteDimensions(StreamHelper stream)
@@ -203,7 +203,7 @@ internal class SheetBlock : ArrayList
       stream.WriteUint(dimensionLastRow);
       stream.WriteUshort(dimensionFirstColumn);
       stream.WriteUshort(dimensionLastColumn);
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(2);
+      stream.Skip(2);
    }
 
    internal void ReadWindow(StreamHelper stream)
@@ -212,10 +212,10 @@ internal class SheetBlock : ArrayList
       windowTopRow = stream.ReadUshort();
       windowLeftColumn = stream.ReadUshort();
       gridLineColorIndex = stream.ReadUshort();
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(2);
+      stream.Skip(2);
       pageBreakPreviewZoom = stream.ReadUshort();
       normalZoom = stream.ReadUshort();
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(4);
+      stream.Skip(4);
    }
 
    internal void WriteWindow(StreamHelper stream)
@@ -227,10 +227,10 @@ internal class SheetBlock : ArrayList
       stream.WriteUshort(windowTopRow);
       stream.WriteUshort(windowLeftColumn);
       stream.WriteUshort(gridLineColorIndex);
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(2);
+      stream.Skip(2);
       stream.WriteUshort(pageBreakPreviewZoom);
       stream.WriteUshort(normalZoom);
-      stream.c84cf65fdd17fd580cf86bdcf92ceccca(4);
+      stream.Skip(4);
    }
 
    internal void ReadMergeRanges(StreamHelper stream)
