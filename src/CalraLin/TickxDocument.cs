@@ -93,16 +93,16 @@ public sealed class TickxDocument
         {
             case TickxText t:
                 e = new XElement("Text");
-                SaveFormat(e, "Bold", t.Bold); SaveFormat(e, "Underline", t.Underline);
-                SaveFormat(e, "Red", t.Red); SaveFormat(e, "DoubleWidth", t.DoubleWidth);
-                SaveFormat(e, "DoubleHeight", t.DoubleHeight); SaveFormat(e, "WordWrap", t.WordWrap);
-                SaveFormat(e, "CanShrink", t.CanShrink);
+                SaveFlag(e, "Bold", t.Bold); SaveFlag(e, "Underline", t.Underline);
+                SaveFlag(e, "Red", t.Red); SaveFlag(e, "DoubleWidth", t.DoubleWidth);
+                SaveFlag(e, "DoubleHeight", t.DoubleHeight); SaveFlag(e, "WordWrap", t.WordWrap);
+                SaveFlag(e, "CanShrink", t.CanShrink);
                 // MaxLines is always written. Load falls back to 1 only when the attribute is
                 // absent.
                 e.Add(new XAttribute("MaxLines", t.MaxLines));
                 // MinLines is written only above 0, the value load reads for a missing MinLines.
                 if (t.MinLines > 0) e.Add(new XAttribute("MinLines", t.MinLines));
-                SaveFormat(e, "HideZeros", t.HideZeros);
+                SaveFlag(e, "HideZeros", t.HideZeros);
                 if (!string.IsNullOrEmpty(t.HideValue)) e.Add(new XAttribute("HideValue", t.HideValue));
                 if (!string.IsNullOrEmpty(t.NullValue)) e.Add(new XAttribute("NullValue", t.NullValue));
                 if (t.FillChar != 0) e.Add(new XAttribute("FillChar", t.FillChar.ToString()));
@@ -174,7 +174,7 @@ public sealed class TickxDocument
     /// A flag is written only when true, which pairs with Bool reading an absent attribute as
     /// false.
     /// </summary>
-    private static void SaveFormat(XElement e, string n, bool b)
+    private static void SaveFlag(XElement e, string n, bool b)
     { if (b) e.Add(new XAttribute(n, true)); }
 
     public static TickxDocument Load(string xml)
