@@ -1,5 +1,3 @@
-using CalraLin;
-
 namespace CalraLin;
 
 public sealed class EscPosBuilder

@@ -1,5 +1,3 @@
-using CalraLin;
-
 namespace CalraLin;
 
 /// <summary>
@@ -29,31 +27,31 @@ internal sealed class TickxValueResolver
     public int RowIndex = -1;
     public int RowNumber;
 
-    public TickxValueResolver(CalraLin.TickxDocument a, CalraLin.ITickxDataProvider b)
+    public TickxValueResolver(CalraLin.TickxDocument document, CalraLin.ITickxDataProvider dataProvider)
     {
-        Document = a;
-        DataProvider = b;
-        foreach (CalraLin.TickxDataInfo Field in a.DataColumns)
-            ColumnTypes[Field.Name] = ResolveType(Field.TypeName);
-        foreach (CalraLin.TickxDataInfo Parameter in a.Parameters)
-            ParameterTypes[Parameter.Name] = ResolveType(Parameter.TypeName);
-        foreach (CalraLin.TickxExpressionInfo Expr in a.Expressions)
-            Expressions[Expr.Id] = Expr;
+        Document = document;
+        DataProvider = dataProvider;
+        foreach (CalraLin.TickxDataInfo column in document.DataColumns)
+            ColumnTypes[column.Name] = ResolveType(column.TypeName);
+        foreach (CalraLin.TickxDataInfo parameter in document.Parameters)
+            ParameterTypes[parameter.Name] = ResolveType(parameter.TypeName);
+        foreach (CalraLin.TickxExpressionInfo expression in document.Expressions)
+            Expressions[expression.Id] = expression;
         // Bind may return null. In that case, Evaluate throws only when an expression is actually
         // requested.
         CompiledExpressions = CalraLin.TickxScriptHost.Bind(
-            a,
+            document,
             GetColumnValue,
             GetParameterValue,
-            b.CallFunction);
+            dataProvider.CallFunction);
     }
 
-    public object? Evaluate(CalraLin.TickxValueRef Ref)
+    public object? Evaluate(CalraLin.TickxValueRef valueRef)
     {
-        switch (Ref.Kind)
+        switch (valueRef.Kind)
         {
-            case CalraLin.TickxValueKind.Column: return GetColumnValue(Ref.Name);
-            case CalraLin.TickxValueKind.Parameter: return GetParameterValue(Ref.Name);
+            case CalraLin.TickxValueKind.Column: return GetColumnValue(valueRef.Name);
+            case CalraLin.TickxValueKind.Parameter: return GetParameterValue(valueRef.Name);
             default:
                 if (CompiledExpressions == null)
                     throw new System.InvalidOperationException(Localization.Texts.Pick(
@@ -63,13 +61,13 @@ internal sealed class TickxValueResolver
                         "Le ticket ne contient aucune expression compilée."));
                 try
                 {
-                    return CompiledExpressions(Ref.ExpressionId);
+                    return CompiledExpressions(valueRef.ExpressionId);
                 }
                 catch (System.Exception e)
                 {
                     // The expression info may be missing, in which case the message shows empty
                     // object and source parts.
-                    Expressions.TryGetValue(Ref.ExpressionId, out CalraLin.TickxExpressionInfo? expr);
+                    Expressions.TryGetValue(valueRef.ExpressionId, out CalraLin.TickxExpressionInfo? expr);
                     throw new System.InvalidOperationException(
                         Localization.Texts.Pick("Fehler im Ausdruck", "Error in expression", "Fout in expressie", "Erreur dans l'expression")
                         + " " + expr?.ObjectName + " : " + expr?.Source + " : " + e.Message, e);
@@ -77,18 +75,18 @@ internal sealed class TickxValueResolver
         }
     }
 
-    public object? GetColumnValue(string Name)
+    public object? GetColumnValue(string name)
     {
-        object? value = DataProvider.GetColumnValue(Name, Document.DataSource, RowIndex);
-        ColumnTypes.TryGetValue(Name, out System.Type? type);
+        object? value = DataProvider.GetColumnValue(name, Document.DataSource, RowIndex);
+        ColumnTypes.TryGetValue(name, out System.Type? type);
         // A null or DBNull value gives the declared type's default. It stays null only when the
         // column has no type.
         return value == null || value is System.DBNull ? (type == null ? null : DefaultValue(type)) : ConvertValue(value, type);
     }
 
-    public object? GetParameterValue(string Name)
+    public object? GetParameterValue(string name)
     {
-        switch (Name)
+        switch (name)
         {
             // Built-in names win over provider parameters of the same name. A ticket always counts
             // as one page and one copy.
@@ -98,10 +96,10 @@ internal sealed class TickxValueResolver
             case "Page": case "Page#": case "PageN": case "TotalPages": case "TotalPages#": case "HierarchyLevel": case "CopyNo#": return 1;
             case "CopyName#": case "HierarchyRow#": return "";
         }
-        object? value = DataProvider.GetParameterValue(Name);
+        object? value = DataProvider.GetParameterValue(name);
         // Parameters get no type default; null and DBNull are returned as null.
         if (value == null || value is System.DBNull) return null;
-        ParameterTypes.TryGetValue(Name, out System.Type? type);
+        ParameterTypes.TryGetValue(name, out System.Type? type);
         return ConvertValue(value, type);
     }
 
