@@ -62,8 +62,8 @@ public sealed class EscPosBuilder
     /// </summary>
     private void WriteText(string text)
     {
-        byte[] OutputData = CodePageEncoding.GetBytes(MapMissingChars(text));
-        OutputBuffer.Write(OutputData, 0, OutputData.Length);
+        byte[] bytes = CodePageEncoding.GetBytes(MapMissingChars(text));
+        OutputBuffer.Write(bytes, 0, bytes.Length);
     }
 
     private static string MapMissingChars(string text)

@@ -97,7 +97,7 @@ using System.Threading.Tasks;
         /// <summary>
         /// Only built-in numeric types count; a zero stored as a string is not treated as zero.
         /// </summary>
-        private static bool IsZero(object a) => a is sbyte sb ? sb == 0 : (a is byte by ? by == 0 : (a is short sh ? sh == 0 : (a is ushort us ? us == 0 : (a is int i ? i == 0 : (a is uint ui ? ui == 0 : (a is long l ? l == 0 : (a is ulong ul ? ul == 0 : (a is float fl ? fl == 0 : (a is double d ? d == 0 : (a is decimal dc ? dc == 0 : false))))))))));
+        private static bool IsZero(object value) => value is sbyte sb ? sb == 0 : (value is byte by ? by == 0 : (value is short sh ? sh == 0 : (value is ushort us ? us == 0 : (value is int i ? i == 0 : (value is uint ui ? ui == 0 : (value is long l ? l == 0 : (value is ulong ul ? ul == 0 : (value is float fl ? fl == 0 : (value is double d ? d == 0 : (value is decimal dc ? dc == 0 : false))))))))));
     }
 
     public static class TickxImageProcessor
@@ -207,7 +207,7 @@ using System.Threading.Tasks;
                     else if (b == 27 && (n == 105 || n == 109)) { length = 2; label = "CUT"; }
                     else if (b == 29 && n == 76) length = 4;
                     else if (b == 29 && n == 86) { label = "CUT"; }
-                    else if (b == 29 && n == 107 && i + 3 < bytes.Length) { length = 4 + bytes[i + 3]; label = "BARCODE " + System.Text.Encoding.ASCII.GetString(bytes, i + 4, Math.Min((int)bytes[i + 3], bytes.Length - i - 4)); }
+                    else if (b == 29 && n == 107 && i + 3 < bytes.Length) { length = 4 + bytes[i + 3]; label = "BARCODE " + System.Text.Encoding.ASCII.GetString(bytes, i + 4, Math.Min(bytes[i + 3], bytes.Length - i - 4)); }
                     else if (b == 29 && n == 40 && i + 4 < bytes.Length)
                     {
                         // The length comes from the little-endian pL and pH bytes after GS ( ; for
@@ -252,18 +252,18 @@ using System.Threading.Tasks;
 
         public static async Task SendAsync(string host, int port, byte[] bytes, int timeoutMilliseconds, CancellationToken cancellationToken = default)
         {
-            using CancellationTokenSource Timeout = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            using CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             // The timeout covers connect and all sends together, not each step.
-            Timeout.CancelAfter(timeoutMilliseconds);
+            timeout.CancelAfter(timeoutMilliseconds);
             using System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             socket.NoDelay = true;
             try
             {
-                await socket.ConnectAsync(host, port, Timeout.Token).ConfigureAwait(false);
+                await socket.ConnectAsync(host, port, timeout.Token).ConfigureAwait(false);
                 int sent = 0;
                 while (sent < bytes.Length)
                 {
-                    int chunk = await socket.SendAsync(new System.ReadOnlyMemory<byte>(bytes, sent, bytes.Length - sent), System.Net.Sockets.SocketFlags.None, Timeout.Token).ConfigureAwait(false);
+                    int chunk = await socket.SendAsync(new System.ReadOnlyMemory<byte>(bytes, sent, bytes.Length - sent), System.Net.Sockets.SocketFlags.None, timeout.Token).ConfigureAwait(false);
                     sent += chunk;
                 }
                 // Shutdown signals end of data so the printer can close; the socket is then

@@ -164,11 +164,11 @@ public static class TickxRenderer {
                 continue;
             }
             byte style = 0;
-            if(text.Bold) style |= 1;
-            if(text.Underline) style |= 2;
-            if(text.DoubleWidth) style |= 4;
-            if(text.DoubleHeight) style |= 8;
-            if(text.Red) style |= 16;
+            if(text.Bold) style |= EscPosBuilder.StyleBold;
+            if(text.Underline) style |= EscPosBuilder.StyleUnderline;
+            if(text.DoubleWidth) style |= EscPosBuilder.StyleDoubleWidth;
+            if(text.DoubleHeight) style |= EscPosBuilder.StyleDoubleHeight;
+            if(text.Red) style |= EscPosBuilder.StyleRed;
             string line = lines[level];
             int charWidth = text.DoubleWidth ? 2 : 1;
             for(int i = 0; i < line.Length; i++) {
