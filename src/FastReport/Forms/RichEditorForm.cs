@@ -56,7 +56,7 @@ namespace FastReport.Forms
     private ToolStripSeparator toolStripSeparator1;
     private System.Windows.Forms.Splitter splitter;
     private DescriptionControl descriptionControl;
-    private ToolStripComboBox toolStripComboBox1;
+    private ToolStripComboBox tsTextZoom;
 
     #region Private Methods
 
@@ -174,7 +174,7 @@ namespace FastReport.Forms
 
     private void TsTextZoom_SelectedIndexChanged(object sender, EventArgs e)
     {
-      string text = (string)toolStripComboBox1.SelectedItem;
+      string text = (string)tsTextZoom.SelectedItem;
       // Drops the trailing character of the item, so "100%" becomes "100" and gives a factor of
       // 1.0. Every zoom item must end in exactly one suffix character.
       text = text.Substring(0, text.Length - 1);
@@ -357,16 +357,16 @@ namespace FastReport.Forms
       }
     }
 
-    private void ExpressionEditorForm_Shown(object sender, EventArgs e)
+    private void RichEditorForm_Shown(object sender, EventArgs e)
     {
       Reformat();
     }
 
-    private void ExpressionEditorForm_FormClosing(object sender, FormClosingEventArgs e)
+    private void RichEditorForm_FormClosing(object sender, FormClosingEventArgs e)
     {
     }
 
-    private void ExpressionEditorForm_FormClosed(object sender, FormClosedEventArgs e)
+    private void RichEditorForm_FormClosed(object sender, FormClosedEventArgs e)
     {
       // Runs after closing, so DialogResult is already final when Done reads it.
       Done();
@@ -380,7 +380,7 @@ namespace FastReport.Forms
       MyRes res = new MyRes("ComponentsMisc");
       tsbUndo.ToolTipText = res.Get("FCTBGroup,Undo");
       tsbRedo.ToolTipText = res.Get("FCTBGroup,Redo");
-      toolStripComboBox1.ToolTipText = Res.Get("ComponentsMisc,FRRichText,Zoom");
+      tsTextZoom.ToolTipText = Res.Get("ComponentsMisc,FRRichText,Zoom");
 
       res = new MyRes("ComponentsMisc,FRRichText");
       fTsFontComboBox.ToolTipText = res.Get("Font");
@@ -424,7 +424,7 @@ namespace FastReport.Forms
       tsbTextColor.ImageIndex = 23;
     }
 
-    private void LocalInit1()
+    private void LocalInitContent()
     { 
       toolStrip.Font = DrawUtils.DefaultReportFont;
       fTsFontComboBox.Font = toolStrip.Font;
@@ -478,7 +478,7 @@ namespace FastReport.Forms
       value = xi.GetProp("Scale");
       if (value == "")
         value = "100%";
-      toolStripComboBox1.SelectedIndex = toolStripComboBox1.Items.IndexOf(value);
+      tsTextZoom.SelectedIndex = tsTextZoom.Items.IndexOf(value);
     }
 
     private void Done()
@@ -493,7 +493,7 @@ namespace FastReport.Forms
       XmlItem xi = Config.Root.FindItem("Designer").FindItem("RichEditorForm");
       xi.SetProp("SplitterDistance", splitContainer.SplitterDistance.ToString());
       xi.SetProp("FormatZOrder", descriptionControl.Height.ToString());
-      xi.SetProp("Scale", toolStripComboBox1.SelectedItem.ToString());
+      xi.SetProp("Scale", tsTextZoom.SelectedItem.ToString());
     }
 
     protected override void Dispose(bool disposing)
@@ -517,7 +517,7 @@ namespace FastReport.Forms
       this.tsbSave = new ToolStripButton();
       this.tsbUndo = new ToolStripButton();
       this.tsbRedo = new ToolStripButton();
-      this.toolStripComboBox1 = new ToolStripComboBox();
+      this.tsTextZoom = new ToolStripComboBox();
       this.toolStripSeparator2 = new ToolStripSeparator();
       this.fTsFontComboBox = new ToolStripFontComboBox();
       this.fSelectFontSize = new ToolStripFontSizeComboBox();
@@ -555,7 +555,7 @@ namespace FastReport.Forms
         this.tsbSave,
         this.tsbUndo,
         this.tsbRedo,
-        this.toolStripComboBox1,
+        this.tsTextZoom,
         this.toolStripSeparator2,
         this.fTsFontComboBox,
         this.fSelectFontSize,
@@ -637,20 +637,20 @@ namespace FastReport.Forms
       this.tsbRedo.Size = new Size(23, 22);
       this.tsbRedo.Click += new EventHandler(this.TbRedo_Click);
       // 
-      // toolStripComboBox1
+      // tsTextZoom
       // 
-      this.toolStripComboBox1.AutoSize = false;
-      this.toolStripComboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
-      this.toolStripComboBox1.Items.AddRange(new object[] {
+      this.tsTextZoom.AutoSize = false;
+      this.tsTextZoom.DropDownStyle = ComboBoxStyle.DropDownList;
+      this.tsTextZoom.Items.AddRange(new object[] {
         StringLookup.Get(198466),
         StringLookup.Get(198473),
         StringLookup.Get(198480),
         "100%",
         StringLookup.Get(198487),
         StringLookup.Get(198496)});
-      this.toolStripComboBox1.Name = StringLookup.Get(198505);
-      this.toolStripComboBox1.Size = new Size(60, 21);
-      this.toolStripComboBox1.SelectedIndexChanged += new EventHandler(this.TsTextZoom_SelectedIndexChanged);
+      this.tsTextZoom.Name = StringLookup.Get(198505);
+      this.tsTextZoom.Size = new Size(60, 21);
+      this.tsTextZoom.SelectedIndexChanged += new EventHandler(this.TsTextZoom_SelectedIndexChanged);
       // 
       // toolStripSeparator2
       // 
@@ -884,9 +884,9 @@ namespace FastReport.Forms
       this.ShowInTaskbar = false;
       this.StartPosition = FormStartPosition.Manual;
       this.Text = StringLookup.Get(199300);
-      this.Shown += new EventHandler(this.ExpressionEditorForm_Shown);
-      this.FormClosed += new FormClosedEventHandler(this.ExpressionEditorForm_FormClosed);
-      this.FormClosing += new FormClosingEventHandler(this.ExpressionEditorForm_FormClosing);
+      this.Shown += new EventHandler(this.RichEditorForm_Shown);
+      this.FormClosed += new FormClosedEventHandler(this.RichEditorForm_FormClosed);
+      this.FormClosing += new FormClosingEventHandler(this.RichEditorForm_FormClosing);
       this.toolStrip.ResumeLayout(false);
       this.toolStrip.PerformLayout();
       this.splitContainer.Panel1.ResumeLayout(false);
@@ -898,14 +898,14 @@ namespace FastReport.Forms
 
     /// <summary>
     /// InitializeComponent must run before both init methods, which configure its controls.
-    /// LocalInit1 also needs FRichObject set first.
+    /// LocalInitContent also needs FRichObject set first.
     /// </summary>
     public RichEditorForm(RichObject richObject)
     {
       FRichObject = richObject;
       InitializeComponent();
       LocalInit();
-      LocalInit1();
+      LocalInitContent();
     }
   }
 }

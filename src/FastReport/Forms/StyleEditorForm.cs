@@ -16,7 +16,7 @@ namespace FastReport.Forms
         private Report report;
         private StyleCollection styles;
         private TextObject textObject;
-        private Panel panel1;
+        private Panel pnSample;
         private Button butStyleBorder;
         private Button butStyleFill;
         private Button butStyleFont;
@@ -111,7 +111,7 @@ namespace FastReport.Forms
         }
 
         #region Private Methods
-        private void panel1_Paint(object sender, PaintEventArgs e)
+        private void pnSample_Paint(object sender, PaintEventArgs e)
         {
             // The preview shows only the first selected style and is left blank when nothing is
             // selected.
@@ -120,7 +120,7 @@ namespace FastReport.Forms
             textObject.ApplyStyle(SelectedStyle);
             // The text is inset by 2 pixels on each side. On the 144x68 panel it fills 140x64
             // starting at (2,2).
-            textObject.Bounds = new RectangleF(2, 2, panel1.Width - 4, panel1.Height - 4);
+            textObject.Bounds = new RectangleF(2, 2, pnSample.Width - 4, pnSample.Height - 4);
             textObject.HorzAlign = HorzAlign.Center;
             textObject.VertAlign = VertAlign.Center;
             using (GraphicCache cache = new GraphicCache())
@@ -133,21 +133,21 @@ namespace FastReport.Forms
 
         private void RedrawStyle()
         {
-            panel1.Refresh();
+            pnSample.Refresh();
         }
 
         private void UpdateEditControls()
         {
             // With no selection, every button that acts on a style is disabled, and the handlers
             // also return early on a null SelectedStyle.
-            Boolean f = (SelectedStyle != null);
-            btnDelete.Enabled = f;
-            btnEdit.Enabled = f;
-            btnMoveUp.Enabled = f;
-            btnMoveDown.Enabled = f;
-            gbEdit.Enabled = f;
+            Boolean hasSelection = (SelectedStyle != null);
+            btnDelete.Enabled = hasSelection;
+            btnEdit.Enabled = hasSelection;
+            btnMoveUp.Enabled = hasSelection;
+            btnMoveDown.Enabled = hasSelection;
+            gbEdit.Enabled = hasSelection;
 
-            if (f)
+            if (hasSelection)
             {
                 // Setting Checked raises CheckedChanged. Without the flag, each handler would call
                 // CopyApplyOptions while the other boxes still hold the previous style's values
@@ -268,14 +268,14 @@ namespace FastReport.Forms
             item.BeginEdit();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnEdit_Click(object sender, EventArgs e)
         {
             // Renaming works on a single item only; with several selected, nothing happens.
             if (lvItems.SelectedItems.Count == 1)
                 lvItems.SelectedItems[0].BeginEdit();
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void btnDelete_Click(object sender, EventArgs e)
         {
             // SelectedItems shrinks as each item is removed, so the loop always takes the first
             // entry until none remain.
@@ -287,7 +287,7 @@ namespace FastReport.Forms
             }
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void btnMoveUp_Click(object sender, EventArgs e)
         {
             if (lvItems.SelectedItems.Count != 1)
                 return;
@@ -308,7 +308,7 @@ namespace FastReport.Forms
             }
         }
 
-        private void button5_Click(object sender, EventArgs e)
+        private void btnMoveDown_Click(object sender, EventArgs e)
         {
             if (lvItems.SelectedItems.Count != 1)
                 return;
@@ -357,7 +357,7 @@ namespace FastReport.Forms
             }
         }
 
-        private void butStyleBorder_CheckedChanged(object sender, EventArgs e)
+        private void chStyleOptBorder_CheckedChanged(object sender, EventArgs e)
         {
             if (ignoreCheckBox || SelectedStyle == null)
                 return;
@@ -365,7 +365,7 @@ namespace FastReport.Forms
             CopyApplyOptions();
         }
 
-        private void butStyleFill_CheckedChanged(object sender, EventArgs e)
+        private void chStyleOptFill_CheckedChanged(object sender, EventArgs e)
         {
             if (ignoreCheckBox || SelectedStyle == null)
                 return;
@@ -373,7 +373,7 @@ namespace FastReport.Forms
             CopyApplyOptions();
         }
 
-        private void butStyleFont_CheckedChanged(object sender, EventArgs e)
+        private void chStyleOptFont_CheckedChanged(object sender, EventArgs e)
         {
             if (ignoreCheckBox || SelectedStyle == null)
                 return;
@@ -381,7 +381,7 @@ namespace FastReport.Forms
             CopyApplyOptions();
         }
 
-        private void butStyleTextFill_CheckedChanged(object sender, EventArgs e)
+        private void chStyleOptTextFill_CheckedChanged(object sender, EventArgs e)
         {
             if (ignoreCheckBox || SelectedStyle == null)
                 return;
@@ -389,7 +389,7 @@ namespace FastReport.Forms
             CopyApplyOptions();
         }
 
-        private void Button1_Click(object sender, EventArgs e)
+        private void butStyleBorder_Click(object sender, EventArgs e)
         {
             if (SelectedStyle == null)
                 return;
@@ -411,7 +411,7 @@ namespace FastReport.Forms
             }
         }
 
-        private void Button2_Click(object sender, EventArgs e)
+        private void butStyleFill_Click(object sender, EventArgs e)
         {
             if (SelectedStyle == null)
                 return;
@@ -429,7 +429,7 @@ namespace FastReport.Forms
             }
         }
 
-        private void Button3_Click(object sender, EventArgs e)
+        private void butStyleFont_Click(object sender, EventArgs e)
         {
             if (SelectedStyle == null)
                 return;
@@ -447,7 +447,7 @@ namespace FastReport.Forms
             }
         }
 
-        private void Button4_Click(object sender, EventArgs e)
+        private void butStyleTextFill_Click(object sender, EventArgs e)
         {
             if (SelectedStyle == null)
                 return;
@@ -504,7 +504,7 @@ namespace FastReport.Forms
 		private void InitializeComponent()
 		{
 			this.gbEdit = new System.Windows.Forms.GroupBox();
-			this.panel1 = new System.Windows.Forms.Panel();
+			this.pnSample = new System.Windows.Forms.Panel();
 			this.butStyleTextFill = new System.Windows.Forms.Button();
 			this.butStyleFont = new System.Windows.Forms.Button();
 			this.butStyleFill = new System.Windows.Forms.Button();
@@ -540,7 +540,7 @@ namespace FastReport.Forms
 			this.gbEdit.Controls.Add(this.chStyleOptFont);
 			this.gbEdit.Controls.Add(this.chStyleOptFill);
 			this.gbEdit.Controls.Add(this.chStyleOptBorder);
-			this.gbEdit.Controls.Add(this.panel1);
+			this.gbEdit.Controls.Add(this.pnSample);
 			this.gbEdit.Controls.Add(this.butStyleTextFill);
 			this.gbEdit.Controls.Add(this.butStyleFont);
 			this.gbEdit.Controls.Add(this.butStyleFill);
@@ -552,14 +552,14 @@ namespace FastReport.Forms
 			this.gbEdit.TabStop = false;
 			this.gbEdit.Text = "Style edit";
 			// 
-			// panel1
+			// pnSample
 			// 
-			this.panel1.BackColor = System.Drawing.SystemColors.Control;
-			this.panel1.Location = new System.Drawing.Point(12, 168);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(144, 68);
-			this.panel1.TabIndex = 0;
-			this.panel1.Paint += new System.Windows.Forms.PaintEventHandler(this.panel1_Paint);
+			this.pnSample.BackColor = System.Drawing.SystemColors.Control;
+			this.pnSample.Location = new System.Drawing.Point(12, 168);
+			this.pnSample.Name = "pnSample";
+			this.pnSample.Size = new System.Drawing.Size(144, 68);
+			this.pnSample.TabIndex = 0;
+			this.pnSample.Paint += new System.Windows.Forms.PaintEventHandler(this.pnSample_Paint);
 			// 
 			// butStyleTextFill
 			// 
@@ -572,7 +572,7 @@ namespace FastReport.Forms
 			this.butStyleTextFill.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.butStyleTextFill.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.butStyleTextFill.UseVisualStyleBackColor = true;
-			this.butStyleTextFill.Click += new System.EventHandler(this.Button4_Click);
+			this.butStyleTextFill.Click += new System.EventHandler(this.butStyleTextFill_Click);
 			// 
 			// butStyleFont
 			// 
@@ -585,7 +585,7 @@ namespace FastReport.Forms
 			this.butStyleFont.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.butStyleFont.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.butStyleFont.UseVisualStyleBackColor = true;
-			this.butStyleFont.Click += new System.EventHandler(this.Button3_Click);
+			this.butStyleFont.Click += new System.EventHandler(this.butStyleFont_Click);
 			// 
 			// butStyleFill
 			// 
@@ -598,7 +598,7 @@ namespace FastReport.Forms
 			this.butStyleFill.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.butStyleFill.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.butStyleFill.UseVisualStyleBackColor = true;
-			this.butStyleFill.Click += new System.EventHandler(this.Button2_Click);
+			this.butStyleFill.Click += new System.EventHandler(this.butStyleFill_Click);
 			// 
 			// butStyleBorder
 			// 
@@ -611,7 +611,7 @@ namespace FastReport.Forms
 			this.butStyleBorder.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.butStyleBorder.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.butStyleBorder.UseVisualStyleBackColor = true;
-			this.butStyleBorder.Click += new System.EventHandler(this.Button1_Click);
+			this.butStyleBorder.Click += new System.EventHandler(this.butStyleBorder_Click);
 			// 
 			// gbItems
 			// 
@@ -638,7 +638,7 @@ namespace FastReport.Forms
 			this.btnMoveDown.TabIndex = 14;
 			this.btnMoveDown.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.btnMoveDown.UseVisualStyleBackColor = true;
-			this.btnMoveDown.Click += new System.EventHandler(this.button5_Click);
+			this.btnMoveDown.Click += new System.EventHandler(this.btnMoveDown_Click);
 			// 
 			// btnMoveUp
 			// 
@@ -648,7 +648,7 @@ namespace FastReport.Forms
 			this.btnMoveUp.TabIndex = 13;
 			this.btnMoveUp.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.btnMoveUp.UseVisualStyleBackColor = true;
-			this.btnMoveUp.Click += new System.EventHandler(this.button4_Click);
+			this.btnMoveUp.Click += new System.EventHandler(this.btnMoveUp_Click);
 			// 
 			// btnSave
 			// 
@@ -684,7 +684,7 @@ namespace FastReport.Forms
 			this.btnEdit.Text = "Rename";
 			this.btnEdit.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.btnEdit.UseVisualStyleBackColor = true;
-			this.btnEdit.Click += new System.EventHandler(this.button1_Click);
+			this.btnEdit.Click += new System.EventHandler(this.btnEdit_Click);
 			// 
 			// btnDelete
 			// 
@@ -696,7 +696,7 @@ namespace FastReport.Forms
 			this.btnDelete.Text = "Delete";
 			this.btnDelete.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.btnDelete.UseVisualStyleBackColor = true;
-			this.btnDelete.Click += new System.EventHandler(this.button3_Click);
+			this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
 			// 
 			// btnNew
 			// 
@@ -731,7 +731,7 @@ namespace FastReport.Forms
 			this.chStyleOptBorder.Size = new System.Drawing.Size(15, 14);
 			this.chStyleOptBorder.TabIndex = 4;
 			this.chStyleOptBorder.UseVisualStyleBackColor = true;
-			this.chStyleOptBorder.CheckedChanged += new System.EventHandler(this.butStyleBorder_CheckedChanged);
+			this.chStyleOptBorder.CheckedChanged += new System.EventHandler(this.chStyleOptBorder_CheckedChanged);
 			// 
 			// chStyleOptFill
 			// 
@@ -741,7 +741,7 @@ namespace FastReport.Forms
 			this.chStyleOptFill.Size = new System.Drawing.Size(15, 14);
 			this.chStyleOptFill.TabIndex = 4;
 			this.chStyleOptFill.UseVisualStyleBackColor = true;
-			this.chStyleOptFill.CheckedChanged += new System.EventHandler(this.butStyleFill_CheckedChanged);
+			this.chStyleOptFill.CheckedChanged += new System.EventHandler(this.chStyleOptFill_CheckedChanged);
 			// 
 			// chStyleOptFont
 			// 
@@ -751,7 +751,7 @@ namespace FastReport.Forms
 			this.chStyleOptFont.Size = new System.Drawing.Size(15, 14);
 			this.chStyleOptFont.TabIndex = 4;
 			this.chStyleOptFont.UseVisualStyleBackColor = true;
-			this.chStyleOptFont.CheckedChanged += new System.EventHandler(this.butStyleFont_CheckedChanged);
+			this.chStyleOptFont.CheckedChanged += new System.EventHandler(this.chStyleOptFont_CheckedChanged);
 			// 
 			// chStyleOptTextFill
 			// 
@@ -761,7 +761,7 @@ namespace FastReport.Forms
 			this.chStyleOptTextFill.Size = new System.Drawing.Size(15, 14);
 			this.chStyleOptTextFill.TabIndex = 4;
 			this.chStyleOptTextFill.UseVisualStyleBackColor = true;
-			this.chStyleOptTextFill.CheckedChanged += new System.EventHandler(this.butStyleTextFill_CheckedChanged);
+			this.chStyleOptTextFill.CheckedChanged += new System.EventHandler(this.chStyleOptTextFill_CheckedChanged);
 			// 
 			// StyleEditorForm
 			// 
