@@ -15,7 +15,7 @@ namespace FastReport.Forms
         private FastReport.Data.ConnectionEditors.ConnectionEditorBase FEditor;
         private bool FNewMode;
         private IContainer components;
-        private GroupBox groupBox1;
+        private GroupBox gbType;
         private ComboBox cbConnections;
         private CheckBox chbReadOnlyReg;
         private Button buttonTest;
@@ -48,7 +48,7 @@ namespace FastReport.Forms
                 {
                     cbConnections.Items.Clear();
                     // Connection must already be assigned, since its item text is the only entry.
-                    int i = cbConnections.Items.Add(RegisteredObjects.GetItemText(Connection));
+                    cbConnections.Items.Add(RegisteredObjects.GetItemText(Connection));
                     cbConnections.SelectedIndex = 0;
                     cbConnections.Enabled = false;
                     chbReadOnlyReg.Enabled = false;
@@ -69,7 +69,7 @@ namespace FastReport.Forms
             {
                 if (item.Object != null && item.Object.IsSubclassOf(typeof(DataConnectionBase)))
                 {
-                    int index = cbConnections.Items.Add(item);
+                    cbConnections.Items.Add(item);
                     if (item.Object.Name == connString)
                     {
                         // Selecting raises SelectedIndexChanged, which clears chbReadOnlyReg, so
@@ -97,7 +97,7 @@ namespace FastReport.Forms
         /// </summary>
         private bool TestConnection(bool showMessage)
         {
-            string tempS = Connection.ConnectionString;
+            string savedString = Connection.ConnectionString;
             Connection.ConnectionString = FEditor.ConnectionString;
 
             bool result = true;
@@ -112,7 +112,7 @@ namespace FastReport.Forms
                 message = e.Message;
             }
 
-            Connection.ConnectionString = tempS;
+            Connection.ConnectionString = savedString;
 
             if (result)
             {
@@ -195,19 +195,19 @@ namespace FastReport.Forms
             if (FEditor != null)
             {
                 FEditor.Parent = this;
-                FEditor.Location = new Point(0, groupBox1.Bottom);
+                FEditor.Location = new Point(0, gbType.Bottom);
                 FEditor.Font = DrawUtils.DefaultReportFont;
                 // Scaling runs before UpdateLayout, so the editor lays out at the scaled size.
                 PerformAutoScale();
                 FEditor.UpdateLayout();
                 // Height is the editor bottom plus the login checkbox, the OK button and
-                // groupBox1.Top * 5 of padding. With no editor this is 80 + 17 + btnOk.Height +
+                // gbType.Top * 5 of padding. With no editor this is 80 + 17 + btnOk.Height +
                 // 20.
-                ClientSize = new Size(ClientSize.Width, FEditor.Bottom + chbLoginPrompt.Height + btnOk.Height + groupBox1.Top * 5);
+                ClientSize = new Size(ClientSize.Width, FEditor.Bottom + chbLoginPrompt.Height + btnOk.Height + gbType.Top * 5);
             }
             else
             {
-                ClientSize = new Size(ClientSize.Width, groupBox1.Bottom + chbLoginPrompt.Height + btnOk.Height + groupBox1.Top * 5);
+                ClientSize = new Size(ClientSize.Width, gbType.Bottom + chbLoginPrompt.Height + btnOk.Height + gbType.Top * 5);
             }
             ResumeLayout();
             Refresh();
@@ -233,7 +233,7 @@ namespace FastReport.Forms
             base.Localize();
             MyRes res = new MyRes("Designer,DataSources,ConnectionEditor");
             Text = res.Get("");
-            groupBox1.Text = res.Get("Type");
+            gbType.Text = res.Get("Type");
             chbReadOnlyReg.Text = res.Get("ReadOnlyReg");
             chbLoginPrompt.Text = res.Get("LoginPrompt");
             buttonTest.Text = res.Get("Test");
@@ -253,12 +253,12 @@ namespace FastReport.Forms
 
         private void InitializeComponent()
         {
-            groupBox1 = new GroupBox();
+            gbType = new GroupBox();
             chbReadOnlyReg = new CheckBox();
             cbConnections = new ComboBox();
             buttonTest = new Button();
             chbLoginPrompt = new CheckBox();
-            groupBox1.SuspendLayout();
+            gbType.SuspendLayout();
             SuspendLayout();
             // 
             // btnOk
@@ -271,15 +271,15 @@ namespace FastReport.Forms
             btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnCancel.Location = new Point(252, 119);
             // 
-            // groupBox1
+            // gbType
             // 
-            groupBox1.Controls.Add(chbReadOnlyReg);
-            groupBox1.Controls.Add(cbConnections);
-            groupBox1.Location = new Point(8, 4);
-            groupBox1.Name = "groupBox1";
-            groupBox1.Size = new Size(320, 76);
-            groupBox1.TabIndex = 1;
-            groupBox1.TabStop = false;
+            gbType.Controls.Add(chbReadOnlyReg);
+            gbType.Controls.Add(cbConnections);
+            gbType.Location = new Point(8, 4);
+            gbType.Name = "gbType";
+            gbType.Size = new Size(320, 76);
+            gbType.TabIndex = 1;
+            gbType.TabStop = false;
             // 
             // chbReadOnlyReg
             // 
@@ -330,17 +330,17 @@ namespace FastReport.Forms
             ClientSize = new Size(337, 151);
             Controls.Add(chbLoginPrompt);
             Controls.Add(buttonTest);
-            Controls.Add(groupBox1);
+            Controls.Add(gbType);
             Name = "ConnectionForm";
             FormClosed += new FormClosedEventHandler(ConnectionForm_FormClosed);
             FormClosing += new FormClosingEventHandler(ConnectionForm_FormClosing);
             Controls.SetChildIndex(btnCancel, 0);
             Controls.SetChildIndex(btnOk, 0);
-            Controls.SetChildIndex(groupBox1, 0);
+            Controls.SetChildIndex(gbType, 0);
             Controls.SetChildIndex(buttonTest, 0);
             Controls.SetChildIndex(chbLoginPrompt, 0);
-            groupBox1.ResumeLayout(false);
-            groupBox1.PerformLayout();
+            gbType.ResumeLayout(false);
+            gbType.PerformLayout();
             ResumeLayout(false);
             PerformLayout();
         }

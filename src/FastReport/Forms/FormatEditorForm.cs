@@ -128,23 +128,23 @@ namespace FastReport.Forms
           // The eight entries follow the page order of pcFormats, so an entry's index is also its
           // page index. The Current* properties and formatIndices depend on this order. Adding or
           // reordering a page means changing all three together.
-          FormatBase[] array = new FormatBase[] { new GeneralFormat(), new NumberFormat(),
+          FormatBase[] formats = new FormatBase[] { new GeneralFormat(), new NumberFormat(),
             new CurrencyFormat(), new DateFormat(), new TimeFormat(), new PercentFormat(),
             new BooleanFormat(), new CustomFormat() };
 
-          formatSets.Add(array);
+          formatSets.Add(formats);
 
           int selected = 0;
-          for (int j = 0; j < array.Length; j++)
+          for (int j = 0; j < formats.Length; j++)
           {
             // Types are compared exactly. A format whose type is not one of the eight leaves
             // selected at 0, and the expression gets a fresh GeneralFormat in place of its own
             // format.
-            if (array[j].GetType() == format.GetType())
+            if (formats[j].GetType() == format.GetType())
             {
               // Edits go to what Clone returns. textObject.Formats is only replaced through the
               // Formats property, so a cancelled dialog leaves it as it was.
-              array[j] = format.Clone();
+              formats[j] = format.Clone();
               selected = j;
               break;
             }
@@ -172,7 +172,7 @@ namespace FastReport.Forms
         for (int i = 0; i < formatSets.Count; i++)
         {
           FormatBase format = formatSets[i][formatIndices[i]];
-          int index = result.Add(format);
+          result.Add(format);
         }
         return result;
       }
@@ -623,7 +623,7 @@ namespace FastReport.Forms
       {
         if (!Res.StringExists("DateTimeFormat" + i.ToString()))
           break;
-        int j = lbxDate.Items.Add(
+        lbxDate.Items.Add(
           Res.Get("DateTimeFormat" + i.ToString()));
       }
 
@@ -631,7 +631,7 @@ namespace FastReport.Forms
       {
         if (!Res.StringExists("TimeFormat" + i.ToString()))
           break;
-        int j = lbxTime.Items.Add(
+        lbxTime.Items.Add(
           Res.Get("TimeFormat" + i.ToString()));
       }
 
@@ -641,9 +641,9 @@ namespace FastReport.Forms
       {
         if (!Res.StringExists("BooleanFormat" + i.ToString()))
           break;
-        int j = cbxFalseText.Items.Add(
+        cbxFalseText.Items.Add(
           Res.Get("BooleanFormat" + i.ToString()));
-        int k = cbxTrueText.Items.Add(
+        cbxTrueText.Items.Add(
           Res.Get("BooleanSecondFormat" + i.ToString()));
       }
 
@@ -651,7 +651,7 @@ namespace FastReport.Forms
       {
         if (!Res.StringExists("CustomExamples,Value" + i.ToString()))
           break;
-        int j = lbxCustom.Items.Add(
+        lbxCustom.Items.Add(
           Res.Get("CustomExamples,Value" + i.ToString()));
       }
 
@@ -688,9 +688,9 @@ namespace FastReport.Forms
 
       // The first entry is the current culture's symbol, which may duplicate "$".
       cbxCurrencySymbol.Items.Add(CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol);
-      int i1 = cbxCurrencySymbol.Items.Add("$");
-      int i2 = cbxCurrencySymbol.Items.Add(Res.Get("Misc,Utils,NoneSeparator"));
-      int i3 = cbxCurrencySymbol.Items.Add("Unknown");
+      cbxCurrencySymbol.Items.Add("$");
+      cbxCurrencySymbol.Items.Add(Res.Get("Misc,Utils,NoneSeparator"));
+      cbxCurrencySymbol.Items.Add("Unknown");
 
       // " %" keeps a space before the sign, and "%" does not.
       cbxPercentSymbol.Items.AddRange(new string[] { " %", "%" });

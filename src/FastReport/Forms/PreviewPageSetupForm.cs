@@ -28,13 +28,13 @@ namespace FastReport.Forms
     private RadioButton rbPortrait;
     private GroupBox groupBoxMargins;
     private TextBox textBottom;
-    private Label textLabel4;
+    private Label lblRight;
     private TextBox textRight;
-    private Label textLabel2;
+    private Label lblBottom;
     private TextBox textTop;
-    private Label textLabel3;
+    private Label lblLeft;
     private TextBox textLeft;
-    private Label textLabel;
+    private Label lblTop;
     private CheckBox cbApplyForAll;
 
     #endregion
@@ -214,10 +214,10 @@ namespace FastReport.Forms
       // it; only the gaining one swaps, so the fields swap just once.
       if (fLockChanges || !(sender as RadioButton).Checked)
         return;
-      string a = textLeft.Text;
-      string b = textRight.Text;
-      string c = textTop.Text;
-      string d = textBottom.Text;
+      string left = textLeft.Text;
+      string right = textRight.Text;
+      string top = textTop.Text;
+      string bottom = textBottom.Text;
       string w = textWidth.Text;
       string h = textHeight.Text;
       fLockChanges = true;
@@ -227,17 +227,17 @@ namespace FastReport.Forms
       // original field.
       if (rbLandscape.Checked)
       {
-        textLeft.Text = c;
-        textRight.Text = d;
-        textTop.Text = b;
-        textBottom.Text = a;
+        textLeft.Text = top;
+        textRight.Text = bottom;
+        textTop.Text = right;
+        textBottom.Text = left;
       }
       else
       {
-        textLeft.Text = d;
-        textRight.Text = c;
-        textTop.Text = a;
-        textBottom.Text = b;
+        textLeft.Text = bottom;
+        textRight.Text = top;
+        textTop.Text = left;
+        textBottom.Text = right;
       }
 
       fLockChanges = false;
@@ -271,10 +271,10 @@ namespace FastReport.Forms
       rbPortrait.Text = res.Get("Portrait");
       rbLandscape.Text = res.Get("Landscape");
       groupBoxMargins.Text = res.Get("Margins");
-      textLabel.Text = res.Get("Top");
-      textLabel2.Text = res.Get("Bottom");
-      textLabel3.Text = res.Get("Left");
-      textLabel4.Text = res.Get("Right");
+      lblTop.Text = res.Get("Top");
+      lblBottom.Text = res.Get("Bottom");
+      lblLeft.Text = res.Get("Left");
+      lblRight.Text = res.Get("Right");
       
       cbApplyForAll.Text = Res.Get("Preview,ApplyForAllPages");
     }
@@ -300,13 +300,13 @@ namespace FastReport.Forms
       this.rbPortrait = new RadioButton();
       this.groupBoxMargins = new GroupBox();
       this.textBottom = new TextBox();
-      this.textLabel4 = new Label();
+      this.lblRight = new Label();
       this.textRight = new TextBox();
-      this.textLabel2 = new Label();
+      this.lblBottom = new Label();
       this.textTop = new TextBox();
-      this.textLabel3 = new Label();
+      this.lblLeft = new Label();
       this.textLeft = new TextBox();
-      this.textLabel = new Label();
+      this.lblTop = new Label();
       this.cbApplyForAll = new CheckBox();
       this.groupBoxPaper.SuspendLayout();
       this.groupBoxOrientation.SuspendLayout();
@@ -426,13 +426,13 @@ namespace FastReport.Forms
       // groupBoxMargins
       // 
       this.groupBoxMargins.Controls.Add(this.textBottom);
-      this.groupBoxMargins.Controls.Add(this.textLabel4);
+      this.groupBoxMargins.Controls.Add(this.lblRight);
       this.groupBoxMargins.Controls.Add(this.textRight);
-      this.groupBoxMargins.Controls.Add(this.textLabel2);
+      this.groupBoxMargins.Controls.Add(this.lblBottom);
       this.groupBoxMargins.Controls.Add(this.textTop);
-      this.groupBoxMargins.Controls.Add(this.textLabel3);
+      this.groupBoxMargins.Controls.Add(this.lblLeft);
       this.groupBoxMargins.Controls.Add(this.textLeft);
-      this.groupBoxMargins.Controls.Add(this.textLabel);
+      this.groupBoxMargins.Controls.Add(this.lblTop);
       this.groupBoxMargins.Location = new Point(8, 188);
       this.groupBoxMargins.Name = "groupBoxMargins";
       this.groupBoxMargins.Size = new Size(304, 76);
@@ -447,14 +447,14 @@ namespace FastReport.Forms
       this.textBottom.Size = new Size(60, 20);
       this.textBottom.TabIndex = 7;
       // 
-      // textLabel4
+      // lblRight
       // 
-      this.textLabel4.AutoSize = true;
-      this.textLabel4.Location = new Point(160, 24);
-      this.textLabel4.Name = "textLabel4";
-      this.textLabel4.Size = new Size(41, 13);
-      this.textLabel4.TabIndex = 6;
-      this.textLabel4.Text = "Right";
+      this.lblRight.AutoSize = true;
+      this.lblRight.Location = new Point(160, 24);
+      this.lblRight.Name = "lblRight";
+      this.lblRight.Size = new Size(41, 13);
+      this.lblRight.TabIndex = 6;
+      this.lblRight.Text = "Right";
       // 
       // textRight
       // 
@@ -463,14 +463,14 @@ namespace FastReport.Forms
       this.textRight.Size = new Size(60, 20);
       this.textRight.TabIndex = 5;
       // 
-      // textLabel2
+      // lblBottom
       // 
-      this.textLabel2.AutoSize = true;
-      this.textLabel2.Location = new Point(160, 48);
-      this.textLabel2.Name = "textLabel2";
-      this.textLabel2.Size = new Size(32, 13);
-      this.textLabel2.TabIndex = 4;
-      this.textLabel2.Text = "Bottom";
+      this.lblBottom.AutoSize = true;
+      this.lblBottom.Location = new Point(160, 48);
+      this.lblBottom.Name = "lblBottom";
+      this.lblBottom.Size = new Size(32, 13);
+      this.lblBottom.TabIndex = 4;
+      this.lblBottom.Text = "Bottom";
       // 
       // textTop
       // 
@@ -479,14 +479,14 @@ namespace FastReport.Forms
       this.textTop.Size = new Size(60, 20);
       this.textTop.TabIndex = 3;
       // 
-      // textLabel3
+      // lblLeft
       // 
-      this.textLabel3.AutoSize = true;
-      this.textLabel3.Location = new Point(8, 24);
-      this.textLabel3.Name = "textLabel3";
-      this.textLabel3.Size = new Size(25, 13);
-      this.textLabel3.TabIndex = 2;
-      this.textLabel3.Text = "Left";
+      this.lblLeft.AutoSize = true;
+      this.lblLeft.Location = new Point(8, 24);
+      this.lblLeft.Name = "lblLeft";
+      this.lblLeft.Size = new Size(25, 13);
+      this.lblLeft.TabIndex = 2;
+      this.lblLeft.Text = "Left";
       // 
       // textLeft
       // 
@@ -495,14 +495,14 @@ namespace FastReport.Forms
       this.textLeft.Size = new Size(60, 20);
       this.textLeft.TabIndex = 1;
       // 
-      // textLabel
+      // lblTop
       // 
-      this.textLabel.AutoSize = true;
-      this.textLabel.Location = new Point(8, 48);
-      this.textLabel.Name = "textLabel";
-      this.textLabel.Size = new Size(26, 13);
-      this.textLabel.TabIndex = 0;
-      this.textLabel.Text = "Top";
+      this.lblTop.AutoSize = true;
+      this.lblTop.Location = new Point(8, 48);
+      this.lblTop.Name = "lblTop";
+      this.lblTop.Size = new Size(26, 13);
+      this.lblTop.TabIndex = 0;
+      this.lblTop.Text = "Top";
       // 
       // cbApplyForAll
       // 

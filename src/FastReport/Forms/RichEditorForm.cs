@@ -330,7 +330,7 @@ namespace FastReport.Forms
       // A node with no insertable text is dragged with no allowed effect, so it cannot be dropped.
       if (treeView1.SelectedItem != "")
       {
-        DragDropEffects result = treeView1.DoDragDrop(e.Item, DragDropEffects.Move);
+        treeView1.DoDragDrop(e.Item, DragDropEffects.Move);
       }
       else
         treeView1.DoDragDrop(e.Item, DragDropEffects.None);
