@@ -248,7 +248,7 @@ namespace FastReport.Controls
     #region Private Fields
 
     private ToolStripControlHost host;
-    private DataTreeView code;
+    private DataTreeView tree;
 
     #endregion Private Fields
 
@@ -262,19 +262,19 @@ namespace FastReport.Controls
 
     public DataTreeView TreeView
     {
-      get { return code; }
+      get { return tree; }
     }
 
     public FastReport.Data.DataSourceBase DataSource
     {
-      get { return code.DataSource; }
-      set { code.DataSource = value; }
+      get { return tree.DataSource; }
+      set { tree.DataSource = value; }
     }
 
     public String SelectedColumn
     {
-      get { return code.SelectedItem; }
-      set { code.SelectedItem = value; }
+      get { return tree.SelectedItem; }
+      set { tree.SelectedItem = value; }
     }
 
     #endregion Public Properties
@@ -284,19 +284,19 @@ namespace FastReport.Controls
     public DataColumnDropDown() 
       : base()
     {
-      code = new DataTreeView();
-      code.Size = new Size(200, 250);
-      code.BorderStyle = BorderStyle.None;
-      code.HideSelection = false;
-      code.ShowEnabledOnly = true;
-      code.ShowNone = true;
-      code.ShowRelations = true;
-      code.ShowVariables = false;
-      code.ShowParameters = false;
-      code.Font = DrawUtils.ScreenUIFont;
-      code.AfterSelect += new TreeViewEventHandler(designer_AfterSelect);
+      tree = new DataTreeView();
+      tree.Size = new Size(200, 250);
+      tree.BorderStyle = BorderStyle.None;
+      tree.HideSelection = false;
+      tree.ShowEnabledOnly = true;
+      tree.ShowNone = true;
+      tree.ShowRelations = true;
+      tree.ShowVariables = false;
+      tree.ShowParameters = false;
+      tree.Font = DrawUtils.ScreenUIFont;
+      tree.AfterSelect += new TreeViewEventHandler(tree_AfterSelect);
 
-      host = new ToolStripControlHost(code);
+      host = new ToolStripControlHost(tree);
       Items.Add(host);
     }
 
@@ -304,7 +304,7 @@ namespace FastReport.Controls
 
     #region Private Methods
 
-    private void designer_AfterSelect(object sender, TreeViewEventArgs e)
+    private void tree_AfterSelect(object sender, TreeViewEventArgs e)
     {
       // Only a node with no Tag, or a selection that gives a non-empty column, closes the popup.
       // The popup closes only when ItemSelected has a subscriber.
@@ -324,12 +324,12 @@ namespace FastReport.Controls
 
     public void SetReport(Report report)
     {
-      code.CreateNodes(report.Dictionary);
+      tree.CreateNodes(report.Dictionary);
     }
 
     public void SetTreeSize(int width, int height)
     {
-      code.Size = new Size(width - 2, height);
+      tree.Size = new Size(width - 2, height);
     }
 
     #endregion Internal Methods

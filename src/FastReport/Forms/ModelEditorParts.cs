@@ -6,7 +6,7 @@ using FastReport.Utils;
 
 namespace FastReport
 {
-  // editor members of the report objects that open the first commit's dialogs
+  // editor members of the report objects that open their editor dialogs
 
   public partial class RichObject : IHasEditor
   {

@@ -141,9 +141,9 @@ namespace FastReport.Preview
     
     public int GetPageIndexAt(int x, int y)
     {
-      int pageX = GetPage(y, false);
-      int pageXFirst = GetRowFirstPage(pageX);
-      for (int i = pageXFirst; i <= pageX; i++)
+      int rowLast = GetPage(y, false);
+      int rowFirst = GetRowFirstPage(rowLast);
+      for (int i = rowFirst; i <= rowLast; i++)
       {
         PageItem item = this[i];
         Rectangle rect = new Rectangle(item.Left, item.Top, item.Width, item.Height);
@@ -152,7 +152,7 @@ namespace FastReport.Preview
       }
       
       // A point in a gap between pages maps to the row's first page.
-      return pageXFirst;
+      return rowFirst;
     }
 
     public Rectangle GetPageBounds(int page)
