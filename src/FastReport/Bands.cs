@@ -54,7 +54,7 @@ namespace FastReport
     {
       objects = new ObjectCollection(this);
       Flags = Flags.CanDelete | Flags.CanCopy | Flags.CanResize | Flags.CanEdit;
-      Height = 37.8f;
+      Height = Units.Centimeters;
     }
 
     public override void GetChildObjects(ObjectCollection list)

@@ -88,11 +88,11 @@ namespace FastReport.Forms
     private bool Equals(PaperSize p, float w, float h)
     {
         // PaperSize reports hundredths of an inch, so 827 becomes 827 / 100 * 25.4 = 210.06 mm.
-        float p_width = p.Width / 100f * 25.4f;
-        float p_height = p.Height / 100f * 25.4f;
+        float paperWidth = p.Width / 100f * 25.4f;
+        float paperHeight = p.Height / 100f * 25.4f;
         // A paper matches in either orientation, within the 2 mm tolerance of InRange.
-        return (InRange(p_width, w) && InRange(p_height, h)) ||
-          (InRange(p_width, h) && InRange(p_height, w));
+        return (InRange(paperWidth, w) && InRange(paperHeight, h)) ||
+          (InRange(paperWidth, h) && InRange(paperHeight, w));
     }
 
     private void Swap(ref float val1, ref float val2)

@@ -50,7 +50,7 @@ namespace FastReport.Forms
     private ToolStripButton tsbBullet;
     private ToolStripColorButton tsbTextColor;
     private SplitContainer splitContainer;
-    private DataTreeView treeView1;
+    private DataTreeView dataTree;
     private ToolStripButton tsbOk;
     private ToolStripButton tsbCancel;
     private ToolStripSeparator toolStripSeparator1;
@@ -308,51 +308,51 @@ namespace FastReport.Forms
       fRichTextBox.Focus();
     }
 
-    private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
+    private void dataTree_AfterSelect(object sender, TreeViewEventArgs e)
     {
       // The description pane is shown only for functions and system variables.
-      bool visible = treeView1.SelectedNode != null &&
-        (treeView1.SelectedNode.Tag is System.Reflection.MethodInfo ||
-        (treeView1.SelectedNode.Tag is Data.SystemVariable));
+      bool visible = dataTree.SelectedNode != null &&
+        (dataTree.SelectedNode.Tag is System.Reflection.MethodInfo ||
+        (dataTree.SelectedNode.Tag is Data.SystemVariable));
 
       splitter.Visible = visible;
       descriptionControl.Visible = visible;
 
       if (visible)
-        descriptionControl.Assign(FRichObject.Report, treeView1.SelectedNode.Tag);
+        descriptionControl.Assign(FRichObject.Report, dataTree.SelectedNode.Tag);
     }
 
-    private void treeView1_ItemDrag(object sender, ItemDragEventArgs e)
+    private void dataTree_ItemDrag(object sender, ItemDragEventArgs e)
     {
       // Selects the dragged node first, because the drop handler reads SelectedItem rather than
       // the dragged data.
-      treeView1.SelectedNode = e.Item as TreeNode;
+      dataTree.SelectedNode = e.Item as TreeNode;
       // A node with no insertable text is dragged with no allowed effect, so it cannot be dropped.
-      if (treeView1.SelectedItem != "")
+      if (dataTree.SelectedItem != "")
       {
-        treeView1.DoDragDrop(e.Item, DragDropEffects.Move);
+        dataTree.DoDragDrop(e.Item, DragDropEffects.Move);
       }
       else
-        treeView1.DoDragDrop(e.Item, DragDropEffects.None);
+        dataTree.DoDragDrop(e.Item, DragDropEffects.None);
     }
 
-    private void TreeView1_DragEnter(object sender, DragEventArgs e)
+    private void DataTree_DragEnter(object sender, DragEventArgs e)
     {
       // Also wired to the text box, so a drop accepts whatever effect the tree offered.
       e.Effect = e.AllowedEffect;
     }
 
-    private void TreeView1_DragDrop(object sender, DragEventArgs e)
+    private void DataTree_DragDrop(object sender, DragEventArgs e)
     {
-      fRichTextBox.SelectedText = InsertInBrackets(treeView1.SelectedItem);
+      fRichTextBox.SelectedText = InsertInBrackets(dataTree.SelectedItem);
       fRichTextBox.Focus();
     }
 
-    private void treeView1_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
+    private void dataTree_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
     {
-      if (treeView1.SelectedItem != "")
+      if (dataTree.SelectedItem != "")
       {
-        fRichTextBox.SelectedText = InsertInBrackets(treeView1.SelectedItem);
+        fRichTextBox.SelectedText = InsertInBrackets(dataTree.SelectedItem);
         fRichTextBox.Focus();
       }
     }
@@ -434,10 +434,10 @@ namespace FastReport.Forms
 
       toolStrip.Renderer = Config.DesignerSettings.ToolStripRenderer;
 
-      treeView1.CreateNodes(FRichObject.Report.Dictionary);
+      dataTree.CreateNodes(FRichObject.Report.Dictionary);
 
       if (savedExpandedNodes != null)
-        treeView1.ExpandedNodes = savedExpandedNodes;
+        dataTree.ExpandedNodes = savedExpandedNodes;
 
       // Text that starts with the RTF header is loaded as RTF, and anything else is loaded as
       // plain text.
@@ -458,8 +458,8 @@ namespace FastReport.Forms
       fRichTextBox.Modified = false;
 
       fRichTextBox.AllowDrop = true;
-      fRichTextBox.DragEnter += new DragEventHandler(TreeView1_DragEnter);
-      fRichTextBox.DragDrop += new DragEventHandler(TreeView1_DragDrop);
+      fRichTextBox.DragEnter += new DragEventHandler(DataTree_DragEnter);
+      fRichTextBox.DragDrop += new DragEventHandler(DataTree_DragDrop);
 
       Config.RestoreFormState(this);
 
@@ -486,7 +486,7 @@ namespace FastReport.Forms
       // The edited RTF is written back only on OK. Cancel leaves the object's text as it was.
       if (DialogResult == DialogResult.OK)
         FRichObject.Text = fRichTextBox.Rtf;
-      savedExpandedNodes = treeView1.ExpandedNodes;
+      savedExpandedNodes = dataTree.ExpandedNodes;
 
       // Save the form state
       Config.SaveFormState(this);
@@ -536,7 +536,7 @@ namespace FastReport.Forms
       this.tsbBullet = new ToolStripButton();
       this.splitContainer = new SplitContainer();
       this.fRichTextBox = new FRRichTextBox();
-      this.treeView1 = new DataTreeView();
+      this.dataTree = new DataTreeView();
       this.splitter = new System.Windows.Forms.Splitter();
       this.descriptionControl = new DescriptionControl();
       this.toolStrip.SuspendLayout();
@@ -799,7 +799,7 @@ namespace FastReport.Forms
       this.splitContainer.Location = new Point(0, 25);
       this.splitContainer.Name = StringLookup.Get(177013);
       this.splitContainer.Panel1.Controls.Add(this.fRichTextBox);
-      this.splitContainer.Panel2.Controls.Add(this.treeView1);
+      this.splitContainer.Panel2.Controls.Add(this.dataTree);
       this.splitContainer.Panel2.Controls.Add(this.splitter);
       this.splitContainer.Panel2.Controls.Add(this.descriptionControl);
       this.splitContainer.Size = new Size(764, 284);
@@ -822,31 +822,31 @@ namespace FastReport.Forms
       this.fRichTextBox.Text = "";
       this.fRichTextBox.SelectionChanged += new EventHandler(this.RichTextBox_SelectionChanged);
       // 
-      // treeView1
+      // dataTree
       // 
-      this.treeView1.AllowDrop = true;
-      this.treeView1.BorderStyle = BorderStyle.None;
-      this.treeView1.Dock = DockStyle.Fill;
-      this.treeView1.ExpandedNodes = (List<string>)resources.GetObject(StringLookup.Get(177057));
-      this.treeView1.ImageIndex = 0;
-      this.treeView1.Location = new Point(0, 0);
-      this.treeView1.Name = StringLookup.Get(177098);
-      this.treeView1.SelectedImageIndex = 0;
-      this.treeView1.ShowColumns = true;
-      this.treeView1.ShowDataSources = true;
-      this.treeView1.ShowDialogs = true;
-      this.treeView1.ShowEnabledOnly = true;
-      this.treeView1.ShowFunctions = true;
-      this.treeView1.ShowNone = false;
-      this.treeView1.ShowParameters = true;
-      this.treeView1.ShowRelations = true;
-      this.treeView1.ShowTotals = true;
-      this.treeView1.ShowVariables = true;
-      this.treeView1.Size = new Size(169, 205);
-      this.treeView1.TabIndex = 1;
-      this.treeView1.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseDoubleClick);
-      this.treeView1.AfterSelect += new TreeViewEventHandler(this.treeView1_AfterSelect);
-      this.treeView1.ItemDrag += new ItemDragEventHandler(this.treeView1_ItemDrag);
+      this.dataTree.AllowDrop = true;
+      this.dataTree.BorderStyle = BorderStyle.None;
+      this.dataTree.Dock = DockStyle.Fill;
+      this.dataTree.ExpandedNodes = (List<string>)resources.GetObject(StringLookup.Get(177057));
+      this.dataTree.ImageIndex = 0;
+      this.dataTree.Location = new Point(0, 0);
+      this.dataTree.Name = StringLookup.Get(177098);
+      this.dataTree.SelectedImageIndex = 0;
+      this.dataTree.ShowColumns = true;
+      this.dataTree.ShowDataSources = true;
+      this.dataTree.ShowDialogs = true;
+      this.dataTree.ShowEnabledOnly = true;
+      this.dataTree.ShowFunctions = true;
+      this.dataTree.ShowNone = false;
+      this.dataTree.ShowParameters = true;
+      this.dataTree.ShowRelations = true;
+      this.dataTree.ShowTotals = true;
+      this.dataTree.ShowVariables = true;
+      this.dataTree.Size = new Size(169, 205);
+      this.dataTree.TabIndex = 1;
+      this.dataTree.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.dataTree_NodeMouseDoubleClick);
+      this.dataTree.AfterSelect += new TreeViewEventHandler(this.dataTree_AfterSelect);
+      this.dataTree.ItemDrag += new ItemDragEventHandler(this.dataTree_ItemDrag);
       // 
       // splitter
       // 
