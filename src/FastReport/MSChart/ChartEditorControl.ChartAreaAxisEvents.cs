@@ -136,11 +136,10 @@ namespace FastReport.MSChart
                 dlg.Filter = FastReport.Utils.Res.Get("DialogsFilter,Xml");
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
-                    Chart chart = Chart;
                     // Save every content part so LoadChart, which reads SerializationContents.All,
                     // can restore the full chart.
-                    chart.Serializer.Content = SerializationContents.All;
-                    chart.Serializer.Save(dlg.FileName);
+                    Chart.Serializer.Content = SerializationContents.All;
+                    Chart.Serializer.Save(dlg.FileName);
                 }
             }
         }
@@ -226,7 +225,7 @@ namespace FastReport.MSChart
 
 //Chart Area Options
 
-        private void OnRefreshRequested(object sender, EventArgs e)
+        private void OnChartAreaSelected(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -325,7 +324,7 @@ namespace FastReport.MSChart
             // so change notification still runs.
             isUpdating = true;
             if (sender == nudAreaInclination1)
-                nudAreaInclination2.Value = (decimal)nudAreaInclination1.Value;
+                nudAreaInclination2.Value = nudAreaInclination1.Value;
             else
                 nudAreaInclination1.Value = (int)nudAreaInclination2.Value;
             // Read the value back from nudAreaInclination1 after the sync so the same integer reaches the
@@ -344,7 +343,7 @@ namespace FastReport.MSChart
             // looping back into this handler.
             isUpdating = true;
             if (sender == nudAreaRotation1)
-                nudAreaRotation2.Value = (decimal)nudAreaRotation1.Value;
+                nudAreaRotation2.Value = nudAreaRotation1.Value;
             else
                 nudAreaRotation1.Value = (int)nudAreaRotation2.Value;
             ActiveChartArea.Area3DStyle.Rotation = (int)nudAreaRotation1.Value;
@@ -361,7 +360,7 @@ namespace FastReport.MSChart
             // looping back into this handler.
             isUpdating = true;
             if (sender == nudAreaPerspective1)
-                nudAreaPerspective2.Value = (decimal)nudAreaPerspective1.Value;
+                nudAreaPerspective2.Value = nudAreaPerspective1.Value;
             else
                 nudAreaPerspective1.Value = (int)nudAreaPerspective2.Value;
             ActiveChartArea.Area3DStyle.Perspective = (int)nudAreaPerspective1.Value;
@@ -402,7 +401,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnAxisRefreshRequested(object sender, EventArgs e)
+        private void OnAxisSelected(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -412,17 +411,17 @@ namespace FastReport.MSChart
 
         //Axes
 
-        private void OnAxisXSelected(object sender, EventArgs e)
+        private void OnCopyFromAxisXClick(object sender, EventArgs e)
         {
             // Fixed to AxisX regardless of any combo selection. The controls are reloaded
-            // afterwards, as in OnAxisSelectionChanged.
+            // afterwards, as in OnCopyFromPrimaryAxisClick.
             Helper.ApplyAxisFields(SelectedAxis, ActiveChartArea.AxisX);
 
             LoadAxisSettings();
             OnChanged();
         }
 
-        private void OnAxisSelectionChanged(object sender, EventArgs e)
+        private void OnCopyFromPrimaryAxisClick(object sender, EventArgs e)
         {
             // Only combo index 2 maps to AxisX. Every other index maps to AxisY.
             Axis axis = axisCombo.SelectedIndex == 2 ? ActiveChartArea.AxisX : ActiveChartArea.AxisY;

@@ -54,15 +54,15 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnTitleTextChanged2(object sender, EventArgs e)
+        private void OnAxisTitleTextChanged(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
-            SelectedAxis.Title = tbTitle.Text;
+            SelectedAxis.Title = tbAxisTitle.Text;
             OnChanged();
         }
 
-        private void OnTitleFontClick(object sender, EventArgs e)
+        private void OnAxisTitleFontClick(object sender, EventArgs e)
         {
             using (FontDialog dialog = new FontDialog())
             {
@@ -70,21 +70,21 @@ namespace FastReport.MSChart
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     SelectedAxis.TitleFont = dialog.Font;
-                    titleFontTextBox.Text = Converter.ToString(dialog.Font);
+                    axisTitleFontTextBox.Text = Converter.ToString(dialog.Font);
                     OnChanged();
                 }
             }
         }
 
-        private void OnTitleForeColorChanged(object sender, EventArgs e)
+        private void OnAxisTitleForeColorChanged(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
-            SelectedAxis.TitleForeColor = cdTitleFont.Color;
+            SelectedAxis.TitleForeColor = cdAxisTitleForeColor.Color;
             OnChanged();
         }
 
-        private void OnTitleOptionChanged(object sender, EventArgs e)
+        private void OnCustomLabelSelected(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -95,7 +95,7 @@ namespace FastReport.MSChart
         {
             System.Windows.Forms.DataVisualization.Charting.CustomLabel label = new System.Windows.Forms.DataVisualization.Charting.CustomLabel();
             SelectedAxis.CustomLabels.Add(label);
-            int itemIndex = customLabelsListBox.Items.Add(Res.Get("ChartEditor,Properties,CustomLabels,Item"));
+            customLabelsListBox.Items.Add(Res.Get("ChartEditor,Properties,CustomLabels,Item"));
             customLabelsListBox.SelectedIndex = customLabelsListBox.Items.Count - 1;
             OnChanged();
         }
@@ -168,7 +168,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnCustomLabelApplyRequested(object sender, EventArgs e)
+        private void OnGridSelected(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -207,7 +207,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnGridRefreshRequested(object sender, EventArgs e)
+        private void OnTickMarkSelected(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -262,7 +262,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnTickMarkRefreshRequested(object sender, EventArgs e)
+        private void OnStripLineSelected(object sender, EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -273,7 +273,7 @@ namespace FastReport.MSChart
         {
             System.Windows.Forms.DataVisualization.Charting.StripLine stripLine = new System.Windows.Forms.DataVisualization.Charting.StripLine();
             SelectedAxis.StripLines.Add(stripLine);
-            int itemIndex = stripLinesListBox.Items.Add(Res.Get("ChartEditor,Properties,StripLines,Item"));
+            stripLinesListBox.Items.Add(Res.Get("ChartEditor,Properties,StripLines,Item"));
             stripLinesListBox.SelectedIndex = stripLinesListBox.Items.Count - 1;
             OnChanged();
         }
@@ -342,7 +342,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedStripLine.BackColor = backColorBox2.Color;
+            SelectedStripLine.BackColor = stripBackColorBox.Color;
             OnChanged();
         }
 
@@ -350,7 +350,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            SelectedStripLine.BackSecondaryColor = backSecondaryColorBox2.Color;
+            SelectedStripLine.BackSecondaryColor = stripBackSecondaryColorBox.Color;
             OnChanged();
         }
 
@@ -480,17 +480,7 @@ namespace FastReport.MSChart
             if (isUpdating)
                 return;
             ChartLegend.IsDockedInsideChartArea = dockedInsideCheckBox.Checked;
-            Legend legend = ChartLegend;
-            string chartArea;
-            if (!ChartLegend.IsDockedInsideChartArea)
-            {
-                chartArea = "";
-            }
-            else
-            {
-                chartArea = "Default";
-            }
-            legend.DockedToChartArea = chartArea;
+            ChartLegend.DockedToChartArea = ChartLegend.IsDockedInsideChartArea ? "Default" : "";
             OnChanged();
         }
     }

@@ -38,7 +38,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ChartLegend.BorderColor = borderColorBox2.Color;
+            ChartLegend.BorderColor = legendBorderColorBox.Color;
             OnChanged();
         }
 
@@ -92,7 +92,7 @@ namespace FastReport.MSChart
         {
             if (isUpdating)
                 return;
-            ChartLegend.ForeColor = foreColorBox2.Color;
+            ChartLegend.ForeColor = legendForeColorBox.Color;
             OnChanged();
         }
 
@@ -152,7 +152,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnLegendDockInsideChanged(object sender, System.EventArgs e)
+        private void OnTitleDockInsideChanged(object sender, System.EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -233,7 +233,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnTitleForeColorChanged2(object sender, System.EventArgs e)
+        private void OnTitleForeColorChanged(object sender, System.EventArgs e)
         {
             if (isUpdating)
                 return;
@@ -241,7 +241,7 @@ namespace FastReport.MSChart
             OnChanged();
         }
 
-        private void OnTitleFontClick2(object sender, System.EventArgs e)
+        private void OnTitleFontClick(object sender, System.EventArgs e)
         {
             using (System.Windows.Forms.FontDialog d = new System.Windows.Forms.FontDialog())
             {

@@ -20,11 +20,11 @@ namespace FastReport.MSChart
     private MSChartObject chartObject;
     private bool isUpdating;
     private PageControl tabControl;
-    private PageControlPage tabPage1, tabTitle, tabXAxis, axesPage, legendPage, chartTitlePage;
+    private PageControlPage dataPage, tabTitle, tabXAxis, axesPage, legendPage, chartTitlePage;
     private Panel panelMenuBar, customLabelPanel, stripLineTabs;
     private DataColumnComboBox exprAutoSeriesColumn, exprAutoSeriesColor;
-    private TextBoxButton tbFilter, labelFontTextBox, titleFontTextBox, fontTextBox, fontButton, titleFontButton;
-    private TextBox labelFormatTextBox, tbTitle, labelTextBox, stripTextBox, titleTextBox;
+    private TextBoxButton tbFilter, labelFontTextBox, axisTitleFontTextBox, fontTextBox, fontButton, titleFontButton;
+    private TextBox labelFormatTextBox, tbAxisTitle, labelTextBox, stripTextBox, titleTextBox;
     private ListBox customLabelsListBox, stripLinesListBox, lbAreas;
     private ComboBox dataSource, comboBoxSortOrder, cbChartTemplates, cbBackGradientStyle, cbBackHatchStyle, cbBorderSkinStyle,
       cbBorderStyle, cbPalette, chartAreaCombo, cbAreaBackGradientStyle, cbAreaBackHatchStyle, cbAreaBorderStyle, cbAreaLightStyle,
@@ -34,9 +34,9 @@ namespace FastReport.MSChart
       textOrientationCombo, legendStyleCombo, backGradientStyleBox, backHatchStyleBox, borderDashStyleBox, titleOrientationBox,
       titleTextStyleBox, titleBackGradientStyleBox, titleBackHatchStyleBox, titleBorderDashStyleBox;
     private ColorComboBox cdBackColor, cdBackSecondaryColor, cdBorderColor, cdAreaBackColor, cdAreaBackSecondaryColor,
-      cdAreaBorderColor, cdAreaShadowColor, cdAxisColor, cdAxisInterlacedColor, labelStyleForeColorBox, cdTitleFont,
-      labelForeColorBox, labelMarkColorBox, gridLineColorBox, tickMarkLineColorBox, backColorBox2, backSecondaryColorBox2,
-      borderColorBox, foreColorBox, backColorBox, backSecondaryColorBox, borderColorBox2, shadowColorBox, foreColorBox2,
+      cdAreaBorderColor, cdAreaShadowColor, cdAxisColor, cdAxisInterlacedColor, labelStyleForeColorBox, cdAxisTitleForeColor,
+      labelForeColorBox, labelMarkColorBox, gridLineColorBox, tickMarkLineColorBox, stripBackColorBox, stripBackSecondaryColorBox,
+      borderColorBox, foreColorBox, backColorBox, backSecondaryColorBox, legendBorderColorBox, shadowColorBox, legendForeColorBox,
       titleBackColorBox, titleBackSecondaryColorBox, titleBorderColorBox, titleShadowColorBox, titleForeColorBox;
     private NumericUpDown nudBorderWidth, nudAreaBorderWidth, nudAreaShadowOffset, nudAreaInclination1, nudAreaInclination2,
       nudAreaRotation1, nudAreaRotation2, nudAreaPerspective1, nudAreaPerspective2, nudAreaWallWidth, nudAreaPointDepth,
@@ -137,7 +137,7 @@ namespace FastReport.MSChart
       Button saveButton = new Button();
       saveButton.Text = Res.Get("Designer,Menu,Save");
       saveButton.Click += OnSaveClick;
-      Flow(tabPage1, dataSource, tbFilter, exprAutoSeriesColumn, exprAutoSeriesColor, comboBoxSortOrder, chkAlignXValues,
+      Flow(dataPage, dataSource, tbFilter, exprAutoSeriesColumn, exprAutoSeriesColor, comboBoxSortOrder, chkAlignXValues,
         cbChartTemplates, openButton, saveButton);
       dataSource.SelectedIndexChanged += OnDataSourceChanged;
       tbFilter.ButtonClick += OnEditFilterExpressionClick;
@@ -169,7 +169,7 @@ namespace FastReport.MSChart
         cbAreaBackHatchStyle, cdAreaBorderColor, cbAreaBorderStyle, nudAreaBorderWidth, cdAreaShadowColor, nudAreaShadowOffset,
         chkArea3D, nudAreaInclination1, nudAreaInclination2, nudAreaRotation1, nudAreaRotation2, nudAreaPerspective1,
         nudAreaPerspective2, nudAreaWallWidth, nudAreaPointDepth, cbAreaLightStyle, chkAreaCluster);
-      chartAreaCombo.SelectedIndexChanged += OnRefreshRequested;
+      chartAreaCombo.SelectedIndexChanged += OnChartAreaSelected;
       cdAreaBackColor.ColorSelected += OnAreaBackColorChanged;
       cdAreaBackSecondaryColor.ColorSelected += OnAreaBackSecondaryColorChanged;
       cbAreaBackGradientStyle.SelectedIndexChanged += OnAreaBackGradientStyleChanged;
@@ -194,11 +194,11 @@ namespace FastReport.MSChart
       // axes: the selected axis, its line, labels, title, grid, tick marks, custom labels and strip lines
       Button fromXButton = new Button();
       fromXButton.Text = "AxisX";
-      fromXButton.Click += OnAxisXSelected;
+      fromXButton.Click += OnCopyFromAxisXClick;
       Button fromPrimaryButton = new Button();
       fromPrimaryButton.Text = "AxisX, AxisY";
       fromPrimaryButton.AutoSize = true;
-      fromPrimaryButton.Click += OnAxisSelectionChanged;
+      fromPrimaryButton.Click += OnCopyFromPrimaryAxisClick;
       panelMenuBar = Flow(null, lAxesPrimary, fromPrimaryButton, lAxesSecondary, fromXButton);
       Table(gbAxis, chkAxisVisible, null, lAxisTitle, null, lAxisMinimum, null, lAxisMaximum, null, lAxisInterval, nudAxisInterval,
         null, cbAxisIntervalType, lAxisLineColor, cdAxisColor, lAxisLineDashStyle, cbAxisStyle, lAxisLineWidth, nudAxisWidth,
@@ -207,8 +207,8 @@ namespace FastReport.MSChart
         labelFormatTextBox, lLabelStyleAngle, labelAngleUpDown, lLabelStyleForeColor, labelStyleForeColorBox,
         lLabelStyleInterval, null, lLabelStyleIntervalOffset, null);
       Table(gbAxisLabels, lAxisLabelsText, null, lAxisLabelsFont, labelFontTextBox, lAxisLabelsForeColor, null);
-      Table(gbAxisTitle, chkAxisTitleEnabled, null, lAxisTitleText, tbTitle, lAxisTitleFont, titleFontTextBox,
-        lAxisTitleForeColor, cdTitleFont, lAxisTitleAlignment, null);
+      Table(gbAxisTitle, chkAxisTitleEnabled, null, lAxisTitleText, tbAxisTitle, lAxisTitleFont, axisTitleFontTextBox,
+        lAxisTitleForeColor, cdAxisTitleForeColor, lAxisTitleAlignment, null);
       Table(gbGrid, comboBoxGrid, chkGridEnabled, lGridInterval, null, lGridLineColor, gridLineColorBox, lGridLineDashStyle,
         gridLineDashStyleCombo, lGridLineWidth, gridLineWidthUpDown);
       Table(gbTickMarks, comboBoxTickMark, tickMarksEnabledCheckBox, lTickMarksStyle, tickMarkStyleCombo, lTickMarksSize,
@@ -232,7 +232,7 @@ namespace FastReport.MSChart
       removeStripButton.Click += OnRemoveStripLineClick;
       Table(gbStripLines, lStripIntervalOffset, intervalOffsetUpDown, null, intervalOffsetTypeCombo, lStripWidth,
         stripWidthUpDown, null, stripWidthTypeCombo, lStripInterval, intervalUpDown, null, intervalTypeCombo, lStripBackColor,
-        backColorBox2, lStripBackSecondaryColor, backSecondaryColorBox2, lStripBackGradientStyle, backGradientStyleCombo,
+        stripBackColorBox, lStripBackSecondaryColor, stripBackSecondaryColorBox, lStripBackGradientStyle, backGradientStyleCombo,
         lStripBackHatchStyle, backHatchStyleCombo, lStripBorderColor, borderColorBox, lStripBorderDashStyle,
         borderDashStyleCombo, lStripBorderWidth, borderWidthUpDown);
       Table(gbStripText, lStripText, stripTextBox, lStripFont, fontTextBox, lStripForeColor, foreColorBox, null,
@@ -242,7 +242,7 @@ namespace FastReport.MSChart
         gbGrid, gbTickMarks, gbScaleView, gbScaleBreak, Table(null, customLabelsListBox, Flow(null, addLabelButton,
         removeLabelButton)), customLabelPanel, Table(null, stripLinesListBox, Flow(null, addStripButton, removeStripButton)),
         stripLineTabs);
-      axisCombo.SelectedIndexChanged += OnAxisRefreshRequested;
+      axisCombo.SelectedIndexChanged += OnAxisSelected;
       chkAxisVisible.CheckedChanged += OnAxisEnabledChanged;
       chkAxisMargin.CheckedChanged += OnAxisMarginVisibleChanged;
       chkAxisLog.CheckedChanged += OnAxisLogarithmicChanged;
@@ -259,10 +259,10 @@ namespace FastReport.MSChart
       labelFontTextBox.ButtonClick += OnLabelFontClick;
       labelStyleForeColorBox.ColorSelected += OnLabelForeColorChanged;
       labelAngleUpDown.ValueChanged += OnLabelAngleChanged;
-      tbTitle.TextChanged += OnTitleTextChanged2;
-      titleFontTextBox.ButtonClick += OnTitleFontClick;
-      cdTitleFont.ColorSelected += OnTitleForeColorChanged;
-      customLabelsListBox.SelectedIndexChanged += OnTitleOptionChanged;
+      tbAxisTitle.TextChanged += OnAxisTitleTextChanged;
+      axisTitleFontTextBox.ButtonClick += OnAxisTitleFontClick;
+      cdAxisTitleForeColor.ColorSelected += OnAxisTitleForeColorChanged;
+      customLabelsListBox.SelectedIndexChanged += OnCustomLabelSelected;
       labelTextBox.TextChanged += OnCustomLabelTextChanged;
       fromPositionUpDown.ValueChanged += OnCustomLabelFromPositionChanged;
       toPositionUpDown.ValueChanged += OnCustomLabelToPositionChanged;
@@ -270,27 +270,27 @@ namespace FastReport.MSChart
       labelForeColorBox.ColorSelected += OnCustomLabelForeColorChanged;
       labelMarkColorBox.ColorSelected += OnCustomLabelMarkColorChanged;
       labelMarkCombo.SelectedIndexChanged += OnCustomLabelMarkStyleChanged;
-      comboBoxGrid.SelectedIndexChanged += OnCustomLabelApplyRequested;
+      comboBoxGrid.SelectedIndexChanged += OnGridSelected;
       chkGridEnabled.CheckedChanged += OnGridEnabledChanged;
       gridLineColorBox.ColorSelected += OnGridLineColorChanged;
       gridLineDashStyleCombo.SelectedIndexChanged += OnGridLineDashStyleChanged;
       gridLineWidthUpDown.ValueChanged += OnGridLineWidthChanged;
-      comboBoxTickMark.SelectedIndexChanged += OnGridRefreshRequested;
+      comboBoxTickMark.SelectedIndexChanged += OnTickMarkSelected;
       tickMarksEnabledCheckBox.CheckedChanged += OnTickMarksEnabledChanged;
       tickMarkStyleCombo.SelectedIndexChanged += OnTickMarkStyleChanged;
       tickMarkSizeUpDown.ValueChanged += OnTickMarkSizeChanged;
       tickMarkLineColorBox.ColorSelected += OnTickMarkLineColorChanged;
       tickMarkLineDashStyleCombo.SelectedIndexChanged += OnTickMarkLineDashStyleChanged;
       tickMarkLineWidthUpDown.ValueChanged += OnTickMarkLineWidthChanged;
-      stripLinesListBox.SelectedIndexChanged += OnTickMarkRefreshRequested;
+      stripLinesListBox.SelectedIndexChanged += OnStripLineSelected;
       intervalOffsetUpDown.ValueChanged += OnStripLineIntervalOffsetChanged;
       stripWidthUpDown.ValueChanged += OnStripLineWidthChanged;
       intervalUpDown.ValueChanged += OnStripLineIntervalChanged;
       intervalOffsetTypeCombo.SelectedIndexChanged += OnStripLineIntervalOffsetTypeChanged;
       stripWidthTypeCombo.SelectedIndexChanged += OnStripLineWidthTypeChanged;
       intervalTypeCombo.SelectedIndexChanged += OnStripLineIntervalTypeChanged;
-      backColorBox2.ColorSelected += OnStripLineBackColorChanged;
-      backSecondaryColorBox2.ColorSelected += OnStripLineBackSecondaryColorChanged;
+      stripBackColorBox.ColorSelected += OnStripLineBackColorChanged;
+      stripBackSecondaryColorBox.ColorSelected += OnStripLineBackSecondaryColorChanged;
       backGradientStyleCombo.SelectedIndexChanged += OnStripLineBackGradientStyleChanged;
       backHatchStyleCombo.SelectedIndexChanged += OnStripLineBackHatchStyleChanged;
       borderColorBox.ColorSelected += OnStripLineBorderColorChanged;
@@ -307,8 +307,8 @@ namespace FastReport.MSChart
       Table(gbLegend, legendEnabledCheckBox, null, lLegendTitle, legendStyleCombo, lLegendDocking, Flow(null, legendButtons),
         dockedInsideCheckBox, lLegendHint, lLegendBackColor, backColorBox, lLegendBackSecondaryColor, backSecondaryColorBox,
         lLegendBackGradientStyle, backGradientStyleBox, lLegendBackHatchStyle, backHatchStyleBox, lLegendBorderColor,
-        borderColorBox2, lLegendBorderDashStyle, borderDashStyleBox, lLegendBorderWidth, borderWidthInput, lLegendShadowColor,
-        shadowColorBox, lLegendShadowOffset, shadowOffsetInput, lLegendFont, fontButton, lLegendForeColor, foreColorBox2);
+        legendBorderColorBox, lLegendBorderDashStyle, borderDashStyleBox, lLegendBorderWidth, borderWidthInput, lLegendShadowColor,
+        shadowColorBox, lLegendShadowOffset, shadowOffsetInput, lLegendFont, fontButton, lLegendForeColor, legendForeColorBox);
       Flow(legendPage, gbLegend);
       legendEnabledCheckBox.CheckedChanged += OnLegendEnabledChanged;
       legendStyleCombo.SelectedIndexChanged += OnLegendStyleChanged;
@@ -317,13 +317,13 @@ namespace FastReport.MSChart
       backSecondaryColorBox.ColorSelected += OnLegendBackSecondaryColorChanged;
       backGradientStyleBox.SelectedIndexChanged += OnLegendBackGradientStyleChanged;
       backHatchStyleBox.SelectedIndexChanged += OnLegendBackHatchStyleChanged;
-      borderColorBox2.ColorSelected += OnLegendBorderColorChanged;
+      legendBorderColorBox.ColorSelected += OnLegendBorderColorChanged;
       borderDashStyleBox.SelectedIndexChanged += OnLegendBorderDashStyleChanged;
       borderWidthInput.ValueChanged += OnLegendBorderWidthChanged;
       shadowColorBox.ColorSelected += OnLegendShadowColorChanged;
       shadowOffsetInput.ValueChanged += OnLegendShadowOffsetChanged;
       fontButton.ButtonClick += OnLegendFontClick;
-      foreColorBox2.ColorSelected += OnLegendForeColorChanged;
+      legendForeColorBox.ColorSelected += OnLegendForeColorChanged;
 
       // chart title
       Table(gbTitleVisibility, titleVisibleCheck, null);
@@ -339,7 +339,7 @@ namespace FastReport.MSChart
       titleTextBox.TextChanged += OnTitleTextChanged;
       titleOrientationBox.SelectedIndexChanged += OnTitleOrientationChanged;
       titleTextStyleBox.SelectedIndexChanged += OnTitleTextStyleChanged;
-      dockInsideCheck.CheckedChanged += OnLegendDockInsideChanged;
+      dockInsideCheck.CheckedChanged += OnTitleDockInsideChanged;
       titleBackColorBox.ColorSelected += OnTitleBackColorChanged;
       titleBackSecondaryColorBox.ColorSelected += OnTitleBackSecondaryColorChanged;
       titleBackGradientStyleBox.SelectedIndexChanged += OnTitleBackGradientStyleChanged;
@@ -349,8 +349,8 @@ namespace FastReport.MSChart
       titleBorderWidthInput.ValueChanged += OnTitleBorderWidthChanged;
       titleShadowColorBox.ColorSelected += OnTitleShadowColorChanged;
       titleShadowOffsetInput.ValueChanged += OnTitleShadowOffsetChanged;
-      titleFontButton.ButtonClick += OnTitleFontClick2;
-      titleForeColorBox.ColorSelected += OnTitleForeColorChanged2;
+      titleFontButton.ButtonClick += OnTitleFontClick;
+      titleForeColorBox.ColorSelected += OnTitleForeColorChanged;
 
       // the title and axis caption blocks of PopulateControls
       Flow(tabTitle, gbHorAlignment, gbVertAlignment, chkTitleAutoScale, btTitleBackColor, btTitleBackSecondaryColor,
@@ -363,7 +363,7 @@ namespace FastReport.MSChart
         btX2Font);
 
       tabControl.Dock = DockStyle.Fill;
-      tabControl.Controls.AddRange(new Control[] { tabPage1, appearancePage, areaPage, axesPage, legendPage, chartTitlePage,
+      tabControl.Controls.AddRange(new Control[] { dataPage, appearancePage, areaPage, axesPage, legendPage, chartTitlePage,
         tabTitle, tabXAxis });
       foreach (Control page in tabControl.Controls)
         page.Dock = DockStyle.Fill;

@@ -18,18 +18,18 @@ namespace FastReport.MSChart
         /// </summary>
         private void PopulateControls()
         {
-            // Rebound to a new MyRes before each block of captions. Every res1.Get reads from the
+            // Rebound to a new MyRes before each block of captions. Every sectionRes.Get reads from the
             // nearest assignment above it, so moving a line across an assignment changes which
             // category its text comes from.
-            MyRes res1 = null;
+            MyRes sectionRes = null;
             // Category for captions repeated across many pages (colors, dash styles, widths,
             // fonts, shadows). Reading them through this one instance gives the same key the same
             // text on every page.
             MyRes res = new MyRes(StringLookup.Get(218525));
             // 
-            // tabPage1
+            // dataPage
             // 
-            tabPage1.Image = Res.GetImage(52);
+            dataPage.Image = Res.GetImage(52);
 
             //
             // tabTitle
@@ -59,14 +59,14 @@ namespace FastReport.MSChart
             //
             // comboBoxSortOrder
             //
-            res1 = new MyRes(StringLookup.Get(182190));
+            sectionRes = new MyRes(StringLookup.Get(182190));
             comboBoxSortOrder.Items.Clear();
             // Three fixed entries in this order. Code that maps the selected index back to a
             // setting depends on both the order and the count.
             comboBoxSortOrder.Items.AddRange(new object[] {
-                                                  res1.Get(StringLookup.Get(182252)),
-                                                  res1.Get(StringLookup.Get(174294)),
-                                                  res1.Get(StringLookup.Get(174313))});
+                                                  sectionRes.Get(StringLookup.Get(182252)),
+                                                  sectionRes.Get(StringLookup.Get(174294)),
+                                                  sectionRes.Get(StringLookup.Get(174313))});
             //
             // cbBackGradientStyle
             //
@@ -150,22 +150,22 @@ namespace FastReport.MSChart
             //
             // comboBoxGrid
             //
-            res1 = new MyRes(StringLookup.Get(218632));
+            sectionRes = new MyRes(StringLookup.Get(218632));
 
-            // res1 here is the category created just above. comboBoxTickMark below reuses it with the
-            // same two keys, so both lists show the same entries. A new assignment to res1 between
+            // sectionRes here is the category created just above. comboBoxTickMark below reuses it with the
+            // same two keys, so both lists show the same entries. A new assignment to sectionRes between
             // the two would change only the second list.
             comboBoxGrid.Items.Clear();
             comboBoxGrid.Items.AddRange(new object[] {
-                                                      res1.Get(StringLookup.Get(218715)),
-                                                      res1.Get(StringLookup.Get(218726))});
+                                                      sectionRes.Get(StringLookup.Get(218715)),
+                                                      sectionRes.Get(StringLookup.Get(218726))});
             //
             // comboBoxTickMark
             //
             comboBoxTickMark.Items.Clear();
             comboBoxTickMark.Items.AddRange(new object[] {
-                                                                         res1.Get(StringLookup.Get(218715)),
-                                                                         res1.Get(StringLookup.Get(218726))});
+                                                                         sectionRes.Get(StringLookup.Get(218715)),
+                                                                         sectionRes.Get(StringLookup.Get(218726))});
             //
             // gridLineDashStyleCombo
             //
@@ -233,16 +233,16 @@ namespace FastReport.MSChart
             textLineAlignmentCombo.Items.AddRange(Enum.GetNames(typeof(StringAlignment)));
 
             // New category for the legendStyleCombo entries. The enum-filled lists that follow do
-            // not read res1, so only its three items depend on this assignment.
-            res1 = new MyRes(StringLookup.Get(218737));
+            // not read sectionRes, so only its three items depend on this assignment.
+            sectionRes = new MyRes(StringLookup.Get(218737));
             //
             // legendStyleCombo
             //
             legendStyleCombo.Items.Clear();
             legendStyleCombo.Items.AddRange(new object[] {
-                                                                        res1.Get(StringLookup.Get(218824)),
-                                                                        res1.Get(StringLookup.Get(218847)),
-                                                                        res1.Get(StringLookup.Get(218864))});
+                                                                        sectionRes.Get(StringLookup.Get(218824)),
+                                                                        sectionRes.Get(StringLookup.Get(218847)),
+                                                                        sectionRes.Get(StringLookup.Get(218864))});
             //
             // backGradientStyleBox
             //
@@ -286,65 +286,65 @@ namespace FastReport.MSChart
 
             // Each caption block from here on starts by creating its category, then sets the group
             // box or page text, then the captions of the controls inside it.
-            res1 = new MyRes(StringLookup.Get(218885));
+            sectionRes = new MyRes(StringLookup.Get(218885));
             //
             // gbHorAlignment
             //
-            gbHorAlignment.Text = res1.Get("");
+            gbHorAlignment.Text = sectionRes.Get("");
             //
             // gbVertAlignment
             //
-            gbVertAlignment.Text = res1.Get(StringLookup.Get(30432));
+            gbVertAlignment.Text = sectionRes.Get(StringLookup.Get(30432));
             //
             // chkTitleAutoScale
             //
-            chkTitleAutoScale.Text = res1.Get(StringLookup.Get(30502));
+            chkTitleAutoScale.Text = sectionRes.Get(StringLookup.Get(30502));
             //
             // btTitleBackColor
             //
-            btTitleBackColor.Text = res1.Get(StringLookup.Get(218968));
+            btTitleBackColor.Text = sectionRes.Get(StringLookup.Get(218968));
             //
             // btTitleBackSecondaryColor
             //
-            btTitleBackSecondaryColor.Text = res1.Get(StringLookup.Get(10732));
+            btTitleBackSecondaryColor.Text = sectionRes.Get(StringLookup.Get(10732));
             //
             // btTitleBorderColor
             //
-            btTitleBorderColor.Text = res1.Get(StringLookup.Get(218989));
+            btTitleBorderColor.Text = sectionRes.Get(StringLookup.Get(218989));
             //
             // lTitleText
             //
-            lTitleText.Text = res1.Get(StringLookup.Get(219012));
+            lTitleText.Text = sectionRes.Get(StringLookup.Get(219012));
             //
             // btTitleTextColor
             //
-            btTitleTextColor.Text = res1.Get(StringLookup.Get(219033));
+            btTitleTextColor.Text = sectionRes.Get(StringLookup.Get(219033));
 
             // In this block, gbXHorAlignment, gbXVertAlignment, chkXAutoScale, btXBackColor,
-            // btXBackSecondaryColor and gbXBorder read from res1. The remaining captions read from
+            // btXBackSecondaryColor and gbXBorder read from sectionRes. The remaining captions read from
             // res. Which category applies depends on the variable used on each line, not on the
             // block it sits in.
-            res1 = new MyRes(StringLookup.Get(219058));
+            sectionRes = new MyRes(StringLookup.Get(219058));
             //
             // gbXHorAlignment
             //
-            gbXHorAlignment.Text = res1.Get("");
+            gbXHorAlignment.Text = sectionRes.Get("");
             //
             // gbXVertAlignment
             //
-            gbXVertAlignment.Text = res1.Get(StringLookup.Get(70633));
+            gbXVertAlignment.Text = sectionRes.Get(StringLookup.Get(70633));
             //
             // chkXAutoScale
             //
-            chkXAutoScale.Text = res1.Get(StringLookup.Get(56007));
+            chkXAutoScale.Text = sectionRes.Get(StringLookup.Get(56007));
             //
             // btXBackColor
             //
-            btXBackColor.Text = res1.Get(StringLookup.Get(59875));
+            btXBackColor.Text = sectionRes.Get(StringLookup.Get(59875));
             //
             // btXBackSecondaryColor
             //
-            btXBackSecondaryColor.Text = res1.Get(StringLookup.Get(219153));
+            btXBackSecondaryColor.Text = sectionRes.Get(StringLookup.Get(219153));
             //
             // btXBorderColor
             //
@@ -364,7 +364,7 @@ namespace FastReport.MSChart
             //
             // gbXBorder
             //
-            gbXBorder.Text = res1.Get(StringLookup.Get(219247));
+            gbXBorder.Text = sectionRes.Get(StringLookup.Get(219247));
             //
             // lXBorderColor
             //
@@ -378,17 +378,17 @@ namespace FastReport.MSChart
             //
             lXBorderWidth.Text = res.Get(StringLookup.Get(52327));
 
-            // Only the two group boxes here read from res1. Every other caption in this block
+            // Only the two group boxes here read from sectionRes. Every other caption in this block
             // comes from res.
-            res1 = new MyRes(StringLookup.Get(219268));
+            sectionRes = new MyRes(StringLookup.Get(219268));
             //
             // gbYHorAlignment
             //
-            gbYHorAlignment.Text = res1.Get("");
+            gbYHorAlignment.Text = sectionRes.Get("");
             //
             // gbYVertAlignment
             //
-            gbYVertAlignment.Text = res1.Get(StringLookup.Get(51746));
+            gbYVertAlignment.Text = sectionRes.Get(StringLookup.Get(51746));
             //
             // chkYAutoScale
             //
@@ -426,94 +426,94 @@ namespace FastReport.MSChart
             //
             lYShadowOffset.Text = res.Get(StringLookup.Get(219384));
 
-            // Every caption in the X2 block reads from res1.
-            res1 = new MyRes(StringLookup.Get(219409));
+            // Every caption in the X2 block reads from sectionRes.
+            sectionRes = new MyRes(StringLookup.Get(219409));
             //
             // gbX2HorAlignment
             //
-            gbX2HorAlignment.Text = res1.Get("");
+            gbX2HorAlignment.Text = sectionRes.Get("");
             //
             // gbX2VertAlignment
             //
-            gbX2VertAlignment.Text = res1.Get(StringLookup.Get(219496));
+            gbX2VertAlignment.Text = sectionRes.Get(StringLookup.Get(219496));
             //
             // chkX2AutoScale
             //
-            chkX2AutoScale.Text = res1.Get(StringLookup.Get(219509));
+            chkX2AutoScale.Text = sectionRes.Get(StringLookup.Get(219509));
             //
             // btX2BackColor
             //
-            btX2BackColor.Text = res1.Get(StringLookup.Get(219528));
+            btX2BackColor.Text = sectionRes.Get(StringLookup.Get(219528));
             //
             // btX2BackSecondaryColor
             //
-            btX2BackSecondaryColor.Text = res1.Get(StringLookup.Get(53114));
+            btX2BackSecondaryColor.Text = sectionRes.Get(StringLookup.Get(53114));
             //
             // btX2BorderColor
             //
-            btX2BorderColor.Text = res1.Get(StringLookup.Get(219547));
+            btX2BorderColor.Text = sectionRes.Get(StringLookup.Get(219547));
             //
             // lX2Text
             //
-            lX2Text.Text = res1.Get(StringLookup.Get(219566));
+            lX2Text.Text = sectionRes.Get(StringLookup.Get(219566));
             //
             // btX2TextColor
             //
-            btX2TextColor.Text = res1.Get(StringLookup.Get(219585));
+            btX2TextColor.Text = sectionRes.Get(StringLookup.Get(219585));
             //
             // btX2Font
             //
-            btX2Font.Text = res1.Get(StringLookup.Get(219606));
+            btX2Font.Text = sectionRes.Get(StringLookup.Get(219606));
 
             // Same category string as the one used for comboBoxGrid. A fresh MyRes is built
             // from it rather than reusing that earlier instance.
-            res1 = new MyRes(StringLookup.Get(218632));
+            sectionRes = new MyRes(StringLookup.Get(218632));
             //
             // axesPage
             //
-            axesPage.Text = res1.Get("");
+            axesPage.Text = sectionRes.Get("");
             //
             // lAxesType
             //
-            lAxesType.Text = res1.Get(StringLookup.Get(53065));
+            lAxesType.Text = sectionRes.Get(StringLookup.Get(53065));
             //
             // lAxesPrimary
             //
-            lAxesPrimary.Text = res1.Get(StringLookup.Get(219637));
+            lAxesPrimary.Text = sectionRes.Get(StringLookup.Get(219637));
             //
             // lAxesSecondary
             //
-            lAxesSecondary.Text = res1.Get(StringLookup.Get(219656));
+            lAxesSecondary.Text = sectionRes.Get(StringLookup.Get(219656));
 
             // gbAxis, gbAxisTitle, gbGrid, gbTickMarks and gbScaleBreak each pass the same key to
-            // res1.Get for their enabled checkbox. res1 is rebound for each block, so that
+            // sectionRes.Get for their enabled checkbox. sectionRes is rebound for each block, so that
             // checkbox's text can differ from block to block. The line color, dash style and width
             // captions, however, read through res.
-            res1 = new MyRes(StringLookup.Get(219687));
+            sectionRes = new MyRes(StringLookup.Get(219687));
             //
             // gbAxis
             //
-            gbAxis.Text = res1.Get("");
+            gbAxis.Text = sectionRes.Get("");
             //
             // chkAxisVisible
             //
-            chkAxisVisible.Text = res1.Get(StringLookup.Get(31067));
+            chkAxisVisible.Text = sectionRes.Get(StringLookup.Get(31067));
             //
             // lAxisTitle
             //
-            lAxisTitle.Text = res1.Get(StringLookup.Get(219786));
+            lAxisTitle.Text = sectionRes.Get(StringLookup.Get(219786));
             //
             // lAxisMinimum
             //
-            lAxisMinimum.Text = res1.Get(StringLookup.Get(219813));
+            lAxisMinimum.Text = sectionRes.Get(StringLookup.Get(219813));
             //
             // lAxisMaximum
             //
-            lAxisMaximum.Text = res1.Get(StringLookup.Get(219836));
+            lAxisMaximum.Text = sectionRes.Get(StringLookup.Get(219836));
             //
             // lAxisInterval
             //
-            lAxisInterval.Text = res1.Get(StringLookup.Get(219853));
+            lAxisInterval.Text = sectionRes.Get(StringLookup.Get(219853));
             //
             // lAxisLineColor
             //
@@ -529,21 +529,21 @@ namespace FastReport.MSChart
             //
             // chkAxisLog
             //
-            chkAxisLog.Text = res1.Get(StringLookup.Get(53044));
+            chkAxisLog.Text = sectionRes.Get(StringLookup.Get(53044));
             //
             // chkAxisReversed
             //
-            chkAxisReversed.Text = res1.Get(StringLookup.Get(219908));
+            chkAxisReversed.Text = sectionRes.Get(StringLookup.Get(219908));
 
-            res1 = new MyRes(StringLookup.Get(219939));
+            sectionRes = new MyRes(StringLookup.Get(219939));
             //
             // gbAxisTitle
             //
-            gbAxisTitle.Text = res1.Get("");
+            gbAxisTitle.Text = sectionRes.Get("");
             //
             // chkAxisTitleEnabled
             //
-            chkAxisTitleEnabled.Text = res1.Get(StringLookup.Get(31067));
+            chkAxisTitleEnabled.Text = sectionRes.Get(StringLookup.Get(31067));
             //
             // lAxisTitleText
             //
@@ -559,16 +559,16 @@ namespace FastReport.MSChart
             //
             // lAxisTitleAlignment
             //
-            lAxisTitleAlignment.Text = res1.Get(StringLookup.Get(10704));
+            lAxisTitleAlignment.Text = sectionRes.Get(StringLookup.Get(10704));
 
             // lAxisLabelsFont and lAxisLabelsForeColor use the same res keys as the font and fore
             // color captions of the axis title, strip text, legend and chart title. All of these
             // therefore show one shared text.
-            res1 = new MyRes(StringLookup.Get(220036));
+            sectionRes = new MyRes(StringLookup.Get(220036));
             //
             // gbAxisLabels
             //
-            gbAxisLabels.Text = res1.Get("");
+            gbAxisLabels.Text = sectionRes.Get("");
             //
             // lAxisLabelsText
             //
@@ -585,11 +585,11 @@ namespace FastReport.MSChart
             // lLabelStyleText, lAxisLabelsText, lStripText and lChartTitleText read the same key
             // through res and share one caption. lLabelStyleFormat and lScaleViewPosition pass the
             // same key to different categories, so their texts need not match.
-            res1 = new MyRes(StringLookup.Get(220131));
+            sectionRes = new MyRes(StringLookup.Get(220131));
             //
             // gbLabelStyle
             //
-            gbLabelStyle.Text = res1.Get("");
+            gbLabelStyle.Text = sectionRes.Get("");
             //
             // lLabelStyleText
             //
@@ -597,15 +597,15 @@ namespace FastReport.MSChart
             //
             // lLabelStyleFormat
             //
-            lLabelStyleFormat.Text = res1.Get(StringLookup.Get(178043));
+            lLabelStyleFormat.Text = sectionRes.Get(StringLookup.Get(178043));
             //
             // lLabelStyleAngle
             //
-            lLabelStyleAngle.Text = res1.Get(StringLookup.Get(177958));
+            lLabelStyleAngle.Text = sectionRes.Get(StringLookup.Get(177958));
             //
             // chkLabelStyleStaggered
             //
-            chkLabelStyleStaggered.Text = res1.Get(StringLookup.Get(52193));
+            chkLabelStyleStaggered.Text = sectionRes.Get(StringLookup.Get(52193));
             //
             // lLabelStyleForeColor
             //
@@ -613,28 +613,28 @@ namespace FastReport.MSChart
             //
             // lLabelStyleInterval
             //
-            lLabelStyleInterval.Text = res1.Get(StringLookup.Get(220240));
+            lLabelStyleInterval.Text = sectionRes.Get(StringLookup.Get(220240));
             //
             // lLabelStyleIntervalOffset
             //
-            lLabelStyleIntervalOffset.Text = res1.Get(StringLookup.Get(220259));
+            lLabelStyleIntervalOffset.Text = sectionRes.Get(StringLookup.Get(220259));
 
             // The grid line captions use the same three res keys as the axis line and tick mark
             // line captions. These three groups show matching labels for color, dash style and
             // width.
-            res1 = new MyRes(StringLookup.Get(220278));
+            sectionRes = new MyRes(StringLookup.Get(220278));
             //
             // gbGrid
             //
-            gbGrid.Text = res1.Get("");
+            gbGrid.Text = sectionRes.Get("");
             //
             // lGridInterval
             //
-            lGridInterval.Text = res1.Get(StringLookup.Get(220371));
+            lGridInterval.Text = sectionRes.Get(StringLookup.Get(220371));
             //
             // chkGridEnabled
             //
-            chkGridEnabled.Text = res1.Get(StringLookup.Get(31067));
+            chkGridEnabled.Text = sectionRes.Get(StringLookup.Get(31067));
             //
             // lGridLineColor
             //
@@ -648,27 +648,27 @@ namespace FastReport.MSChart
             //
             lGridLineWidth.Text = res.Get(StringLookup.Get(219889));
 
-            res1 = new MyRes(StringLookup.Get(220388));
+            sectionRes = new MyRes(StringLookup.Get(220388));
             //
             // gbTickMarks
             //
-            gbTickMarks.Text = res1.Get("");
+            gbTickMarks.Text = sectionRes.Get("");
             //
             // lTickMarksStyle
             //
-            lTickMarksStyle.Text = res1.Get(StringLookup.Get(220483));
+            lTickMarksStyle.Text = sectionRes.Get(StringLookup.Get(220483));
             //
             // tickMarksEnabledCheckBox
             //
-            tickMarksEnabledCheckBox.Text = res1.Get(StringLookup.Get(31067));
+            tickMarksEnabledCheckBox.Text = sectionRes.Get(StringLookup.Get(31067));
             //
             // lTickMarksSize
             //
-            lTickMarksSize.Text = res1.Get(StringLookup.Get(220494));
+            lTickMarksSize.Text = sectionRes.Get(StringLookup.Get(220494));
             //
             // lTickMarksInterval
             //
-            lTickMarksInterval.Text = res1.Get(StringLookup.Get(220513));
+            lTickMarksInterval.Text = sectionRes.Get(StringLookup.Get(220513));
             //
             // lTickMarksLineColor
             //
@@ -688,32 +688,32 @@ namespace FastReport.MSChart
 
             // lTickMarksHint, just above, reads through the static Res rather than through a
             // MyRes. The legend and chart title hints do the same, so hints draw on neither res
-            // nor res1.
-            res1 = new MyRes(StringLookup.Get(220627));
+            // nor sectionRes.
+            sectionRes = new MyRes(StringLookup.Get(220627));
             //
             // gbScaleView
             //
-            gbScaleView.Text = res1.Get("");
+            gbScaleView.Text = sectionRes.Get("");
             //
             // lScaleViewPosition
             //
-            lScaleViewPosition.Text = res1.Get(StringLookup.Get(178043));
+            lScaleViewPosition.Text = sectionRes.Get(StringLookup.Get(178043));
             //
             // lScaleViewSize
             //
-            lScaleViewSize.Text = res1.Get(StringLookup.Get(2205));
+            lScaleViewSize.Text = sectionRes.Get(StringLookup.Get(2205));
             //
             // lScaleViewSizeType
             //
-            lScaleViewSizeType.Text = res1.Get(StringLookup.Get(219853));
+            lScaleViewSizeType.Text = sectionRes.Get(StringLookup.Get(219853));
 
             // Every strip line caption below reads from res. This category supplies only
             // gbStripLines' own text.
-            res1 = new MyRes(StringLookup.Get(220742));
+            sectionRes = new MyRes(StringLookup.Get(220742));
             //
             // gbStripLines
             //
-            gbStripLines.Text = res1.Get("");
+            gbStripLines.Text = sectionRes.Get("");
             //
             // lStripBackColor
             //
@@ -745,11 +745,11 @@ namespace FastReport.MSChart
 
             // lStripInterval, lStripIntervalOffset and lStripWidth read from this category. The
             // text, font and fore color captions come from res.
-            res1 = new MyRes(StringLookup.Get(220861));
+            sectionRes = new MyRes(StringLookup.Get(220861));
             //
             // gbStripText
             //
-            gbStripText.Text = res1.Get("");
+            gbStripText.Text = sectionRes.Get("");
             //
             // lStripText
             //
@@ -765,40 +765,40 @@ namespace FastReport.MSChart
             //
             // lStripInterval
             //
-            lStripInterval.Text = res1.Get(StringLookup.Get(220968));
+            lStripInterval.Text = sectionRes.Get(StringLookup.Get(220968));
             //
             // lStripIntervalOffset
             //
-            lStripIntervalOffset.Text = res1.Get(StringLookup.Get(52555));
+            lStripIntervalOffset.Text = sectionRes.Get(StringLookup.Get(52555));
             //
             // lStripWidth
             //
-            lStripWidth.Text = res1.Get(StringLookup.Get(220999));
+            lStripWidth.Text = sectionRes.Get(StringLookup.Get(220999));
 
             // Same category string as the legendStyleCombo block. The keys here are looked up
             // under it.
-            res1 = new MyRes(StringLookup.Get(218737));
+            sectionRes = new MyRes(StringLookup.Get(218737));
             //
             // gbScaleBreak
             //
-            gbScaleBreak.Text = res1.Get("");
+            gbScaleBreak.Text = sectionRes.Get("");
             //
             // chkScaleBreakEnabled
             //
-            chkScaleBreakEnabled.Text = res1.Get(StringLookup.Get(31067));
+            chkScaleBreakEnabled.Text = sectionRes.Get(StringLookup.Get(31067));
 
-            // On the legend page only the page text and lLegendTitle read from res1. The docking,
+            // On the legend page only the page text and lLegendTitle read from sectionRes. The docking,
             // dock-inside, color, border, shadow and font captions share their keys with the chart
             // title page through res.
-            res1 = new MyRes(StringLookup.Get(221030));
+            sectionRes = new MyRes(StringLookup.Get(221030));
             //
             // legendPage
             //
-            legendPage.Text = res1.Get("");
+            legendPage.Text = sectionRes.Get("");
             //
             // lLegendTitle
             //
-            lLegendTitle.Text = res1.Get(StringLookup.Get(221133));
+            lLegendTitle.Text = sectionRes.Get(StringLookup.Get(221133));
             //
             // lLegendDocking
             //
@@ -856,24 +856,24 @@ namespace FastReport.MSChart
             //
             lLegendForeColor.Text = res.Get(StringLookup.Get(62361));
 
-            res1 = new MyRes(StringLookup.Get(221296));
+            sectionRes = new MyRes(StringLookup.Get(221296));
             //
             // gbTitleVisibility
             //
-            gbTitleVisibility.Text = res1.Get("");
+            gbTitleVisibility.Text = sectionRes.Get("");
             //
             // titleVisibleCheck
             //
-            titleVisibleCheck.Text = res1.Get(StringLookup.Get(2251));
+            titleVisibleCheck.Text = sectionRes.Get(StringLookup.Get(2251));
 
             // lChartTitleWidth uses the same key as lStripWidth but under a different category, so
             // the two captions need not match. The remaining chart title captions repeat the
             // legend's res keys one for one.
-            res1 = new MyRes(StringLookup.Get(221381));
+            sectionRes = new MyRes(StringLookup.Get(221381));
             //
             // chartTitlePage
             //
-            chartTitlePage.Text = res1.Get("");
+            chartTitlePage.Text = sectionRes.Get("");
             //
             // lChartTitleText
             //
@@ -881,11 +881,11 @@ namespace FastReport.MSChart
             //
             // lChartTitleWidth
             //
-            lChartTitleWidth.Text = res1.Get(StringLookup.Get(220999));
+            lChartTitleWidth.Text = sectionRes.Get(StringLookup.Get(220999));
             //
             // lChartTitleAlignment
             //
-            lChartTitleAlignment.Text = res1.Get(StringLookup.Get(221482));
+            lChartTitleAlignment.Text = sectionRes.Get(StringLookup.Get(221482));
             //
             // lChartTitleDocking
             //

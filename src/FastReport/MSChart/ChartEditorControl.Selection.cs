@@ -39,8 +39,8 @@ namespace FastReport.MSChart
                 stripWidthTypeCombo.SelectedIndex = (int)SelectedStripLine.StripWidthType;
                 intervalTypeCombo.SelectedIndex = (int)SelectedStripLine.IntervalType;
 
-                backColorBox2.Color = SelectedStripLine.BackColor;
-                backSecondaryColorBox2.Color = SelectedStripLine.BackSecondaryColor;
+                stripBackColorBox.Color = SelectedStripLine.BackColor;
+                stripBackSecondaryColorBox.Color = SelectedStripLine.BackSecondaryColor;
                 backGradientStyleCombo.SelectedIndex = (int)SelectedStripLine.BackGradientStyle;
                 backHatchStyleCombo.SelectedIndex = (int)SelectedStripLine.BackHatchStyle;
 
@@ -81,7 +81,7 @@ namespace FastReport.MSChart
                 // throws.
                 fromPositionUpDown.Value = (decimal)SelectedCustomLabel.FromPosition;
                 toPositionUpDown.Value = (decimal)SelectedCustomLabel.ToPosition;
-                rowIndexUpDown.Value = (decimal)SelectedCustomLabel.RowIndex;
+                rowIndexUpDown.Value = SelectedCustomLabel.RowIndex;
 
                 labelForeColorBox.Color = SelectedCustomLabel.ForeColor;
                 labelMarkColorBox.Color = SelectedCustomLabel.MarkColor;

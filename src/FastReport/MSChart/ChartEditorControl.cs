@@ -136,14 +136,14 @@ namespace FastReport.MSChart
 			dataSource.Items.Clear();
 			// Entry 0 is the empty choice. It stays selected when the chart's data source is not
 			// among the enabled ones.
-			int empty = dataSource.Items.Add(Res.Get("ComponentMenu,Data,DataSource,Empty"));
+			dataSource.Items.Add(Res.Get("ComponentMenu,Data,DataSource,Empty"));
 			dataSource.SelectedIndex = 0;
 			foreach (Base c in Report.Dictionary.AllObjects)
 			{
 				if (c is DataSourceBase && (c as DataSourceBase).Enabled)
 				{
           var ds = c as DataSourceBase;
-          int index = dataSource.Items.Add(ds.Alias);
+          dataSource.Items.Add(ds.Alias);
 					// The source just added is the last item, so its index is Count - 1.
 					if (ChartObject.DataSource == ds)
 						dataSource.SelectedIndex = dataSource.Items.Count - 1;
@@ -190,13 +190,13 @@ namespace FastReport.MSChart
 				backSecondaryColorBox.Color = ChartLegend.BackSecondaryColor;
 				backGradientStyleBox.SelectedIndex = (int)ChartLegend.BackGradientStyle;
 				backHatchStyleBox.SelectedIndex = (int)ChartLegend.BackHatchStyle;
-				borderColorBox2.Color = ChartLegend.BorderColor;
+				legendBorderColorBox.Color = ChartLegend.BorderColor;
 				borderDashStyleBox.SelectedIndex = (int)ChartLegend.BorderDashStyle;
-				borderWidthInput.Value = (decimal)ChartLegend.BorderWidth;
+				borderWidthInput.Value = ChartLegend.BorderWidth;
 				shadowColorBox.Color = ChartLegend.ShadowColor;
-				shadowOffsetInput.Value = (decimal)ChartLegend.ShadowOffset;
+				shadowOffsetInput.Value = ChartLegend.ShadowOffset;
 				fontButton.Text = Converter.ToString(ChartLegend.Font);
-				foreColorBox2.Color = ChartLegend.ForeColor;
+				legendForeColorBox.Color = ChartLegend.ForeColor;
 			}
 
 			if (ChartTitle == null)
@@ -217,9 +217,9 @@ namespace FastReport.MSChart
 				titleBackHatchStyleBox.SelectedIndex = (int)ChartTitle.BackHatchStyle;
 				titleBorderColorBox.Color = ChartTitle.BorderColor;
 				titleBorderDashStyleBox.SelectedIndex = (int)ChartTitle.BorderDashStyle;
-				titleBorderWidthInput.Value = (decimal)ChartTitle.BorderWidth;
+				titleBorderWidthInput.Value = ChartTitle.BorderWidth;
 				titleShadowColorBox.Color = ChartTitle.ShadowColor;
-				titleShadowOffsetInput.Value = (decimal)ChartTitle.ShadowOffset;
+				titleShadowOffsetInput.Value = ChartTitle.ShadowOffset;
 				titleFontButton.Text = Converter.ToString(ChartTitle.Font);
 				titleForeColorBox.Color = ChartTitle.ForeColor;
 			}
@@ -296,19 +296,19 @@ namespace FastReport.MSChart
 			cbAreaBackHatchStyle.SelectedIndex = (int)ActiveChartArea.BackHatchStyle;
 			cdAreaBorderColor.Color = ActiveChartArea.BorderColor;
 			cbAreaBorderStyle.SelectedIndex = (int)ActiveChartArea.BorderDashStyle;
-			nudAreaBorderWidth.Value = (decimal)ActiveChartArea.BorderWidth;
+			nudAreaBorderWidth.Value = ActiveChartArea.BorderWidth;
 			cdAreaShadowColor.Color = ActiveChartArea.ShadowColor;
-			nudAreaShadowOffset.Value = (decimal)ActiveChartArea.ShadowOffset;
+			nudAreaShadowOffset.Value = ActiveChartArea.ShadowOffset;
 			chkArea3D.Checked = ActiveChartArea.Area3DStyle.Enable3D;
 			// Each 3D angle feeds two controls, which get the same value.
 			nudAreaInclination1.Value = ActiveChartArea.Area3DStyle.Inclination;
-			nudAreaInclination2.Value = (decimal)ActiveChartArea.Area3DStyle.Inclination;
+			nudAreaInclination2.Value = ActiveChartArea.Area3DStyle.Inclination;
 			nudAreaRotation1.Value = ActiveChartArea.Area3DStyle.Rotation;
-			nudAreaRotation2.Value = (decimal)ActiveChartArea.Area3DStyle.Rotation;
+			nudAreaRotation2.Value = ActiveChartArea.Area3DStyle.Rotation;
 			nudAreaPerspective1.Value = ActiveChartArea.Area3DStyle.Perspective;
-			nudAreaPerspective2.Value = (decimal)ActiveChartArea.Area3DStyle.Perspective;
-			nudAreaWallWidth.Value = (decimal)ActiveChartArea.Area3DStyle.WallWidth;
-			nudAreaPointDepth.Value = (decimal)ActiveChartArea.Area3DStyle.PointDepth;
+			nudAreaPerspective2.Value = ActiveChartArea.Area3DStyle.Perspective;
+			nudAreaWallWidth.Value = ActiveChartArea.Area3DStyle.WallWidth;
+			nudAreaPointDepth.Value = ActiveChartArea.Area3DStyle.PointDepth;
 			cbAreaLightStyle.SelectedIndex = (int)ActiveChartArea.Area3DStyle.LightStyle;
 			chkAreaCluster.Checked = ActiveChartArea.Area3DStyle.IsClustered;
       // The flag is cleared before FillAxes, which does its own loading.
@@ -327,7 +327,7 @@ namespace FastReport.MSChart
 			cbAxisIntervalType.SelectedIndex = (int)SelectedAxis.IntervalType;
 			cdAxisColor.Color = SelectedAxis.LineColor;
 			cbAxisStyle.SelectedIndex = (int)SelectedAxis.LineDashStyle;
-			nudAxisWidth.Value = (decimal)SelectedAxis.LineWidth;
+			nudAxisWidth.Value = SelectedAxis.LineWidth;
 			chkAxisInterlaced.Checked = SelectedAxis.IsInterlaced;
 			cdAxisInterlacedColor.Color = SelectedAxis.InterlacedColor;
 			labelEnabledCheckBox.Checked = SelectedAxis.LabelStyle.Enabled;
@@ -335,9 +335,9 @@ namespace FastReport.MSChart
 			labelFontTextBox.Text = Converter.ToString(SelectedAxis.LabelStyle.Font);
 			labelStyleForeColorBox.Color = SelectedAxis.LabelStyle.ForeColor;
 			labelAngleUpDown.Value = SelectedAxis.LabelStyle.Angle;
-			tbTitle.Text = SelectedAxis.Title;
-			titleFontTextBox.Text = Converter.ToString(SelectedAxis.TitleFont);
-			cdTitleFont.Color = SelectedAxis.TitleForeColor;
+			tbAxisTitle.Text = SelectedAxis.Title;
+			axisTitleFontTextBox.Text = Converter.ToString(SelectedAxis.TitleFont);
+			cdAxisTitleForeColor.Color = SelectedAxis.TitleForeColor;
 			// Both selectors are reset to index 0 so that the major grid and the major tick mark
 			// are loaded below.
 			comboBoxGrid.SelectedIndex = 0;
@@ -376,7 +376,7 @@ namespace FastReport.MSChart
 			chkGridEnabled.Checked = SelectedGrid.Enabled;
 			gridLineColorBox.Color = SelectedGrid.LineColor;
 			gridLineDashStyleCombo.SelectedIndex = (int)SelectedGrid.LineDashStyle;
-			gridLineWidthUpDown.Value = (decimal)SelectedGrid.LineWidth;
+			gridLineWidthUpDown.Value = SelectedGrid.LineWidth;
 			isUpdating = false;
 		}
 
@@ -388,7 +388,7 @@ namespace FastReport.MSChart
 			tickMarkSizeUpDown.Value = (decimal)SelectedTickMark.Size;
 			tickMarkLineColorBox.Color = SelectedTickMark.LineColor;
 			tickMarkLineDashStyleCombo.SelectedIndex = (int)SelectedTickMark.LineDashStyle;
-			tickMarkLineWidthUpDown.Value = (decimal)SelectedTickMark.LineWidth;
+			tickMarkLineWidthUpDown.Value = SelectedTickMark.LineWidth;
 			isUpdating = false;
 		}
 	}

@@ -231,22 +231,22 @@ namespace FastReport.MSChart
       SelectIndex(backHatchStyleBox, (int)PlotSeries.BackHatchStyle);
       borderColorBox.Color = PlotSeries.BorderColor;
       SelectIndex(borderDashStyleBox, (int)PlotSeries.BorderDashStyle);
-      SetValue(borderWidthUpDown, (decimal)PlotSeries.BorderWidth);
+      SetValue(borderWidthUpDown, PlotSeries.BorderWidth);
       shadowColorBox.Color = PlotSeries.ShadowColor;
-      SetValue(shadowOffsetUpDown, (decimal)PlotSeries.ShadowOffset);
+      SetValue(shadowOffsetUpDown, PlotSeries.ShadowOffset);
       labelTextBox.Text = PlotSeries.Label;
       labelFormatTextBox.Text = PlotSeries.LabelFormat;
       labelForeColorBox.Color = PlotSeries.LabelForeColor;
       labelBackColorBox.Color = PlotSeries.LabelBackColor;
       labelBorderColorBox.Color = PlotSeries.LabelBorderColor;
       SelectIndex(labelBorderDashStyleBox, (int)PlotSeries.LabelBorderDashStyle);
-      SetValue(labelBorderWidthUpDown, (decimal)PlotSeries.LabelBorderWidth);
+      SetValue(labelBorderWidthUpDown, PlotSeries.LabelBorderWidth);
       SelectIndex(markerStyleBox, (int)PlotSeries.MarkerStyle);
-      SetValue(markerSizeUpDown, (decimal)PlotSeries.MarkerSize);
-      SetValue(markerStepUpDown, (decimal)PlotSeries.MarkerStep);
+      SetValue(markerSizeUpDown, PlotSeries.MarkerSize);
+      SetValue(markerStepUpDown, PlotSeries.MarkerStep);
       markerColorBox.Color = PlotSeries.MarkerColor;
       markerBorderColorBox.Color = PlotSeries.MarkerBorderColor;
-      SetValue(markerBorderWidthUpDown, (decimal)PlotSeries.MarkerBorderWidth);
+      SetValue(markerBorderWidthUpDown, PlotSeries.MarkerBorderWidth);
       suppressEvents = false;
     }
 
