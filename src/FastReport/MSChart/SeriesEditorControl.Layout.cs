@@ -16,7 +16,7 @@ namespace FastReport.MSChart
         /// </summary>
         private void InitializeComponent()
         {
-            pageControl1 = new PageControl();
+            pageControl = new PageControl();
             pgGeneral = new PageControlPage();
             filterBox = new TextBoxButton();
             typesPanel = new Panel();
@@ -141,7 +141,7 @@ namespace FastReport.MSChart
             markerSizeLabel = new Label();
             markerStyleBox = new ComboBox();
             markerStyleLabel = new Label();
-            pageControl1.SuspendLayout();
+            pageControl.SuspendLayout();
             pgGeneral.SuspendLayout();
             typesPanel.SuspendLayout();
             valuesPanel.SuspendLayout();
@@ -163,21 +163,21 @@ namespace FastReport.MSChart
             ((System.ComponentModel.ISupportInitialize)(markerSizeUpDown)).BeginInit();
             SuspendLayout();
             // 
-            // pageControl1
+            // pageControl
             // 
-            pageControl1.Controls.Add(pgGeneral);
-            pageControl1.Controls.Add(pgPoints);
-            pageControl1.Controls.Add(pgDataProcessing);
-            pageControl1.Controls.Add(pgAppearance);
-            pageControl1.Controls.Add(pgColors);
-            pageControl1.Controls.Add(pgLabels);
-            pageControl1.Controls.Add(pgMarkers);
-            pageControl1.Location = new Point(0, 0);
-            pageControl1.Name = StringLookup.Get(238230);
-            pageControl1.SelectorWidth = 120;
-            pageControl1.Size = new Size(436, 504);
-            pageControl1.TabIndex = 3;
-            pageControl1.Text = StringLookup.Get(238230);
+            pageControl.Controls.Add(pgGeneral);
+            pageControl.Controls.Add(pgPoints);
+            pageControl.Controls.Add(pgDataProcessing);
+            pageControl.Controls.Add(pgAppearance);
+            pageControl.Controls.Add(pgColors);
+            pageControl.Controls.Add(pgLabels);
+            pageControl.Controls.Add(pgMarkers);
+            pageControl.Location = new Point(0, 0);
+            pageControl.Name = StringLookup.Get(238230);
+            pageControl.SelectorWidth = 120;
+            pageControl.Size = new Size(436, 504);
+            pageControl.TabIndex = 3;
+            pageControl.Text = StringLookup.Get(238230);
             // 
             // pgGeneral
             // 
@@ -1394,10 +1394,10 @@ namespace FastReport.MSChart
             // 
             AutoScaleDimensions = new SizeF(96F, 96F);
             AutoScaleMode = AutoScaleMode.Dpi;
-            Controls.Add(pageControl1);
+            Controls.Add(pageControl);
             Name = StringLookup.Get(241114);
             Size = new Size(436, 504);
-            pageControl1.ResumeLayout(false);
+            pageControl.ResumeLayout(false);
             pgGeneral.ResumeLayout(false);
             pgGeneral.PerformLayout();
             typesPanel.ResumeLayout(false);

@@ -12,7 +12,7 @@ namespace FastReport.MSChart
   internal partial class SeriesEditorControl
   {
     private System.ComponentModel.IContainer components;
-    private PageControl pageControl1;
+    private PageControl pageControl;
     private PageControlPage pgGeneral;
     private TextBoxButton filterBox;
     private Panel typesPanel;
