@@ -60,11 +60,11 @@ namespace FastReport.Map
         /// </summary>
         void DeleteAllControls()
         {
-            int offset = this.Controls.Count - 1;
-            while (offset >= 0)
+            int index = this.Controls.Count - 1;
+            while (index >= 0)
             {
-                this.Controls[offset].Dispose();
-                offset -= 1;
+                this.Controls[index].Dispose();
+                index -= 1;
             }
             this.Controls.Clear();
         }

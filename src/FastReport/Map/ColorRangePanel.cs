@@ -45,7 +45,7 @@ namespace FastReport.Map
             cbColor.Parent = this;
             cbColor.Bounds = new Rectangle(128, 0, 155, 21);
             cbColor.Color = range.Color;
-            cbColor.ColorSelected += new EventHandler(cbColor_SelectedIndexChanged);
+            cbColor.ColorSelected += new EventHandler(cbColor_ColorSelected);
 
             this.Size = new Size(284, 24);
         }
@@ -74,12 +74,12 @@ namespace FastReport.Map
         /// NaN means no value and is shown as a localized text. Numbers use invariant culture, so
         /// the separator is always '.'.
         /// </summary>
-        private string GetStringValue(double db)
+        private string GetStringValue(double value)
         {
-            if (double.IsNaN(db))
+            if (double.IsNaN(value))
                 return Res.Get("ComponentMenu,Line,SpatialData,DataColumn,None");
             else
-                return db.ToString(CultureInfo.InvariantCulture.NumberFormat);
+                return value.ToString(CultureInfo.InvariantCulture.NumberFormat);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace FastReport.Map
             OnRangeChanged();
         }
 
-        private void cbColor_SelectedIndexChanged(object sender, EventArgs e)
+        private void cbColor_ColorSelected(object sender, EventArgs e)
         {
             range.Color = cbColor.Color;
             OnRangeChanged();

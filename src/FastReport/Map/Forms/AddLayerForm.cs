@@ -105,7 +105,7 @@ namespace FastReport.Map.Forms
                 else if (rbProviderData.Checked)
                 {
                     MapLayer layer = new MapLayer();
-                    int index = Map.Layers.Add(layer);
+                    Map.Layers.Add(layer);
                     // The new layer starts empty and is marked as filled from application data.
                     layer.SpatialSource = SpatialSource.ApplicationData;                    
                 }
