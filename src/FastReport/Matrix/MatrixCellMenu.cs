@@ -24,8 +24,8 @@ namespace FastReport.Matrix
     private MatrixObject matrix;
     private MatrixElement element;
     private MatrixDescriptor descriptor;
-    public ButtonItem ResetItem;
     public ButtonItem FormatItem;
+    public ButtonItem StyleItem;
     public ButtonItem HyperlinkItem;
     public ButtonItem DeleteItem;
     #endregion // Private Fields
@@ -41,17 +41,17 @@ namespace FastReport.Matrix
       this.element = element;
       this.descriptor = descriptor;
 
-      ResetItem = CreateButton(null, Res.Get("Chart,Menu,Format"), miFormat_Click);
-      FormatItem = CreateButton(Res.GetImage(168), Res.Get("Chart,Menu,Style"), miStyle_Click);
+      FormatItem = CreateButton(null, Res.Get("Chart,Menu,Format"), miFormat_Click);
+      StyleItem = CreateButton(Res.GetImage(168), Res.Get("Chart,Menu,Style"), miStyle_Click);
       HyperlinkItem = CreateButton(Res.GetImage(167), Res.Get("Chart,Menu,Hyperlink"), miHyperlink_Click);
       DeleteItem = CreateButton(Res.GetImage(51), Res.Get("Chart,Menu,Remove"), miRemove_Click);
       DeleteItem.BeginGroup = true;
 
-      SubItems.AddRange(new BaseItem[] { ResetItem, FormatItem, HyperlinkItem, DeleteItem });
+      SubItems.AddRange(new BaseItem[] { FormatItem, StyleItem, HyperlinkItem, DeleteItem });
 
       // Cell reads SelectedObjects[0], so the actions that use it need exactly one selected
       // object.
-      ResetItem.Enabled = designer.SelectedObjects.Count == 1;
+      FormatItem.Enabled = designer.SelectedObjects.Count == 1;
       // Delete also needs a descriptor to remove and stays off while matrix.IsAncestor is true.
       DeleteItem.Enabled = designer.SelectedObjects.Count == 1 && descriptor != null && !matrix.IsAncestor;
     }
@@ -98,9 +98,9 @@ namespace FastReport.Matrix
         {
           // The helper is built from the designer rather than from Cell, so the format is applied
           // through the designer's selection.
-          SelectedTextBaseObjects export = new SelectedTextBaseObjects(designer);
-          export.BeginMultiUpdate();
-          export.SetFormat(form.Formats);
+          SelectedTextBaseObjects selection = new SelectedTextBaseObjects(designer);
+          selection.BeginMultiUpdate();
+          selection.SetFormat(form.Formats);
           ApplyChanges();
         }
       }
@@ -117,9 +117,9 @@ namespace FastReport.Matrix
 
         if (form.ShowDialog() == DialogResult.OK)
         {
-          SelectedReportComponents export = new SelectedReportComponents(designer);
-          export.BeginMultiUpdate();
-          export.SetHyperlink(form.HyperlinkValue, form.HyperlinkKind, false);
+          SelectedReportComponents selection = new SelectedReportComponents(designer);
+          selection.BeginMultiUpdate();
+          selection.SetHyperlink(form.HyperlinkValue, form.HyperlinkKind, false);
           ApplyChanges();
         }
       }
@@ -273,9 +273,9 @@ namespace FastReport.Matrix
         }
 
       // Same rule for the percent mode: every Tag here must be a MatrixPercent.
-      MatrixPercent per = (Descriptor as MatrixCellDescriptor).Percent;
+      MatrixPercent percent = (Descriptor as MatrixCellDescriptor).Percent;
       foreach (BaseItem item in miPercent.SubItems)
-        if ((MatrixPercent)(item.Tag) == per)
+        if ((MatrixPercent)(item.Tag) == percent)
         {
           (item as ButtonItem).Checked = true;
           break;
@@ -297,8 +297,8 @@ namespace FastReport.Matrix
 
     private void miPercent_Click(object sender, EventArgs e)
     {
-      MatrixPercent per = (MatrixPercent)(sender as ButtonItem).Tag;
-      (Descriptor as MatrixCellDescriptor).Percent = per;
+      MatrixPercent percent = (MatrixPercent)(sender as ButtonItem).Tag;
+      (Descriptor as MatrixCellDescriptor).Percent = percent;
       ApplyChanges();
     }
 
