@@ -37,18 +37,18 @@ namespace App.Export.Excel {
             // header and each pass jumps back to it.
             int headerPosition = (int)Position;
 
-            for (int ctr = 0; ctr < sectionCount; ctr++) {
+            for (int sectionIndex = 0; sectionIndex < sectionCount; sectionIndex++) {
                 Position = headerPosition;
                 var formatId = ReadBytes(16);
-                var section = ReadUint();
+                var sectionOffset = ReadUint();
                 headerPosition = (int)Position;
 
                 // A section needs 8 bytes for its size and property count, so offsets beyond
                 // Length - 8 are refused.
-                if (section > Length - 8) {
+                if (sectionOffset > Length - 8) {
                     throw new System.IO.InvalidDataException("Invalid property set section offset.");
                 }
-                Position = (int)section;
+                Position = (int)sectionOffset;
                 int sectionStart = (int)Position;
                 uint sectionSize = ReadUint();
                 uint propertyCount = ReadUint();
@@ -58,34 +58,34 @@ namespace App.Export.Excel {
                     throw new System.IO.InvalidDataException("Invalid property count.");
                 }
 
-                PropertyEntry[] properties = new PropertyEntry[(long)propertyCount];
+                PropertyEntry[] properties = new PropertyEntry[propertyCount];
 
                 for (int index = 0; index < propertyCount; index++) {
                     properties[index] = new PropertyEntry();
-                    properties[index].cff07304e447a96469022c4a005d41e11 = ReadUint();
-                    properties[index].c3c1352ef2edd1dab493741863ff583ad = ReadUint();
+                    properties[index].Id = ReadUint();
+                    properties[index].Offset = ReadUint();
                 }
                 for (int index = 0; index < propertyCount; index++) {
                     // Offsets are relative to the section start and are added in long before the
                     // bounds check. A section at 48 with offset 16 reads its type at 64.
-                    long propertyPosition = (long)sectionStart + properties[index].c3c1352ef2edd1dab493741863ff583ad;
+                    long propertyPosition = (long)sectionStart + properties[index].Offset;
                     if (propertyPosition > Length - 4) {
                         throw new System.IO.InvalidDataException("Invalid property offset.");
                     }
                     Position = (int)propertyPosition;
-                    properties[index].c01bd697ae396951e50bfbc2973341c4a = ReadUint();
+                    properties[index].Type = ReadUint();
 
                     // Types 2, 3 and 11 all hold a 4-byte value. The other known types are
                     // consumed but their values are not kept.
-                    switch (properties[index].c01bd697ae396951e50bfbc2973341c4a) {
+                    switch (properties[index].Type) {
                         case 2:
-                            properties[index].c9a9d3020b1e16b267e223f179ddfee05 = ReadUint();
+                            properties[index].Value = ReadUint();
                             break;
                         case 3:
-                            properties[index].c9a9d3020b1e16b267e223f179ddfee05 = ReadUint();
+                            properties[index].Value = ReadUint();
                             break;
                         case 11:
-                            properties[index].c9a9d3020b1e16b267e223f179ddfee05 = ReadUint();
+                            properties[index].Value = ReadUint();
                             break;
                         case 30:
                             //null-terminated character string
@@ -102,8 +102,8 @@ namespace App.Export.Excel {
 
                         case 64:
                             //64-bit file time value
-                            uint li1 = ReadUint();
-                            uint li2 = ReadUint();
+                            uint timeLow = ReadUint();
+                            uint timeHigh = ReadUint();
                             break;
 
                         case 4126:
@@ -117,7 +117,7 @@ namespace App.Export.Excel {
                             // Unknown types are only logged. Every property seeks to its own
                             // offset, so parsing of the remaining properties continues from
                             // correct positions.
-                            System.Console.WriteLine("Unexpected property ID = " + properties[index].c01bd697ae396951e50bfbc2973341c4a.ToString());
+                            System.Console.WriteLine("Unexpected property ID = " + properties[index].Type.ToString());
                             break;
                     }
                 }
