@@ -58,16 +58,16 @@ namespace App.Export.Excel
 
         internal uint WriteRecord(StreamHelper stream)
         {
-            uint num = (uint) ((this.uid.Length + 1) + this.pictureData.Length);
+            uint recordLength = (uint) ((this.uid.Length + 1) + this.pictureData.Length);
             stream.WriteUshort(this.blipInstance);
             stream.WriteUshort(this.blipRecordType);
-            stream.WriteUint(num);
+            stream.WriteUint(recordLength);
             stream.WriteBytes(this.uid);
             stream.WriteByte(this.blipTag);
             stream.WriteBytes(this.pictureData);
             // Total bytes written including the 8-byte header. For example, 1000 picture bytes
             // give 8 + 16 + 1 + 1000 = 1025.
-            return (num + 8);
+            return (recordLength + 8);
         }
 
         internal void WriteEntry(StreamHelper stream)
@@ -88,13 +88,13 @@ namespace App.Export.Excel
             stream.WriteByte(this.usage);
             stream.WriteByte(this.nameLength);
             stream.Skip(2);
-            uint num = this.WriteRecord(stream);
-            long num2 = stream.Position;
+            uint entryLength = this.WriteRecord(stream);
+            long end = stream.Position;
             // Adds the 36 bytes of entry fields, so 1000 picture bytes give 1025 + 36 = 1061.
-            num += 36;
+            entryLength += 36;
             stream.Position = position;
-            stream.WriteUint(num);
-            stream.Position = num2;
+            stream.WriteUint(entryLength);
+            stream.Position = end;
         }
 
         internal void LoadFromImage(ExportIEMObject picture, int index)
@@ -115,7 +115,7 @@ namespace App.Export.Excel
             this.usage = 0;
             this.nameLength = 0;
             this.pictureData = new byte[picture.PictureStream.Length];
-            int num = picture.PictureStream.Read(this.pictureData, 0, (int) picture.PictureStream.Length);
+            picture.PictureStream.Read(this.pictureData, 0, (int) picture.PictureStream.Length);
             this.blipRecordType = 0xf01e;
             this.blipInstance = 0x6e00;
             this.blipTag = 0xff;

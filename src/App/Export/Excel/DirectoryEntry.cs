@@ -77,13 +77,13 @@ namespace App.Export.Excel
             Name = "";
         }
 
-        public DirectoryEntry(string strName, DirEntryType entryType) : this()
+        public DirectoryEntry(string name, DirEntryType entryType) : this()
         {
             EntryType = entryType;
-            Name = strName;
+            Name = name;
         }
 
-        public void Read(StreamHelper sr)
+        public void Read(StreamHelper stream)
         {
             Name = "";
             //Contains UTF-16 characters
@@ -91,37 +91,37 @@ namespace App.Export.Excel
             {
                 // All 32 UTF-16 units are read. Zero units are dropped rather than ending the
                 // name, so Name never holds a null character.
-                char b;
-                b = (char)sr.ReadUshort();
-                if (b != 0)
-                    Name += b;
+                char c;
+                c = (char)stream.ReadUshort();
+                if (c != 0)
+                    Name += c;
             }
 
             ushort nameLength;
-            nameLength = sr.ReadUshort();
+            nameLength = stream.ReadUshort();
 
-            EntryType = (DirEntryType)sr.ReadByte();
-            NodeColor = (byte)sr.ReadByte();
+            EntryType = (DirEntryType)stream.ReadByte();
+            NodeColor = (byte)stream.ReadByte();
 
             // Ids are stored in the order left, right, child, not in declaration order; Write
             // keeps the same order.
-            LeftSiblingId = (int)sr.ReadInt();
-            RightSiblingId = (int)sr.ReadInt();
-            ChildId = (int)sr.ReadInt();
+            LeftSiblingId = stream.ReadInt();
+            RightSiblingId = stream.ReadInt();
+            ChildId = stream.ReadInt();
             // These bytes are not interpreted; they are written back unchanged by Write.
-            Unknown1 = sr.ReadBytes(Unknown1.Length);
-            Unknown2 = sr.ReadUint();
-            Unknown3 = sr.ReadBytes(Unknown3.Length);
+            Unknown1 = stream.ReadBytes(Unknown1.Length);
+            Unknown2 = stream.ReadUint();
+            Unknown3 = stream.ReadBytes(Unknown3.Length);
 
-            Unknown4 = sr.ReadBytes(Unknown4.Length);
-            StartSector = sr.ReadUint();
-            StreamSize = sr.ReadUint();
+            Unknown4 = stream.ReadBytes(Unknown4.Length);
+            StartSector = stream.ReadUint();
+            StreamSize = stream.ReadUint();
 
             // The last 4 bytes complete the 128-byte record.
-            sr.SkipBytes(4);
+            stream.SkipBytes(4);
         }
 
-        internal void Write(BIFF8.StreamHelper m_stream)
+        internal void Write(BIFF8.StreamHelper stream)
         {
             int name_length = Name.Length;
 
@@ -138,36 +138,36 @@ namespace App.Export.Excel
             for (i = 0; i < name_length; i++)
             {
                 char c = Name[i];
-                m_stream.WriteUshort(c);
+                stream.WriteUshort(c);
             }
 
             //Pad with 0 if i is less than 32
             for (int j = i; j < 32; j++)
             {
-                m_stream.WriteUshort(0);
+                stream.WriteUshort(0);
             }
 
             // The byte length includes the two-byte terminator: "Workbook" has 8 characters, so 2
             // + 8*2 = 18.
-            m_stream.WriteUshort((ushort)(2 + (name_length * 2)));
-            m_stream.WriteByte((byte)EntryType);
-            m_stream.WriteByte(NodeColor);
+            stream.WriteUshort((ushort)(2 + (name_length * 2)));
+            stream.WriteByte((byte)EntryType);
+            stream.WriteByte(NodeColor);
 
-            m_stream.WriteInt(LeftSiblingId);
-            m_stream.WriteInt(RightSiblingId);
-            m_stream.WriteInt(ChildId);
-            m_stream.WriteBytes(Unknown1);
+            stream.WriteInt(LeftSiblingId);
+            stream.WriteInt(RightSiblingId);
+            stream.WriteInt(ChildId);
+            stream.WriteBytes(Unknown1);
             
-            m_stream.WriteUint(Unknown2);
+            stream.WriteUint(Unknown2);
 
-            m_stream.WriteBytes(Unknown3);
-            m_stream.WriteBytes(Unknown4);
+            stream.WriteBytes(Unknown3);
+            stream.WriteBytes(Unknown4);
             
-            m_stream.WriteUint(StartSector);
-            m_stream.WriteUint(StreamSize);
+            stream.WriteUint(StartSector);
+            stream.WriteUint(StreamSize);
 
             // The final 4 bytes complete the 128-byte record.
-            m_stream.SkipBytes(4);
+            stream.SkipBytes(4);
         }
     }
 }

@@ -219,37 +219,37 @@ namespace App.Export.Excel
             helper.WriteUshort(0xf006);
             // 16 bytes of counts plus 8 per cluster after the first. With clusterCount 2 this is
             // 24.
-            uint num2 = 0x10 + ((this.clusterCount - 1) * 8);
-            helper.WriteUint(num2);
+            uint dggLength = 0x10 + ((this.clusterCount - 1) * 8);
+            helper.WriteUint(dggLength);
             helper.WriteUint(this.maxShapeId);
             helper.WriteUint(this.clusterCount);
             helper.WriteUint(this.savedShapeCount);
             helper.WriteUint(this.savedDrawingCount);
             for (int i = 1; i < this.clusterCount; i++)
             {
-                uint num3 = 1;
-                uint num4 = 2;
-                helper.WriteUint(num3);
-                helper.WriteUint(num4);
+                uint groupId = 1;
+                uint shapeCount = 2;
+                helper.WriteUint(groupId);
+                helper.WriteUint(shapeCount);
             }
             // The entry count occupies the upper 12 bits of the instance, so 3 entries give 0x3F.
-            helper.WriteUshort((ushort) (0xf | (((int) base.Count) << 4)));
+            helper.WriteUshort((ushort) (0xf | (base.Count << 4)));
             helper.WriteUshort(0xf001);
-            long num5 = helper.Position;
+            long storePosition = helper.Position;
             helper.WriteUint(0);
             foreach (BlipStoreEntry entry in this)
             {
                 entry.WriteEntry(helper);
             }
-            long num6 = helper.Position;
-            helper.Position = num5;
+            long storeEnd = helper.Position;
+            helper.Position = storePosition;
             // The store length counts only the bytes after its own 4-byte length field.
-            num5 = (num6 - num5) - 4;
-            helper.WriteUint((uint) num5);
-            helper.Position = num6;
+            storePosition = (storeEnd - storePosition) - 4;
+            helper.WriteUint((uint) storePosition);
+            helper.Position = storeEnd;
             helper.WriteUshort(0x33);
             helper.WriteUshort(0xf00b);
-            long num7 = helper.Position;
+            long tablePosition = helper.Position;
             helper.WriteUint(0);
             foreach (EscherRecord property in this.properties)
             {
@@ -259,11 +259,11 @@ namespace App.Export.Excel
             {
                 property.WriteComplexData(helper);
             }
-            long num8 = helper.Position;
-            helper.Position = num7;
-            num7 = (num8 - num7) - 4;
-            helper.WriteUint((ushort) num7);
-            helper.Position = num8;
+            long tableEnd = helper.Position;
+            helper.Position = tablePosition;
+            tablePosition = (tableEnd - tablePosition) - 4;
+            helper.WriteUint((ushort) tablePosition);
+            helper.Position = tableEnd;
             helper.WriteUshort(0x40);
             helper.WriteUshort(0xf11e);
             helper.WriteUint(0x10);
@@ -271,20 +271,20 @@ namespace App.Export.Excel
             helper.WriteUint(this.splitMenuColor2);
             helper.WriteUint(this.splitMenuColor3);
             helper.WriteUint(this.splitMenuColor4);
-            long num9 = helper.Position;
+            long end = helper.Position;
             helper.Position = position;
             // The container length likewise excludes its 8-byte header.
-            position = (num9 - position) - 4;
+            position = (end - position) - 4;
             helper.WriteUint((uint) position);
             // Rewound so the chunk loop reads from the start.
             helper.Position = 0L;
-            int num10 = 0;
+            int chunkIndex = 0;
             int left = (int) helper.Length;
             while (left > 0)
             {
                 // The first two chunks are typed 0xeb and later ones 60. The reader accepts
                 // either.
-                ushort recordType = (num10 >= 2) ? ((ushort) 60) : ((ushort) 0xeb);
+                ushort recordType = (chunkIndex >= 2) ? ((ushort) 60) : ((ushort) 0xeb);
                 stream.WriteUshort(recordType);
                 // Chunks hold at most 0x2020 (8224) bytes. For example, 20000 bytes are written as
                 // 8224, 8224 and 3552.
@@ -293,7 +293,7 @@ namespace App.Export.Excel
                 byte[] buffer = helper.ReadBytes(chunkLength);
                 stream.WriteBytes(buffer);
                 left -= chunkLength;
-                num10++;
+                chunkIndex++;
             }
             helper.Dispose();
             helper = null;

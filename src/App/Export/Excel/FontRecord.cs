@@ -37,7 +37,7 @@ namespace App.Export.Excel {
             Font font = style.c1436dae477f3455e654a8dac6ddafb91;
             FontName = font.Name;
             Height = (ushort)(10 * font.Height);
-            PointSize = (ushort)(10 * (float)font.SizeInPoints);
+            PointSize = (ushort)(10 * font.SizeInPoints);
 
             Underline = (byte)(font.Underline ? 1 : 0);
         }

@@ -14,7 +14,7 @@ namespace App.Export.Excel
             Entry = entry;
             Header = owner;
             //load directory entry into stream
-            var msb = (int)entry.StartSector;
+            var sector = (int)entry.StartSector;
             var length = (int)entry.StreamSize;
 
             //This stream comes from the short sector stream.
@@ -26,10 +26,10 @@ namespace App.Export.Excel
                 {
                     //Copy the bytes until length reaches zero
                     var len = (length < MiniSectorSize ? length : MiniSectorSize);
-                    owner.ContentStream.Position = owner.ShortSectorOffset(msb);
+                    owner.ContentStream.Position = owner.ShortSectorOffset(sector);
                     var data = owner.ContentStream.ReadBytes(len);
                     Write(data, 0, len);
-                    msb = owner.NextShortSector(msb);
+                    sector = owner.NextShortSector(sector);
                     length -= len;
                 }
             }
@@ -38,9 +38,9 @@ namespace App.Export.Excel
                 // Follows the regular chain from any sector, zero included, until NextSector returns
                 // a negative value (end of chain). The length only limits how much of the last
                 // sector is kept.
-                while (msb >= 0)
+                while (sector >= 0)
                 {
-                    owner.SeekToSector(msb);
+                    owner.SeekToSector(sector);
 
                     if (length >= owner.SectorSize)
                     {
@@ -55,7 +55,7 @@ namespace App.Export.Excel
                         Write(data, 0, length);
                         length -= owner.SectorSize;
                     }
-                    msb = owner.NextSector(msb);
+                    sector = owner.NextSector(sector);
                 }
             }
             // Rewinds so callers read the loaded data from its first byte.
