@@ -18,7 +18,7 @@ private System.Collections.ArrayList formats = new System.Collections.ArrayList(
 
 private System.Collections.ArrayList cellStyles = new System.Collections.ArrayList();
 
-private System.Collections.ArrayList columnStyles = new System.Collections.ArrayList();
+private System.Collections.ArrayList namedStyles = new System.Collections.ArrayList();
 
 private System.Collections.ArrayList sheets = new System.Collections.ArrayList();
 
@@ -186,7 +186,7 @@ case 41:
 sheet.BottomMargin = ReadDouble();
 break;
 case 49: {
-FontRecord font = new FontRecord("", (ushort) 0, (ushort) 0);
+FontRecord font = new FontRecord("", 0, 0);
 font.Deserialize(this);
 fonts.Add(font);
 break;
@@ -195,19 +195,19 @@ case 61:
 windowSettings.Deserialize(this);
 break;
 case 93:
-currentDrawing.ReadPropertyTable(this, (uint) length);
+currentDrawing.ReadObjRecord(this, (uint) length);
 break;
 case 125: {
 ColumnInfoRecord columnInfo = new ColumnInfoRecord();
 columnInfo.Read(this);
-sheet.ChildBlocks.Add(columnInfo);
+sheet.ColumnInfos.Add(columnInfo);
 break;
 }
 case 131:
-sheet.ExtraFlags = ReadUshort();
+sheet.HorizontalCenter = ReadUshort();
 break;
 case 132:
-sheet.DefaultRowHeight = ReadUshort();
+sheet.VerticalCenter = ReadUshort();
 break;
 case 133: {
 SheetBlock boundSheet = new SheetBlock();
@@ -219,10 +219,10 @@ case 161:
 sheet.ReadPageSetup(this);
 break;
 case 190: {
-IntegerCellRecord integerCell = new IntegerCellRecord((ushort) length);
-integerCell.Read(this);
+IntegerCellRecord multipleBlank = new IntegerCellRecord((ushort) length);
+multipleBlank.Read(this);
 // Cell records append to the block set by the last 520 or 215 record.
-currentCellBlock.cellRecords.Add(integerCell);
+currentCellBlock.cellRecords.Add(multipleBlank);
 break;
 }
 case 215:
@@ -247,7 +247,7 @@ break;
 case 236:
 currentDrawing = new ShapeDrawingWriter();
 currentDrawing.ReadDrawingRecord(this, (uint) length);
-sheet.Rows.Add(currentDrawing);
+sheet.Drawings.Add(currentDrawing);
 break;
 case 252:
 length = sharedStrings.Read(this, length);
@@ -303,9 +303,9 @@ currentCellBlock.cellRecords.Add(rkCell);
 break;
 }
 case 659: {
-ColumnRecord columnStyle = new ColumnRecord();
-columnStyle.Read(this);
-columnStyles.Add(columnStyle);
+ColumnRecord namedStyle = new ColumnRecord();
+namedStyle.Read(this);
+namedStyles.Add(namedStyle);
 break;
 }
 case 1054: {
@@ -333,7 +333,7 @@ while (remaining > 0);
 internal void WriteMatrix(FastReport.Export.ExportMatrix matrix) {
 // The default style is added first. Matrix style i then sits at cellStyles[styleOffset + i]; with
 // an empty list, styleOffset is 1.
-CellRecord defaultStyle = new CellRecord(true, (ushort) 0, matrix.GetStyle(0));
+CellRecord defaultStyle = new CellRecord(true, 0, matrix.GetStyle(0));
 cellStyles.Add(defaultStyle);
 ushort styleOffset = (ushort) cellStyles.Count;
 ushort styleIndex = 0;
@@ -341,7 +341,7 @@ while (styleIndex < matrix.StylesCount) {
 FastReport.Export.ExportIEMStyle style = matrix.GetStyle(styleIndex);
 fonts.Add(new FontRecord(style));
 cellStyles.Add(new CellRecord(false, (ushort) (styleIndex + styleOffset), style));
-columnStyles.Add(new ColumnRecord(styleIndex, style));
+namedStyles.Add(new ColumnRecord(styleIndex, style));
 styleIndex++;
 }
 string sheetName = matrix.Report.Pages[0].Name;
@@ -352,14 +352,14 @@ while (column < matrix.Width - 1) {
 // Positions are boundaries, so width comes from consecutive pairs: a gap of 10 gives 300. The
 // ushort cast truncates.
 ushort columnWidth = (ushort) (30f * (matrix.GetColumnPosition(column + 1) - matrix.GetColumnPosition(column)));
-sheet.ChildBlocks.Add(new ColumnInfoRecord(column, columnWidth, (ushort) 0));
+sheet.ColumnInfos.Add(new ColumnInfoRecord(column, columnWidth, 0));
 column++;
 }
 ushort rowIndex = 0;
 while (rowIndex < matrix.Height - 1) {
 // A gap of 10 gives a height of 200.
 ushort rowHeight = (ushort) (20f * (matrix.GetRowPosition(rowIndex + 1) - matrix.GetRowPosition(rowIndex)));
-RowRecord row = new RowRecord(rowIndex, (ushort) 0, (ushort) matrix.Width, rowHeight, 320u);
+RowRecord row = new RowRecord(rowIndex, 0, (ushort) matrix.Width, rowHeight, 320u);
 sheet.AddCellRecord(row);
 ushort columnIndex = 0;
 while (columnIndex < matrix.Width) {
@@ -399,8 +399,8 @@ BlipStoreEntry picture = new BlipStoreEntry();
 picture.LoadFromImage(exportObject, drawingGroup.Count);
 drawingGroup.Add(picture);
 currentDrawing = new ShapeDrawingWriter();
-currentDrawing.Configure(exportObject, sheet.Rows.Count, objectX, objectY, objectWidth, objectHeight);
-sheet.Rows.Add(currentDrawing);
+currentDrawing.Configure(exportObject, sheet.Drawings.Count, objectX, objectY, objectWidth, objectHeight);
+sheet.Drawings.Add(currentDrawing);
 }
 }
 exportObject.Counter += 1;
@@ -432,8 +432,8 @@ font.Serialize(this);
 foreach (CellRecord styleRecord in cellStyles) {
 styleRecord.Write(this);
 }
-foreach (ColumnRecord columnStyle in columnStyles) {
-columnStyle.Write(this);
+foreach (ColumnRecord namedStyle in namedStyles) {
+namedStyle.Write(this);
 }
 // Bound-sheet records are written before the EOF, and the sheet blocks after it.
 foreach (SheetBlock boundSheet in sheets) {

@@ -44,8 +44,8 @@ namespace App.Export.Excel
         ushort pictureOptions;
 
         ArrayList properties = new ArrayList();
-        internal long DgStreamOffset;
-        internal long ShapeTreeOffset;
+        internal long GroupLengthOffset;
+        internal long DrawingLengthOffset;
         uint groupShapeId = 1024;
         uint shapeCount;
         uint lastShapeId;
@@ -186,11 +186,11 @@ namespace App.Export.Excel
             }
         }
 
-        internal void ReadPropertyTable(BIFF8.StreamHelper stream, uint length)
+        internal void ReadObjRecord(BIFF8.StreamHelper stream, uint length)
         {
-            UInt16 rbytes = (UInt16)length;
+            UInt16 remaining = (UInt16)length;
 
-            while (rbytes > 0)
+            while (remaining > 0)
             {
                 ushort subrecordType = stream.ReadUshort();
                 ushort subrecordLength = stream.ReadUshort();
@@ -218,13 +218,13 @@ namespace App.Export.Excel
                     default:
                         throw new Exception("Unknown extended text property");
                 }
-                // Each subrecord takes a 4-byte header plus its body. rbytes is 16 bits wide, so
+                // Each subrecord takes a 4-byte header plus its body. remaining is 16 bits wide, so
                 // length must fit in a ushort.
-                rbytes -= (ushort)(subrecordLength + 4);
+                remaining -= (ushort)(subrecordLength + 4);
             }
         }
 
-        internal void WritePageSetup(BIFF8.StreamHelper stream)
+        internal void WriteObjRecord(BIFF8.StreamHelper stream)
         {
             stream.WriteUshort(ObjRecord);
             // 38 is the body of all four subrecords: 4 + 18 for the common object data, 4 + 2 each
@@ -331,7 +331,7 @@ namespace App.Export.Excel
             stream.WriteUshort(ContainerHeader);
             stream.WriteUshort(SpgrContainer);
             // reserve the record length
-            DgStreamOffset = stream.Position;
+            GroupLengthOffset = stream.Position;
             stream.WriteUint(0);
             stream.WriteUshort(ContainerHeader);
             stream.WriteUshort(SpContainer);
@@ -380,7 +380,7 @@ namespace App.Export.Excel
                 stream.WriteUshort(ContainerHeader);
                 stream.WriteUshort(DgContainer);
                 // reserve the record length
-                ShapeTreeOffset = stream.Position;
+                DrawingLengthOffset = stream.Position;
                 stream.WriteUint(0);
                 // 16 puts 1 in the upper 12 bits with version 0. The 8-byte body is the shape
                 // count and last shape id.

@@ -40,8 +40,8 @@ internal class SheetBlock : ArrayList
    private double footerMargin;
    private ushort copies;
 
-   internal ushort ExtraFlags;
-   internal ushort DefaultRowHeight;
+   internal ushort HorizontalCenter;
+   internal ushort VerticalCenter;
    internal double LeftMargin;
    internal double RightMargin;
    internal double TopMargin;
@@ -49,9 +49,9 @@ internal class SheetBlock : ArrayList
 
    internal long RecordStartPosition;
 
-   internal ArrayList ChildBlocks = new ArrayList();
+   internal ArrayList ColumnInfos = new ArrayList();
    internal ArrayList MergeRanges = new ArrayList();
-   internal ArrayList Rows = new ArrayList();
+   internal ArrayList Drawings = new ArrayList();
 
    internal SheetBlock()
    {
@@ -276,7 +276,7 @@ internal class SheetBlock : ArrayList
 
       writer.WriteBof(16);
       WritePageSetup(writer);
-      foreach (ColumnInfoRecord columnInfo in ChildBlocks)
+      foreach (ColumnInfoRecord columnInfo in ColumnInfos)
          columnInfo.Write(writer);
       WriteDimensions(writer);
       // Every item in this list must be a DbCellRecord, or the foreach cast throws.
@@ -298,8 +298,8 @@ internal class SheetBlock : ArrayList
       uint totalSize = 0;
       ShapeDrawingWriter firstDrawing = null;
 
-      // Rows must hold only ShapeDrawingWriter items.
-      foreach (ShapeDrawingWriter drawing in Rows)
+      // Drawings must hold only ShapeDrawingWriter items.
+      foreach (ShapeDrawingWriter drawing in Drawings)
       {
          // Only the first drawing is passed true. The returned sizes are summed for the patch
          // below.
@@ -312,7 +312,7 @@ internal class SheetBlock : ArrayList
             isFirst = false;
          }
 
-         drawing.WritePageSetup(stream);
+         drawing.WriteObjRecord(stream);
       }
 
       // The first drawing's header is written before the total size is known, so its two size
@@ -321,9 +321,9 @@ internal class SheetBlock : ArrayList
       {
          long savedPosition = stream.Position;
 
-         stream.Position = firstDrawing.DgStreamOffset;
+         stream.Position = firstDrawing.GroupLengthOffset;
          stream.WriteUint((uint)totalSize);
-         stream.Position = firstDrawing.ShapeTreeOffset;
+         stream.Position = firstDrawing.DrawingLengthOffset;
          stream.WriteUint((uint)totalSize + 24);
          
          // Restore the position so the window and merge records follow the last drawing.
