@@ -106,25 +106,18 @@ namespace App.Export.Excel
 			for (int i = 0; i < certStorage.Count; i++)
 			{
 				TName subjectName = certStorage.get_Certificates(i).SubjectName;
-				string text = subjectName.CommonName;
+				string itemText = subjectName.CommonName;
 				if (!string.IsNullOrEmpty(certStorage.get_Certificates(i).SubjectName.Organization))
 				{
-					string text2 = text;
-					string text3 = StringLookup.Get(246651);
-					TName subjectName2 = certStorage.get_Certificates(i).SubjectName;
-					text = text2 + text3 + subjectName2.Organization;
+					itemText += StringLookup.Get(246651) + certStorage.get_Certificates(i).SubjectName.Organization;
 				}
 				TName issuerName = certStorage.get_Certificates(i).IssuerName;
 				if (!string.IsNullOrEmpty(issuerName.CommonName))
 				{
-					string text4 = text;
-					string text5 = StringLookup.Get(29115);
-					TName issuerName2 = certStorage.get_Certificates(i).IssuerName;
-					text = text4 + text5 + issuerName2.CommonName + StringLookup.Get(4847);
+					itemText += StringLookup.Get(29115) + certStorage.get_Certificates(i).IssuerName.CommonName + StringLookup.Get(4847);
 				}
-				int num = certificateComboBox.Items.Add(text);
-				TName subjectName3 = certStorage.get_Certificates(i).SubjectName;
-				if (subjectName3.CommonName == lastCertificateName)
+				certificateComboBox.Items.Add(itemText);
+				if (certStorage.get_Certificates(i).SubjectName.CommonName == lastCertificateName)
 				{
 					selectedIndex = i;
 				}
@@ -164,122 +157,122 @@ namespace App.Export.Excel
 				_Divers.FocusError(certificateComboBox);
 				return;
 			}
-			string text = Api.TmpFilename(StringLookup.Get(68007));
-			if (!Api.FileCopy(pdfFilePath, text))
+			string signedCopyPath = Api.TmpFilename(StringLookup.Get(68007));
+			if (!Api.FileCopy(pdfFilePath, signedCopyPath))
 			{
 				return;
 			}
-			bool flag = false;
+			bool signed = false;
 			try
 			{
-				using (FileStream fileStream = new FileStream(text, FileMode.Open, FileAccess.ReadWrite))
+				using (FileStream fileStream = new FileStream(signedCopyPath, FileMode.Open, FileAccess.ReadWrite))
 				{
-					TElPDFDocument tElPDFDocument = new TElPDFDocument();
-					tElPDFDocument.OwnActivatedSecurityHandlers = true;
-					TElPDFPublicKeySecurityHandler tElPDFPublicKeySecurityHandler = new TElPDFPublicKeySecurityHandler();
-					tElPDFDocument.Open(fileStream);
-					TElX509Certificate tElX509Certificate = null;
+					TElPDFDocument document = new TElPDFDocument();
+					document.OwnActivatedSecurityHandlers = true;
+					TElPDFPublicKeySecurityHandler securityHandler = new TElPDFPublicKeySecurityHandler();
+					document.Open(fileStream);
+					TElX509Certificate certificate = null;
 					try
 					{
-						if (tElPDFDocument.Encrypted)
+						if (document.Encrypted)
 						{
 							Dialogs.Stop(_Divers.Iif_langue(Globals.Langue, StringLookup.Get(254083), StringLookup.Get(254178), StringLookup.Get(254295)));
 							return;
 						}
-						int index = tElPDFDocument.AddSignature();
-						TElPDFSignature tElPDFSignature = tElPDFDocument.get_Signatures(index);
-						tElPDFSignature.Handler = tElPDFPublicKeySecurityHandler;
-						tElPDFSignature.SigningTime = DateTime.Now.ToUniversalTime();
-						tElPDFSignature.Reason = "";
-						tElPDFSignature.Invisible = !SignatureVisibleCheckBox.Checked;
-						string text2;
-						bool flag2;
+						int index = document.AddSignature();
+						TElPDFSignature signature = document.get_Signatures(index);
+						signature.Handler = securityHandler;
+						signature.SigningTime = DateTime.Now.ToUniversalTime();
+						signature.Reason = "";
+						signature.Invisible = !SignatureVisibleCheckBox.Checked;
+						string certificatePath;
+						bool deleteCertificateCopy;
 						if (fromFileRadioButton.Checked)
 						{
 							if (!Api.IsPathForSqlFileView(certificateFileTextBox.Text))
 							{
-								text2 = certificateFileTextBox.Text;
-								flag2 = false;
+								certificatePath = certificateFileTextBox.Text;
+								deleteCertificateCopy = false;
 							}
 							else
 							{
-								text2 = Api.TmpFilename(StringLookup.Get(254398));
-								if (!Api.FileCopy(certificateFileTextBox.Text, text2))
+								certificatePath = Api.TmpFilename(StringLookup.Get(254398));
+								if (!Api.FileCopy(certificateFileTextBox.Text, certificatePath))
 								{
 									Dialogs.Stop(_Divers.Iif_langue(Globals.Langue, StringLookup.Get(254405), StringLookup.Get(254460), StringLookup.Get(254533)));
 									return;
 								}
-								flag2 = true;
+								deleteCertificateCopy = true;
 							}
-							tElX509Certificate = new TElX509Certificate();
-							using (FileStream fileStream2 = new FileStream(text2, FileMode.Open))
+							certificate = new TElX509Certificate();
+							using (FileStream certificateStream = new FileStream(certificatePath, FileMode.Open))
 							{
-								int num = TElX509Certificate.DetectCertFileFormat(fileStream2);
-								fileStream2.Position = 0L;
-								switch (num)
+								int certificateFormat = TElX509Certificate.DetectCertFileFormat(certificateStream);
+								certificateStream.Position = 0L;
+								switch (certificateFormat)
 								{
 								case 1:
-									tElX509Certificate.LoadFromStream(fileStream2, 0);
+									certificate.LoadFromStream(certificateStream, 0);
 									break;
 								case 2:
-									tElX509Certificate.LoadFromStreamPEM(fileStream2, passwordTextBox.Text, 0);
+									certificate.LoadFromStreamPEM(certificateStream, passwordTextBox.Text, 0);
 									break;
 								case 3:
-									tElX509Certificate.LoadFromStreamPFX(fileStream2, passwordTextBox.Text, 0);
+									certificate.LoadFromStreamPFX(certificateStream, passwordTextBox.Text, 0);
 									break;
 								default:
 									Dialogs.Stop(_Divers.Iif_langue(Globals.Langue, StringLookup.Get(254405), StringLookup.Get(254460), StringLookup.Get(254533)));
 									return;
 								}
 							}
-							if (flag2)
+							if (deleteCertificateCopy)
 							{
-								Api.FileDelete(text2);
+								Api.FileDelete(certificatePath);
 							}
 						}
 						else
 						{
-							tElX509Certificate = certStorage.get_Certificates(certificateComboBox.SelectedIndex);
+							certificate = certStorage.get_Certificates(certificateComboBox.SelectedIndex);
 						}
-						TElMemoryCertStorage tElMemoryCertStorage = new TElMemoryCertStorage();
-						tElMemoryCertStorage.Clear();
-						tElMemoryCertStorage.Add(tElX509Certificate, true);
-						tElPDFPublicKeySecurityHandler.CertStorage = tElMemoryCertStorage;
-						tElPDFPublicKeySecurityHandler.SignatureType = TSBPDFPublicKeySignatureType.pstX509RSASHA1;
-						tElPDFPublicKeySecurityHandler.CustomName = StringLookup.Get(254608);
-						flag = true;
+						TElMemoryCertStorage memoryStorage = new TElMemoryCertStorage();
+						memoryStorage.Clear();
+						memoryStorage.Add(certificate, true);
+						securityHandler.CertStorage = memoryStorage;
+						securityHandler.SignatureType = TSBPDFPublicKeySignatureType.pstX509RSASHA1;
+						securityHandler.CustomName = StringLookup.Get(254608);
+						signed = true;
 					}
 					finally
 					{
-						tElPDFDocument.Close(flag);
+						document.Close(signed);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
 				Dialogs.Stop(ex.Message + (ex.InnerException != null ? StringLookup.Get(14796) + ex.InnerException.Message : ""));
-				flag = false;
+				signed = false;
 			}
 			finally
 			{
 				// Also reached by the returns inside the try.
-				if (!flag)
+				if (!signed)
 				{
 					try
 					{
-						System.IO.File.Delete(text);
+						System.IO.File.Delete(signedCopyPath);
 					}
 					catch
 					{
 					}
 				}
 			}
-			if (!flag)
+			if (!signed)
 			{
 				return;
 			}
 			Api.FileDelete(pdfFilePath);
-			Api.FileMove(text, pdfFilePath);
+			Api.FileMove(signedCopyPath, pdfFilePath);
 			base.DialogResult = DialogResult.OK;
 		}
 
@@ -345,7 +338,7 @@ namespace App.Export.Excel
 
 		private void InitializeComponent()
 		{
-			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(CertificateSelectionForm));
+			ComponentResourceManager resources = new ComponentResourceManager(typeof(CertificateSelectionForm));
 			certificateFileTextBox = new BindableTextBoxFile();
 			passwordTextBox = new BindableTextBox();
 			fromFileRadioButton = new RadioButton();
@@ -362,12 +355,10 @@ namespace App.Export.Excel
 			certificateFileTextBox.ButtonCustom.Shortcut = (eShortcut)(Keys.Control | Keys.Enter);
 			certificateFileTextBox.ButtonCustom.Visible = true;
 			certificateFileTextBox.DialogPrompt = "";
-			BindableTextBoxFile obj = certificateFileTextBox;
-			string[] extensions = new string[1]
+			certificateFileTextBox.Extensions = new string[1]
 			{
 				StringLookup.Get(254398)
 			};
-			obj.Extensions = extensions;
 			certificateFileTextBox.InitialDirectory = StringLookup.Get(255477);
 			certificateFileTextBox.Location = new Point(36, 32);
 			certificateFileTextBox.Name = StringLookup.Get(255484);
@@ -455,7 +446,7 @@ namespace App.Export.Excel
 			base.Controls.Add(passwordTextBox);
 			base.Controls.Add(certificateFileTextBox);
 			base.FormBorderStyle = FormBorderStyle.FixedDialog;
-			base.Icon = (Icon)componentResourceManager.GetObject(StringLookup.Get(253912));
+			base.Icon = (Icon)resources.GetObject(StringLookup.Get(253912));
 			base.MaximizeBox = false;
 			base.MinimizeBox = false;
 			base.Name = StringLookup.Get(256017);
