@@ -55,9 +55,9 @@ namespace App.Export.Excel
             environmentSettings.UIStyle = this.designer.UIStyle;
             // These two tool windows are kept from being hidden. A name with no matching tool
             // window is skipped.
-            foreach (string str in new string[] { StringLookup.Get(0xd69e), StringLookup.Get(0xf2e9) })
+            foreach (string toolWindowName in new string[] { StringLookup.Get(0xd69e), StringLookup.Get(0xf2e9) })
             {
-                FastReport.Design.ToolWindows.ToolWindowBase toolWindow = this.designer.Plugins.Find(str) as FastReport.Design.ToolWindows.ToolWindowBase;
+                FastReport.Design.ToolWindows.ToolWindowBase toolWindow = this.designer.Plugins.Find(toolWindowName) as FastReport.Design.ToolWindows.ToolWindowBase;
                 if (toolWindow != null)
                 {
                     toolWindow.CanHide = false;
@@ -91,21 +91,21 @@ namespace App.Export.Excel
                 {
                     // The answer decides the close: 1 saves, 3 keeps the form open, and any other
                     // answer closes without saving.
-                    int num = TorlevikUi.Dialogs.Answer3Buttons(TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 9), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 2), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 3), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 1));
+                    int answer = TorlevikUi.Dialogs.Answer3Buttons(TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 9), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 2), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 3), TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, 1));
                     // The open report goes to its own file (Open, New and Save As change it). A file
                     // name with this prefix is written as the report's serialized text through
                     // StrToFile. Any other goes through the designer's Save, which asks for a file when
                     // the report has none; the form stays open when nothing was saved.
                     string file = this.report.FileName;
-                    if ((num == 1) && file.StartsWith(StringLookup.Get(0x1475)))
+                    if ((answer == 1) && file.StartsWith(StringLookup.Get(0x1475)))
                     {
                         TorlevikApi.Api.StrToFile(this.report.SaveToString(), file);
                     }
-                    else if ((num == 1) && !file.StartsWith(StringLookup.Get(0x1475)))
+                    else if ((answer == 1) && !file.StartsWith(StringLookup.Get(0x1475)))
                     {
                         e.Cancel = !this.designer.c609c57993eef54c777d5855177597745.Save(false);
                     }
-                    else if (num == 3)
+                    else if (answer == 3)
                     {
                         e.Cancel = true;
                     }
