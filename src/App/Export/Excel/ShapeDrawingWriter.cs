@@ -441,19 +441,19 @@ namespace App.Export.Excel
             objectOptions = 0x6011;
             clipboardFormat = 0xFFFF;
             pictureOptions = 1;
-            properties.Add(new EscherRecord((ushort)0x007F, 0x01FB0080u));
-            properties.Add(new EscherRecord((ushort)0x00BF, 0x00040004u));
+            properties.Add(new EscherRecord(0x007F, 0x01FB0080u));
+            properties.Add(new EscherRecord(0x00BF, 0x00040004u));
             // 0x4000 marks the value as a picture reference. shapeCount is that reference,
             // one-based like the object id.
-            properties.Add(new EscherRecord((ushort)0x4104, shapeCount));
-            properties.Add(new EscherRecord((ushort)0x0105, "++++++ Strings +++++++"));
-            properties.Add(new EscherRecord((ushort)0x013F, 0x00060000u));
-            properties.Add(new EscherRecord((ushort)0x01BF, 0x00110000u));
-            properties.Add(new EscherRecord((ushort)0x01FF, 0x00180010u));
-            properties.Add(new EscherRecord((ushort)0x033F, 0x00180010u));
-            properties.Add(new EscherRecord((ushort)0x0380, StringLookup.Get(66374)));
-            properties.Add(new EscherRecord((ushort)0x0381, StringLookup.Get(66387)));
-            properties.Add(new EscherRecord((ushort)0x03BF, 0x00020000u));
+            properties.Add(new EscherRecord(0x4104, shapeCount));
+            properties.Add(new EscherRecord(0x0105, "++++++ Strings +++++++"));
+            properties.Add(new EscherRecord(0x013F, 0x00060000u));
+            properties.Add(new EscherRecord(0x01BF, 0x00110000u));
+            properties.Add(new EscherRecord(0x01FF, 0x00180010u));
+            properties.Add(new EscherRecord(0x033F, 0x00180010u));
+            properties.Add(new EscherRecord(0x0380, StringLookup.Get(66374)));
+            properties.Add(new EscherRecord(0x0381, StringLookup.Get(66387)));
+            properties.Add(new EscherRecord(0x03BF, 0x00020000u));
         }
     }
 }

@@ -322,9 +322,9 @@ internal class SheetBlock : ArrayList
          long savedPosition = stream.Position;
 
          stream.Position = firstDrawing.GroupLengthOffset;
-         stream.WriteUint((uint)totalSize);
+         stream.WriteUint(totalSize);
          stream.Position = firstDrawing.DrawingLengthOffset;
-         stream.WriteUint((uint)totalSize + 24);
+         stream.WriteUint(totalSize + 24);
          
          // Restore the position so the window and merge records follow the last drawing.
          stream.Position = savedPosition;
