@@ -91,12 +91,12 @@ namespace App.Export.Excel
             // continues on that.
             if (recordLength < remaining)
             {
-                StreamHelper helper = new StreamHelper();
+                StreamHelper joined = new StreamHelper();
                 int left = (int) remaining;
                 do
                 {
                     byte[] buffer = stream.ReadBytes(recordLength);
-                    helper.WriteBytes(buffer);
+                    joined.WriteBytes(buffer);
                     left -= recordLength;
                     if (left == 0)
                     {
@@ -113,7 +113,7 @@ namespace App.Export.Excel
                 while (left > 0);
                 // Measured before stream is replaced, so the caller can advance past every chunk.
                 recordLength = (int) (stream.Position - position);
-                stream = helper;
+                stream = joined;
                 stream.Position = 0L;
             }
             else
@@ -203,7 +203,7 @@ namespace App.Export.Excel
         /// </summary>
         internal void WriteRecords(StreamHelper stream)
         {
-            StreamHelper helper = new StreamHelper();
+            StreamHelper groupData = new StreamHelper();
             this.maxShapeId = 0x402;
             this.clusterCount = 2;
             this.savedShapeCount = 2;
@@ -211,75 +211,75 @@ namespace App.Export.Excel
             this.properties.Add(new EscherRecord(0xbf, 0x80008));
             this.properties.Add(new EscherRecord(0x181, 0x8000041));
             this.properties.Add(new EscherRecord(0x1c0, 0x8000040));
-            helper.WriteUshort(0xf);
-            helper.WriteUshort(0xf000);
-            long position = helper.Position;
-            helper.WriteUint(0);
-            helper.WriteUshort(0);
-            helper.WriteUshort(0xf006);
+            groupData.WriteUshort(0xf);
+            groupData.WriteUshort(0xf000);
+            long position = groupData.Position;
+            groupData.WriteUint(0);
+            groupData.WriteUshort(0);
+            groupData.WriteUshort(0xf006);
             // 16 bytes of counts plus 8 per cluster after the first. With clusterCount 2 this is
             // 24.
             uint dggLength = 0x10 + ((this.clusterCount - 1) * 8);
-            helper.WriteUint(dggLength);
-            helper.WriteUint(this.maxShapeId);
-            helper.WriteUint(this.clusterCount);
-            helper.WriteUint(this.savedShapeCount);
-            helper.WriteUint(this.savedDrawingCount);
+            groupData.WriteUint(dggLength);
+            groupData.WriteUint(this.maxShapeId);
+            groupData.WriteUint(this.clusterCount);
+            groupData.WriteUint(this.savedShapeCount);
+            groupData.WriteUint(this.savedDrawingCount);
             for (int i = 1; i < this.clusterCount; i++)
             {
                 uint groupId = 1;
                 uint shapeCount = 2;
-                helper.WriteUint(groupId);
-                helper.WriteUint(shapeCount);
+                groupData.WriteUint(groupId);
+                groupData.WriteUint(shapeCount);
             }
             // The entry count occupies the upper 12 bits of the instance, so 3 entries give 0x3F.
-            helper.WriteUshort((ushort) (0xf | (base.Count << 4)));
-            helper.WriteUshort(0xf001);
-            long storePosition = helper.Position;
-            helper.WriteUint(0);
+            groupData.WriteUshort((ushort) (0xf | (base.Count << 4)));
+            groupData.WriteUshort(0xf001);
+            long storePosition = groupData.Position;
+            groupData.WriteUint(0);
             foreach (BlipStoreEntry entry in this)
             {
-                entry.WriteEntry(helper);
+                entry.WriteEntry(groupData);
             }
-            long storeEnd = helper.Position;
-            helper.Position = storePosition;
+            long storeEnd = groupData.Position;
+            groupData.Position = storePosition;
             // The store length counts only the bytes after its own 4-byte length field.
             storePosition = (storeEnd - storePosition) - 4;
-            helper.WriteUint((uint) storePosition);
-            helper.Position = storeEnd;
-            helper.WriteUshort(0x33);
-            helper.WriteUshort(0xf00b);
-            long tablePosition = helper.Position;
-            helper.WriteUint(0);
+            groupData.WriteUint((uint) storePosition);
+            groupData.Position = storeEnd;
+            groupData.WriteUshort(0x33);
+            groupData.WriteUshort(0xf00b);
+            long tablePosition = groupData.Position;
+            groupData.WriteUint(0);
             foreach (EscherRecord property in this.properties)
             {
-                property.WriteProperty(helper);
+                property.WriteProperty(groupData);
             }
             foreach (EscherRecord property in this.properties)
             {
-                property.WriteComplexData(helper);
+                property.WriteComplexData(groupData);
             }
-            long tableEnd = helper.Position;
-            helper.Position = tablePosition;
+            long tableEnd = groupData.Position;
+            groupData.Position = tablePosition;
             tablePosition = (tableEnd - tablePosition) - 4;
-            helper.WriteUint((ushort) tablePosition);
-            helper.Position = tableEnd;
-            helper.WriteUshort(0x40);
-            helper.WriteUshort(0xf11e);
-            helper.WriteUint(0x10);
-            helper.WriteUint(this.splitMenuColor1);
-            helper.WriteUint(this.splitMenuColor2);
-            helper.WriteUint(this.splitMenuColor3);
-            helper.WriteUint(this.splitMenuColor4);
-            long end = helper.Position;
-            helper.Position = position;
+            groupData.WriteUint((ushort) tablePosition);
+            groupData.Position = tableEnd;
+            groupData.WriteUshort(0x40);
+            groupData.WriteUshort(0xf11e);
+            groupData.WriteUint(0x10);
+            groupData.WriteUint(this.splitMenuColor1);
+            groupData.WriteUint(this.splitMenuColor2);
+            groupData.WriteUint(this.splitMenuColor3);
+            groupData.WriteUint(this.splitMenuColor4);
+            long end = groupData.Position;
+            groupData.Position = position;
             // The container length likewise excludes its 8-byte header.
             position = (end - position) - 4;
-            helper.WriteUint((uint) position);
+            groupData.WriteUint((uint) position);
             // Rewound so the chunk loop reads from the start.
-            helper.Position = 0L;
+            groupData.Position = 0L;
             int chunkIndex = 0;
-            int left = (int) helper.Length;
+            int left = (int) groupData.Length;
             while (left > 0)
             {
                 // The first two chunks are typed 0xeb and later ones 60. The reader accepts
@@ -290,13 +290,13 @@ namespace App.Export.Excel
                 // 8224, 8224 and 3552.
                 ushort chunkLength = (left <= 0x2020) ? ((ushort) left) : ((ushort) 0x2020);
                 stream.WriteUshort(chunkLength);
-                byte[] buffer = helper.ReadBytes(chunkLength);
+                byte[] buffer = groupData.ReadBytes(chunkLength);
                 stream.WriteBytes(buffer);
                 left -= chunkLength;
                 chunkIndex++;
             }
-            helper.Dispose();
-            helper = null;
+            groupData.Dispose();
+            groupData = null;
         }
     }
 }
