@@ -143,11 +143,6 @@ namespace FastReport.Design
       }
     }
 
-    internal ReportTab c609c57993eef54c777d5855177597745
-    {
-      get { return ActiveReportTab; }
-    }
-
     /// <summary>Gets the document windows.</summary>
     [Browsable(false)]
     internal List<DocumentWindow> DocumentWindows

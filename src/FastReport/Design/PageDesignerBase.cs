@@ -230,17 +230,6 @@ namespace FastReport.Design
       UpdateContent();
     }
 
-    // the save prompt of the host: pending edits first go to the report, and the page is redrawn when the close is cancelled
-    internal void c27441bf31204ca473149c82b35b7c64d()
-    {
-      CheckModified();
-    }
-
-    internal void cbeadd777634b85899f30c165e813ef28()
-    {
-      UpdateContent();
-    }
-
     /// <summary>
     /// Initializes a new instance of the <see cref="PageDesignerBase"/> class.
     /// </summary>

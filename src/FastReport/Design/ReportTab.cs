@@ -54,11 +54,6 @@ namespace FastReport.Design
       get { return activePageDesigner; }
     }
 
-    internal PageDesignerBase cef3dc55c92720ceee27b17cdd815add2
-    {
-      get { return activePageDesigner; }
-    }
-
     /// <summary>Gets the undo/redo history.</summary>
     public UndoRedo UndoRedo
     {

@@ -79,9 +79,9 @@ namespace App.Export.Excel
         private void ReportDesignerForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             // This call is paired with the one made further down when closing is cancelled.
-            if ((this.designer.c609c57993eef54c777d5855177597745 != null) && (this.designer.c609c57993eef54c777d5855177597745.cef3dc55c92720ceee27b17cdd815add2 != null))
+            if ((this.designer.ActiveReportTab != null) && (this.designer.ActiveReportTab.ActivePageDesigner != null))
             {
-                this.designer.c609c57993eef54c777d5855177597745.cef3dc55c92720ceee27b17cdd815add2.c27441bf31204ca473149c82b35b7c64d();
+                this.designer.ActiveReportTab.ActivePageDesigner.CheckModified();
             }
             // The prompt appears only when a file name was given and the designer reports changes.
             // With an empty name the form closes without asking.
@@ -103,7 +103,7 @@ namespace App.Export.Excel
                     }
                     else if ((num == 1) && !file.StartsWith(StringLookup.Get(0x1475)))
                     {
-                        e.Cancel = !this.designer.c609c57993eef54c777d5855177597745.Save(false);
+                        e.Cancel = !this.designer.ActiveReportTab.Save(false);
                     }
                     else if (num == 3)
                     {
@@ -115,9 +115,9 @@ namespace App.Export.Excel
             // the save prompt.
             if (e.Cancel)
             {
-                if ((this.designer.c609c57993eef54c777d5855177597745 != null) && (this.designer.c609c57993eef54c777d5855177597745.cef3dc55c92720ceee27b17cdd815add2 != null))
+                if ((this.designer.ActiveReportTab != null) && (this.designer.ActiveReportTab.ActivePageDesigner != null))
                 {
-                    this.designer.c609c57993eef54c777d5855177597745.cef3dc55c92720ceee27b17cdd815add2.cbeadd777634b85899f30c165e813ef28();
+                    this.designer.ActiveReportTab.ActivePageDesigner.UpdateContent();
                 }
             }
             else
