@@ -393,9 +393,9 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t\t<TableRow>");
             _writer.WriteLine("\t\t\t\t\t<TableCells>");
 
-            for (int colomIndex = 0; colomIndex < (_repObj as FastReport.Table.TableObject).ColumnCount; colomIndex++)
+            for (int columnIndex = 0; columnIndex < (_repObj as FastReport.Table.TableObject).ColumnCount; columnIndex++)
             {
-                ExportTableCell((_repObj as FastReport.Table.TableObject).GetCellAt(colomIndex, rowIndex).CellReal);
+                ExportTableCell((_repObj as FastReport.Table.TableObject).GetCellAt(columnIndex, rowIndex).CellReal);
             }
 
             _writer.WriteLine("\t\t\t\t\t</TableCells>");

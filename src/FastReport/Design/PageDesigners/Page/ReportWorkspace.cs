@@ -75,7 +75,7 @@ namespace FastReport.Design.PageDesigners.Page
     }
 
     // page guides (vertical lines)
-    public void BeginUndoableAction(int guideIndex)
+    public void BeginModificationGuide(int guideIndex)
     {
       attached.Clear();
       attachedByBottom.Clear();
@@ -90,7 +90,7 @@ namespace FastReport.Design.PageDesigners.Page
       }
     }
 
-    public void ShowMoveMarker(int guideIndex, float deltaX)
+    public void ModifyGuide(int guideIndex, float deltaX)
     {
       for (int i = 0; i < attached.Count; i++)
       {

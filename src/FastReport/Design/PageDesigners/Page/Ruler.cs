@@ -68,7 +68,7 @@ namespace FastReport.Design.PageDesigners.Page
     }
     internal class HorzRuler : RulerBase
     {
-        private System.Drawing.PointF fP0;
+        private System.Drawing.PointF fLastPoint;
         private bool fMouseDown;
         private bool fGuideMove;
         private int fSelectedGuide;
@@ -84,20 +84,19 @@ namespace FastReport.Design.PageDesigners.Page
             System.Drawing.Pen pen = System.Drawing.SystemPens.WindowText;
             int bigItemModulo = 5;
             int hugeItemModulo = 10;
-            float value;
+            float itemSize;
             if (ReportWorkspace.Grid.GridUnits != FastReport.Utils.PageUnits.Millimeters &&
                 ReportWorkspace.Grid.GridUnits != FastReport.Utils.PageUnits.Centimeters)
             {
                 // Any unit other than millimeters or centimeters steps in tenths of an inch.
                 // Metric units step in millimeters. Either way one item is that unit times the
                 // zoom, in pixels.
-                value = FastReport.Utils.Units.TenthsOfInch * ReportWorkspace.ScaleX;
+                itemSize = FastReport.Utils.Units.TenthsOfInch * ReportWorkspace.ScaleX;
             }
             else
             {
-                value = FastReport.Utils.Units.Millimeters * ReportWorkspace.ScaleX;
+                itemSize = FastReport.Utils.Units.Millimeters * ReportWorkspace.ScaleX;
             }
-            float itemSize = value;
             string text;
             // This is the count of ten-item spans across the width, used as the widest label to
             // measure. For example, length 800 with itemSize 4 gives 200 items, so the label is
@@ -202,7 +201,7 @@ namespace FastReport.Design.PageDesigners.Page
         }
         private void UpdateGuide(float deltaX)
         {
-            Workspace.GuideHelper.ShowMoveMarker(fSelectedGuide, deltaX);
+            Workspace.GuideHelper.ModifyGuide(fSelectedGuide, deltaX);
             float guide = Workspace.ReportPage.Guides[fSelectedGuide];
             guide += deltaX;
             Workspace.ReportPage.Guides[fSelectedGuide] = FastReport.Utils.Converter.DecreasePrecision(guide, 2);
@@ -241,14 +240,14 @@ namespace FastReport.Design.PageDesigners.Page
             if (Workspace.NotInDesign)
                 return;
             float zoom = ReportWorkspace.ScaleX;
-            fP0 = new System.Drawing.PointF(e.X / zoom, e.Y / zoom);
+            fLastPoint = new System.Drawing.PointF(e.X / zoom, e.Y / zoom);
             fMouseDown = true;
             fGuideMove = false;
             if (fSelectedGuide != -1)
             {
-                // An undo action starts only if a guide was already hovered when the button went
-                // down.
-                Workspace.GuideHelper.BeginUndoableAction(fSelectedGuide);
+                // The objects on the guide are collected only if a guide was already hovered when
+                // the button went down.
+                Workspace.GuideHelper.BeginModificationGuide(fSelectedGuide);
             }
         }
         protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs e)
@@ -283,16 +282,16 @@ namespace FastReport.Design.PageDesigners.Page
             {
                 if (fSelectedGuide == -1)
                     return;
-                float d_x = e.X / zoom - fP0.X;
-                float d_y = e.Y / zoom - fP0.Y;
+                float d_x = e.X / zoom - fLastPoint.X;
+                float d_y = e.Y / zoom - fLastPoint.Y;
                 if (!SnapToGrid(ref d_x, ref d_y))
                     return;
                 fGuideMove = true;
                 UpdateGuide(d_x);
                 // The start point advances only by the applied (snapped) delta, so the leftover 3
                 // in the example above carries into the next move.
-                fP0.X += d_x;
-                fP0.Y += d_y;
+                fLastPoint.X += d_x;
+                fLastPoint.Y += d_y;
             }
         }
         protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs e)

@@ -90,10 +90,7 @@ namespace FastReport.Design.PageDesigners.Page
           if (ReportWorkspace.Grid.Units == PageUnits.Millimeters)
             s = lineValue.ToString();
           else if (ReportWorkspace.Grid.Units == PageUnits.HundrethsOfInch)
-          {
-            int v = lineValue * 10;
-            s = v.ToString();
-          }
+            s = (lineValue * 10).ToString();
           else
             s = (lineValue / 10).ToString();
           
