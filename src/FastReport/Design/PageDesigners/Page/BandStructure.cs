@@ -20,7 +20,7 @@ namespace FastReport.Design.PageDesigners.Page
 
     private BandStructureNode treeView;
     private ReportPageDesigner designer;
-    private int FButtonHeight;	  
+    private int scrollOffset;	  
     public Button ConfigureButton;
 
     #endregion
@@ -39,8 +39,8 @@ namespace FastReport.Design.PageDesigners.Page
 	  
     public int ScrollOffset
     {
-      get { return FButtonHeight; }
-      set { FButtonHeight = value; }
+      get { return scrollOffset; }
+      set { scrollOffset = value; }
     }
 	  
     #endregion
@@ -80,12 +80,12 @@ namespace FastReport.Design.PageDesigners.Page
       try
       {
         bsf.Page = Page;
-        DialogResult result = bsf.ShowDialog();
+        bsf.ShowDialog();
       }
       finally
       {
         // The dialog is disposed even if ShowDialog throws.
-        if (bsf != null) ((IDisposable)bsf).Dispose();
+        if (bsf != null) bsf.Dispose();
       }
     }
 	  
@@ -236,7 +236,7 @@ namespace FastReport.Design.PageDesigners.Page
             TextRenderer.DrawText(g, text, DrawUtils.DefaultReportFont, new Rectangle((int)textRect.Left, (int)textRect.Top, (int)textRect.Width, (int)textRect.Height),
               SystemColors.WindowText, flags);
             if (band.IsAncestor)
-              g.DrawImage(Res.GetImage(99), (int)(Width - 10), (int)(band.Top * zoom + offsetY + 3));
+              g.DrawImage(Res.GetImage(99), Width - 10, (int)(band.Top * zoom + offsetY + 3));
           }
         }
       }
@@ -425,8 +425,7 @@ namespace FastReport.Design.PageDesigners.Page
         // Each band adds its zoomed height plus 4 pixels of padding. For example, zoom 1.5 and
         // height 40 give 64, added to this node and every ancestor, so outer boxes enclose inner
         // ones.
-        float child_height = band.Height * zoom + 4;
-        AddHeight(child_height);
+        AddHeight(band.Height * zoom + 4);
       }
 
       public void Reset()

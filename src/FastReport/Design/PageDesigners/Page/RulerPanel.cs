@@ -151,13 +151,13 @@ namespace FastReport.Design.PageDesigners.Page
       container.ColorSchemeStyle = UIStyleUtils.GetDotNetBarStyle(this.Root.UIStyle);
       container.Office2007ColorTable = UIStyleUtils.GetOffice2007ColorScheme(this.Root.UIStyle);
 
-      Color fCtrlColor = UIStyleUtils.GetControlColor(this.Root.UIStyle);
+      Color controlColor = UIStyleUtils.GetControlColor(this.Root.UIStyle);
 
-      tree.BackColor = fCtrlColor;
-      hRuler.BackColor = fCtrlColor;
-      vRuler.BackColor = fCtrlColor;
+      tree.BackColor = controlColor;
+      hRuler.BackColor = controlColor;
+      vRuler.BackColor = controlColor;
       workspace.BackColor = UIStyleUtils.GetAppWorkspaceColor(this.Root.UIStyle);
-      this.BackColor = fCtrlColor;
+      this.BackColor = controlColor;
     }
 
     /// <summary>
