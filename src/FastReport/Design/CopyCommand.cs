@@ -22,11 +22,11 @@ namespace FastReport.Design
     {
       if (ActiveReportTab != null)
       {
-        // With a tab open but no active report page, copying goes to FR3PageDesigner and returns
+        // With a tab open but no active report page, copying goes to ActivePageDesigner and returns
         // before the Enabled check.
         if (ActiveReportTab.ActivePage == null)
         {
-          Designer.FR3PageDesigner.Copy();
+          Designer.ActivePageDesigner.Copy();
           return;
         }
       }

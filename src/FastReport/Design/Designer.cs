@@ -201,7 +201,7 @@ namespace FastReport.Design
 
     /// <summary>Gets the designer of the active page, which takes clipboard actions when no report page is active.</summary>
     [Browsable(false)]
-    public PageDesignerBase FR3PageDesigner
+    public PageDesignerBase ActivePageDesigner
     {
       get { return ActiveReportTab == null ? null : ActiveReportTab.ActivePageDesigner; }
     }
@@ -558,7 +558,7 @@ namespace FastReport.Design
             (plugin as ToolbarBase).Visible = visible.Contains(plugin.PluginName);
         }
       }
-      ((Control)toolbar.ToolbarTopDockSite).PerformLayout();
+      toolbar.ToolbarTopDockSite.PerformLayout();
       UpdatePlugins(null);
     }
 
@@ -645,7 +645,7 @@ namespace FastReport.Design
       Controls.Add(tabs);
 
       toolbar = new DotNetBarManager();
-      Control dockSite = (Control)toolbar.ToolbarTopDockSite;
+      Control dockSite = toolbar.ToolbarTopDockSite;
       dockSite.Dock = DockStyle.Top;
       Controls.Add(dockSite);
 

@@ -373,7 +373,7 @@ namespace FastReport.Design
     {
       if (ActiveReportTab != null && ActiveReportTab.ActivePage == null)
       {
-        Designer.FR3PageDesigner.Cut();
+        Designer.ActivePageDesigner.Cut();
         return;
       }
       if (Enabled)

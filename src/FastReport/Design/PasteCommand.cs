@@ -23,7 +23,7 @@ namespace FastReport.Design
     protected override bool GetEnabled()
     {
       // A tab with no active page always enables paste, because that case is handled by
-      // FR3PageDesigner rather than ClipboardTools.
+      // ActivePageDesigner rather than ClipboardTools.
       if (ActiveReportTab != null && ActiveReportTab.ActivePage == null)
         return true;
 
@@ -39,11 +39,11 @@ namespace FastReport.Design
     {
       if (ActiveReportTab != null)
       {
-        // This matches GetEnabled: with no active page, FR3PageDesigner pastes and ClipboardTools
+        // This matches GetEnabled: with no active page, ActivePageDesigner pastes and ClipboardTools
         // is never reached.
         if (ActiveReportTab.ActivePage == null)
         {
-          Designer.FR3PageDesigner.Paste();
+          Designer.ActivePageDesigner.Paste();
           return;
         }
       }

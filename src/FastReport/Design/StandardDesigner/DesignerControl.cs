@@ -122,7 +122,7 @@ namespace FastReport.Design.StandardDesigner
       // Add event handler "popup" for sub-windows menu item
       windows.PopupOpen += new DotNetBarManager.PopupOpenEventHandler(windows_Popup);
       // Right-clicking the top dock site opens the Windows submenu with one entry per toolbar.
-      contextMenu.SetContextMenuEx((Control)Toolbar.ToolbarTopDockSite, windows);
+      contextMenu.SetContextMenuEx(Toolbar.ToolbarTopDockSite, windows);
     }
 
     /// <summary>
@@ -159,17 +159,17 @@ namespace FastReport.Design.StandardDesigner
       flayoutToolbar = new LayoutToolbar(this);
       fstyleToolbar = new StyleToolbar(this);
 
-      ((Control)Toolbar.ToolbarTopDockSite).Controls.Add(fstandardToolbar);
+      Toolbar.ToolbarTopDockSite.Controls.Add(fstandardToolbar);
       ftextToolbar.DockLine = 1;
-      ((Control)Toolbar.ToolbarTopDockSite).Controls.Add(ftextToolbar);
+      Toolbar.ToolbarTopDockSite.Controls.Add(ftextToolbar);
       fborderToolbar.DockLine = 1;
-      ((Control)Toolbar.ToolbarTopDockSite).Controls.Add(fborderToolbar);
+      Toolbar.ToolbarTopDockSite.Controls.Add(fborderToolbar);
       flayoutToolbar.DockLine = 2;
       flayoutToolbar.Hide();
-      ((Control)Toolbar.ToolbarTopDockSite).Controls.Add(flayoutToolbar);
+      Toolbar.ToolbarTopDockSite.Controls.Add(flayoutToolbar);
       fstyleToolbar.DockLine = 2;
       fstyleToolbar.Hide();
-      ((Control)Toolbar.ToolbarTopDockSite).Controls.Add(fstyleToolbar);
+      Toolbar.ToolbarTopDockSite.Controls.Add(fstyleToolbar);
 
       // Must run before CreateContextMenu, or the toolbars get no menu entries.
       Plugins.AddRange(new IDesignerPlugin[]
