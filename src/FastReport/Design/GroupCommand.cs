@@ -35,14 +35,13 @@ namespace FastReport.Design
       // Collects every group index in use among the designer's components, including 0, which
       // Ungroup uses for ungrouped ones.
       Dictionary<int, int> usedGroups = new Dictionary<int, int>();
-      ObjectCollection list = Report.AllObjects;
       foreach (Base obj in Designer.Objects)
       {
         if (obj is ComponentBase)
         {
-          int gi = (obj as ComponentBase).GroupIndex;
-          if (!usedGroups.ContainsKey(gi))
-            usedGroups.Add(gi, 0);
+          int groupIndex = (obj as ComponentBase).GroupIndex;
+          if (!usedGroups.ContainsKey(groupIndex))
+            usedGroups.Add(groupIndex, 0);
         }
       }
 
