@@ -320,7 +320,7 @@ namespace FastReport.Forms
     {
       if (lbData.SelectedIndex != -1)
       {
-        BandBase band = page.Bands[lbData.SelectedIndex] as BandBase;
+        BandBase band = page.Bands[lbData.SelectedIndex];
         if (!band.IsAncestor)
         {
           band.Delete();

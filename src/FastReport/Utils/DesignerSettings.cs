@@ -41,7 +41,7 @@ namespace FastReport.Utils
         AfterLoad(sender, e);
     }
 
-    public void InitFileMenu_Click(object sender, EventArgs e)
+    public void OnInitFileMenu(object sender, EventArgs e)
     {
       if (InitFileMenu != null)
         InitFileMenu(sender, e);

@@ -141,8 +141,8 @@ namespace FastReport.Design.StandardDesigner
     private void WindowItem_Click(object sender, EventArgs e)
     {      
       
-      ToolbarBase tw = (sender as ButtonItem).Tag as ToolbarBase;
-      tw.Visible = !tw.Visible;
+      ToolbarBase toolbar = (sender as ButtonItem).Tag as ToolbarBase;
+      toolbar.Visible = !toolbar.Visible;
     }
     #endregion // Private Methods
 
@@ -255,7 +255,7 @@ namespace FastReport.Design.StandardDesigner
       // Maximizing is applied only after the toolbar layout has been restored.
       if (maximized)
         this.WindowState = FormWindowState.Maximized;
-      Config.DesignerSettings.InitFileMenu_Click(Designer, EventArgs.Empty);
+      Config.DesignerSettings.OnInitFileMenu(Designer, EventArgs.Empty);
     }
 
     private void DesignerForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -298,8 +298,7 @@ namespace FastReport.Design.StandardDesigner
       FDesigner.UIStyle = Config.UIStyle;
       Controls.Add(FDesigner);
       Font = DrawUtils.DefaultReportFont;      
-      var iconDesigner = Config.DesignerSettings.Icon;
-      Icon = iconDesigner;
+      Icon = Config.DesignerSettings.Icon;
     }
     #endregion // Public Methods
   }

@@ -897,7 +897,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             if (_page.Bands.Count != 0 && _page.Bands[0] is DataBand)
             {
                 _writer.WriteLine("\t\t\t<Height>" + UnitsConverter.ExportPageUnits(_page.Bands[0].Height) + "</Height>");
-                _repBand = _page.Bands[0] as DataBand;
+                _repBand = _page.Bands[0];
                 ExportReportObjects();
             }
             else
