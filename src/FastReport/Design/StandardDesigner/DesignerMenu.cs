@@ -147,7 +147,7 @@ namespace FastReport.Design.StandardDesigner
           AddObjectChildren(child, item.SubItems);
         else
         {
-          item.Image = (Image)child.Image;
+          item.Image = child.Image;
           item.Click += new EventHandler(ChildClick);
         }
       }
@@ -228,8 +228,8 @@ namespace FastReport.Design.StandardDesigner
     private void miDataShowData_Click(object sender, EventArgs e)
     {
       // Looks up the tool window by its plugin name.
-      ToolWindowBase w = designer.Plugins.Find("DictionaryWindow") as ToolWindowBase;
-      w.Show();
+      ToolWindowBase window = designer.Plugins.Find("DictionaryWindow") as ToolWindowBase;
+      window.Show();
     }
 
     /// <summary>
@@ -336,8 +336,8 @@ namespace FastReport.Design.StandardDesigner
 
     private void ChildClick(object sender, EventArgs e)
     {
-      ObjectInfo obj = (sender as ButtonItem).Tag as ObjectInfo;
-      designer.InsertObject(obj, InsertFrom.NewObject);
+      ObjectInfo info = (sender as ButtonItem).Tag as ObjectInfo;
+      designer.InsertObject(info, InsertFrom.NewObject);
     }
 
     #endregion
@@ -492,16 +492,16 @@ namespace FastReport.Design.StandardDesigner
       // File
       miFile = CreateMenuItem();
       miFileNew = CreateMenuItem(new EventHandler(designer.cmdNew.Invoke));
-      miFileOpen = CreateMenuItem((Image)Res.GetImage(1), new EventHandler(designer.cmdOpen.Invoke));
+      miFileOpen = CreateMenuItem(Res.GetImage(1), new EventHandler(designer.cmdOpen.Invoke));
       miFileClose = CreateMenuItem(new EventHandler(designer.cmdClose.Invoke));
-      miFileSave = CreateMenuItem((Image)Res.GetImage(2), new EventHandler(designer.cmdSave.Invoke));
+      miFileSave = CreateMenuItem(Res.GetImage(2), new EventHandler(designer.cmdSave.Invoke));
       miFileSave.BeginGroup = true;
       miFileSaveAs = CreateMenuItem(new EventHandler(designer.cmdSaveAs.Invoke));
-      miFileSaveAll = CreateMenuItem((Image)Res.GetImage(178), new EventHandler(designer.cmdSaveAll.Invoke));
+      miFileSaveAll = CreateMenuItem(Res.GetImage(178), new EventHandler(designer.cmdSaveAll.Invoke));
       miFilePageSetup = CreateMenuItem(new EventHandler(designer.cmdPageSetup.Invoke));
       miFilePageSetup.BeginGroup = true;
       miFilePrinterSetup = CreateMenuItem(new EventHandler(designer.cmdPrinterSetup.Invoke));
-      miFilePreview = CreateMenuItem((Image)Res.GetImage(3), new EventHandler(designer.cmdPreview.Invoke));
+      miFilePreview = CreateMenuItem(Res.GetImage(3), new EventHandler(designer.cmdPreview.Invoke));
       miFileSelectLanguage = CreateMenuItem(new EventHandler(designer.cmdSelectLanguage.Invoke));
       miFileSelectLanguage.BeginGroup = true;
       // Exit must remain the last File item. The recent-file list is kept between Select Language
@@ -511,19 +511,19 @@ namespace FastReport.Design.StandardDesigner
 
       // Edit
       miEdit = CreateMenuItem();
-      miEditUndo = CreateMenuItem((Image)Res.GetImage(8), new EventHandler(designer.cmdUndo.Invoke));
-      miEditRedo = CreateMenuItem((Image)Res.GetImage(9), new EventHandler(designer.cmdRedo.Invoke));
-      miEditCut = CreateMenuItem((Image)Res.GetImage(5), new EventHandler(designer.cmdCut.Invoke));
+      miEditUndo = CreateMenuItem(Res.GetImage(8), new EventHandler(designer.cmdUndo.Invoke));
+      miEditRedo = CreateMenuItem(Res.GetImage(9), new EventHandler(designer.cmdRedo.Invoke));
+      miEditCut = CreateMenuItem(Res.GetImage(5), new EventHandler(designer.cmdCut.Invoke));
       miEditCut.BeginGroup = true;
-      miEditCopy = CreateMenuItem((Image)Res.GetImage(6), new EventHandler(designer.cmdCopy.Invoke));
-      miEditPaste = CreateMenuItem((Image)Res.GetImage(7), new EventHandler(designer.cmdPaste.Invoke));
-      miEditDelete = CreateMenuItem((Image)Res.GetImage(51), new EventHandler(designer.cmdDelete.Invoke));
-      miEditDeletePage = CreateMenuItem((Image)Res.GetImage(12), new EventHandler(designer.cmdDeletePage.Invoke));
+      miEditCopy = CreateMenuItem(Res.GetImage(6), new EventHandler(designer.cmdCopy.Invoke));
+      miEditPaste = CreateMenuItem(Res.GetImage(7), new EventHandler(designer.cmdPaste.Invoke));
+      miEditDelete = CreateMenuItem(Res.GetImage(51), new EventHandler(designer.cmdDelete.Invoke));
+      miEditDeletePage = CreateMenuItem(Res.GetImage(12), new EventHandler(designer.cmdDeletePage.Invoke));
       miEditSelectAll = CreateMenuItem(new EventHandler(designer.cmdSelectAll.Invoke));
-      miEditGroup = CreateMenuItem((Image)Res.GetImage(17), new EventHandler(designer.cmdGroup.Invoke));
+      miEditGroup = CreateMenuItem(Res.GetImage(17), new EventHandler(designer.cmdGroup.Invoke));
       miEditGroup.BeginGroup = true;
-      miEditUngroup = CreateMenuItem((Image)Res.GetImage(16), new EventHandler(designer.cmdUngroup.Invoke));
-      miEditFind = CreateMenuItem((Image)Res.GetImage(181), new EventHandler(designer.cmdFind.Invoke));
+      miEditUngroup = CreateMenuItem(Res.GetImage(16), new EventHandler(designer.cmdUngroup.Invoke));
+      miEditFind = CreateMenuItem(Res.GetImage(181), new EventHandler(designer.cmdFind.Invoke));
       miEditFind.BeginGroup = true;
       miEditReplace = CreateMenuItem(new EventHandler(designer.cmdReplace.Invoke));
 
@@ -531,7 +531,7 @@ namespace FastReport.Design.StandardDesigner
       miView = CreateMenuItem();
       // Start Page marks where the generated tool-window items end, so it must stay in the View
       // menu.
-      miViewStartPage = CreateMenuItem((Image)Res.GetImage(179), new EventHandler(designer.cmdViewStartPage.Invoke));
+      miViewStartPage = CreateMenuItem(Res.GetImage(179), new EventHandler(designer.cmdViewStartPage.Invoke));
       miViewToolbars = CreateMenuItem();
       miViewToolbars.BeginGroup = true;
       miViewOptions = CreateMenuItem(new EventHandler(designer.cmdOptions.Invoke));
@@ -548,19 +548,19 @@ namespace FastReport.Design.StandardDesigner
       // Data
       miData = CreateMenuItem();
       miDataChoose = CreateMenuItem(new EventHandler(designer.cmdChooseData.Invoke));
-      miDataAdd = CreateMenuItem((Image)Res.GetImage(137), new EventHandler(designer.cmdAddData.Invoke));
-      miDataShowData = CreateMenuItem((Image)Res.GetImage(72), new EventHandler(miDataShowData_Click));
+      miDataAdd = CreateMenuItem(Res.GetImage(137), new EventHandler(designer.cmdAddData.Invoke));
+      miDataShowData = CreateMenuItem(Res.GetImage(72), new EventHandler(miDataShowData_Click));
 
       // Window
       miWindow = CreateMenuItem();
       // Close All marks where the generated document items end, so it must stay in the Window
       // menu.
-      miWindowCloseAll = CreateMenuItem((Image)Res.GetImage(202), new EventHandler(designer.cmdCloseAll.Invoke));
+      miWindowCloseAll = CreateMenuItem(Res.GetImage(202), new EventHandler(designer.cmdCloseAll.Invoke));
       miWindowCloseAll.BeginGroup = true;
 
       // Help
       miHelp = CreateMenuItem();
-      miHelpContents = CreateMenuItem((Image)Res.GetImage(90), new EventHandler(designer.cmdHelpContents.Invoke));
+      miHelpContents = CreateMenuItem(Res.GetImage(90), new EventHandler(designer.cmdHelpContents.Invoke));
       miHelpAbout = CreateMenuItem(new EventHandler(designer.cmdAbout.Invoke));
       miHelpAbout.BeginGroup = true;
 

@@ -85,25 +85,25 @@ namespace FastReport.Design.StandardDesigner
     /// Get the ButtonItem for the horizontal spacing
     /// <seealso cref="ButtonItem"/>
     /// </summary>
-    public ButtonItem ButtonCenterHorizontally;
+    public ButtonItem ButtonSpaceHorizontally;
 
     /// <summary>
     /// Get the ButtonItem for the horizontal spacing increase
     /// <seealso cref="ButtonItem"/>
     /// </summary>
-    public ButtonItem ButtonSpaceHorizontally;
+    public ButtonItem ButtonIncreaseHorizontalSpacing;
 
     /// <summary>
     /// Get the ButtonItem for the horizontal spacing decrease
     /// <seealso cref="ButtonItem"/>
     /// </summary>
-    public ButtonItem ButtonIncreaseHorizontalSpacing;
+    public ButtonItem ButtonDecreaseHorizontalSpacing;
 
     /// <summary>
     /// Get the ButtonItem for the horizontal spacing remove
     /// <seealso cref="ButtonItem"/>
     /// </summary>
-    public ButtonItem ButtonDecreaseHorizontalSpacing;
+    public ButtonItem ButtonRemoveHorizontalSpacing;
 
     /// <summary>
     /// Get the ButtonItem for the vertical spacing
@@ -133,7 +133,7 @@ namespace FastReport.Design.StandardDesigner
     /// Get the ButtonItem for the center horizontal
     /// <seealso cref="ButtonItem"/>
     /// </summary>
-    public ButtonItem ButtonCenterVerticallyHorizontal;
+    public ButtonItem ButtonCenterHorizontally;
 
     /// <summary>
     /// Get the ButtonItem for the center vertical
@@ -183,20 +183,19 @@ namespace FastReport.Design.StandardDesigner
       ButtonSameHeight = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,SameHeight", Res.GetImage(84), btnSameHeight_Click);
       ButtonSameSize = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,SameSize", Res.GetImage(91), btnSameSize_Click);
 
-      // This button runs SpaceHorizontally and uses that resource key, both here and in Localize.
-      // UpdateButtons enables it only from three selected objects.
-      ButtonCenterHorizontally = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,SpaceHorizontally", Res.GetImage(44), btnHorizontalSpacingMake_Click);
-      ButtonCenterHorizontally.BeginGroup = true;
-      ButtonSpaceHorizontally = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,IncreaseHorizontalSpacing", Res.GetImage(92), btnHorizontalSpacingIncrease_Click);
-      ButtonIncreaseHorizontalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,DecreaseHorizontalSpacing", Res.GetImage(93), btnHorizontalSpacingDecrease_Click);
-      ButtonDecreaseHorizontalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,RemoveHorizontalSpacing", Res.GetImage(94), btnHorizontalSpacingRemove_Click);
+      // UpdateButtons enables this button only from three selected objects.
+      ButtonSpaceHorizontally = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,SpaceHorizontally", Res.GetImage(44), btnHorizontalSpacingMake_Click);
+      ButtonSpaceHorizontally.BeginGroup = true;
+      ButtonIncreaseHorizontalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,IncreaseHorizontalSpacing", Res.GetImage(92), btnHorizontalSpacingIncrease_Click);
+      ButtonDecreaseHorizontalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,DecreaseHorizontalSpacing", Res.GetImage(93), btnHorizontalSpacingDecrease_Click);
+      ButtonRemoveHorizontalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,RemoveHorizontalSpacing", Res.GetImage(94), btnHorizontalSpacingRemove_Click);
       ButtonSpaceVertically = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,SpaceVertically", Res.GetImage(49), btnVerticalSpacingMake_Click);
       ButtonSpaceVertically.BeginGroup = true;
       ButtonIncreaseVerticalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,IncreaseVerticalSpacing", Res.GetImage(95), btnVerticalSpacingIncrease_Click);
       ButtonDecreaseVerticalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,DecreaseVerticalSpacing", Res.GetImage(96), btnVerticalSpacingDecrease_Click);
       ButtonRemoveVerticalSpacing = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,RemoveVerticalSpacing", Res.GetImage(97), btnVerticalSpacingRemove_Click);
-      ButtonCenterVerticallyHorizontal = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,CenterHorizontally", Res.GetImage(43), btnCenterHorizontal_Click);
-      ButtonCenterVerticallyHorizontal.BeginGroup = true;
+      ButtonCenterHorizontally = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,CenterHorizontally", Res.GetImage(43), btnCenterHorizontal_Click);
+      ButtonCenterHorizontally.BeginGroup = true;
       ButtonCenterVertically = CreateButton("Designer,Toolbar,LayoutAlignmentToolbar,CenterVertically", Res.GetImage(48), btnCenterVertical_Click);
 
       // These two call the designer's Arrange commands directly, so they behave like the matching
@@ -209,9 +208,9 @@ namespace FastReport.Design.StandardDesigner
       // only before items whose BeginGroup was set above.
       Items.AddRange(new BaseItem[] { ButtonAlignToGrid, ButtonSizeToGrid, ButtonAlignLeft, ButtonAlignCenter, ButtonAlignRight,
         ButtonAlignTop, ButtonAlignMiddle, ButtonAlignBottom, ButtonSameWidth, ButtonSameHeight, ButtonSameSize,
-        ButtonCenterHorizontally, ButtonSpaceHorizontally, ButtonIncreaseHorizontalSpacing, ButtonDecreaseHorizontalSpacing,
+        ButtonSpaceHorizontally, ButtonIncreaseHorizontalSpacing, ButtonDecreaseHorizontalSpacing, ButtonRemoveHorizontalSpacing,
         ButtonSpaceVertically, ButtonIncreaseVerticalSpacing, ButtonDecreaseVerticalSpacing, ButtonRemoveVerticalSpacing,
-        ButtonCenterVerticallyHorizontal, ButtonCenterVertically,
+        ButtonCenterHorizontally, ButtonCenterVertically,
         ButtonBringToFront, ButtonSendToBack
       });
     }
@@ -223,8 +222,7 @@ namespace FastReport.Design.StandardDesigner
     private void UpdateButtons()
     {
       bool componentSelected = Designer.SelectedComponents.Count > 0;
-      // Despite its name, this is true from exactly three selected objects up, not four.
-      bool more3Components = Designer.SelectedComponents.Count >= 3;
+      bool threeOrMoreComponents = Designer.SelectedComponents.Count >= 3;
       bool more1Component = Designer.SelectedComponents.Count > 1;
 
       // Only the first selected component's flags are checked, so the rest of the selection does
@@ -251,15 +249,15 @@ namespace FastReport.Design.StandardDesigner
       
       // Making the spacing even is enabled only from three objects, since two objects have a
       // single gap. Increasing, decreasing and removing spacing need only two.
-      ButtonCenterHorizontally.Enabled = more3Components && canMoveComponents;
-      ButtonSpaceHorizontally.Enabled = more1Component && canMoveComponents;
+      ButtonSpaceHorizontally.Enabled = threeOrMoreComponents && canMoveComponents;
       ButtonIncreaseHorizontalSpacing.Enabled = more1Component && canMoveComponents;
       ButtonDecreaseHorizontalSpacing.Enabled = more1Component && canMoveComponents;
-      ButtonSpaceVertically.Enabled = more3Components && canMoveComponents;
+      ButtonRemoveHorizontalSpacing.Enabled = more1Component && canMoveComponents;
+      ButtonSpaceVertically.Enabled = threeOrMoreComponents && canMoveComponents;
       ButtonIncreaseVerticalSpacing.Enabled = more1Component && canMoveComponents;
       ButtonDecreaseVerticalSpacing.Enabled = more1Component && canMoveComponents;
       ButtonRemoveVerticalSpacing.Enabled = more1Component && canMoveComponents;
-      ButtonCenterVerticallyHorizontal.Enabled = componentSelected && canMoveComponents;
+      ButtonCenterHorizontally.Enabled = componentSelected && canMoveComponents;
       ButtonCenterVertically.Enabled = componentSelected && canMoveComponents;
 
       // componentSelected is already implied by canChangeOrderComponents, which carries its own
@@ -411,15 +409,15 @@ namespace FastReport.Design.StandardDesigner
       InitButton(ButtonSameHeight, res.Get("LayoutAlignmentToolbar,SameHeight"));
       InitButton(ButtonSameSize, res.Get("LayoutAlignmentToolbar,SameSize"));
       InitButton(ButtonSizeToGrid, res.Get("LayoutAlignmentToolbar,ResizeToGrid"));
-      InitButton(ButtonCenterHorizontally, res.Get("LayoutAlignmentToolbar,SpaceHorizontally"));
-      InitButton(ButtonSpaceHorizontally, res.Get("LayoutAlignmentToolbar,IncreaseHorizontalSpacing"));
-      InitButton(ButtonIncreaseHorizontalSpacing, res.Get("LayoutAlignmentToolbar,DecreaseHorizontalSpacing"));
-      InitButton(ButtonDecreaseHorizontalSpacing, res.Get("LayoutAlignmentToolbar,RemoveHorizontalSpacing"));
+      InitButton(ButtonSpaceHorizontally, res.Get("LayoutAlignmentToolbar,SpaceHorizontally"));
+      InitButton(ButtonIncreaseHorizontalSpacing, res.Get("LayoutAlignmentToolbar,IncreaseHorizontalSpacing"));
+      InitButton(ButtonDecreaseHorizontalSpacing, res.Get("LayoutAlignmentToolbar,DecreaseHorizontalSpacing"));
+      InitButton(ButtonRemoveHorizontalSpacing, res.Get("LayoutAlignmentToolbar,RemoveHorizontalSpacing"));
       InitButton(ButtonSpaceVertically, res.Get("LayoutAlignmentToolbar,SpaceVertically"));
       InitButton(ButtonIncreaseVerticalSpacing, res.Get("LayoutAlignmentToolbar,IncreaseVerticalSpacing"));
       InitButton(ButtonDecreaseVerticalSpacing, res.Get("LayoutAlignmentToolbar,DecreaseVerticalSpacing"));
       InitButton(ButtonRemoveVerticalSpacing, res.Get("LayoutAlignmentToolbar,RemoveVerticalSpacing"));
-      InitButton(ButtonCenterVerticallyHorizontal, res.Get("LayoutAlignmentToolbar,CenterHorizontally"));
+      InitButton(ButtonCenterHorizontally, res.Get("LayoutAlignmentToolbar,CenterHorizontally"));
       InitButton(ButtonCenterVertically, res.Get("LayoutAlignmentToolbar,CenterVertically"));
       InitButton(ButtonBringToFront, res.Get("BringToFront"));
       InitButton(ButtonSendToBack, res.Get("SendToBack"));
