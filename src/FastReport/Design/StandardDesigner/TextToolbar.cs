@@ -153,13 +153,13 @@ namespace FastReport.Design.StandardDesigner
         {
             // Focus returns to the page workspace before the font is applied, so keyboard input
             // leaves the combo.
-            bool i = (Designer.ActiveReportTab.ActivePageDesigner as PageDesigners.Page.ReportPageDesigner).Workspace.Focus();
+            (Designer.ActiveReportTab.ActivePageDesigner as PageDesigners.Page.ReportPageDesigner).Workspace.Focus();
             Designer.SelectedTextObjects.SetFontName(FontNameCombo.SelectedFontName);
         }
 
         private void FontSizeCombo_FontSizeChanged(object sender, EventArgs e)
         {
-            bool i = (Designer.ActiveReportTab.ActivePageDesigner as PageDesigners.Page.ReportPageDesigner).Workspace.Focus();
+            (Designer.ActiveReportTab.ActivePageDesigner as PageDesigners.Page.ReportPageDesigner).Workspace.Focus();
             Designer.SelectedTextObjects.SetFontSize(FontSizeCombo.FontSize);
         }
 
@@ -225,7 +225,7 @@ namespace FastReport.Design.StandardDesigner
 
         private void Highlight_Click(object sender, EventArgs e)
         {
-            var dlgResult = Designer.SelectedTextObjects.InvokeHighlightEditor();
+            Designer.SelectedTextObjects.InvokeHighlightEditor();
         }
 
         private void RotateButton_CheckedChanged(object sender, EventArgs e)
