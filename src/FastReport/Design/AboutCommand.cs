@@ -22,7 +22,7 @@ namespace FastReport.Design
       // Modal dialog; the using block disposes it once it closes.
       using (AboutForm form = new AboutForm())
       {
-        DialogResult dr = form.ShowDialog();
+        form.ShowDialog();
       }
     }
   }
