@@ -31,8 +31,8 @@ namespace FastReport.Design.PageDesigners.Page
       Brush foreBrush = SystemBrushes.WindowText;
       Pen forePen = SystemPens.WindowText;
       
-      int minGuidePixels = 5;
-      int medGuidePixels = minGuidePixels * 2;
+      int bigItemModulo = 5;
+      int hugeItemModulo = bigItemModulo * 2;
 
       // One tick is a millimetre for metric units and a tenth of an inch otherwise, scaled to
       // pixels by the zoom.
@@ -46,46 +46,46 @@ namespace FastReport.Design.PageDesigners.Page
       int lineValue = 0;
       for (float yl = scrollOffset; yl < scrollOffset + height; yl += factor)
       {
-        int currGuideStrength = 0;
+        int lineType = 0;
 
         if (lineValue == 0)
-          currGuideStrength = 0;
-        else if (lineValue % medGuidePixels == 0)
-          currGuideStrength = 6;
-        else if (lineValue % minGuidePixels == 0)
-          currGuideStrength = 4;
+          lineType = 0;
+        else if (lineValue % hugeItemModulo == 0)
+          lineType = 6;
+        else if (lineValue % bigItemModulo == 0)
+          lineType = 4;
         else
-          currGuideStrength = 2;
+          lineType = 2;
 
         // Minor ticks are hidden when ten ticks span under 41 px, and fifth ticks when under 21
         // px, so dense scales stay readable.
-        if (currGuideStrength == 2)
+        if (lineType == 2)
         {
-          if (factor * medGuidePixels < 41)
-            currGuideStrength = 0;
+          if (factor * hugeItemModulo < 41)
+            lineType = 0;
         }
-        if (currGuideStrength == 4)
+        if (lineType == 4)
         {
-          if (factor * medGuidePixels < 21)
-            currGuideStrength = 0;
+          if (factor * hugeItemModulo < 21)
+            lineType = 0;
         }
 
-        int medmax = 0;
-        if (currGuideStrength == 6)
+        int labelDivisionModulo = 0;
+        if (lineType == 6)
         {
           // Labels go every 10, 20 or 40 ticks so neighbouring labels never overlap. If ten ticks
           // span 30 px, a 50 px label exceeds 45 and is drawn every 40th tick.
-          if (labelHeight > factor * medGuidePixels * 1.5f)
-            medmax = medGuidePixels * 4;
-          else if (labelHeight > factor * medGuidePixels * 0.7f)
-            medmax = medGuidePixels * 2;
+          if (labelHeight > factor * hugeItemModulo * 1.5f)
+            labelDivisionModulo = hugeItemModulo * 4;
+          else if (labelHeight > factor * hugeItemModulo * 0.7f)
+            labelDivisionModulo = hugeItemModulo * 2;
           else
-            medmax = medGuidePixels;
+            labelDivisionModulo = hugeItemModulo;
         }
 
         // Labels fall on multiples of ten ticks, so dividing by ten gives whole centimetres or
         // inches. Hundredths of an inch are ten per tick.
-        if (medmax != 0 && lineValue % medmax == 0)
+        if (labelDivisionModulo != 0 && lineValue % labelDivisionModulo == 0)
         {
           if (ReportWorkspace.Grid.Units == PageUnits.Millimeters)
             s = lineValue.ToString();
@@ -105,8 +105,8 @@ namespace FastReport.Design.PageDesigners.Page
           g.DrawString(s, font, foreBrush, point);
           g.Restore(state);
         }
-        else if (currGuideStrength != 0)
-          g.DrawLine(forePen, 6 + (13 - currGuideStrength) / 2, Origin + yl, 6 + (13 - currGuideStrength) / 2 + currGuideStrength - 1, Origin + yl);
+        else if (lineType != 0)
+          g.DrawLine(forePen, 6 + (13 - lineType) / 2, Origin + yl, 6 + (13 - lineType) / 2 + lineType - 1, Origin + yl);
 
         lineValue++;
       }
