@@ -393,9 +393,9 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t\t<TableRow>");
             _writer.WriteLine("\t\t\t\t\t<TableCells>");
 
-            for (int colomIndex = 0; colomIndex < (_repObj as FastReport.Table.TableObject).ColumnCount; colomIndex++)
+            for (int columnIndex = 0; columnIndex < (_repObj as FastReport.Table.TableObject).ColumnCount; columnIndex++)
             {
-                ExportTableCell((_repObj as FastReport.Table.TableObject).GetCellAt(colomIndex, rowIndex).CellReal);
+                ExportTableCell((_repObj as FastReport.Table.TableObject).GetCellAt(columnIndex, rowIndex).CellReal);
             }
 
             _writer.WriteLine("\t\t\t\t\t</TableCells>");
@@ -897,7 +897,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             if (_page.Bands.Count != 0 && _page.Bands[0] is DataBand)
             {
                 _writer.WriteLine("\t\t\t<Height>" + UnitsConverter.ExportPageUnits(_page.Bands[0].Height) + "</Height>");
-                _repBand = _page.Bands[0] as DataBand;
+                _repBand = _page.Bands[0];
                 ExportReportObjects();
             }
             else
