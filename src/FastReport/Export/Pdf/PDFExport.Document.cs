@@ -25,17 +25,17 @@ namespace FastReport.Export.Pdf
 
             // Object 1 is written here, after every other object, but its number is fixed. Its
             // offset goes into slot 0, which must already exist in ObjectOffsets, and its body
-            // lists every entry of ObjectOffsets2 followed by their count.
+            // lists every entry of PageObjectNumbers followed by their count.
             currentObjectNumber = 1;
             ObjectOffsets[0] = OutputStream.Position;
             WriteLn(OutputStream, FormatObjectId(currentObjectNumber));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63464));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152887));
             Write(OutputStream, ResourceStrings.StringLookup.GetString(152912));
-            foreach (long item in ObjectOffsets2)
+            foreach (long item in PageObjectNumbers)
                 Write(OutputStream, FormatNumberLine(item) + ResourceStrings.StringLookup.GetString(4661));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(5930));
-            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152927) + ObjectOffsets2.Count);
+            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152927) + PageObjectNumbers.Count);
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63459));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152419));
             if (useOutline)
@@ -44,22 +44,22 @@ namespace FastReport.Export.Pdf
                 outlineRootId = AddObjectOffset();
                 outlineRoot = new PDFOutlineNode();
                 outlineRoot.Offset = outlineRootId;
-                var outlineDictionaryRef = BuildOutline(outlineRoot, outlines.Items);
+                BuildOutline(outlineRoot, outlines.Items);
                 WriteOutline(outlineRoot);
             }
             WriteAnnotations();
 
-            pagesObjectId = AddObjectOffset();
-            WriteLn(OutputStream, FormatObjectId(pagesObjectId));
+            infoObjectNumber = AddObjectOffset();
+            WriteLn(OutputStream, FormatObjectId(infoObjectNumber));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63464));
             // Encrypted strings are keyed by the number of the object that holds them, so every
-            // value in this object passes pagesObjectId.
-            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152942) + PrepareString(docTitle, EncryptionKey, EncryptContent, pagesObjectId));
-			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152957) + PrepareString(docAuthor, EncryptionKey, EncryptContent, pagesObjectId));
-			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152974) + PrepareString(docSubject, EncryptionKey, EncryptContent, pagesObjectId));
-            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152993) + PrepareString(docKeywords, EncryptionKey, EncryptContent, pagesObjectId));
-			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153014) + PrepareString(docCreator, EncryptionKey, EncryptContent, pagesObjectId));
-			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153033) + PrepareString(docProducer, EncryptionKey, EncryptContent, pagesObjectId));
+            // value in this object passes infoObjectNumber.
+            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152942) + PrepareString(docTitle, EncryptionKey, EncryptContent, infoObjectNumber));
+			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152957) + PrepareString(docAuthor, EncryptionKey, EncryptContent, infoObjectNumber));
+			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152974) + PrepareString(docSubject, EncryptionKey, EncryptContent, infoObjectNumber));
+            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152993) + PrepareString(docKeywords, EncryptionKey, EncryptContent, infoObjectNumber));
+			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153014) + PrepareString(docCreator, EncryptionKey, EncryptContent, infoObjectNumber));
+			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153033) + PrepareString(docProducer, EncryptionKey, EncryptContent, infoObjectNumber));
 
 			// One timestamp is taken once and written to both date entries so they always match.
 			// When encrypting, it goes through PrepareString like the other strings. Otherwise it
@@ -69,8 +69,8 @@ namespace FastReport.Export.Pdf
 			
 			if (EncryptContent)
 			{
-				WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153088) + PrepareString(creationDate, EncryptionKey, EncryptContent, pagesObjectId));
-                WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153117) + PrepareString(creationDate, EncryptionKey, EncryptContent, pagesObjectId));
+				WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153088) + PrepareString(creationDate, EncryptionKey, EncryptContent, infoObjectNumber));
+                WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153117) + PrepareString(creationDate, EncryptionKey, EncryptContent, infoObjectNumber));
 			}
 			else
 			{
@@ -81,8 +81,8 @@ namespace FastReport.Export.Pdf
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63459));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152419));
 
-            pageObjectNumber = AddObjectOffset();
-            WriteLn(OutputStream, FormatObjectId(pageObjectNumber));
+            catalogObjectNumber = AddObjectOffset();
+            WriteLn(OutputStream, FormatObjectId(catalogObjectNumber));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63464));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153188));
             // This refers back to object 1, which is why currentObjectNumber was set to 1 above.
@@ -161,8 +161,8 @@ namespace FastReport.Export.Pdf
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63464));
 
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153699) + (ObjectOffsets.Count + 1));
-            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153712) + FormatNumberLine(pageObjectNumber));
-			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153725) + FormatNumberLine(pagesObjectId));
+            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153712) + FormatNumberLine(catalogObjectNumber));
+			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153725) + FormatNumberLine(infoObjectNumber));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153738) + DocumentId + ResourceStrings.StringLookup.GetString(153751) + DocumentId + ResourceStrings.StringLookup.GetString(153756));
             // The encryption dictionary is added only when content is encrypted, matching the
             // PrepareString calls above.
@@ -206,7 +206,7 @@ namespace FastReport.Export.Pdf
             // All object bookkeeping is created fresh on each export, so offsets from an earlier
             // run never leak into this one.
             ObjectOffsets = new List<long>();
-            ObjectOffsets2 = new List<long>();
+            PageObjectNumbers = new List<long>();
             PageBreakPositions = new List<float>();
             embeddedFonts = new List<ExportTTFFont>();
 			Images = new List<PDFImageObject>();
@@ -245,7 +245,7 @@ namespace FastReport.Export.Pdf
 		{            
             // Each page is disposed as soon as it is exported.
             using (ReportPage page = GetPage(pageNo))
-                ExportPage2(page);
+                WritePage(page);
 		}
 
 		protected override void Finish()

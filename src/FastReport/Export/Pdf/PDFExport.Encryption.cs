@@ -18,38 +18,38 @@ namespace FastReport.Export.Pdf
         /// <summary>
         /// Writes each collected link annotation as its own numbered object. Each object starts
         /// with the description branch if Description is set; otherwise it starts with a
-        /// page-destination branch that reads Left and Top.
+        /// page-destination branch that reads PageIndex and Top.
         /// </summary>
         private void WriteAnnotations()
         {
             foreach (PDFExportAnnotation annotation in Annotations)
             {
-                // Object numbers are 1-based, so the offset lands at Position - 1. It is recorded
+                // Object numbers are 1-based, so the offset lands at ObjectNumber - 1. It is recorded
                 // before anything is written so that it points at the object header.
-                ObjectOffsets[(int)annotation.Position - 1] = OutputStream.Position;
+                ObjectOffsets[(int)annotation.ObjectNumber - 1] = OutputStream.Position;
 
-                WriteLine(OutputStream, FormatObjectId(annotation.Position));
+                WriteLine(OutputStream, FormatObjectId(annotation.ObjectNumber));
                 WriteLine(OutputStream, StringLookup.GetString(63464));
                 WriteLine(OutputStream, StringLookup.GetString(154219));
                 WriteLine(OutputStream, StringLookup.GetString(154244));
-                WriteLine(OutputStream, StringLookup.GetString(154273) + annotation.Text + StringLookup.GetString(5930));
+                WriteLine(OutputStream, StringLookup.GetString(154273) + annotation.Rect + StringLookup.GetString(5930));
 
                 if (!String.IsNullOrEmpty(annotation.Description))
                 {
                     WriteLine(OutputStream, StringLookup.GetString(154288));
                     WriteLine(OutputStream, StringLookup.GetString(154317));
-                    WriteLine(OutputStream, StringLookup.GetString(154328) + EscapeString(EncryptContent ? EncryptString(annotation.Description, EncryptionKey, annotation.Position) : annotation.Description) + StringLookup.GetString(4847));
+                    WriteLine(OutputStream, StringLookup.GetString(154328) + EscapeString(EncryptContent ? EncryptString(annotation.Description, EncryptionKey, annotation.ObjectNumber) : annotation.Description) + StringLookup.GetString(4847));
                     WriteLine(OutputStream, StringLookup.GetString(154341));
                     WriteLine(OutputStream, StringLookup.GetString(154368));
                     WriteLine(OutputStream, StringLookup.GetString(63459));
                 }
                 else
                 {
-                    // Left must be a valid index into both ObjectOffsets2 and PageBreakPositions.
+                    // PageIndex must be a valid index into both PageObjectNumbers and PageBreakPositions.
                     // The target height is the page break position minus Top.
                     WriteLine(OutputStream, StringLookup.GetString(154383));
-                    WriteLine(OutputStream, StringLookup.GetString(154418) + ObjectOffsets2[annotation.Left] +
-                        StringLookup.GetString(154433) + (int)(PageBreakPositions[annotation.Left] - annotation.Top) + StringLookup.GetString(154464));
+                    WriteLine(OutputStream, StringLookup.GetString(154418) + PageObjectNumbers[annotation.PageIndex] +
+                        StringLookup.GetString(154433) + (int)(PageBreakPositions[annotation.PageIndex] - annotation.Top) + StringLookup.GetString(154464));
                 }
 
                 WriteLine(OutputStream, StringLookup.GetString(63459));
@@ -71,8 +71,8 @@ namespace FastReport.Export.Pdf
                     AnnotationRefs.AppendLine(FormatNumberLine(number));
 
                     PDFExportAnnotation annotation = new PDFExportAnnotation();
-                    annotation.Position = number;
-                    annotation.Text = rect;
+                    annotation.ObjectNumber = number;
+                    annotation.Rect = rect;
                     // The annotation is added before the switch fills it in. The list holds the
                     // same instance, so the later assignments still reach it.
                     Annotations.Add(annotation);
@@ -84,15 +84,15 @@ namespace FastReport.Export.Pdf
                             break;
                         case HyperlinkKind.Bookmark:
                             Bookmarks.BookmarkItem bookmark = Report.PreparedPages.Bookmarks.Find(obj.Hyperlink.Value);
-                            annotation.Left = bookmark.PageNo;
-                            // Left holds the bookmark's page index, and Top holds its vertical
+                            annotation.PageIndex = bookmark.PageNo;
+                            // PageIndex holds the bookmark's page index, and Top holds its vertical
                             // offset scaled by PixelScale.
                             annotation.Top = (int)(bookmark.OffsetY * PixelScale);
                             break;
                         case HyperlinkKind.PageNumber:
                             // Page numbers come in 1-based and are stored as 0-based indexes. For
                             // example, "3" becomes 2. A non-numeric value makes int.Parse throw.
-                            annotation.Left = int.Parse(obj.Hyperlink.Value) - 1;
+                            annotation.PageIndex = int.Parse(obj.Hyperlink.Value) - 1;
                             annotation.Top = 0;
                             break;
                     }
@@ -138,14 +138,14 @@ namespace FastReport.Export.Pdf
             MD5 md5 = MD5.Create();
             Array.Copy(md5.ComputeHash(dataplusObjnum), firstKey, 16);
 
-            byte[] an = new byte[source.Length];
+            byte[] data = new byte[source.Length];
             source.Position = 0;
-            source.Read(an, 0, (int)source.Length);
+            source.Read(data, 0, (int)source.Length);
 
             RC4 encrypt = new RC4();
             encrypt.SetKey(firstKey);
-            byte[] bn1 = encrypt.Transform(an);
-            destination.Write(bn1, 0, bn1.Length);
+            byte[] encrypted = encrypt.Transform(data);
+            destination.Write(encrypted, 0, encrypted.Length);
         }
 
         /// <summary>
@@ -154,23 +154,23 @@ namespace FastReport.Export.Pdf
         /// and takes PadBytes[0..26] as bytes 5–31. An empty password becomes the first 32
         /// PadBytes.
         /// </summary>
-        private byte[] PadPassword(string Spwd)
+        private byte[] PadPassword(string password)
         {
-            byte[] _pwd = ExportUtils.GetBytes(Spwd);
-            byte[] _ownervaluePad = new byte[32];
-            int _ownerpwdLen = (_pwd.Length < 32) ? _pwd.Length : 32;
-            for (int i = 0; i < _ownerpwdLen; i++)
+            byte[] passwordBytes = ExportUtils.GetBytes(password);
+            byte[] padded = new byte[32];
+            int length = (passwordBytes.Length < 32) ? passwordBytes.Length : 32;
+            for (int i = 0; i < length; i++)
             {
-                _ownervaluePad[i] = _pwd[i];
+                padded[i] = passwordBytes[i];
             }
-            if (_ownerpwdLen < 32)
+            if (length < 32)
             {
-                for (int i = _ownerpwdLen; i < 32; i++)
+                for (int i = length; i < 32; i++)
                 {
-                    _ownervaluePad[i] = PadBytes[i - _ownerpwdLen];
+                    padded[i] = PadBytes[i - length];
                 }
             }
-            return _ownervaluePad;
+            return padded;
         }
 
         private void ComputeEncryptionKeys()
@@ -218,11 +218,11 @@ namespace FastReport.Export.Pdf
                 Array.Copy(md5.ComputeHash(_4oHash), 0, _4oHash, 0, 16);
             }
 
-            RC4 RC4 = new RC4();
+            RC4 rc4 = new RC4();
 
             byte[] _uservaluePad = PadPassword(UserPassword);
-            RC4.SetKey(_4oHash);
-            byte[] _block1 = RC4.Transform(_uservaluePad);
+            rc4.SetKey(_4oHash);
+            byte[] _block1 = rc4.Transform(_uservaluePad);
             byte[] _key = new byte[16];
 
             for (int i = 1; i <= 19; i++)
@@ -232,8 +232,8 @@ namespace FastReport.Export.Pdf
                     _key[j - 1] = (byte)(_4oHash[j - 1] ^ i);
                 }
 
-                RC4.SetKey(_key);
-                _block1 = RC4.Transform(_block1);
+                rc4.SetKey(_key);
+                _block1 = rc4.Transform(_block1);
             }
 
             OwnerHash = new byte[32];
@@ -247,26 +247,26 @@ namespace FastReport.Export.Pdf
             md5.TransformBlock(_uservaluePad, 0, 32, _uservaluePad, 0);
             md5.TransformBlock(OwnerHash, 0, 32, OwnerHash, 0);
 
-            byte[] an = new byte[4];
-            an[0] = (byte)Permissions;
-            an[1] = (byte)(Permissions >> 8);
-            an[2] = (byte)(Permissions >> 16);
-            an[3] = (byte)(Permissions >> 24);
+            byte[] permissionBytes = new byte[4];
+            permissionBytes[0] = (byte)Permissions;
+            permissionBytes[1] = (byte)(Permissions >> 8);
+            permissionBytes[2] = (byte)(Permissions >> 16);
+            permissionBytes[3] = (byte)(Permissions >> 24);
 
-            md5.TransformBlock(an, 0, 4, an, 0);
+            md5.TransformBlock(permissionBytes, 0, 4, permissionBytes, 0);
 
             // DocumentId must begin with at least 32 hex characters, read as 16 byte pairs. Fewer
             // characters or non-hex text makes the conversion throw.
-            byte[] ID = new byte[16];
+            byte[] documentIdBytes = new byte[16];
 
             for (byte i = 1; i <= 16; i++)
             {
-                ID[i - 1] = Convert.ToByte(DocumentId[i * 2 - 2].ToString() + DocumentId[i * 2 - 1].ToString(), 16);
+                documentIdBytes[i - 1] = Convert.ToByte(DocumentId[i * 2 - 2].ToString() + DocumentId[i * 2 - 1].ToString(), 16);
             }
 
-            md5.TransformBlock(ID, 0, 16, ID, 0);
+            md5.TransformBlock(documentIdBytes, 0, 16, documentIdBytes, 0);
             // The empty final block only completes the hash, so that md5.Hash can be read.
-            md5.TransformFinalBlock(an, 0, 0);
+            md5.TransformFinalBlock(permissionBytes, 0, 0);
 
             Array.Copy(md5.Hash, 0, _4oHash, 0, 16);
 
@@ -284,13 +284,13 @@ namespace FastReport.Export.Pdf
 
             md5.Initialize();
             md5.TransformBlock(PadBytes, 0, 32, PadBytes, 0);
-            md5.TransformBlock(ID, 0, 16, ID, 0);
-            md5.TransformFinalBlock(ID, 0, 0);
+            md5.TransformBlock(documentIdBytes, 0, 16, documentIdBytes, 0);
+            md5.TransformFinalBlock(documentIdBytes, 0, 0);
             Array.Copy(md5.Hash, _4oHash, 16);
             _block1 = new byte[16];
             Array.Copy(EncryptionKey, _block1, 16);
-            RC4.SetKey(_block1);
-            byte[] _block2 = RC4.Transform(_4oHash);
+            rc4.SetKey(_block1);
+            byte[] _block2 = rc4.Transform(_4oHash);
 
             for (byte i = 1; i <= 19; i++)
             {
@@ -299,8 +299,8 @@ namespace FastReport.Export.Pdf
                     _key[j - 1] = (byte)(_block1[j - 1] ^ i);
                 }
 
-                RC4.SetKey(_key);
-                _block2 = RC4.Transform(_block2);
+                rc4.SetKey(_key);
+                _block2 = rc4.Transform(_block2);
             }
 
             // Only the first 16 bytes are filled; the other 16 stay zero.
@@ -314,44 +314,44 @@ namespace FastReport.Export.Pdf
         /// </summary>
         private string BuildEncryptionDictionary()
         {
-            StringBuilder sb1 = new StringBuilder();
-            sb1.AppendLine(StringLookup.GetString(154477));
-            sb1.AppendLine(StringLookup.GetString(154500));
-            sb1.AppendLine(StringLookup.GetString(154535));
-            sb1.AppendLine(StringLookup.GetString(154544));
-            sb1.AppendLine(StringLookup.GetString(154553));
-            sb1.AppendLine(StringLookup.GetString(154576) + Permissions);
-            sb1.AppendLine(StringLookup.GetString(154583) + EscapeString(ExportUtils.GetString(OwnerHash)) + StringLookup.GetString(4847));
-            sb1.AppendLine(StringLookup.GetString(154592) + EscapeString(ExportUtils.GetString(UserHash)) + StringLookup.GetString(4847));
-            sb1.AppendLine(StringLookup.GetString(63459));
-            return sb1.ToString();
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine(StringLookup.GetString(154477));
+            sb.AppendLine(StringLookup.GetString(154500));
+            sb.AppendLine(StringLookup.GetString(154535));
+            sb.AppendLine(StringLookup.GetString(154544));
+            sb.AppendLine(StringLookup.GetString(154553));
+            sb.AppendLine(StringLookup.GetString(154576) + Permissions);
+            sb.AppendLine(StringLookup.GetString(154583) + EscapeString(ExportUtils.GetString(OwnerHash)) + StringLookup.GetString(4847));
+            sb.AppendLine(StringLookup.GetString(154592) + EscapeString(ExportUtils.GetString(UserHash)) + StringLookup.GetString(4847));
+            sb.AppendLine(StringLookup.GetString(63459));
+            return sb.ToString();
         }
 
         private string GetUnderlineCommand(int fontIndex, Font font, float x, float y, float width, float offsetX, Color color, bool r2l)
         {
-            ExportTTFFont ttf = EmbeddedFonts[fontIndex];
+            ExportTTFFont ttf = PageFonts[fontIndex];
             // In right-to-left mode x and y are only scaled, with y negated, instead of being
             // mapped through GetLeft and GetTop.
             x = (r2l ? x * PixelScale : GetLeft(x)) + offsetX;
             y = r2l ? -y * PixelScale : GetTop(y);
-            float ff = TextScale * font.Size * ScaleFactor * PixelScale;
-            float tm = GetFontHeight(font) * PixelScale;
-            // The font's outline metrics are scaled by ff. The line is placed that far from the
+            float fontScale = TextScale * font.Size * ScaleFactor * PixelScale;
+            float ascent = GetFontHeight(font) * PixelScale;
+            // The font's outline metrics are scaled by fontScale. The line is placed that far from the
             // top of the text line.
-            float shift = tm - ttf.OutlineMetrics.otmsUnderscorePosition * ff;
-            return BuildLineWithCaps(x, y - shift, x + width * PixelScale, y - shift, color, ttf.OutlineMetrics.otmsUnderscoreSize * ff, LineStyle.Solid, null, null);
+            float shift = ascent - ttf.OutlineMetrics.otmsUnderscorePosition * fontScale;
+            return BuildLineWithCaps(x, y - shift, x + width * PixelScale, y - shift, color, ttf.OutlineMetrics.otmsUnderscoreSize * fontScale, LineStyle.Solid, null, null);
         }
 
         private string GetStrikeoutCommand(int fontIndex, Font font, float x, float y, float width, float offsetX, Color color, bool r2l)
         {
-            ExportTTFFont ttf = EmbeddedFonts[fontIndex];
+            ExportTTFFont ttf = PageFonts[fontIndex];
             x = (r2l ? x * PixelScale : GetLeft(x)) + offsetX;
             y = r2l ? -y * PixelScale : GetTop(y);
-            float ff = TextScale * font.Size * ScaleFactor * PixelScale;
-            float tm = GetFontHeight(font) * PixelScale;
-            float shift = tm - ttf.OutlineMetrics.otmsStrikeoutPosition * ff;
+            float fontScale = TextScale * font.Size * ScaleFactor * PixelScale;
+            float ascent = GetFontHeight(font) * PixelScale;
+            float shift = ascent - ttf.OutlineMetrics.otmsStrikeoutPosition * fontScale;
 
-            return BuildLineWithCaps(x, y - shift, x + width * PixelScale, y - shift, color, ttf.OutlineMetrics.otmsStrikeoutSize * ff, LineStyle.Solid, null, null);
+            return BuildLineWithCaps(x, y - shift, x + width * PixelScale, y - shift, color, ttf.OutlineMetrics.otmsStrikeoutSize * fontScale, LineStyle.Solid, null, null);
         }
 
         private string GetLineCommand(float x1, float y1, float x2, float y2, Color color, float thickness, LineStyle style)

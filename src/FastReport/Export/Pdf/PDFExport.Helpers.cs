@@ -28,7 +28,7 @@ namespace FastReport.Export.Pdf
 
         private class PDFOutlineNode
         {
-            public String Title2;
+            public String Title;
             public int PageNumber;
             public float Top;
             public long Offset;
@@ -39,7 +39,7 @@ namespace FastReport.Export.Pdf
 
             public PDFOutlineNode()
             {
-                Title2 = string.Empty;
+                Title = string.Empty;
                 Top = -1;
                 Offset = 0;
                 Level = 0;
@@ -53,7 +53,7 @@ namespace FastReport.Export.Pdf
             public int Width;
             public int Height;
             public string ImageHash;
-            public long StreamLength;
+            public long ObjectNumber;
 
             public PDFImageObject(Stream stream, int width, int height)
             {
@@ -113,11 +113,11 @@ namespace FastReport.Export.Pdf
 
             string alphaString = FloatToString(color.A / 255f);
 
-            int alpha = this.ResourceValues.IndexOf(alphaString);
+            int alpha = this.StrokeAlphaStates.IndexOf(alphaString);
             if (alpha == -1)
             {
-                this.ResourceValues.Add(alphaString);
-                alpha = this.ResourceValues.Count - 1;
+                this.StrokeAlphaStates.Add(alphaString);
+                alpha = this.StrokeAlphaStates.Count - 1;
             }
 
             sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" gs");
@@ -197,10 +197,10 @@ namespace FastReport.Export.Pdf
 
     internal class PDFExportAnnotation
     {
-        public long Position;
-        public string Text;
+        public long ObjectNumber;
+        public string Rect;
         public string Description;
-        public int Left;
+        public int PageIndex;
         public int Top;               
     }
 #pragma warning restore 1591    

@@ -43,12 +43,12 @@ namespace FastReport.Export.Pdf
     private Stream OutputStream;
     private bool writeToMemory;
     private List<long> ObjectOffsets;
-    private List<long> ObjectOffsets2;
+    private List<long> PageObjectNumbers;
     private List<float> PageBreakPositions;
     private List<ExportTTFFont> embeddedFonts;
-    private List<ExportTTFFont> EmbeddedFonts;
+    private List<ExportTTFFont> PageFonts;
     private List<string> FillAlphaStates;
-    private List<string> ResourceValues;
+    private List<string> StrokeAlphaStates;
     private List<int> ImageIndices;
     private List<PDFImageObject> Images;
     private StringBuilder AnnotationRefs;
@@ -57,8 +57,8 @@ namespace FastReport.Export.Pdf
     private float PageLeftOffset;
     private string DocumentId;
     private long currentObjectNumber;
-    private long pagesObjectId;
-    private long pageObjectNumber;
+    private long infoObjectNumber;
+    private long catalogObjectNumber;
     private long outlineRootId;
     private PDFOutlineNode outlineRoot;
     private long xrefOffset;
@@ -345,7 +345,7 @@ namespace FastReport.Export.Pdf
       {
         Font font = obj.Font;
         int fontIndex = AddFont(font);
-        ExportTTFFont ttf = EmbeddedFonts[fontIndex];
+        ExportTTFFont ttf = PageFonts[fontIndex];
         text = ttf.SubstitutionReplace(text, true);
 
         bool turned = (obj.Angle / 90) % 2 != 0;
@@ -458,7 +458,7 @@ namespace FastReport.Export.Pdf
       if (index < 0)
       {
         long number = AddObjectOffset();
-        image.StreamLength = number;
+        image.ObjectNumber = number;
         using (MemoryStream compressed = new MemoryStream())
         {
           ExportUtils.CompressStream(raw, compressed);
@@ -496,11 +496,11 @@ namespace FastReport.Export.Pdf
         ttf.PdfName = "/F" + embeddedFonts.Count;
         embeddedFonts.Add(ttf);
       }
-      int index = EmbeddedFonts.IndexOf(ttf);
+      int index = PageFonts.IndexOf(ttf);
       if (index < 0)
       {
-        EmbeddedFonts.Add(ttf);
-        index = EmbeddedFonts.Count - 1;
+        PageFonts.Add(ttf);
+        index = PageFonts.Count - 1;
       }
       return index;
     }
@@ -508,7 +508,7 @@ namespace FastReport.Export.Pdf
     /// <summary>The font object: the PDF standard font of the family's kind (serif, fixed, sans) and style.</summary>
     private void WriteFont(ExportTTFFont font)
     {
-      ObjectOffsets[(int)font.FontStreamOffset - 1] = OutputStream.Position;
+      ObjectOffsets[(int)font.FontObjectNumber - 1] = OutputStream.Position;
       Font f = font.SourceFont;
       string name = f.Name.ToLowerInvariant();
       string baseFont;
@@ -518,7 +518,7 @@ namespace FastReport.Export.Pdf
         baseFont = f.Bold ? (f.Italic ? "Times-BoldItalic" : "Times-Bold") : (f.Italic ? "Times-Italic" : "Times-Roman");
       else
         baseFont = f.Bold ? (f.Italic ? "Helvetica-BoldOblique" : "Helvetica-Bold") : (f.Italic ? "Helvetica-Oblique" : "Helvetica");
-      WriteLn(OutputStream, FormatObjectId(font.FontStreamOffset));
+      WriteLn(OutputStream, FormatObjectId(font.FontObjectNumber));
       WriteLn(OutputStream, "<< /Type /Font /Subtype /Type1 /BaseFont /" + baseFont + " /Encoding /WinAnsiEncoding >>");
       WriteLn(OutputStream, "endobj");
     }
@@ -575,7 +575,7 @@ namespace FastReport.Export.Pdf
       foreach (Outline.OutlineItem item in items)
       {
         PDFOutlineNode node = new PDFOutlineNode();
-        node.Title2 = item.Text;
+        node.Title = item.Text;
         node.PageNumber = item.PageNo;
         node.Top = item.Offset;
         node.Parent = parent;
@@ -603,14 +603,14 @@ namespace FastReport.Export.Pdf
         sb.Append(" /Type /Outlines");
       else
       {
-        sb.Append(" /Title ").Append(PrepareString(node.Title2, EncryptionKey, EncryptContent, node.Offset));
+        sb.Append(" /Title ").Append(PrepareString(node.Title, EncryptionKey, EncryptContent, node.Offset));
         sb.Append(" /Parent ").Append(FormatNumberLine(node.Parent.Offset));
         if (node.PrevSibling != null)
           sb.Append(" /Prev ").Append(FormatNumberLine(node.PrevSibling.Offset));
         if (node.NextSibling != null)
           sb.Append(" /Next ").Append(FormatNumberLine(node.NextSibling.Offset));
-        if (node.PageNumber >= 0 && node.PageNumber < ObjectOffsets2.Count)
-          sb.Append(" /Dest [").Append(FormatNumberLine(ObjectOffsets2[node.PageNumber])).Append(" /XYZ 0 ")
+        if (node.PageNumber >= 0 && node.PageNumber < PageObjectNumbers.Count)
+          sb.Append(" /Dest [").Append(FormatNumberLine(PageObjectNumbers[node.PageNumber])).Append(" /XYZ 0 ")
             .Append(F(PageBreakPositions[node.PageNumber] - node.Top * PixelScale)).Append(" 0]");
       }
       if (node.FirstChild != null)

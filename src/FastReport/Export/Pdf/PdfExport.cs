@@ -21,13 +21,13 @@ namespace FastReport.Export.Pdf
     {
         #region Private Methods
 
-        private void ExportPage2(ReportPage page)
+        private void WritePage(ReportPage page)
         {
             // These lists are reset for every page, so the resource dictionary built below names
             // only what this page used.
-            EmbeddedFonts = new List<ExportTTFFont>();
+            PageFonts = new List<ExportTTFFont>();
             FillAlphaStates = new List<string>();
-            ResourceValues = new List<string>();
+            StrokeAlphaStates = new List<string>();
 
             ImageIndices = new List<int>();
 
@@ -38,7 +38,7 @@ namespace FastReport.Export.Pdf
             // millimetres to points.
             PageBreakPositions.Add(PageVisibleHeight);
 
-            long pageOffset = 0;
+            long contentObjectNumber = 0;
             using (MemoryStream streamPage = new MemoryStream(65536))
             {
                 // draw page fill as exported page background
@@ -61,7 +61,7 @@ namespace FastReport.Export.Pdf
                     }
                     finally
                     {
-                        if (textObject != null) ((IDisposable)textObject).Dispose();
+                        if (textObject != null) textObject.Dispose();
                     }
                 }
 
@@ -205,8 +205,8 @@ namespace FastReport.Export.Pdf
                 }
 
                 // start new Pdf Object
-                pageOffset = AddObjectOffset();
-                WriteLine(OutputStream, FormatObjectId(pageOffset));
+                contentObjectNumber = AddObjectOffset();
+                WriteLine(OutputStream, FormatObjectId(contentObjectNumber));
                 if (CompressPages)
                 {
                     using (MemoryStream compressedPage = new MemoryStream())
@@ -221,7 +221,7 @@ namespace FastReport.Export.Pdf
 
                         Write(OutputStream, compressedPageData.ToString());
                         if (EncryptContent)
-                            EncryptStream(compressedPage, OutputStream, EncryptionKey, pageOffset);
+                            EncryptStream(compressedPage, OutputStream, EncryptionKey, contentObjectNumber);
                         else
                             compressedPage.WriteTo(OutputStream);
                     }
@@ -233,7 +233,7 @@ namespace FastReport.Export.Pdf
                     pageData.AppendLine("stream");
                     Write(OutputStream, pageData.ToString());
                     if (EncryptContent)
-                        EncryptStream(streamPage, OutputStream, EncryptionKey, pageOffset);
+                        EncryptStream(streamPage, OutputStream, EncryptionKey, contentObjectNumber);
                     else
                         streamPage.WriteTo(OutputStream);
                 }
@@ -245,89 +245,89 @@ namespace FastReport.Export.Pdf
             }
 
             // assign offsets to fonts that are not saved yet
-            if (EmbeddedFonts.Count > 0)
+            if (PageFonts.Count > 0)
             {
                 // Each font gets its object number once, the first time a page uses it. Marking it
                 // saved makes later pages reuse the same number.
-                foreach (ExportTTFFont font in EmbeddedFonts)
+                foreach (ExportTTFFont font in PageFonts)
                 {
                     if (!font.FontStreamSaved)
                     {
-                        font.FontStreamOffset = AddObjectOffset();
+                        font.FontObjectNumber = AddObjectOffset();
                         font.FontStreamSaved = true;
                     }
                 }
             }
 
             // Write page object
-            long linkPagePosition = AddObjectOffset();
-            // The page object's number is kept in ObjectOffsets2.
-            ObjectOffsets2.Add(linkPagePosition);
-            WriteLine(OutputStream, FormatObjectId(linkPagePosition));
-            StringBuilder linkPageData = new StringBuilder(512);
-            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(63464)).AppendLine(ResourceStrings.StringLookup.GetString(152432));
-            linkPageData.Append(ResourceStrings.StringLookup.GetString(152455))
+            long pageObjectNumber = AddObjectOffset();
+            // The page object's number is kept in PageObjectNumbers.
+            PageObjectNumbers.Add(pageObjectNumber);
+            WriteLine(OutputStream, FormatObjectId(pageObjectNumber));
+            StringBuilder pageDictionary = new StringBuilder(512);
+            pageDictionary.AppendLine(ResourceStrings.StringLookup.GetString(63464)).AppendLine(ResourceStrings.StringLookup.GetString(152432));
+            pageDictionary.Append(ResourceStrings.StringLookup.GetString(152455))
                 .Append(FloatToString(page.PaperWidth * MillimeterToPointScale))
                 .Append(" ");
-            linkPageData.Append(FloatToString(page.PaperHeight * MillimeterToPointScale)).AppendLine(ResourceStrings.StringLookup.GetString(152486));
-            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(152491)).AppendLine(ResourceStrings.StringLookup.GetString(152518));
+            pageDictionary.Append(FloatToString(page.PaperHeight * MillimeterToPointScale)).AppendLine(ResourceStrings.StringLookup.GetString(152486));
+            pageDictionary.AppendLine(ResourceStrings.StringLookup.GetString(152491)).AppendLine(ResourceStrings.StringLookup.GetString(152518));
 
-            if (EmbeddedFonts.Count > 0)
+            if (PageFonts.Count > 0)
             {
-                linkPageData.Append(ResourceStrings.StringLookup.GetString(152547));
-                using (List<ExportTTFFont>.Enumerator enumerator = EmbeddedFonts.GetEnumerator())
+                pageDictionary.Append(ResourceStrings.StringLookup.GetString(152547));
+                using (List<ExportTTFFont>.Enumerator enumerator = PageFonts.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         ExportTTFFont font = enumerator.Current;
-                        linkPageData.Append(font.PdfName).Append(" ")
-                            .Append(FormatNumberLine(font.FontStreamOffset)).Append(" ");
+                        pageDictionary.Append(font.PdfName).Append(" ")
+                            .Append(FormatNumberLine(font.FontObjectNumber)).Append(" ");
                     }
                 }
-                linkPageData.AppendLine(" >>");
+                pageDictionary.AppendLine(" >>");
             }
-            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(152566));
+            pageDictionary.AppendLine(ResourceStrings.StringLookup.GetString(152566));
             // The name of each transparency state and resource value ends in its list index i.
             // Reordering these lists changes which name refers to which value.
             for (int i = 0; i < FillAlphaStates.Count; i++)
             {
-                linkPageData.Append(ResourceStrings.StringLookup.GetString(152593)).Append(i.ToString())
+                pageDictionary.Append(ResourceStrings.StringLookup.GetString(152593)).Append(i.ToString())
                     .Append(ResourceStrings.StringLookup.GetString(152600)).Append(FillAlphaStates[i]).AppendLine(" >>");
             }
-            for (int i = 0; i < ResourceValues.Count; i++)
+            for (int i = 0; i < StrokeAlphaStates.Count; i++)
             {
-                linkPageData.Append(ResourceStrings.StringLookup.GetString(152593)).Append(i.ToString())
-                    .Append(ResourceStrings.StringLookup.GetString(152653)).Append(ResourceValues[i]).AppendLine(" >>");
+                pageDictionary.Append(ResourceStrings.StringLookup.GetString(152593)).Append(i.ToString())
+                    .Append(ResourceStrings.StringLookup.GetString(152653)).Append(StrokeAlphaStates[i]).AppendLine(" >>");
             }
-            linkPageData.AppendLine(">>");
+            pageDictionary.AppendLine(">>");
 
-            linkPageData.Append(ResourceStrings.StringLookup.GetString(152706));
-            // Each image entry is named from its index in Images, and its StreamLength value is
+            pageDictionary.Append(ResourceStrings.StringLookup.GetString(152706));
+            // Each image entry is named from its index in Images, and its ObjectNumber value is
             // written as the reference.
             using (List<int>.Enumerator enumerator = ImageIndices.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     int imageIndex = enumerator.Current;
-                    linkPageData.Append(ResourceStrings.StringLookup.GetString(152731)).Append(imageIndex.ToString()).Append(" ")
-                        .Append(FormatNumberLine(Images[imageIndex].StreamLength)).Append(" ");
+                    pageDictionary.Append(ResourceStrings.StringLookup.GetString(152731)).Append(imageIndex.ToString()).Append(" ")
+                        .Append(FormatNumberLine(Images[imageIndex].ObjectNumber)).Append(" ");
                 }
             }
-            linkPageData.AppendLine(" >>");
-            linkPageData.AppendLine(ResourceStrings.StringLookup.GetString(152738));
-            linkPageData.AppendLine(">>");
+            pageDictionary.AppendLine(" >>");
+            pageDictionary.AppendLine(ResourceStrings.StringLookup.GetString(152738));
+            pageDictionary.AppendLine(">>");
 
-            linkPageData.Append(ResourceStrings.StringLookup.GetString(152799)).AppendLine(FormatNumberLine(pageOffset));
+            pageDictionary.Append(ResourceStrings.StringLookup.GetString(152799)).AppendLine(FormatNumberLine(contentObjectNumber));
             // Pending annotation references go into this page only. They are cleared afterwards so
             // they do not carry over to the next page.
             if (AnnotationRefs.Length > 0)
             {
-                linkPageData.AppendLine(GetContentText());
+                pageDictionary.AppendLine(GetContentText());
                 AnnotationRefs.Length = 0;
             }
-            linkPageData.AppendLine(">>");
-            linkPageData.AppendLine("endobj");
-            Write(OutputStream, linkPageData.ToString());
+            pageDictionary.AppendLine(">>");
+            pageDictionary.AppendLine("endobj");
+            Write(OutputStream, pageDictionary.ToString());
         }
 
         private void ExportWatermarkText(System.IO.Stream stream, ReportPage page)
@@ -416,34 +416,34 @@ namespace FastReport.Export.Pdf
         /// </summary>
         private void ExportTableCells(Stream stream, TableBase table, bool drawCells)
         {
-            float num = 0.0f;
-            for (int index1 = 0; index1 < table.RowCount; ++index1)
+            float top = 0.0f;
+            for (int row = 0; row < table.RowCount; ++row)
             {
-                float num1 = 0.0f;
-                for (int index2 = 0; index2 < table.ColumnCount; ++index2)
+                float left = 0.0f;
+                for (int column = 0; column < table.ColumnCount; ++column)
                 {
                     // Cells covered by another cell's span are skipped. The column width is still
                     // added below, so the cells that follow keep their positions.
-                    if (!table.IsInsideSpan(table[index2, index1]))
+                    if (!table.IsInsideSpan(table[column, row]))
                     {
-                        TableCell tableCel = table[index2, index1];
-                        tableCel.Left = num1;
-                        tableCel.Top = num;
+                        TableCell cell = table[column, row];
+                        cell.Left = left;
+                        cell.Top = top;
                         if (drawCells)
                         {
                             // The border is removed for the fill pass and restored afterwards from
                             // a clone, so the cell keeps its border for the border pass.
-                            Border border = tableCel.Border.Clone();
-                            tableCel.Border.Lines = BorderLines.None;
-                            WriteObject(stream, tableCel, false);
-                            tableCel.Border = border;
+                            Border border = cell.Border.Clone();
+                            cell.Border.Lines = BorderLines.None;
+                            WriteObject(stream, cell, false);
+                            cell.Border = border;
                         }
                         else
-                            Write(stream, GetBorderText(tableCel.Border, tableCel.AbsLeft, tableCel.AbsTop, tableCel.Width, tableCel.Height));
+                            Write(stream, GetBorderText(cell.Border, cell.AbsLeft, cell.AbsTop, cell.Width, cell.Height));
                     }
-                    num1 += table.Columns[index2].Width;
+                    left += table.Columns[column].Width;
                 }
-                num += table.Rows[index1].Height;
+                top += table.Rows[row].Height;
             }
         }
 

@@ -34,7 +34,7 @@ namespace FastReport.Export.TTF
     public bool FontStreamSaved;
 
     /// <summary>The PDF object number of the font.</summary>
-    public long FontStreamOffset;
+    public long FontObjectNumber;
 
     public ExportTTFFont(Font font)
     {
