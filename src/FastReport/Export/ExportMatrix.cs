@@ -19,8 +19,6 @@ namespace FastReport.Export
   public class ExportIEMStyle
   {
     public Font Font { get; set; } = new Font("Arial", 10);
-    /// <summary>The font, under the name the XLS font record reads.</summary>
-    internal Font c1436dae477f3455e654a8dac6ddafb91 => Font;
     public Color TextColor { get; set; } = Color.Black;
     public Color FillColor { get; set; } = Color.Transparent;
     public HorzAlign HAlign { get; set; }
@@ -66,8 +64,6 @@ namespace FastReport.Export
     public string Hash { get; set; } = "";
     public ExportIEMStyle Style { get; set; }
     public int StyleIndex { get; set; }
-    /// <summary>The style index (the OOXML sheet writer's name for it).</summary>
-    public int RowIndex { get { return StyleIndex; } }
     /// <summary>Visits by a writer walking the cells; starts at 0.</summary>
     public int Counter { get; set; }
   }
@@ -117,11 +113,9 @@ namespace FastReport.Export
     /// <summary>Non-text objects become pictures; false leaves them out.</summary>
     public bool Pictures { get; set; } = true;
     public Report Report { get; set; }
-    /// <summary>The report (the XLSX export's name for <see cref="Report"/>).</summary>
-    public Report PageOffset { get { return Report; } set { Report = value; } }
 
     /// <summary>Number of objects taken from the pages so far.</summary>
-    public int MaximumPictureIndex { get { return objects.Count; } }
+    public int ObjectCount { get { return objects.Count; } }
     public int StylesCount { get { return styles.Count; } }
     /// <summary>Number of column positions (columns + 1).</summary>
     public int Width { get { return xPos.Count; } }
@@ -364,7 +358,7 @@ namespace FastReport.Export
 
     /// <summary>The position where page <paramref name="index"/> ends and the next begins
     /// (float.MaxValue after the last page but one): rows at or below it start a new page.</summary>
-    public float GetMaxGrowColumnWidth(int index)
+    public float GetPageEnd(int index)
     {
       if (index < pages.Count - 1)
         return pages[index + 1].Top;

@@ -30,8 +30,8 @@ namespace FastReport.Export
                 // Byte arithmetic keeps j within 0 to 255.
                 j = (byte)(j + state[i] + keyBuffer[i]);
                 byte temp = state[i];
-                state[i] = state[(int)j];
-                state[(int)j] = temp;
+                state[i] = state[j];
+                state[j] = temp;
             }
         }
         /// <summary>
@@ -47,13 +47,13 @@ namespace FastReport.Export
             for (int index = 0; index < length; index++)
             {
                 x++;
-                y += state[(int)x];
-                byte temp = state[(int)x];
-                state[(int)x] = state[(int)y];
-                state[(int)y] = temp;
+                y += state[x];
+                byte temp = state[x];
+                state[x] = state[y];
+                state[y] = temp;
                 // The byte cast wraps the index sum modulo 256; for example, 200 + 100 selects
                 // state[44].
-                result[index] = (byte)(data[index] ^ state[(int)(byte)(state[(int)x] + state[(int)y])]);
+                result[index] = (byte)(data[index] ^ state[(byte)(state[x] + state[y])]);
             }
             return result;
         }

@@ -34,7 +34,7 @@ namespace App.Export.Excel {
         /// Strikeout stay zero.
         /// </summary>
         public FontRecord(ExportIEMStyle style) {
-            Font font = style.c1436dae477f3455e654a8dac6ddafb91;
+            Font font = style.Font;
             FontName = font.Name;
             Height = (ushort)(10 * font.Height);
             PointSize = (ushort)(10 * (float)font.SizeInPoints);

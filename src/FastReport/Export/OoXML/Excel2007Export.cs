@@ -105,9 +105,9 @@ namespace FastReport.Export.OoXML
         #region Private Methods
         private void PopulateContentTypes()
         {
-            using (FileStream fs2 = new FileStream(this.FTempFolder + @"\[Content_Types].xml", FileMode.Create))
+            using (FileStream fs = new FileStream(this.FTempFolder + @"\[Content_Types].xml", FileMode.Create))
             {
-                using (StreamWriter sw = new StreamWriter(fs2))
+                using (StreamWriter sw = new StreamWriter(fs))
                 {
                     sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
                     sw.Write("<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">");
@@ -169,23 +169,23 @@ namespace FastReport.Export.OoXML
 
         private void PopulateWorkbookRelationships()
         {
-            using (FileStream fs2 = new FileStream(this.FTempFolder + @"\xl\_rels\workbook.xml.rels", FileMode.Create))
+            using (FileStream fs = new FileStream(this.FTempFolder + @"\xl\_rels\workbook.xml.rels", FileMode.Create))
             {
-                using (StreamWriter sw2 = new StreamWriter(fs2))
+                using (StreamWriter sw = new StreamWriter(fs))
                 {
-                    sw2.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
-                    sw2.WriteLine("<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">");
-                    sw2.WriteLine("<Relationship Id=\"rId1\" Type=" + Quote(documentStyles.ContentType) +
+                    sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
+                    sw.WriteLine("<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">");
+                    sw.WriteLine("<Relationship Id=\"rId1\" Type=" + Quote(documentStyles.ContentType) +
                         " Target=" + Quote(documentStyles.PartName) + "/>");
                     foreach (OoXMLSheet docWorkSheet in WorkBook.PackedSheets)
                     {
-                        sw2.WriteLine("<Relationship Id=" + Quote(docWorkSheet.ReferenceID) +
+                        sw.WriteLine("<Relationship Id=" + Quote(docWorkSheet.ReferenceID) +
                             " Type=" + Quote(docWorkSheet.ContentType) +
                             " Target=" + Quote(docWorkSheet.SheetPartName) + "/>");
                     }
-                    sw2.WriteLine("<Relationship Id=\"rIdSharedStrings\" Type=" + Quote(sharedstrings.ContentType) +
+                    sw.WriteLine("<Relationship Id=\"rIdSharedStrings\" Type=" + Quote(sharedstrings.ContentType) +
                         " Target=" + Quote(sharedstrings.PartName) + "/>");
-                    sw2.WriteLine("</Relationships>");
+                    sw.WriteLine("</Relationships>");
                 }
             }
         }
@@ -196,7 +196,7 @@ namespace FastReport.Export.OoXML
             PopulateRelationships();
             PopulateContentTypes();
 
-            int rowindex = 0;
+            int styleOffset = 0;
             foreach (OoXMLSheet sheet in WorkBook.PackedSheets)
             {
                 // Each sheet's matrix is analysed only now, after all of its pages have been
@@ -208,13 +208,13 @@ namespace FastReport.Export.OoXML
                 Drawing.Reset();
 
                 int styleIndex = 0;
-                if (sheet.Matrix.MaximumPictureIndex > 0)
+                if (sheet.Matrix.ObjectCount > 0)
                 {
                     styleIndex = documentStyles.GetStyleCountFromSheet(sheet);
                 }
 
-                sheet.WriteSheet(this, rowindex, pageBreaks);
-                rowindex = styleIndex;
+                sheet.WriteSheet(this, styleOffset, pageBreaks);
+                styleOffset = styleIndex;
                 // Runs after WriteSheet, which fills the drawing. The part is named by
                 // SheetIndexText, matching the drawing override written in PopulateContentTypes.
                 Drawing.SaveDrawingParts(sheet.SheetIndexText);
@@ -388,7 +388,7 @@ namespace FastReport.Export.OoXML
                 matrix.CustomExcel2007or2010ThisIsAHackOfHack = true;
                 matrix.SpaceColumnsEqually = false;
                 matrix.FillArea = true;
-                matrix.PageOffset = Report;
+                matrix.Report = Report;
                 matrix.MatrixWysiwyg = true;
                 matrix.UseNonPagedEMF = false;
                 matrix.TextureInImages = false;
@@ -396,10 +396,10 @@ namespace FastReport.Export.OoXML
                 matrix.ColumnWidthDefault = 562.784f; 
 
                 matrix.AddPage(reportPage);
-                // A sheet is created and registered only when MaximumPictureIndex is above zero.
+                // A sheet is created and registered only when ObjectCount is above zero.
                 // Otherwise nothing is stored, and a later page with the same name starts over
                 // with a fresh matrix.
-                if (matrix.MaximumPictureIndex > 0)
+                if (matrix.ObjectCount > 0)
                 {
                     // Sheets are numbered from 1, in the order their page name is first seen.
                     OoXMLSheet oosheet = new OoXMLSheet(matrix, reportPage.Name, mapSheets.Count + 1);

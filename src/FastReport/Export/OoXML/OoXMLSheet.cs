@@ -138,12 +138,12 @@ namespace FastReport.Export.OoXML
             // culture, so "1,5" under a comma culture is stored as 1.5.
             bool isNum = ExportUtils.TryParseCellText(cell.Text, cell.Format.CultureInfo, out num);
 
-            // The style index is RowIndex + offset + 1. The filler cells of a merged area use the
+            // The style index is StyleIndex + offset + 1. The filler cells of a merged area use the
             // same formula, so they get the same style.
             if (isNum)
             {
                 // number cells 
-                result = "<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowNumber + 1) + " s=" + Quote((long)(cell.RowIndex + offset + 1)) + " t=\"n\"><v>" + Convert.ToString(num, CultureInfo.InvariantCulture.NumberFormat) + "</v>";
+                result = "<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowNumber + 1) + " s=" + Quote(cell.StyleIndex + offset + 1) + " t=\"n\"><v>" + Convert.ToString(num, CultureInfo.InvariantCulture.NumberFormat) + "</v>";
             }
 
             else
@@ -162,7 +162,7 @@ namespace FastReport.Export.OoXML
                 }
 
                 // text cells 
-                result = "<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowNumber + 1) + " s=" + Quote((long)(cell.RowIndex + offset + 1)) + " t=\"s\"><v>" + sharedStringId + "</v>";
+                result = "<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowNumber + 1) + " s=" + Quote(cell.StyleIndex + offset + 1) + " t=\"s\"><v>" + sharedStringId + "</v>";
             }
             result += "</c>";
 
@@ -212,7 +212,7 @@ namespace FastReport.Export.OoXML
 
 
         // Save xml file 
-        internal void WriteSheet(Excel2007Export xlsx, int offset, bool canUseAutoWidth)
+        internal void WriteSheet(Excel2007Export xlsx, int offset, bool pageBreaks)
         {
             int columnIndex, rowIndex, current;
             int mergedCellsCount = 0;
@@ -221,7 +221,7 @@ namespace FastReport.Export.OoXML
             // writes UTF-8, which matches the declared encoding.
             using (FileStream fs = new FileStream(xlsx.TempFolder + @"\xl\worksheets\sheet" + SheetIndexText + ".xml", FileMode.Create))
             {
-                using (StreamWriter streamWriter = new StreamWriter((Stream)fs))
+                using (StreamWriter streamWriter = new StreamWriter(fs))
                 {
 
                     // Header codes for "sheet%d.xml". 
@@ -253,8 +253,8 @@ namespace FastReport.Export.OoXML
                     // the next position.
                     for (rowIndex = 0; rowIndex < FMatrix.RowCount - 1; rowIndex++)
                     {
-                        float rowWidth = (FMatrix.GetRowPos(rowIndex + 1) - FMatrix.GetRowPos(rowIndex)) / xlsx.RowHeightFactor;
-                        sb.Append("<row r=\"" + (rowIndex + 1) + "\" ht=\"" + ExportUtils.GetStr(rowWidth) + "\" customHeight=\"1\">");
+                        float rowHeight = (FMatrix.GetRowPos(rowIndex + 1) - FMatrix.GetRowPos(rowIndex)) / xlsx.RowHeightFactor;
+                        sb.Append("<row r=\"" + (rowIndex + 1) + "\" ht=\"" + ExportUtils.GetStr(rowHeight) + "\" customHeight=\"1\">");
                         for (columnIndex = 0; columnIndex < FMatrix.ColumnCount; columnIndex++)
                         {
                             int cell = FMatrix.CellIndex(columnIndex, rowIndex);
@@ -285,7 +285,7 @@ namespace FastReport.Export.OoXML
 
                                         else
                                         {
-                                            sb.Append("<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowIndex + 1) + " s=" + Quote((long)(cellData.RowIndex + offset + 1)) + "/>");
+                                            sb.Append("<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowIndex + 1) + " s=" + Quote(cellData.StyleIndex + offset + 1) + "/>");
 
                                         }
                                         // Advancing columnIndex here makes the outer loop skip the
@@ -294,7 +294,7 @@ namespace FastReport.Export.OoXML
                                         for (current = 1; current < mergedX; current++)
                                         {
                                             columnIndex++;
-                                            sb.Append("<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowIndex + 1) + " s=" + Quote((long)(cellData.RowIndex + offset + 1)) + "/>");
+                                            sb.Append("<c r=" + xlsx.GetQuotedCellAddress(columnIndex, rowIndex + 1) + " s=" + Quote(cellData.StyleIndex + offset + 1) + "/>");
                                         }
 
                                     }
@@ -351,12 +351,12 @@ namespace FastReport.Export.OoXML
                         "<pageMargins left=\"{0}\" right=\"{1}\" top=\"{2}\" bottom=\"{3}\" header=\"0.0\" footer=\"0.0\"/>",
                         FMatrix.PageLMargin(0) / mmOFinch, FMatrix.PageRMargin(0) / mmOFinch, FMatrix.PageTMargin(0) / mmOFinch, FMatrix.PageBMargin(0) / mmOFinch));
                     sb.AppendLine(string.Format(CultureInfo.InvariantCulture,
-                        StringLookup.GetString(109498) + Quote((long)FMatrix.RawPaperSize(0)) +
+                        StringLookup.GetString(109498) + Quote(FMatrix.RawPaperSize(0)) +
                         StringLookup.GetString(109543) + Quote(FMatrix.Landscape(0) ? StringLookup.GetString(109587) : StringLookup.GetString(109570)) +
                         StringLookup.GetString(109606) + Quote(300L) +
                         StringLookup.GetString(109637) + Quote(300L) + "/>"));
 
-                    if (canUseAutoWidth)
+                    if (pageBreaks)
                     {
                         // The merged-cell text has already been copied into sb, so the builder can
                         // be replaced for this block.
@@ -371,7 +371,7 @@ namespace FastReport.Export.OoXML
                         // as the number of entries.
                         for (int j = 0; j <= FMatrix.RowCount - 1; j++)
                         {
-                            if (FMatrix.GetRowPos(j) >= FMatrix.GetMaxGrowColumnWidth(counter))
+                            if (FMatrix.GetRowPos(j) >= FMatrix.GetPageEnd(counter))
                             {
 
                                 mergedCells.AppendLine(string.Format(StringLookup.GetString(109664), j));
@@ -394,7 +394,7 @@ namespace FastReport.Export.OoXML
                     {
                         using (FileStream fsRels = new FileStream(xlsx.TempFolder + @"\xl\worksheets\_rels\sheet" + SheetIndexText + ".xml.rels", FileMode.Create))
                         {
-                            using (StreamWriter rels_sw = new StreamWriter((Stream)fsRels))
+                            using (StreamWriter rels_sw = new StreamWriter(fsRels))
                             {
 
                                 rels_sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
