@@ -31,7 +31,7 @@ namespace FastReport.Export.OoXML
 
   /// <summary>
   /// One shape of a slide: a report object's place (EMU), the text runs recorded for it
-  /// (BeginSp / WriteFillBrush / EndSp: one paragraph each) and, for a picture, its media part.
+  /// (BeginParagraph / AddRunProperties / EndParagraph: one paragraph each) and, for a picture, its media part.
   /// </summary>
   internal class PptShape : OoXMLBase
   {
@@ -72,13 +72,13 @@ namespace FastReport.Export.OoXML
       Object = obj;
     }
 
-    public void BeginSp()
+    public void BeginParagraph()
     {
       current = new List<string>();
     }
 
     /// <summary>Records the run properties of the next run of the paragraph.</summary>
-    public void WriteFillBrush(Font font, Color color, bool? underline)
+    public void AddRunProperties(Font font, Color color, bool? underline)
     {
       bool u = underline.HasValue ? underline.Value : (font.Style & FontStyle.Underline) != 0;
       current.Add("<a:rPr lang=\"en-US\" sz=\"" + (int)Math.Round(font.SizeInPoints * 100) + "\"" +
@@ -87,7 +87,7 @@ namespace FastReport.Export.OoXML
         Quote(Escape(font.Name)) + "/></a:rPr>");
     }
 
-    public void EndSp()
+    public void EndParagraph()
     {
       paragraphs.Add(current);
       current = null;
@@ -143,13 +143,13 @@ namespace FastReport.Export.OoXML
     public override string FileName { get { return "ppt/slides/" + SlideFileName; } }
 
     /// <summary>The slide refers to a part (a layout or a picture) as rId{id}.</summary>
-    protected void WritePicture(int id, OoXMLBase part)
+    protected void AddPartRelation(int id, OoXMLBase part)
     {
       AddRelation(id, part);
     }
 
     /// <summary>Writes a shape: place, geometry, fill, outline and the text of its object.</summary>
-    protected void FillLine(StreamWriter sw, PptShape shape, string geometry, int id)
+    protected void WriteShape(StreamWriter sw, PptShape shape, string geometry, int id)
     {
       ReportComponentBase obj = shape.Object;
       TextObject text = obj as TextObject;
@@ -196,7 +196,7 @@ namespace FastReport.Export.OoXML
     }
 
     /// <summary>The slide's colour mapping (a slide has no sound).</summary>
-    protected void soundSlideFileRelIfen(StreamWriter sw)
+    protected void WriteColorMapOverride(StreamWriter sw)
     {
       sw.WriteLine("<p:clrMapOvr><a:masterClrMapping/></p:clrMapOvr>");
     }

@@ -9,7 +9,7 @@ namespace FastReport.Export.OoXML
     internal class OoPptSlide : OoSlideBase
     {
         int slideNumber;
-        int layoutId;
+        int slideId;
         /// <summary>
         /// Multiplier used for every coordinate and size written to the slide. It is applied as a
         /// float and then truncated, so 10.5 becomes 100000.
@@ -39,8 +39,8 @@ namespace FastReport.Export.OoXML
         /// </summary>
         internal OoPptSlide(PowerPoint2007Export export) : base(export)
         {
-            slideNumber = ++export.ItemCount;
-            layoutId = ++export.ShapeCount;
+            slideNumber = ++export.SlideNumberCounter;
+            slideId = ++export.SlideIdCounter;
 
             ShapeId = 1;
         }
@@ -69,30 +69,30 @@ namespace FastReport.Export.OoXML
         /// </summary>
         private int ShapeId
         {
-            get { return ec.currentLayoutId; }
-            set { ec.currentLayoutId = value; }
+            get { return ec.currentShapeId; }
+            set { ec.currentShapeId = value; }
         }
         
-        public int DrawingIndex
+        public int SlideId
         {
-            get { return layoutId; }
+            get { return slideId; }
         }
 
         public int ImageCount
         {
-            get { return ec.SlideIdCounter; }
-            set { ec.SlideIdCounter = value; }
+            get { return ec.ImageCounter; }
+            set { ec.ImageCounter = value; }
         }
 #endregion
 
         /// <summary>
-        /// Puts the shared counters back to fixed starting values: slide 1, layout id 256.
+        /// Puts the shared counters back to fixed starting values: slide 1, slide id 256.
         /// </summary>
         internal void InitializeCounters()
         {
-            ec.ItemCount = 1;
+            ec.SlideNumberCounter = 1;
             slideNumber = 1;
-            layoutId = ec.ShapeCount = 256;
+            slideId = ec.SlideIdCounter = 256;
             ec.maxShapeId = 0x80000000;
         }
 
@@ -150,14 +150,14 @@ namespace FastReport.Export.OoXML
 
             using (var font = new Font("Arial", 8))
             {
-                pptShape.BeginSp();
-                pptShape.WriteFillBrush(font, shapeObj.FillColor, null);
-                pptShape.EndSp();
+                pptShape.BeginParagraph();
+                pptShape.AddRunProperties(font, shapeObj.FillColor, null);
+                pptShape.EndParagraph();
             }
             
-            // FillLine receives ShapeId before it is advanced. The +8 afterwards reserves the ids
+            // WriteShape receives ShapeId before it is advanced. The +8 afterwards reserves the ids
             // this shape consumes.
-            FillLine(fileStream, pptShape, shapeTypeStr, ShapeId);
+            WriteShape(fileStream, pptShape, shapeTypeStr, ShapeId);
             
             ShapeId += 8;
         }
@@ -174,7 +174,7 @@ namespace FastReport.Export.OoXML
                 string text = textObj.Text;
                 textObj.Text = "";
                 pptShape = SaveToPng(textObj, shapeIndex, "rect", false);
-                WritePicture(shapeIndex, pptShape);
+                AddPartRelation(shapeIndex, pptShape);
                 textObj.Text = text;
             }
             else
@@ -211,17 +211,17 @@ namespace FastReport.Export.OoXML
                     textObj.HtmlTags,
                     true);
                 
-                // Empty text still gets one BeginSp/EndSp pair, so the shape always has a body.
+                // Empty text still gets one BeginParagraph/EndParagraph pair, so the shape always has a body.
                 if (atr.Paragraphs.Count == 0)
                 {
-                    pptShape.BeginSp();
-                    pptShape.WriteFillBrush(font, textObj.TextColor, null);
-                    pptShape.EndSp();
+                    pptShape.BeginParagraph();
+                    pptShape.AddRunProperties(font, textObj.TextColor, null);
+                    pptShape.EndParagraph();
                 }
                 else
                     foreach (var paragraph in atr.Paragraphs)
                     {
-                        pptShape.BeginSp();
+                        pptShape.BeginParagraph();
                         foreach (var line in paragraph.Lines)
                         {
                             foreach (var word in line.Words)
@@ -234,19 +234,19 @@ namespace FastReport.Export.OoXML
                                     foreach (var run in word.Runs)
                                     {
                                         using (Font runFont = run.ConvertFontToPrinterResolution())
-                                            pptShape.WriteFillBrush(runFont, run.Brush.Color, run.Underline);
+                                            pptShape.AddRunProperties(runFont, run.Brush.Color, run.Underline);
                                     }
                                 }
                                 else
-                                    pptShape.WriteFillBrush(font, textObj.TextColor, word.Underline);
+                                    pptShape.AddRunProperties(font, textObj.TextColor, word.Underline);
                             }
                         }
-                        pptShape.EndSp();
+                        pptShape.EndParagraph();
                     }
             }
 
-            // FillLine uses the current ShapeId, and the counter then moves on by 6.
-            FillLine(fileStream, pptShape, "rect", ShapeId);
+            // WriteShape uses the current ShapeId, and the counter then moves on by 6.
+            WriteShape(fileStream, pptShape, "rect", ShapeId);
             ShapeId = ShapeId + 6;
         }
 
@@ -286,13 +286,13 @@ namespace FastReport.Export.OoXML
         }
 
         /// <summary>
-        /// SlideIdCounter is bumped first so every image file gets a unique name. With fileName
+        /// ImageCounter is bumped first so every image file gets a unique name. With fileName
         /// "rect" and counter 5 in PNG mode, the file is media/imagerect5.png, and the shape refers
         /// to "rect5.png".
         /// </summary>
         private PptShape SaveToPng(ReportComponentBase textObj, int shapeIndex, string fileName, bool useBackColor, float imageResolutionRatio)
         {
-            ec.SlideIdCounter = ec.SlideIdCounter + 1;
+            ec.ImageCounter = ec.ImageCounter + 1;
             string s = ".png";
             System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Png;
             if (ec.ImageFormat == PptImageFormat.Jpeg)
@@ -301,7 +301,7 @@ namespace FastReport.Export.OoXML
                 format = System.Drawing.Imaging.ImageFormat.Jpeg;
             }
 
-            string fileX = ec.TempFolder + "/media/image" + fileName + ec.SlideIdCounter + s;
+            string fileX = ec.TempFolder + "/media/image" + fileName + ec.ImageCounter + s;
 
             // Pixel size is the object size times the ratio, rounded. A 100-wide object at ratio 3
             // gives 300 px. A zero width or height makes Bitmap throw ArgumentException.
@@ -319,7 +319,7 @@ namespace FastReport.Export.OoXML
                 img.Save(fileX, format);
             }
 
-            return new PptShape(ShapeId + 1, shapeIndex, fileName + ec.SlideIdCounter + s, textObj, ec);
+            return new PptShape(ShapeId + 1, shapeIndex, fileName + ec.ImageCounter + s, textObj, ec);
         }
 
         /// <summary>
@@ -335,7 +335,7 @@ namespace FastReport.Export.OoXML
             {
                 ++shapeIndex;
                 pptShape = SaveToPng(checkBoxObj, shapeIndex, "rect", false);
-                WritePicture(shapeIndex, pptShape);
+                AddPartRelation(shapeIndex, pptShape);
                 checkBoxShapes.Add(objName, pptShape);
             }
             else
@@ -363,13 +363,13 @@ namespace FastReport.Export.OoXML
             PptShape pptShape = SaveToPng(textObj, shapeIndex, fileName, !(textObj is PictureObject), 3);
             
             fileStream.WriteLine("<p:pic>");
-            // SlideIdCounter was just incremented inside SaveToPng, so this id matches the saved
+            // ImageCounter was just incremented inside SaveToPng, so this id matches the saved
             // file's number.
-            pptShape.WriteNvPicPr(fileStream, ec.SlideIdCounter);
+            pptShape.WriteNvPicPr(fileStream, ec.ImageCounter);
             pptShape.WriteBlipFill(fileStream);
             pptShape.WriteSpPr(fileStream, "rect");
             fileStream.WriteLine("</p:pic>");
-            WritePicture(shapeIndex, pptShape);
+            AddPartRelation(shapeIndex, pptShape);
             ShapeId = ShapeId + 1;
         }
 
@@ -430,7 +430,7 @@ namespace FastReport.Export.OoXML
             int shapeIndex = 0;
             foreach (OoPptSlideLayout pptSlideLayout in pptExport.SlideLayouts)
             {
-                WritePicture(++shapeIndex, pptSlideLayout);
+                AddPartRelation(++shapeIndex, pptSlideLayout);
             }
             using (FileStream slideFile = new FileStream(pptExport.TempFolder + "/" + FileName, FileMode.Create))
             using (StreamWriter fileStream = new StreamWriter(slideFile))
@@ -533,7 +533,7 @@ namespace FastReport.Export.OoXML
                 }
                 fileStream.WriteLine("</p:spTree>");
                 fileStream.WriteLine("</p:cSld>");
-                soundSlideFileRelIfen(fileStream);
+                WriteColorMapOverride(fileStream);
                 fileStream.WriteLine("</p:sld>");
             }
 

@@ -27,10 +27,10 @@ namespace FastReport.Export.OoXML
 
     private ArrayList slides;
 
-    internal int SlideIdCounter
+    internal int ImageCounter
     {
-      get { return FMaxSlideId; }
-      set { FMaxSlideId = value; }
+      get { return FImageCounter; }
+      set { FImageCounter = value; }
     }
 
     internal OoPptSlideMaster MasterSlide
@@ -75,24 +75,24 @@ namespace FastReport.Export.OoXML
 
     private PptImageFormat FImageFormat;
 
-    internal int ItemCount
+    internal int SlideNumberCounter
     {
-      get { return fMaxUsedBandID; }
-      set { fMaxUsedBandID = value; }
+      get { return FSlideNumberCounter; }
+      set { FSlideNumberCounter = value; }
     }
 
-    internal int ShapeCount
+    internal int SlideIdCounter
     {
-      get { return FUsedBundsCnt; }
-      set { FUsedBundsCnt = value; }
+      get { return FSlideIdCounter; }
+      set { FSlideIdCounter = value; }
     }
 
     private int currentPageNo;
-    private int FMaxSlideId;
-    private int FUsedBundsCnt;
-    private int fMaxUsedBandID;
+    private int FImageCounter;
+    private int FSlideIdCounter;
+    private int FSlideNumberCounter;
 
-    internal int currentLayoutId;
+    internal int currentShapeId;
     internal uint maxShapeId;
 
     /// <summary>
@@ -133,10 +133,10 @@ namespace FastReport.Export.OoXML
       // These relation ids are fixed for the presentation part. The master is 1, followed by
       // presentation properties, view properties, theme and table styles.
       FPresentation.AddRelation(1, slideMaster);
-      bool addRes = FPresentation.AddRelation(2, FPresProperties);
-      addRes = FPresentation.AddRelation(3, FViewProps);
-      addRes = FPresentation.AddRelation(4, FThemes);
-      addRes = FPresentation.AddRelation(5, FTableStyles);
+      FPresentation.AddRelation(2, FPresProperties);
+      FPresentation.AddRelation(3, FViewProps);
+      FPresentation.AddRelation(4, FThemes);
+      FPresentation.AddRelation(5, FTableStyles);
 
 
       layouts = new ArrayList();
@@ -153,7 +153,7 @@ namespace FastReport.Export.OoXML
       }
       // The theme relation uses id 15000 so it stays apart from the layout relations, which are
       // numbered from 1 upward. If more layouts are added, their ids must stay below this value.
-      addRes = slideMaster.AddRelation(15000, FThemes);
+      slideMaster.AddRelation(15000, FThemes);
     }
 
      
@@ -333,7 +333,7 @@ namespace FastReport.Export.OoXML
 
       // Each run starts without the slides of an earlier run of this export.
       slides.Clear();
-      ShapeCount = 0;
+      SlideIdCounter = 0;
       foreach (int id in new ArrayList(FPresentation.Relations.Keys))
         if (FPresentation.Relations[id] is OoPptSlide)
           FPresentation.Relations.Remove(id);
@@ -354,12 +354,12 @@ namespace FastReport.Export.OoXML
 
       OoPptSlide curSlide = new OoPptSlide(this);
 
-      if (FUsedBundsCnt < 255)
+      if (FSlideIdCounter < 255)
       {
         curSlide.InitializeCounters();
       }
 
-      int res = slides.Add(curSlide);
+      slides.Add(curSlide);
       // The slide's relation id is the presentation's slide count plus one. The slide is also
       // added to this export's own list, which is what WriteContentTypes reads.
       int pgCnt = FPresentation.Slides.Count;
