@@ -42,11 +42,11 @@ namespace FastReport.Export.OoXML
 			// colour and dash style then stand for the whole outline.
 			if (style.Border.Lines == BorderLines.All)
 			{
-                StringBuilder stringBuilder = drawingData.AppendFormat("<a:ln w=\"{0}\"><a:solidFill><a:srgbClr val=\"", style.Border.LeftLine.Width);
-                StringBuilder stringBuilder3 = drawingData.AppendFormat("{0:x2}{1:x2}{2:x2}", style.Border.LeftLine.Color.R, style.Border.LeftLine.Color.G, style.Border.LeftLine.Color.B);
+                drawingData.AppendFormat("<a:ln w=\"{0}\"><a:solidFill><a:srgbClr val=\"", style.Border.LeftLine.Width);
+                drawingData.AppendFormat("{0:x2}{1:x2}{2:x2}", style.Border.LeftLine.Color.R, style.Border.LeftLine.Color.G, style.Border.LeftLine.Color.B);
                 drawingData.Append("\" /></a:solidFill>");
-                StringBuilder stringBuilder4 = drawingData.Append(GetLineDash(style.Border.LeftLine.Style));
-                StringBuilder stringBuilder5 = drawingData.Append("</a:ln>");
+                drawingData.Append(GetLineDash(style.Border.LeftLine.Style));
+                drawingData.Append("</a:ln>");
 			}
 		}
 
@@ -57,43 +57,43 @@ namespace FastReport.Export.OoXML
 			pictureCount++;
             // For picture 3 this gives "image3.png", so the relationship id becomes
             // "rIdimage3.png". The r:embed attribute below must repeat it exactly.
-            string text = "image" + pictureCount.ToString() + ".png";
+            string imageName = "image" + pictureCount.ToString() + ".png";
 			using (FileStream fileStream = new FileStream(export.TempFolder + "/xl/media/image" + pictureCount.ToString() + ".png", FileMode.Create))
 			{
 				// ToArray copies the whole buffer, whatever the stream's current position.
 				fileStream.Write(obj.PictureStream.ToArray(), 0, (int)obj.PictureStream.Length);
 			}
-			StringBuilder stringBuilder = relationsData.Append("<Relationship Id=\"rId" + text + "\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"../media/image" + pictureCount.ToString() + ".png\"/>");
+			relationsData.Append("<Relationship Id=\"rId" + imageName + "\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"../media/image" + pictureCount.ToString() + ".png\"/>");
 			// The picture spans whole cells with zero offsets. For example, column 2 with width 3
 			// ends at column 5.
-			StringBuilder stringBuilder2 = drawingData.Append("<xdr:twoCellAnchor editAs=\"absolute\">");
+			drawingData.Append("<xdr:twoCellAnchor editAs=\"absolute\">");
 			drawingData.Append("<xdr:from>");
-			StringBuilder stringBuilder3 = drawingData.Append("<xdr:col>" + column + "</xdr:col>");
-			StringBuilder stringBuilder4 = drawingData.Append("<xdr:colOff>" + 0 + "</xdr:colOff>");
+			drawingData.Append("<xdr:col>" + column + "</xdr:col>");
+			drawingData.Append("<xdr:colOff>" + 0 + "</xdr:colOff>");
 			drawingData.Append("<xdr:row>" + row + "</xdr:row>");
-			StringBuilder stringBuilder6 = drawingData.Append("<xdr:rowOff>" + 0 + "</xdr:rowOff>");
-			StringBuilder stringBuilder7 = drawingData.Append("</xdr:from>");
-			StringBuilder stringBuilder8 = drawingData.Append("<xdr:to>");
-			StringBuilder stringBuilder9 = drawingData.Append("<xdr:col>" + (column + width) + "</xdr:col>");
-			StringBuilder stringBuilder10 = drawingData.Append("<xdr:colOff>" + 0 + "</xdr:colOff>");
-			StringBuilder stringBuilder11 = drawingData.Append("<xdr:row>" + (row + height) + "</xdr:row>");
-			StringBuilder stringBuilder12 = drawingData.Append("<xdr:rowOff>" + 0 + "</xdr:rowOff>");
-			StringBuilder stringBuilder13 = drawingData.Append("</xdr:to>");
-			StringBuilder stringBuilder14 = drawingData.Append("<xdr:pic>");
-			StringBuilder stringBuilder15 = drawingData.Append("<xdr:nvPicPr>");
-			StringBuilder stringBuilder16 = drawingData.Append("<xdr:cNvPr id=\"" + pictureCount.ToString() + "\" name=\"" + obj.Hash + "\" descr=\"Picture " + pictureCount.ToString() + "\" />");
+			drawingData.Append("<xdr:rowOff>" + 0 + "</xdr:rowOff>");
+			drawingData.Append("</xdr:from>");
+			drawingData.Append("<xdr:to>");
+			drawingData.Append("<xdr:col>" + (column + width) + "</xdr:col>");
+			drawingData.Append("<xdr:colOff>" + 0 + "</xdr:colOff>");
+			drawingData.Append("<xdr:row>" + (row + height) + "</xdr:row>");
+			drawingData.Append("<xdr:rowOff>" + 0 + "</xdr:rowOff>");
+			drawingData.Append("</xdr:to>");
+			drawingData.Append("<xdr:pic>");
+			drawingData.Append("<xdr:nvPicPr>");
+			drawingData.Append("<xdr:cNvPr id=\"" + pictureCount.ToString() + "\" name=\"" + obj.Hash + "\" descr=\"Picture " + pictureCount.ToString() + "\" />");
 			drawingData.Append("<xdr:cNvPicPr />");
-			StringBuilder stringBuilder18 = drawingData.Append("</xdr:nvPicPr>");
-			StringBuilder stringBuilder19 = drawingData.Append("<xdr:blipFill>");
-			StringBuilder stringBuilder20 = drawingData.Append("<a:blip xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" r:embed=\"rId" + text + "\" cstate=\"print\" />");
+			drawingData.Append("</xdr:nvPicPr>");
+			drawingData.Append("<xdr:blipFill>");
+			drawingData.Append("<a:blip xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" r:embed=\"rId" + imageName + "\" cstate=\"print\" />");
 			drawingData.Append("<a:stretch><a:fillRect /></a:stretch>");
-			StringBuilder stringBuilder21 = drawingData.Append("</xdr:blipFill>");
+			drawingData.Append("</xdr:blipFill>");
 			drawingData.Append("<xdr:spPr><a:xfrm><a:off x=\"0\" y=\"0\" /><a:ext cx=\"0\" cy=\"0\" /></a:xfrm><a:prstGeom prst=\"rect\"><a:avLst /></a:prstGeom>");
 			// The outline must sit inside spPr, after the geometry element.
 			ExportBorder(obj.Style);
-			StringBuilder stringBuilder22 = drawingData.Append("</xdr:spPr>");
+			drawingData.Append("</xdr:spPr>");
 			drawingData.Append("</xdr:pic>");
-			StringBuilder stringBuilder23 = drawingData.Append("<xdr:clientData /></xdr:twoCellAnchor>");
+			drawingData.Append("<xdr:clientData /></xdr:twoCellAnchor>");
 		}
 
 		/// <summary>
@@ -105,22 +105,22 @@ namespace FastReport.Export.OoXML
 		{
 			drawingData = new StringBuilder();
 			relationsData = new StringBuilder();
-			StringBuilder stringBuilder = drawingData.Append("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
-			StringBuilder stringBuilder2 = drawingData.Append("<xdr:wsDr xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:xdr=\"http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing\">");
-			StringBuilder stringBuilder3 = relationsData.Append("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
-			StringBuilder stringBuilder4 = relationsData.Append("<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">");
+			drawingData.Append("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
+			drawingData.Append("<xdr:wsDr xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:xdr=\"http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing\">");
+			relationsData.Append("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
+			relationsData.Append("<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">");
 		}
 
 		public void SaveDrawingParts(string fileName)
 		{
 			// This closes both documents, so call it only once after each Reset.
-			StringBuilder stringBuilder = drawingData.Append("</xdr:wsDr>");
-			StringBuilder stringBuilder2 = relationsData.Append("</Relationships>");
+			drawingData.Append("</xdr:wsDr>");
+			relationsData.Append("</Relationships>");
 			if (pictureCount != 0)
 			{
-				DirectoryInfo directoryInfo = Directory.CreateDirectory(export.TempFolder + "/xl/drawings/_rels");
+				Directory.CreateDirectory(export.TempFolder + "/xl/drawings/_rels");
 				Directory.CreateDirectory(export.TempFolder + "/xl/media");
-				DirectoryInfo directoryInfo2 = Directory.CreateDirectory(export.TempFolder + "/xl/drawings");
+				Directory.CreateDirectory(export.TempFolder + "/xl/drawings");
 				using (FileStream stream = new FileStream(export.TempFolder + "/xl/drawings/_rels/drawing" + fileName + ".xml.rels", FileMode.Create))
 				{
 					using (StreamWriter streamWriter = new StreamWriter(stream))
@@ -130,11 +130,11 @@ namespace FastReport.Export.OoXML
 						streamWriter.WriteLine(relationsData);
 					}
 				}
-				using (FileStream stream2 = new FileStream(export.TempFolder + "/xl/drawings/drawing" + fileName + ".xml", FileMode.Create))
+				using (FileStream stream = new FileStream(export.TempFolder + "/xl/drawings/drawing" + fileName + ".xml", FileMode.Create))
 				{
-					using (StreamWriter streamWriter2 = new StreamWriter(stream2))
+					using (StreamWriter streamWriter = new StreamWriter(stream))
 					{
-						streamWriter2.WriteLine(drawingData);
+						streamWriter.WriteLine(drawingData);
 					}
 				}
 			}

@@ -124,7 +124,7 @@ namespace FastReport.Export.OoXML
         /// <summary>
         /// Writes the fixed document sequence, which holds a single fixed document entry.
         /// </summary>
-        private void CreateEmpty ()
+        private void CreateFixedDocumentSequence ()
         {
             using ( FileStream stream = new FileStream ( TempFolder + ResourceText.FILE_XPS_FIXEDDOCSEQ, FileMode.Create ) )
             {
@@ -146,7 +146,7 @@ namespace FastReport.Export.OoXML
         {
             CreateContentTypes();
             CreateRelation();
-            CreateEmpty();
+            CreateFixedDocumentSequence();
             _properties.Save ( this );
             _fixedDocument.Save ( this );
             // Fonts are embedded after the pages have been saved, so the font list includes every
@@ -179,13 +179,13 @@ namespace FastReport.Export.OoXML
         {
             // FileStream with FileMode.Create does not create missing directories. Every folder a
             // part is later written into must exist before the first page is exported.
-            DirectoryInfo root = Directory.CreateDirectory ( FTempFolder );
+            Directory.CreateDirectory ( FTempFolder );
             Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_DOCPROGRESS );
-            DirectoryInfo dinfo = Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_RELATIONS_FIXEDDOCSEQ );
-            DirectoryInfo eino = Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_FIXEDDOCUMENTSEQUENCE );
-            DirectoryInfo elsut = Directory.CreateDirectory ( FTempFolder + ( ResourceText.DIR_XPS_FIXEDDOCUMENTSEQUENCE + ResourceText.DIR_XPS_RESOURCES ) );
-            DirectoryInfo ekuws = Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_FONTS );
-            DirectoryInfo pages = Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_PAGES );
+            Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_RELATIONS_FIXEDDOCSEQ );
+            Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_FIXEDDOCUMENTSEQUENCE );
+            Directory.CreateDirectory ( FTempFolder + ( ResourceText.DIR_XPS_FIXEDDOCUMENTSEQUENCE + ResourceText.DIR_XPS_RESOURCES ) );
+            Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_FONTS );
+            Directory.CreateDirectory ( FTempFolder + ResourceText.DIR_XPS_PAGES );
             // Each run lists only its own pages, also when this export runs again.
             _fixedDocument = new XPS_FixedDocument();
         }

@@ -178,7 +178,7 @@ namespace FastReport.Export.OoXML
             {
                 str.Append ( ( ( int )( s[i] ) ).ToString() ).Append ( ';' );
             }
-            StringBuilder strx = str.Remove ( str.Length - 1, 1 );
+            str.Remove ( str.Length - 1, 1 );
             str.Append ( ResourceText.XML_CLOSE_1 );
             return str.ToString();
         }

@@ -60,7 +60,7 @@ namespace FastReport.Export.OoXML
       foreach (object k in FList.Values)
       {
         f = (XPS_Font) k;
-        byte[] b = f.SaveFontFile(export);
+        f.SaveFontFile(export);
       }
     }
 

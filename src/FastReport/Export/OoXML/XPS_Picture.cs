@@ -44,7 +44,7 @@ namespace FastReport.Export.OoXML
 
     #region Internal Methods
 
-    internal string SaveImage(XPSExport export, ReportComponentBase c, bool dropShadow)
+    internal string SaveImage(XPSExport export, ReportComponentBase c, bool whiteBackground)
     {
       export.PicturesCount++;
       // The counter is bumped before naming, so each file name is unique even when component names
@@ -60,7 +60,7 @@ namespace FastReport.Export.OoXML
           {
             // Shifts drawing so the component's absolute position lands on the bitmap origin.
             g.TranslateTransform(-c.AbsLeft, -c.AbsTop);
-            if (dropShadow)
+            if (whiteBackground)
               g.Clear(System.Drawing.Color.White);
             c.Draw(new FRPaintEventArgs(g, 1, 1, cache));
             bmp.Save(export.TempFolder + FPictureName, ImageFormat.Png);
