@@ -19,7 +19,7 @@ namespace FastReport.Export.OoXML
 
         // The major and minor latin fonts of a presentation's theme, and the font scheme's name.
         internal static readonly string[] FontMapTableAll = { "Arial", "Arial" };
-        internal static readonly string myFontDesc = "Office";
+        internal static readonly string FontSchemeName = "Office";
 
         // constructor
         public OOExportBase()
@@ -42,17 +42,17 @@ namespace FastReport.Export.OoXML
         /// Wraps the text in double quotes without escaping it, so the text must not contain a
         /// quote.
         /// </summary>
-        internal string Quote(string aInputlString)
+        internal string Quote(string text)
         {
-            return @"""" + aInputlString + @"""";
+            return @"""" + text + @"""";
         }
 
         /// <summary>
         /// Quotes a part name as an absolute package path, so abc becomes "/abc".
         /// </summary>
-        internal string QuoteText(string aInputlString)
+        internal string QuoteText(string text)
         {
-            return @"""/" + aInputlString + @"""";
+            return @"""/" + text + @"""";
         }
     }
 }

@@ -263,7 +263,7 @@ namespace FastReport.Export.OoXML
       FPresProperties.WritePresProperties(this);
       FTableStyles.WriteTableStyles(this);
       FViewProps.WriteViewProps(this);
-      FThemes.Write(this, OOExportBase.FontMapTableAll, OOExportBase.myFontDesc);
+      FThemes.Write(this, OOExportBase.FontMapTableAll, OOExportBase.FontSchemeName);
       WritePkgRels();
 
       // all other individual files

@@ -64,7 +64,7 @@ namespace FastReport.Cloud.StorageClient.Dropbox
                 {
                     // Every combo item added here is paired with one export instance below, so
                     // exports[cbFormat.SelectedIndex] always finds the matching export.
-                    int i = cbFormat.Items.Add(Res.TryGet(info.Text));
+                    cbFormat.Items.Add(Res.TryGet(info.Text));
                     exports.Add(Activator.CreateInstance(info.Object) as ExportBase);
                 }
             }
@@ -190,10 +190,10 @@ namespace FastReport.Cloud.StorageClient.Dropbox
         }
         
         /// <summary>
-        /// Despite its name this handles FormClosing; only an OK close validates and saves, and
+        /// Only an OK close validates and saves, and
         /// cancelling the event keeps the dialog open.
         /// </summary>
-        private void BaseDialogFormFormClosed(object sender, FormClosingEventArgs e)
+        private void BaseDialogFormFormClosing(object sender, FormClosingEventArgs e)
         {
             if (DialogResult == DialogResult.OK)
             {
@@ -229,8 +229,8 @@ namespace FastReport.Cloud.StorageClient.Dropbox
                     DropboxStorageClient.ProxySettings = new CloudProxySettings(ProxyType.Http, tbProxyIP.Text, port, tbProxyUserName.Text, tbProxyPassword.Text);
 				}
 
-                var authorization_url = DropboxStorageClient.GetAuthorizationUrl();
-                var authorizeDialog = new WebBrowserForm(authorization_url);
+                var authorizationUrl = DropboxStorageClient.GetAuthorizationUrl();
+                var authorizeDialog = new WebBrowserForm(authorizationUrl);
                 DialogResult result = authorizeDialog.ShowDialog();
                 // Without the user's consent nothing is authorized or saved, and the dialog stays open.
                 if (result != DialogResult.OK)
@@ -245,9 +245,9 @@ namespace FastReport.Cloud.StorageClient.Dropbox
             // complete stored token is reused.
             if (DropboxStorageClient.AccessToken == null || string.IsNullOrEmpty(DropboxStorageClient.AccessToken.TokenKey) || string.IsNullOrEmpty(DropboxStorageClient.AccessToken.TokenSecret))
             {
-                OAuth.Token token = DropboxStorageClient.GetAccessToken();
+                DropboxStorageClient.GetAccessToken();
             }
-	        bool result2 = DropboxStorageClient.SaveReport(Report, exports[cbFormat.SelectedIndex]);
+	        DropboxStorageClient.SaveReport(Report, exports[cbFormat.SelectedIndex]);
 	        // Setting OK closes the dialog: the FormClosing handler writes keys, tokens and proxy
 	        // settings to the configuration, or keeps the dialog open on a wrong port.
 	        DialogResult = DialogResult.OK;
@@ -439,7 +439,7 @@ namespace FastReport.Cloud.StorageClient.Dropbox
 			this.Controls.Add(this.pageControl1);
 			this.Name = StringLookup.Get(18038);
 			this.Text = StringLookup.Get(17355);
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.BaseDialogFormFormClosed);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.BaseDialogFormFormClosing);
 			this.Controls.SetChildIndex(this.btnCancel, 0);
 			this.Controls.SetChildIndex(this.btnOk, 0);
 			this.Controls.SetChildIndex(this.pageControl1, 0);
