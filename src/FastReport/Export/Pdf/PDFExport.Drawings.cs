@@ -91,7 +91,7 @@ namespace FastReport.Export.Pdf
             result.Append(F(penWidth * PixelScale));
             result.AppendLine(ResourceStrings.StringLookup.Get(154601));
             result.AppendLine(ResourceStrings.StringLookup.Get(154613));
-            result.AppendLine(L(lineStyle, penWidth));
+            result.AppendLine(GetLineStyle(lineStyle, penWidth));
             result.Append(F(myX + myWidth / 2));
             result.Append(" ");
             result.Append(F(myY));
@@ -131,7 +131,7 @@ namespace FastReport.Export.Pdf
             result.Append(F(penWidth * PixelScale));
             result.AppendLine(ResourceStrings.StringLookup.Get(154601));
             result.AppendLine(ResourceStrings.StringLookup.Get(154613));
-            result.AppendLine(L(lineStyle, penWidth));
+            result.AppendLine(GetLineStyle(lineStyle, penWidth));
             result.Append(F(myX + myWidth / 2));
             result.Append(" ");
             result.Append(F(myY));
@@ -174,7 +174,7 @@ namespace FastReport.Export.Pdf
                 result.Append(GetColorOperators(outline));
             result.Append(F(penWidth * PixelScale));
             result.AppendLine(ResourceStrings.StringLookup.Get(154601));
-            result.AppendLine(L(lineStyle, penWidth));
+            result.AppendLine(GetLineStyle(lineStyle, penWidth));
             float halfWidth = myWidth / 2;
             float halfHeight = myHeight / 2;
             result.Append(F(myX + myWidth));
@@ -253,7 +253,7 @@ namespace FastReport.Export.Pdf
             result.Append(F(penWidth));
             result.AppendLine(ResourceStrings.StringLookup.Get(154601));
             result.AppendLine(ResourceStrings.StringLookup.Get(154606));
-            result.AppendLine(L(penStyle, penWidth));
+            result.AppendLine(GetLineStyle(penStyle, penWidth));
             result.Append(F(x1));
             result.Append(" ");
             result.Append(F(y1));

@@ -216,11 +216,6 @@ namespace FastReport.Export.Pdf
       return GetFillAlphaOperator(color) + ToRgbOperator(color) + " rg\n";
     }
 
-    private string L(LineStyle style, float width)
-    {
-      return GetLineStyle(style, width);
-    }
-
     private string GetLineStyle(LineStyle style, float width)
     {
       float w = Math.Max(width, 1) * PixelScale;
@@ -326,7 +321,7 @@ namespace FastReport.Export.Pdf
           break;
         default:
           Write(stream, BuildFillCommands(x, y, w, h, shape.Fill));
-          Write(stream, GetColorOperators(outline) + F(penWidth * PixelScale) + " w\n" + L(shape.Border.Style, penWidth) + "\n" +
+          Write(stream, GetColorOperators(outline) + F(penWidth * PixelScale) + " w\n" + GetLineStyle(shape.Border.Style, penWidth) + "\n" +
             F(x) + " " + F(y - h) + " " + F(w) + " " + F(h) + " re\nS\n");
           break;
       }
