@@ -42,7 +42,7 @@ namespace FastReport.Export
     }
 
     /// <summary>The MD5 of the whole stream's content, as hex (streams with the same bytes get the same value).</summary>
-    public static string GetGuidForStream(Stream stream)
+    public static string GetStreamHash(Stream stream)
     {
       long position = stream.Position;
       stream.Position = 0;

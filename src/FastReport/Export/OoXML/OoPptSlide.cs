@@ -293,15 +293,15 @@ namespace FastReport.Export.OoXML
         private PptShape SaveToPng(ReportComponentBase textObj, int shapeIndex, string fileName, bool useBackColor, float imageResolutionRatio)
         {
             ec.ImageCounter = ec.ImageCounter + 1;
-            string s = ".png";
+            string extension = ".png";
             System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Png;
             if (ec.ImageFormat == PptImageFormat.Jpeg)
             {
-                s = ".jpeg";
+                extension = ".jpeg";
                 format = System.Drawing.Imaging.ImageFormat.Jpeg;
             }
 
-            string fileX = ec.TempFolder + "/media/image" + fileName + ec.ImageCounter + s;
+            string filePath = ec.TempFolder + "/media/image" + fileName + ec.ImageCounter + extension;
 
             // Pixel size is the object size times the ratio, rounded. A 100-wide object at ratio 3
             // gives 300 px. A zero width or height makes Bitmap throw ArgumentException.
@@ -316,10 +316,10 @@ namespace FastReport.Export.OoXML
                 if (useBackColor)
                     g.Clear(Color.White);
                 textObj.Draw(new FRPaintEventArgs(g, imageResolutionRatio, imageResolutionRatio, cache));
-                img.Save(fileX, format);
+                img.Save(filePath, format);
             }
 
-            return new PptShape(ShapeId + 1, shapeIndex, fileName + ec.ImageCounter + s, textObj, ec);
+            return new PptShape(ShapeId + 1, shapeIndex, fileName + ec.ImageCounter + extension, textObj, ec);
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace FastReport.Export.Pdf
                 this.ImageStream = stream;
                 Width = width;
                 Height = height;
-                ImageHash = ExportUtils.GetGuidForStream(stream); 
+                ImageHash = ExportUtils.GetStreamHash(stream); 
             }
 
             /// <summary>
