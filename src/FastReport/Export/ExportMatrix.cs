@@ -53,7 +53,6 @@ namespace FastReport.Export
     public bool HtmlTags { get; set; }
     /// <summary>True for a text cell; false for a picture.</summary>
     public bool IsText { get; set; }
-    public bool IsMerged { get { return IsText; } }
     public bool IsNumeric { get; set; }
     public bool IsDateTime { get; set; }
     /// <summary>Width in pixels (0 for a picture that has no size).</summary>
@@ -294,12 +293,6 @@ namespace FastReport.Export
           for (int y = o.Y; y < o.Y + o.DY; y++)
             cells[x, y] = i;
       }
-    }
-
-    /// <summary>Same as <see cref="Build"/>.</summary>
-    public void AnalizePageContents()
-    {
-      Build();
     }
 
     public float GetColumnPos(int index) { return xPos[index]; }

@@ -201,7 +201,7 @@ namespace FastReport.Export.OoXML
             {
                 // Each sheet's matrix is analysed only now, after all of its pages have been
                 // added.
-                sheet.Matrix.AnalizePageContents();
+                sheet.Matrix.Build();
 
                 // One drawing object serves every sheet, so it is reset before each sheet.
                 // Otherwise one sheet's images would carry over into the next.

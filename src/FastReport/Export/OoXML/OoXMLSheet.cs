@@ -273,7 +273,7 @@ namespace FastReport.Export.OoXML
                                 if ((cellData.Counter < mergedY))
                                 {
 
-                                    if ((cellData.IsMerged))
+                                    if ((cellData.IsText))
                                     {
 
                                         // The value goes only in the first row of the object.
