@@ -207,27 +207,27 @@ namespace FastReport.Export.OoXML
                 // Otherwise one sheet's images would carry over into the next.
                 Drawing.Reset();
 
-                int styleIndex = 0;
+                int nextStyleOffset = 0;
                 if (sheet.Matrix.ObjectCount > 0)
                 {
-                    styleIndex = documentStyles.GetStyleCountFromSheet(sheet);
+                    nextStyleOffset = documentStyles.GetStyleCountFromSheet(sheet);
                 }
 
                 sheet.WriteSheet(this, styleOffset, pageBreaks);
-                styleOffset = styleIndex;
+                styleOffset = nextStyleOffset;
                 // Runs after WriteSheet, which fills the drawing. The part is named by
                 // SheetIndexText, matching the drawing override written in PopulateContentTypes.
                 Drawing.SaveDrawingParts(sheet.SheetIndexText);
             }
 
             //write content
-            documentStyles.TreatExportMatrix(this);
+            documentStyles.Write(this);
 
-            applicationProperties.TreatExportMatrix(this);
-            sharedstrings.TreatExportMatrix(this);
-            coreDocumentProperties.TreatExportMatrix(this);
+            applicationProperties.Write(this);
+            sharedstrings.Write(this);
+            coreDocumentProperties.Write(this);
 
-            WorkBook.TreatExportMatrix(this);
+            WorkBook.Write(this);
 
             FastReport.Utils.ZipArchive zip = new FastReport.Utils.ZipArchive();
             zip.AddDir(FTempFolder);
@@ -405,7 +405,7 @@ namespace FastReport.Export.OoXML
                     OoXMLSheet oosheet = new OoXMLSheet(matrix, reportPage.Name, mapSheets.Count + 1);
                     mapSheets[reportPage.Name] = oosheet;
 
-                    WorkBook.AddObjectAttribute(oosheet);
+                    WorkBook.AddSheet(oosheet);
                 }
             }
             finally

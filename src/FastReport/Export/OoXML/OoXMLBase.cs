@@ -160,7 +160,6 @@ namespace FastReport.Export.OoXML
         "</cp:coreProperties>");
     }
 
-    internal void TreatExportMatrix(OOExportBase export) { Write(export); }
     internal void Save(OOExportBase export) { Write(export); }
   }
 
@@ -171,7 +170,7 @@ namespace FastReport.Export.OoXML
     public override string RelationType { get { return "application/vnd.openxmlformats-officedocument.extended-properties+xml"; } }
     public override string PartName { get { return "docProps/app.xml"; } }
 
-    internal void TreatExportMatrix(Excel2007Export export)
+    internal void Write(Excel2007Export export)
     {
       WriteFile(export, PartName, OoXMLStrings.XmlHeader +
         "<Properties xmlns=\"http://schemas.openxmlformats.org/officeDocument/2006/extended-properties\">" +
@@ -190,13 +189,13 @@ namespace FastReport.Export.OoXML
 
     internal List<OoXMLSheet> PackedSheets { get { return sheets; } }
 
-    internal void AddObjectAttribute(OoXMLSheet sheet)
+    internal void AddSheet(OoXMLSheet sheet)
     {
       sheets.Add(sheet);
       sheet.ReferenceID = "rIdSheet" + sheets.Count;
     }
 
-    internal void TreatExportMatrix(Excel2007Export export)
+    internal void Write(Excel2007Export export)
     {
       StringBuilder sb = new StringBuilder();
       sb.Append(OoXMLStrings.XmlHeader);
@@ -245,7 +244,7 @@ namespace FastReport.Export.OoXML
       return "<" + name + " style=\"" + style + "\"><color rgb=\"" + Rgb(line.Color) + "\"/></" + name + ">";
     }
 
-    internal void TreatExportMatrix(Excel2007Export export)
+    internal void Write(Excel2007Export export)
     {
       StringBuilder fonts = new StringBuilder("<font><sz val=\"10\"/><name val=\"Arial\"/></font>");
       StringBuilder fills = new StringBuilder("<fill><patternFill patternType=\"none\"/></fill><fill><patternFill patternType=\"gray125\"/></fill>");
@@ -310,7 +309,7 @@ namespace FastReport.Export.OoXML
       return i;
     }
 
-    internal void TreatExportMatrix(Excel2007Export export)
+    internal void Write(Excel2007Export export)
     {
       StringBuilder sb = new StringBuilder();
       sb.Append(OoXMLStrings.XmlHeader);
