@@ -33,7 +33,7 @@ namespace FastReport.Export.Pdf
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152887));
             Write(OutputStream, ResourceStrings.StringLookup.GetString(152912));
             foreach (long item in PageObjectNumbers)
-                Write(OutputStream, FormatNumberLine(item) + ResourceStrings.StringLookup.GetString(4661));
+                Write(OutputStream, FormatReference(item) + ResourceStrings.StringLookup.GetString(4661));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(5930));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(152927) + PageObjectNumbers.Count);
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63459));
@@ -86,14 +86,14 @@ namespace FastReport.Export.Pdf
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63464));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153188));
             // This refers back to object 1, which is why currentObjectNumber was set to 1 above.
-            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153217) + FormatNumberLine(currentObjectNumber));
+            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153217) + FormatReference(currentObjectNumber));
             Write(OutputStream, ResourceStrings.StringLookup.GetString(153232));
             // The outline entries refer to outlineRootId, which exists only when the outline block
             // above ran. Both blocks use the same flag.
             if (useOutline)
             {
                 WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153253));
-                WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153278) + FormatNumberLine(outlineRootId));
+                WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153278) + FormatReference(outlineRootId));
             }
             else
             {
@@ -161,8 +161,8 @@ namespace FastReport.Export.Pdf
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(63464));
 
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153699) + (ObjectOffsets.Count + 1));
-            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153712) + FormatNumberLine(catalogObjectNumber));
-			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153725) + FormatNumberLine(infoObjectNumber));
+            WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153712) + FormatReference(catalogObjectNumber));
+			WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153725) + FormatReference(infoObjectNumber));
             WriteLn(OutputStream, ResourceStrings.StringLookup.GetString(153738) + DocumentId + ResourceStrings.StringLookup.GetString(153751) + DocumentId + ResourceStrings.StringLookup.GetString(153756));
             // The encryption dictionary is added only when content is encrypted, matching the
             // PrepareString calls above.

@@ -68,7 +68,7 @@ namespace FastReport.Export.Pdf
                     // The object number is reserved now and listed in AnnotationRefs. The object
                     // body is written later by WriteAnnotations under the same number.
                     long number = AddObjectOffset();
-                    AnnotationRefs.AppendLine(FormatNumberLine(number));
+                    AnnotationRefs.AppendLine(FormatReference(number));
 
                     PDFExportAnnotation annotation = new PDFExportAnnotation();
                     annotation.ObjectNumber = number;

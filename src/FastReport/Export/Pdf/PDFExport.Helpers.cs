@@ -185,7 +185,7 @@ namespace FastReport.Export.Pdf
         /// <summary>
         /// The generation number is always 0, e.g. 5 gives "5 0 R".
         /// </summary>
-        string FormatNumberLine(long refObject)
+        string FormatReference(long refObject)
         {
             StringBuilder sb = new StringBuilder(8);         
             sb.Append(refObject.ToString()).Append(" 0 R");

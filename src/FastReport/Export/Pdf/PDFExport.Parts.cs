@@ -586,7 +586,7 @@ namespace FastReport.Export.Pdf
         prev = node;
         BuildOutline(node, item.Items);
       }
-      return FormatNumberLine(parent.Offset);
+      return FormatReference(parent.Offset);
     }
 
     private void WriteOutline(PDFOutlineNode node)
@@ -599,19 +599,19 @@ namespace FastReport.Export.Pdf
       else
       {
         sb.Append(" /Title ").Append(PrepareString(node.Title, EncryptionKey, EncryptContent, node.Offset));
-        sb.Append(" /Parent ").Append(FormatNumberLine(node.Parent.Offset));
+        sb.Append(" /Parent ").Append(FormatReference(node.Parent.Offset));
         if (node.PrevSibling != null)
-          sb.Append(" /Prev ").Append(FormatNumberLine(node.PrevSibling.Offset));
+          sb.Append(" /Prev ").Append(FormatReference(node.PrevSibling.Offset));
         if (node.NextSibling != null)
-          sb.Append(" /Next ").Append(FormatNumberLine(node.NextSibling.Offset));
+          sb.Append(" /Next ").Append(FormatReference(node.NextSibling.Offset));
         if (node.PageNumber >= 0 && node.PageNumber < PageObjectNumbers.Count)
-          sb.Append(" /Dest [").Append(FormatNumberLine(PageObjectNumbers[node.PageNumber])).Append(" /XYZ 0 ")
+          sb.Append(" /Dest [").Append(FormatReference(PageObjectNumbers[node.PageNumber])).Append(" /XYZ 0 ")
             .Append(F(PageBreakPositions[node.PageNumber] - node.Top * PixelScale)).Append(" 0]");
       }
       if (node.FirstChild != null)
       {
-        sb.Append(" /First ").Append(FormatNumberLine(node.FirstChild.Offset));
-        sb.Append(" /Last ").Append(FormatNumberLine(node.LastChild.Offset));
+        sb.Append(" /First ").Append(FormatReference(node.FirstChild.Offset));
+        sb.Append(" /Last ").Append(FormatReference(node.LastChild.Offset));
         sb.Append(" /Count ").Append(node.ChildCount);
       }
       sb.AppendLine(" >>").AppendLine("endobj");

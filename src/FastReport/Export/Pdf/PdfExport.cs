@@ -281,7 +281,7 @@ namespace FastReport.Export.Pdf
                     {
                         ExportTTFFont font = enumerator.Current;
                         pageDictionary.Append(font.PdfName).Append(" ")
-                            .Append(FormatNumberLine(font.FontObjectNumber)).Append(" ");
+                            .Append(FormatReference(font.FontObjectNumber)).Append(" ");
                     }
                 }
                 pageDictionary.AppendLine(" >>");
@@ -310,14 +310,14 @@ namespace FastReport.Export.Pdf
                 {
                     int imageIndex = enumerator.Current;
                     pageDictionary.Append(ResourceStrings.StringLookup.GetString(152731)).Append(imageIndex.ToString()).Append(" ")
-                        .Append(FormatNumberLine(Images[imageIndex].ObjectNumber)).Append(" ");
+                        .Append(FormatReference(Images[imageIndex].ObjectNumber)).Append(" ");
                 }
             }
             pageDictionary.AppendLine(" >>");
             pageDictionary.AppendLine(ResourceStrings.StringLookup.GetString(152738));
             pageDictionary.AppendLine(">>");
 
-            pageDictionary.Append(ResourceStrings.StringLookup.GetString(152799)).AppendLine(FormatNumberLine(contentObjectNumber));
+            pageDictionary.Append(ResourceStrings.StringLookup.GetString(152799)).AppendLine(FormatReference(contentObjectNumber));
             // Pending annotation references go into this page only. They are cleared afterwards so
             // they do not carry over to the next page.
             if (AnnotationRefs.Length > 0)
