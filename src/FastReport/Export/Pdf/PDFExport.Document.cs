@@ -43,7 +43,7 @@ namespace FastReport.Export.Pdf
                 FastReport.Preview.Outline outlines = Report.PreparedPages.Outline;
                 outlineRootId = AddObjectOffset();
                 outlineRoot = new PDFOutlineNode();
-                outlineRoot.Offset = outlineRootId;
+                outlineRoot.ObjectNumber = outlineRootId;
                 BuildOutline(outlineRoot, outlines.Items);
                 WriteOutline(outlineRoot);
             }

@@ -31,7 +31,7 @@ namespace FastReport.Export.Pdf
             public String Title;
             public int PageNumber;
             public float Top;
-            public long Offset;
+            public long ObjectNumber;
             public int ChildCount;
             public int Level;
 
@@ -41,7 +41,7 @@ namespace FastReport.Export.Pdf
             {
                 Title = string.Empty;
                 Top = -1;
-                Offset = 0;
+                ObjectNumber = 0;
                 Level = 0;
                 ChildCount = 0;                
             }

@@ -575,7 +575,7 @@ namespace FastReport.Export.Pdf
         node.Top = item.Offset;
         node.Parent = parent;
         node.Level = parent.Level + 1;
-        node.Offset = AddObjectOffset();
+        node.ObjectNumber = AddObjectOffset();
         node.PrevSibling = prev;
         if (prev != null)
           prev.NextSibling = node;
@@ -586,32 +586,32 @@ namespace FastReport.Export.Pdf
         prev = node;
         BuildOutline(node, item.Items);
       }
-      return FormatReference(parent.Offset);
+      return FormatReference(parent.ObjectNumber);
     }
 
     private void WriteOutline(PDFOutlineNode node)
     {
-      ObjectOffsets[(int)node.Offset - 1] = OutputStream.Position;
+      ObjectOffsets[(int)node.ObjectNumber - 1] = OutputStream.Position;
       StringBuilder sb = new StringBuilder();
-      sb.AppendLine(FormatObjectId(node.Offset)).Append("<<");
+      sb.AppendLine(FormatObjectId(node.ObjectNumber)).Append("<<");
       if (node.Parent == null)
         sb.Append(" /Type /Outlines");
       else
       {
-        sb.Append(" /Title ").Append(PrepareString(node.Title, EncryptionKey, EncryptContent, node.Offset));
-        sb.Append(" /Parent ").Append(FormatReference(node.Parent.Offset));
+        sb.Append(" /Title ").Append(PrepareString(node.Title, EncryptionKey, EncryptContent, node.ObjectNumber));
+        sb.Append(" /Parent ").Append(FormatReference(node.Parent.ObjectNumber));
         if (node.PrevSibling != null)
-          sb.Append(" /Prev ").Append(FormatReference(node.PrevSibling.Offset));
+          sb.Append(" /Prev ").Append(FormatReference(node.PrevSibling.ObjectNumber));
         if (node.NextSibling != null)
-          sb.Append(" /Next ").Append(FormatReference(node.NextSibling.Offset));
+          sb.Append(" /Next ").Append(FormatReference(node.NextSibling.ObjectNumber));
         if (node.PageNumber >= 0 && node.PageNumber < PageObjectNumbers.Count)
           sb.Append(" /Dest [").Append(FormatReference(PageObjectNumbers[node.PageNumber])).Append(" /XYZ 0 ")
             .Append(F(PageBreakPositions[node.PageNumber] - node.Top * PixelScale)).Append(" 0]");
       }
       if (node.FirstChild != null)
       {
-        sb.Append(" /First ").Append(FormatReference(node.FirstChild.Offset));
-        sb.Append(" /Last ").Append(FormatReference(node.LastChild.Offset));
+        sb.Append(" /First ").Append(FormatReference(node.FirstChild.ObjectNumber));
+        sb.Append(" /Last ").Append(FormatReference(node.LastChild.ObjectNumber));
         sb.Append(" /Count ").Append(node.ChildCount);
       }
       sb.AppendLine(" >>").AppendLine("endobj");
