@@ -43,12 +43,12 @@ namespace FastReport.Export.Pdf
     private Stream OutputStream;
     private bool writeToMemory;
     private List<long> ObjectOffsets;
-    private List<long> ObjectOffsets2;
+    private List<long> PageObjectNumbers;
     private List<float> PageBreakPositions;
     private List<ExportTTFFont> embeddedFonts;
-    private List<ExportTTFFont> EmbeddedFonts;
+    private List<ExportTTFFont> PageFonts;
     private List<string> FillAlphaStates;
-    private List<string> ResourceValues;
+    private List<string> StrokeAlphaStates;
     private List<int> ImageIndices;
     private List<PDFImageObject> Images;
     private StringBuilder AnnotationRefs;
@@ -57,8 +57,8 @@ namespace FastReport.Export.Pdf
     private float PageLeftOffset;
     private string DocumentId;
     private long currentObjectNumber;
-    private long pagesObjectId;
-    private long pageObjectNumber;
+    private long infoObjectNumber;
+    private long catalogObjectNumber;
     private long outlineRootId;
     private PDFOutlineNode outlineRoot;
     private long xrefOffset;
@@ -216,11 +216,6 @@ namespace FastReport.Export.Pdf
       return GetFillAlphaOperator(color) + ToRgbOperator(color) + " rg\n";
     }
 
-    private string L(LineStyle style, float width)
-    {
-      return GetLineStyle(style, width);
-    }
-
     private string GetLineStyle(LineStyle style, float width)
     {
       float w = Math.Max(width, 1) * PixelScale;
@@ -326,7 +321,7 @@ namespace FastReport.Export.Pdf
           break;
         default:
           Write(stream, BuildFillCommands(x, y, w, h, shape.Fill));
-          Write(stream, GetColorOperators(outline) + F(penWidth * PixelScale) + " w\n" + L(shape.Border.Style, penWidth) + "\n" +
+          Write(stream, GetColorOperators(outline) + F(penWidth * PixelScale) + " w\n" + GetLineStyle(shape.Border.Style, penWidth) + "\n" +
             F(x) + " " + F(y - h) + " " + F(w) + " " + F(h) + " re\nS\n");
           break;
       }
@@ -345,7 +340,7 @@ namespace FastReport.Export.Pdf
       {
         Font font = obj.Font;
         int fontIndex = AddFont(font);
-        ExportTTFFont ttf = EmbeddedFonts[fontIndex];
+        ExportTTFFont ttf = PageFonts[fontIndex];
         text = ttf.SubstitutionReplace(text, true);
 
         bool turned = (obj.Angle / 90) % 2 != 0;
@@ -458,7 +453,7 @@ namespace FastReport.Export.Pdf
       if (index < 0)
       {
         long number = AddObjectOffset();
-        image.StreamLength = number;
+        image.ObjectNumber = number;
         using (MemoryStream compressed = new MemoryStream())
         {
           ExportUtils.CompressStream(raw, compressed);
@@ -496,11 +491,11 @@ namespace FastReport.Export.Pdf
         ttf.PdfName = "/F" + embeddedFonts.Count;
         embeddedFonts.Add(ttf);
       }
-      int index = EmbeddedFonts.IndexOf(ttf);
+      int index = PageFonts.IndexOf(ttf);
       if (index < 0)
       {
-        EmbeddedFonts.Add(ttf);
-        index = EmbeddedFonts.Count - 1;
+        PageFonts.Add(ttf);
+        index = PageFonts.Count - 1;
       }
       return index;
     }
@@ -508,7 +503,7 @@ namespace FastReport.Export.Pdf
     /// <summary>The font object: the PDF standard font of the family's kind (serif, fixed, sans) and style.</summary>
     private void WriteFont(ExportTTFFont font)
     {
-      ObjectOffsets[(int)font.FontStreamOffset - 1] = OutputStream.Position;
+      ObjectOffsets[(int)font.FontObjectNumber - 1] = OutputStream.Position;
       Font f = font.SourceFont;
       string name = f.Name.ToLowerInvariant();
       string baseFont;
@@ -518,7 +513,7 @@ namespace FastReport.Export.Pdf
         baseFont = f.Bold ? (f.Italic ? "Times-BoldItalic" : "Times-Bold") : (f.Italic ? "Times-Italic" : "Times-Roman");
       else
         baseFont = f.Bold ? (f.Italic ? "Helvetica-BoldOblique" : "Helvetica-Bold") : (f.Italic ? "Helvetica-Oblique" : "Helvetica");
-      WriteLn(OutputStream, FormatObjectId(font.FontStreamOffset));
+      WriteLn(OutputStream, FormatObjectId(font.FontObjectNumber));
       WriteLn(OutputStream, "<< /Type /Font /Subtype /Type1 /BaseFont /" + baseFont + " /Encoding /WinAnsiEncoding >>");
       WriteLn(OutputStream, "endobj");
     }
@@ -575,12 +570,12 @@ namespace FastReport.Export.Pdf
       foreach (Outline.OutlineItem item in items)
       {
         PDFOutlineNode node = new PDFOutlineNode();
-        node.Title2 = item.Text;
+        node.Title = item.Text;
         node.PageNumber = item.PageNo;
         node.Top = item.Offset;
         node.Parent = parent;
         node.Level = parent.Level + 1;
-        node.Offset = AddObjectOffset();
+        node.ObjectNumber = AddObjectOffset();
         node.PrevSibling = prev;
         if (prev != null)
           prev.NextSibling = node;
@@ -591,32 +586,32 @@ namespace FastReport.Export.Pdf
         prev = node;
         BuildOutline(node, item.Items);
       }
-      return FormatNumberLine(parent.Offset);
+      return FormatReference(parent.ObjectNumber);
     }
 
     private void WriteOutline(PDFOutlineNode node)
     {
-      ObjectOffsets[(int)node.Offset - 1] = OutputStream.Position;
+      ObjectOffsets[(int)node.ObjectNumber - 1] = OutputStream.Position;
       StringBuilder sb = new StringBuilder();
-      sb.AppendLine(FormatObjectId(node.Offset)).Append("<<");
+      sb.AppendLine(FormatObjectId(node.ObjectNumber)).Append("<<");
       if (node.Parent == null)
         sb.Append(" /Type /Outlines");
       else
       {
-        sb.Append(" /Title ").Append(PrepareString(node.Title2, EncryptionKey, EncryptContent, node.Offset));
-        sb.Append(" /Parent ").Append(FormatNumberLine(node.Parent.Offset));
+        sb.Append(" /Title ").Append(PrepareString(node.Title, EncryptionKey, EncryptContent, node.ObjectNumber));
+        sb.Append(" /Parent ").Append(FormatReference(node.Parent.ObjectNumber));
         if (node.PrevSibling != null)
-          sb.Append(" /Prev ").Append(FormatNumberLine(node.PrevSibling.Offset));
+          sb.Append(" /Prev ").Append(FormatReference(node.PrevSibling.ObjectNumber));
         if (node.NextSibling != null)
-          sb.Append(" /Next ").Append(FormatNumberLine(node.NextSibling.Offset));
-        if (node.PageNumber >= 0 && node.PageNumber < ObjectOffsets2.Count)
-          sb.Append(" /Dest [").Append(FormatNumberLine(ObjectOffsets2[node.PageNumber])).Append(" /XYZ 0 ")
+          sb.Append(" /Next ").Append(FormatReference(node.NextSibling.ObjectNumber));
+        if (node.PageNumber >= 0 && node.PageNumber < PageObjectNumbers.Count)
+          sb.Append(" /Dest [").Append(FormatReference(PageObjectNumbers[node.PageNumber])).Append(" /XYZ 0 ")
             .Append(F(PageBreakPositions[node.PageNumber] - node.Top * PixelScale)).Append(" 0]");
       }
       if (node.FirstChild != null)
       {
-        sb.Append(" /First ").Append(FormatNumberLine(node.FirstChild.Offset));
-        sb.Append(" /Last ").Append(FormatNumberLine(node.LastChild.Offset));
+        sb.Append(" /First ").Append(FormatReference(node.FirstChild.ObjectNumber));
+        sb.Append(" /Last ").Append(FormatReference(node.LastChild.ObjectNumber));
         sb.Append(" /Count ").Append(node.ChildCount);
       }
       sb.AppendLine(" >>").AppendLine("endobj");

@@ -28,10 +28,10 @@ namespace FastReport.Export.Pdf
 
         private class PDFOutlineNode
         {
-            public String Title2;
+            public String Title;
             public int PageNumber;
             public float Top;
-            public long Offset;
+            public long ObjectNumber;
             public int ChildCount;
             public int Level;
 
@@ -39,9 +39,9 @@ namespace FastReport.Export.Pdf
 
             public PDFOutlineNode()
             {
-                Title2 = string.Empty;
+                Title = string.Empty;
                 Top = -1;
-                Offset = 0;
+                ObjectNumber = 0;
                 Level = 0;
                 ChildCount = 0;                
             }
@@ -53,14 +53,14 @@ namespace FastReport.Export.Pdf
             public int Width;
             public int Height;
             public string ImageHash;
-            public long StreamLength;
+            public long ObjectNumber;
 
             public PDFImageObject(Stream stream, int width, int height)
             {
                 this.ImageStream = stream;
                 Width = width;
                 Height = height;
-                ImageHash = ExportUtils.GetGuidForStream(stream); 
+                ImageHash = ExportUtils.GetStreamHash(stream); 
             }
 
             /// <summary>
@@ -113,11 +113,11 @@ namespace FastReport.Export.Pdf
 
             string alphaString = FloatToString(color.A / 255f);
 
-            int alpha = this.ResourceValues.IndexOf(alphaString);
+            int alpha = this.StrokeAlphaStates.IndexOf(alphaString);
             if (alpha == -1)
             {
-                this.ResourceValues.Add(alphaString);
-                alpha = this.ResourceValues.Count - 1;
+                this.StrokeAlphaStates.Add(alphaString);
+                alpha = this.StrokeAlphaStates.Count - 1;
             }
 
             sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" gs");
@@ -185,7 +185,7 @@ namespace FastReport.Export.Pdf
         /// <summary>
         /// The generation number is always 0, e.g. 5 gives "5 0 R".
         /// </summary>
-        string FormatNumberLine(long refObject)
+        string FormatReference(long refObject)
         {
             StringBuilder sb = new StringBuilder(8);         
             sb.Append(refObject.ToString()).Append(" 0 R");
@@ -197,10 +197,10 @@ namespace FastReport.Export.Pdf
 
     internal class PDFExportAnnotation
     {
-        public long Position;
-        public string Text;
+        public long ObjectNumber;
+        public string Rect;
         public string Description;
-        public int Left;
+        public int PageIndex;
         public int Top;               
     }
 #pragma warning restore 1591    
