@@ -91,7 +91,7 @@ namespace FastReport.Preview
     /// Binary search relies on Top never decreasing with index, as ArrangePages sets it. Returns
     /// the last page with Top at or above y, and 0 when none does or the list is empty.
     /// </summary>
-    private int GetPage(int y, bool top)
+    private int GetPage(int y, bool near)
     {
       int l = 0;
       int r = Count - 1;
@@ -100,7 +100,7 @@ namespace FastReport.Preview
         int page = (l + r) / 2;
         // The near search also counts a page whose top lies up to a fifth of its height below y. A
         // 500-high page counts from 100 pixels above it.
-        int offset = top ? this[page].Height / 5 : 0;
+        int offset = near ? this[page].Height / 5 : 0;
         if (this[page].Top <= y + offset)
           l = page + 1;
         else
