@@ -49,7 +49,7 @@ namespace App.Export.Excel
         /// </summary>
         internal void ReadPicture(StreamHelper stream, ushort instance, ushort recordType, int dataLength)
         {
-            byte[] buffer = stream.ReadBytes(0x10);
+            stream.ReadBytes(0x10);
             this.blipTag = (byte) stream.ReadByte();
             this.pictureData = stream.ReadBytes(dataLength);
             this.blipRecordType = recordType;

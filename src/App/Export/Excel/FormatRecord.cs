@@ -15,7 +15,7 @@ namespace App.Export.Excel {
             // The length is 2 bytes for formatIndex plus the size
             // UnicodeStringSize reports for the string. It uses the same false
             // flag as the write below, so the two agree.
-            ushort recordLength = (ushort)(2 + (ushort)stream.UnicodeStringSize(formatString, false));
+            ushort recordLength = (ushort)(2 + stream.UnicodeStringSize(formatString, false));
             stream.WriteUshort(recordLength);
             stream.WriteUshort(formatIndex);
             stream.WriteUnicodeString(formatString, false);
