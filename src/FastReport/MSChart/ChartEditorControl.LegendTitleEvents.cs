@@ -133,9 +133,9 @@ namespace FastReport.MSChart
             if (isUpdating)
                 return;
 
-            int i = int.Parse((sender as System.Windows.Forms.Button).Tag.ToString());
-            ChartTitle.Docking = (System.Windows.Forms.DataVisualization.Charting.Docking)(i / 3);
-            switch (i % 3)
+            int position = int.Parse((sender as System.Windows.Forms.Button).Tag.ToString());
+            ChartTitle.Docking = (System.Windows.Forms.DataVisualization.Charting.Docking)(position / 3);
+            switch (position % 3)
             {
                 case 0:
                     ChartTitle.Alignment = System.Drawing.ContentAlignment.TopLeft;

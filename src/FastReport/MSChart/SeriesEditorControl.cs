@@ -11,11 +11,11 @@ namespace FastReport.MSChart
         /// </summary>
         void PopulateEditorControls()
         {
-            // res is repointed to a new resource section for each block below. resC stays on
+            // res is repointed to a new resource section for each block below. sharedRes stays on
             // "ChartComponent" for captions shared across pages, so each caption's lookup depends
             // on which of the two objects it uses.
             FastReport.Utils.MyRes res = null;
-            FastReport.Utils.MyRes resC = new FastReport.Utils.MyRes("ChartComponent");
+            FastReport.Utils.MyRes sharedRes = new FastReport.Utils.MyRes("ChartComponent");
 
             filterBox.Image = FastReport.Utils.Res.GetImage(52);
             fontButton.Image = FastReport.Utils.Res.GetImage(59);
@@ -133,27 +133,27 @@ namespace FastReport.MSChart
             res = new FastReport.Utils.MyRes(StringLookup.Get(237815));
             pgColors.Text = res.Get("");
             paletteLabel.Text = res.Get(StringLookup.Get(53850));
-            colorLabel.Text = resC.Get(StringLookup.Get(52605));
-            backSecondaryColorLabel.Text = resC.Get(StringLookup.Get(219180));
-            backGradientStyleLabel.Text = resC.Get(StringLookup.Get(219209));
-            backHatchStyleLabel.Text = resC.Get(StringLookup.Get(219226));
-            borderColorLabel.Text = resC.Get(StringLookup.Get(52281));
-            borderDashStyleLabel.Text = resC.Get(StringLookup.Get(52304));
-            borderWidthLabel.Text = resC.Get(StringLookup.Get(52327));
-            shadowColorLabel.Text = resC.Get(StringLookup.Get(219361));
-            shadowOffsetLabel.Text = resC.Get(StringLookup.Get(219384));
+            colorLabel.Text = sharedRes.Get(StringLookup.Get(52605));
+            backSecondaryColorLabel.Text = sharedRes.Get(StringLookup.Get(219180));
+            backGradientStyleLabel.Text = sharedRes.Get(StringLookup.Get(219209));
+            backHatchStyleLabel.Text = sharedRes.Get(StringLookup.Get(219226));
+            borderColorLabel.Text = sharedRes.Get(StringLookup.Get(52281));
+            borderDashStyleLabel.Text = sharedRes.Get(StringLookup.Get(52304));
+            borderWidthLabel.Text = sharedRes.Get(StringLookup.Get(52327));
+            shadowColorLabel.Text = sharedRes.Get(StringLookup.Get(219361));
+            shadowOffsetLabel.Text = sharedRes.Get(StringLookup.Get(219384));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(237912));
             pgLabels.Text = res.Get("");
             labelPresetLabel.Text = res.Get(StringLookup.Get(238001));
             labelTextLabel.Text = res.Get(StringLookup.Get(238020));
-            labelFormatLabel.Text = resC.Get(StringLookup.Get(31217));
-            fontLabel.Text = resC.Get(StringLookup.Get(14988));
-            labelForeColorLabel.Text = resC.Get(StringLookup.Get(62361));
-            labelBackColorLabel.Text = resC.Get(StringLookup.Get(62342));
-            labelBorderColorLabel.Text = resC.Get(StringLookup.Get(52281));
-            labelBorderDashStyleLabel.Text = resC.Get(StringLookup.Get(52304));
-            labelBorderWidthLabel.Text = resC.Get(StringLookup.Get(52327));
+            labelFormatLabel.Text = sharedRes.Get(StringLookup.Get(31217));
+            fontLabel.Text = sharedRes.Get(StringLookup.Get(14988));
+            labelForeColorLabel.Text = sharedRes.Get(StringLookup.Get(62361));
+            labelBackColorLabel.Text = sharedRes.Get(StringLookup.Get(62342));
+            labelBorderColorLabel.Text = sharedRes.Get(StringLookup.Get(52281));
+            labelBorderDashStyleLabel.Text = sharedRes.Get(StringLookup.Get(52304));
+            labelBorderWidthLabel.Text = sharedRes.Get(StringLookup.Get(52327));
 
             res = new FastReport.Utils.MyRes(StringLookup.Get(238035));
             pgMarkers.Text = res.Get("");
@@ -161,8 +161,8 @@ namespace FastReport.MSChart
             markerSizeLabel.Text = res.Get(StringLookup.Get(31538));
             markerStepLabel.Text = res.Get(StringLookup.Get(238126));
             markerColorLabel.Text = res.Get(StringLookup.Get(52605));
-            markerBorderColorLabel.Text = resC.Get(StringLookup.Get(52281));
-            markerBorderWidthLabel.Text = resC.Get(StringLookup.Get(52327));
+            markerBorderColorLabel.Text = sharedRes.Get(StringLookup.Get(52281));
+            markerBorderWidthLabel.Text = sharedRes.Get(StringLookup.Get(52327));
         }
 
         /// <summary>
