@@ -23,7 +23,7 @@ namespace FastReport.Controls
     private Report FReport;
     private DataColumnDropDown dropDown;
     private Timer timer;
-    private int dropped;
+    private int closedTickCount;
     #endregion Private Fields
 
     #region Public Events
@@ -143,16 +143,16 @@ namespace FastReport.Controls
     private void dropDown_Closed(object sender, ToolStripDropDownClosedEventArgs e)
     {
       // we need to remember the moment when popup was closed
-      dropped = Environment.TickCount;
+      closedTickCount = Environment.TickCount;
     }
 
     private void ArrowButton_Click(object sender, EventArgs e)
     {
       // we need to compare two moments:
       // - a moment of pressing the button (TickCount)
-      // - a moment of closing the popup (dropped)
+      // - a moment of closing the popup (closedTickCount)
       // if they are close to each other, we don't need to show the popup. We need to close it.
-      if (Math.Abs(Environment.TickCount - dropped) < 100)
+      if (Math.Abs(Environment.TickCount - closedTickCount) < 100)
         return;
 
       // Brackets are stripped so the text matches the tree's item names. This removes every

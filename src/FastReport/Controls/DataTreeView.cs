@@ -158,8 +158,7 @@ namespace FastReport.Controls
 
     private TreeNode AddGroup(string text)
     {
-      TreeNode node = Nodes.Add(text);
-      return node;
+      return Nodes.Add(text);
     }
 
     /// <summary>Fills the tree from a report dictionary.</summary>

@@ -50,10 +50,10 @@ namespace FastReport.Controls
       get { return ComboBoxEx.SelectedItem as string ?? ""; }
       set
       {
-        bool save = updating;
+        bool wasUpdating = updating;
         updating = true;
         ComboBoxEx.SelectedIndex = ComboBoxEx.Items.IndexOf(value ?? "");
-        updating = save;
+        updating = wasUpdating;
       }
     }
 
@@ -243,10 +243,9 @@ namespace FastReport.Controls
       {
         ToolStripMenuItem item = new ToolStripMenuItem(value.ToString() + "°");
         item.Checked = value == angle;
-        int a = value;
         item.Click += (s, e) =>
         {
-          angle = a;
+          angle = value;
           if (AngleChanged != null)
             AngleChanged(this, EventArgs.Empty);
         };
