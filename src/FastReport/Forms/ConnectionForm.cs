@@ -60,7 +60,7 @@ namespace FastReport.Forms
         {
             List<ObjectInfo> items = new List<ObjectInfo>();
             RegisteredObjects.Objects.EnumItems(items);
-            string connString = Config.Root.
+            string lastSelectedItem = Config.Root.
                 FindItem(Const.BaseConfigKey).
                 FindItem(Name).
                 GetProp("LastSelectedItem");
@@ -70,7 +70,7 @@ namespace FastReport.Forms
                 if (item.Object != null && item.Object.IsSubclassOf(typeof(DataConnectionBase)))
                 {
                     cbConnections.Items.Add(item);
-                    if (item.Object.Name == connString)
+                    if (item.Object.Name == lastSelectedItem)
                     {
                         // Selecting raises SelectedIndexChanged, which clears chbReadOnlyReg, so
                         // the box is checked only after the selection.
@@ -186,8 +186,8 @@ namespace FastReport.Forms
                 // create new connection if combobox is changed
                 if (Connection != null) Connection.Dispose();
                 Connection = null;
-                Type connection = (cbConnections.SelectedItem as ObjectInfo).Object;
-                Connection = Activator.CreateInstance(connection) as DataConnectionBase;
+                Type connectionType = (cbConnections.SelectedItem as ObjectInfo).Object;
+                Connection = Activator.CreateInstance(connectionType) as DataConnectionBase;
             }
 
             FEditor = Connection.GetEditor();

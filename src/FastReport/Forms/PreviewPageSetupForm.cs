@@ -117,12 +117,12 @@ namespace FastReport.Forms
         printerSettings.PrinterName = prevPrinterName;
 
       // Index 0 is always Custom, and TextBox_TextChanged relies on that.
-      int index = cbPaperSize.Items.Add(res.Get("Custom"));
+      cbPaperSize.Items.Add(res.Get("Custom"));
       // With no printer installed there is no paper list (PaperSizes throws): only Custom is offered.
       if (printerSettings.IsValid)
       foreach (PaperSize paperSize in printerSettings.PaperSizes)
       {
-        index = cbPaperSize.Items.Add(paperSize.PaperName);
+        cbPaperSize.Items.Add(paperSize.PaperName);
         // Only the first matching paper is selected; Count - 1 is the item just added.
         if (cbPaperSize.SelectedIndex == -1)
         {
@@ -174,25 +174,25 @@ namespace FastReport.Forms
       {
         if (paperSize.PaperName == cbPaperSize.SelectedItem as string)
         {
-          float wdh = paperSize.Width / 100f * 25.4f;
-          float hgt = paperSize.Height / 100f * 25.4f;
+          float paperWidth = paperSize.Width / 100f * 25.4f;
+          float paperHeight = paperSize.Height / 100f * 25.4f;
 
           // The rounded hundredths of an inch give about 210.06 x 296.93 mm, so A4 is set to exact
           // millimetres.
           if (paperSize.Kind == PaperKind.A4)
           {
-            wdh = 210;
-            hgt = 297;
+            paperWidth = 210;
+            paperHeight = 297;
           }
 
           // The printer lists papers in portrait, so the sizes are swapped to match the chosen
           // orientation.
           if (rbLandscape.Checked)
-            Swap(ref wdh, ref hgt);
+            Swap(ref paperWidth, ref paperHeight);
           
           fLockChanges = true;
-          textWidth.Text = Converter.ToString(wdh, typeof(PaperConverter));
-          textHeight.Text = Converter.ToString(hgt, typeof(PaperConverter));
+          textWidth.Text = Converter.ToString(paperWidth, typeof(PaperConverter));
+          textHeight.Text = Converter.ToString(paperHeight, typeof(PaperConverter));
           fLockChanges = false;
           break;
         }
