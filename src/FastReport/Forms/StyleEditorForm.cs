@@ -30,7 +30,7 @@ namespace FastReport.Forms
         private Button btnLoad;
         private Button btnSave;
         private Timer updateTimer;
-        private bool ignoreCheckBox; // this flag is set when we initialize check boxes, so CheckBox_CheckedChanged procedure can understand why it was fired
+        private bool ignoreCheckBox; // this flag is set when we initialize check boxes, so the chStyleOpt*_CheckedChanged handlers can understand why they were fired
         private System.ComponentModel.IContainer components;
         private Button btnEdit;
         private CheckBox chStyleOptBorder;
