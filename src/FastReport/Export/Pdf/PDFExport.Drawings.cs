@@ -79,7 +79,7 @@ namespace FastReport.Export.Pdf
         /// Outlines an isosceles triangle in the box. It runs from the top-centre apex to
         /// bottom-right, then bottom-left, then back to the apex.
         /// </summary>
-        private string BuildBorderedLine(float myX, float myY, float myWidth, float myHeight, Color fill, Color outline, float penWidth, LineStyle lineStyle)
+        private string BuildTriangle(float myX, float myY, float myWidth, float myHeight, Color fill, Color outline, float penWidth, LineStyle lineStyle)
         {
             System.Text.StringBuilder result = new System.Text.StringBuilder(128);
             // A transparent fill or outline emits no colour operator, so whatever colour the
@@ -121,7 +121,7 @@ namespace FastReport.Export.Pdf
         /// Outlines a diamond in the box. It runs top centre, right middle, bottom centre, left
         /// middle and back to the top.
         /// </summary>
-        private string BuildBorderedLineHalf(float myX, float myY, float myWidth, float myHeight, Color fill, Color outline, float penWidth, LineStyle lineStyle)
+        private string BuildDiamond(float myX, float myY, float myWidth, float myHeight, Color fill, Color outline, float penWidth, LineStyle lineStyle)
         {
             System.Text.StringBuilder result = new System.Text.StringBuilder(128);
             if (fill != Color.Transparent)
@@ -165,7 +165,7 @@ namespace FastReport.Export.Pdf
         /// start. Each segment's control points lie on the box edges, placed by
         /// CurveControlFactorLong and CurveControlFactorShort.
         /// </summary>
-        private string BuildBorderedCurve(float myX, float myY, float myWidth, float myHeight, Color fill, Color outline, float penWidth, LineStyle lineStyle)
+        private string BuildEllipse(float myX, float myY, float myWidth, float myHeight, Color fill, Color outline, float penWidth, LineStyle lineStyle)
         {
             System.Text.StringBuilder result = new System.Text.StringBuilder(128);
             if (fill != Color.Transparent)

@@ -28,32 +28,32 @@ namespace FastReport.Export.Pdf
                 // before anything is written so that it points at the object header.
                 ObjectOffsets[(int)annotation.ObjectNumber - 1] = OutputStream.Position;
 
-                WriteLine(OutputStream, FormatObjectId(annotation.ObjectNumber));
-                WriteLine(OutputStream, StringLookup.GetString(63464));
-                WriteLine(OutputStream, StringLookup.GetString(154219));
-                WriteLine(OutputStream, StringLookup.GetString(154244));
-                WriteLine(OutputStream, StringLookup.GetString(154273) + annotation.Rect + StringLookup.GetString(5930));
+                WriteLn(OutputStream, FormatObjectId(annotation.ObjectNumber));
+                WriteLn(OutputStream, StringLookup.GetString(63464));
+                WriteLn(OutputStream, StringLookup.GetString(154219));
+                WriteLn(OutputStream, StringLookup.GetString(154244));
+                WriteLn(OutputStream, StringLookup.GetString(154273) + annotation.Rect + StringLookup.GetString(5930));
 
                 if (!String.IsNullOrEmpty(annotation.Description))
                 {
-                    WriteLine(OutputStream, StringLookup.GetString(154288));
-                    WriteLine(OutputStream, StringLookup.GetString(154317));
-                    WriteLine(OutputStream, StringLookup.GetString(154328) + EscapeString(EncryptContent ? EncryptString(annotation.Description, EncryptionKey, annotation.ObjectNumber) : annotation.Description) + StringLookup.GetString(4847));
-                    WriteLine(OutputStream, StringLookup.GetString(154341));
-                    WriteLine(OutputStream, StringLookup.GetString(154368));
-                    WriteLine(OutputStream, StringLookup.GetString(63459));
+                    WriteLn(OutputStream, StringLookup.GetString(154288));
+                    WriteLn(OutputStream, StringLookup.GetString(154317));
+                    WriteLn(OutputStream, StringLookup.GetString(154328) + EscapeString(EncryptContent ? EncryptString(annotation.Description, EncryptionKey, annotation.ObjectNumber) : annotation.Description) + StringLookup.GetString(4847));
+                    WriteLn(OutputStream, StringLookup.GetString(154341));
+                    WriteLn(OutputStream, StringLookup.GetString(154368));
+                    WriteLn(OutputStream, StringLookup.GetString(63459));
                 }
                 else
                 {
                     // PageIndex must be a valid index into both PageObjectNumbers and PageBreakPositions.
                     // The target height is the page break position minus Top.
-                    WriteLine(OutputStream, StringLookup.GetString(154383));
-                    WriteLine(OutputStream, StringLookup.GetString(154418) + PageObjectNumbers[annotation.PageIndex] +
+                    WriteLn(OutputStream, StringLookup.GetString(154383));
+                    WriteLn(OutputStream, StringLookup.GetString(154418) + PageObjectNumbers[annotation.PageIndex] +
                         StringLookup.GetString(154433) + (int)(PageBreakPositions[annotation.PageIndex] - annotation.Top) + StringLookup.GetString(154464));
                 }
 
-                WriteLine(OutputStream, StringLookup.GetString(63459));
-                WriteLine(OutputStream, StringLookup.GetString(152419));
+                WriteLn(OutputStream, StringLookup.GetString(63459));
+                WriteLn(OutputStream, StringLookup.GetString(152419));
             }
         }
 
@@ -205,23 +205,23 @@ namespace FastReport.Export.Pdf
 
             MD5 md5 = MD5.Create();
             md5.Initialize();
-            byte[] _4oHash = new byte[16];
+            byte[] hash = new byte[16];
             md5.TransformBlock(_ownervaluePad, 0, 32, _ownervaluePad, 0);
             md5.TransformFinalBlock(_ownervaluePad, 0, 0);
-            Array.Copy(md5.Hash, _4oHash, 16);
+            Array.Copy(md5.Hash, hash, 16);
 
             // The owner-key hash is re-hashed 50 times. The 19 RC4 passes below each use that key
             // XORed with the pass number.
             for (long i = 1; i <= 50; i++)
             {
                 md5.Initialize();
-                Array.Copy(md5.ComputeHash(_4oHash), 0, _4oHash, 0, 16);
+                Array.Copy(md5.ComputeHash(hash), 0, hash, 0, 16);
             }
 
             RC4 rc4 = new RC4();
 
             byte[] _uservaluePad = PadPassword(UserPassword);
-            rc4.SetKey(_4oHash);
+            rc4.SetKey(hash);
             byte[] _block1 = rc4.Transform(_uservaluePad);
             byte[] _key = new byte[16];
 
@@ -229,7 +229,7 @@ namespace FastReport.Export.Pdf
             {
                 for (int j = 1; j <= 16; j++)
                 {
-                    _key[j - 1] = (byte)(_4oHash[j - 1] ^ i);
+                    _key[j - 1] = (byte)(hash[j - 1] ^ i);
                 }
 
                 rc4.SetKey(_key);
@@ -268,29 +268,29 @@ namespace FastReport.Export.Pdf
             // The empty final block only completes the hash, so that md5.Hash can be read.
             md5.TransformFinalBlock(permissionBytes, 0, 0);
 
-            Array.Copy(md5.Hash, 0, _4oHash, 0, 16);
+            Array.Copy(md5.Hash, 0, hash, 0, 16);
 
             for (byte i = 1; i <= 50; i++)
             {
                 md5.Initialize();
-                Array.Copy(md5.ComputeHash(_4oHash), 0, _4oHash, 0, 16);
+                Array.Copy(md5.ComputeHash(hash), 0, hash, 0, 16);
             }
 
             // This key seeds EncryptString and EncryptStream, so it has to be computed before any
             // object is encrypted.
             EncryptionKey = new byte[16];
 
-            Array.Copy(_4oHash, 0, EncryptionKey, 0, 16);
+            Array.Copy(hash, 0, EncryptionKey, 0, 16);
 
             md5.Initialize();
             md5.TransformBlock(PadBytes, 0, 32, PadBytes, 0);
             md5.TransformBlock(documentIdBytes, 0, 16, documentIdBytes, 0);
             md5.TransformFinalBlock(documentIdBytes, 0, 0);
-            Array.Copy(md5.Hash, _4oHash, 16);
+            Array.Copy(md5.Hash, hash, 16);
             _block1 = new byte[16];
             Array.Copy(EncryptionKey, _block1, 16);
             rc4.SetKey(_block1);
-            byte[] _block2 = rc4.Transform(_4oHash);
+            byte[] _block2 = rc4.Transform(hash);
 
             for (byte i = 1; i <= 19; i++)
             {
@@ -327,13 +327,13 @@ namespace FastReport.Export.Pdf
             return sb.ToString();
         }
 
-        private string GetUnderlineCommand(int fontIndex, Font font, float x, float y, float width, float offsetX, Color color, bool r2l)
+        private string GetUnderlineCommand(int fontIndex, Font font, float x, float y, float width, float offsetX, Color color, bool relative)
         {
             ExportTTFFont ttf = PageFonts[fontIndex];
-            // In right-to-left mode x and y are only scaled, with y negated, instead of being
+            // In relative mode x and y are only scaled, with y negated, instead of being
             // mapped through GetLeft and GetTop.
-            x = (r2l ? x * PixelScale : GetLeft(x)) + offsetX;
-            y = r2l ? -y * PixelScale : GetTop(y);
+            x = (relative ? x * PixelScale : GetLeft(x)) + offsetX;
+            y = relative ? -y * PixelScale : GetTop(y);
             float fontScale = TextScale * font.Size * ScaleFactor * PixelScale;
             float ascent = GetFontHeight(font) * PixelScale;
             // The font's outline metrics are scaled by fontScale. The line is placed that far from the
@@ -342,11 +342,11 @@ namespace FastReport.Export.Pdf
             return BuildLineWithCaps(x, y - shift, x + width * PixelScale, y - shift, color, ttf.OutlineMetrics.otmsUnderscoreSize * fontScale, LineStyle.Solid, null, null);
         }
 
-        private string GetStrikeoutCommand(int fontIndex, Font font, float x, float y, float width, float offsetX, Color color, bool r2l)
+        private string GetStrikeoutCommand(int fontIndex, Font font, float x, float y, float width, float offsetX, Color color, bool relative)
         {
             ExportTTFFont ttf = PageFonts[fontIndex];
-            x = (r2l ? x * PixelScale : GetLeft(x)) + offsetX;
-            y = r2l ? -y * PixelScale : GetTop(y);
+            x = (relative ? x * PixelScale : GetLeft(x)) + offsetX;
+            y = relative ? -y * PixelScale : GetTop(y);
             float fontScale = TextScale * font.Size * ScaleFactor * PixelScale;
             float ascent = GetFontHeight(font) * PixelScale;
             float shift = ascent - ttf.OutlineMetrics.otmsStrikeoutPosition * fontScale;

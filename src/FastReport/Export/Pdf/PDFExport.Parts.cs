@@ -141,11 +141,6 @@ namespace FastReport.Export.Pdf
       stream.WriteByte(10);
     }
 
-    private void WriteLine(Stream stream, string value)
-    {
-      WriteLn(stream, value);
-    }
-
     private void WriteHeader()
     {
       WriteLn(OutputStream, "%PDF-1.4");
@@ -311,13 +306,13 @@ namespace FastReport.Export.Pdf
       switch (shape.Shape)
       {
         case ShapeKind.Ellipse:
-          Write(stream, BuildBorderedCurve(x, y, w, h, fill, outline, penWidth, shape.Border.Style));
+          Write(stream, BuildEllipse(x, y, w, h, fill, outline, penWidth, shape.Border.Style));
           break;
         case ShapeKind.Triangle:
-          Write(stream, BuildBorderedLine(x, y, w, h, fill, outline, penWidth, shape.Border.Style));
+          Write(stream, BuildTriangle(x, y, w, h, fill, outline, penWidth, shape.Border.Style));
           break;
         case ShapeKind.Diamond:
-          Write(stream, BuildBorderedLineHalf(x, y, w, h, fill, outline, penWidth, shape.Border.Style));
+          Write(stream, BuildDiamond(x, y, w, h, fill, outline, penWidth, shape.Border.Style));
           break;
         default:
           Write(stream, BuildFillCommands(x, y, w, h, shape.Fill));

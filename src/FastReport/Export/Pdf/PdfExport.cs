@@ -206,7 +206,7 @@ namespace FastReport.Export.Pdf
 
                 // start new Pdf Object
                 contentObjectNumber = AddObjectOffset();
-                WriteLine(OutputStream, FormatObjectId(contentObjectNumber));
+                WriteLn(OutputStream, FormatObjectId(contentObjectNumber));
                 if (CompressPages)
                 {
                     using (MemoryStream compressedPage = new MemoryStream())
@@ -239,9 +239,9 @@ namespace FastReport.Export.Pdf
                 }
                 // An end-of-line is written before endstream so the keyword starts on its own line
                 // after the stream data.
-                WriteLine(OutputStream, string.Empty);
-                WriteLine(OutputStream, "endstream");
-                WriteLine(OutputStream, "endobj");
+                WriteLn(OutputStream, string.Empty);
+                WriteLn(OutputStream, "endstream");
+                WriteLn(OutputStream, "endobj");
             }
 
             // assign offsets to fonts that are not saved yet
@@ -263,7 +263,7 @@ namespace FastReport.Export.Pdf
             long pageObjectNumber = AddObjectOffset();
             // The page object's number is kept in PageObjectNumbers.
             PageObjectNumbers.Add(pageObjectNumber);
-            WriteLine(OutputStream, FormatObjectId(pageObjectNumber));
+            WriteLn(OutputStream, FormatObjectId(pageObjectNumber));
             StringBuilder pageDictionary = new StringBuilder(512);
             pageDictionary.AppendLine(ResourceStrings.StringLookup.GetString(63464)).AppendLine(ResourceStrings.StringLookup.GetString(152432));
             pageDictionary.Append(ResourceStrings.StringLookup.GetString(152455))
