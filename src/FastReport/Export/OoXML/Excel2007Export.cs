@@ -338,17 +338,17 @@ namespace FastReport.Export.OoXML
         {
             // Builds the folder tree that the package parts are later written into. It has to
             // exist before Finish packs the document.
-            DirectoryInfo dir = Directory.CreateDirectory(FTempFolder);
-            DirectoryInfo xlDir = Directory.CreateDirectory(this.FTempFolder + @"\xl");
+            Directory.CreateDirectory(FTempFolder);
+            Directory.CreateDirectory(this.FTempFolder + @"\xl");
             Directory.CreateDirectory(this.FTempFolder + @"\xl\printerSettings");
             Directory.CreateDirectory(this.FTempFolder + @"\_rels");
             Directory.CreateDirectory(this.FTempFolder + @"\xl\_rels");
-            DirectoryInfo docProps = Directory.CreateDirectory(this.FTempFolder + @"\docProps");
-            DirectoryInfo workSheets = Directory.CreateDirectory(this.FTempFolder + @"\xl\worksheets");
-            DirectoryInfo workSheetsRels = Directory.CreateDirectory(this.FTempFolder + @"\xl\worksheets\_rels");
-            DirectoryInfo xlDrawings = Directory.CreateDirectory(this.FTempFolder + @"\xl\drawings");
+            Directory.CreateDirectory(this.FTempFolder + @"\docProps");
+            Directory.CreateDirectory(this.FTempFolder + @"\xl\worksheets");
+            Directory.CreateDirectory(this.FTempFolder + @"\xl\worksheets\_rels");
+            Directory.CreateDirectory(this.FTempFolder + @"\xl\drawings");
 
-            DirectoryInfo media = Directory.CreateDirectory(this.FTempFolder + @"\xl\media");
+            Directory.CreateDirectory(this.FTempFolder + @"\xl\media");
 
             // Each run starts from an empty workbook, so running this export again writes only the
             // pages of that run.

@@ -179,16 +179,16 @@ namespace FastReport.Export.OoXML
                 // as given, so callers pass it one-based.
                 if (columnIndex < 26)
                 {
-                    char chref = (char)('A' + columnIndex);
+                    char letter = (char)('A' + columnIndex);
 
-                    columnRef = chref.ToString();
+                    columnRef = letter.ToString();
                 }
                 else
                 {
                     columnIndex -= 26;
-                    char x = (char)('A' + (columnIndex / 26));
-                    char h = (char)('A' + (columnIndex % 26));
-                    columnRef = x.ToString() + h.ToString();
+                    char first = (char)('A' + (columnIndex / 26));
+                    char second = (char)('A' + (columnIndex % 26));
+                    columnRef = first.ToString() + second.ToString();
 
                 }
 
@@ -198,14 +198,14 @@ namespace FastReport.Export.OoXML
 
         internal string MergedRangeReference(int index)
         {
-            int xTop, yTop, xBottom, yBottom;
+            int xTop, yTop, columnSpan, rowSpan;
 
-            FMatrix.MergedCellIndexToCoords(index, out xTop, out yTop, out xBottom, out yBottom);
+            FMatrix.MergedCellIndexToCoords(index, out xTop, out yTop, out columnSpan, out rowSpan);
 
             // The last two coordinates are spans, not corners. A top-left of (2,3) spanning 3
             // columns and 2 rows gives "C4:E5". The range is returned already quoted for use as an
             // attribute.
-            string result = "\"" + CellAddress(xTop, yTop + 1) + ":" + CellAddress(xTop + xBottom - 1, yTop + yBottom) + "\"";
+            string result = "\"" + CellAddress(xTop, yTop + 1) + ":" + CellAddress(xTop + columnSpan - 1, yTop + rowSpan) + "\"";
 
             return result;
         }

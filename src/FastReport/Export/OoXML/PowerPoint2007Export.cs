@@ -307,29 +307,20 @@ namespace FastReport.Export.OoXML
     /// </summary>
     protected override void Start()
     {
-      DirectoryInfo TempFolderInfo = Directory.CreateDirectory(FTempFolder);
+      Directory.CreateDirectory(FTempFolder);
       Directory.CreateDirectory(FTempFolder + "/_rels");
 
-      DirectoryInfo SlideLayoutsDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideLayoutsDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideLayoutsDir);
       Directory.CreateDirectory(FTempFolder + OoXMLStrings.strDocThumbNailsDir);
 
-      DirectoryInfo PptDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.c_strPresDir);
-      DirectoryInfo RelationsDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strPresRelsDir);
-      DirectoryInfo SlidesDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strPresSlidesDir);
-      DirectoryInfo MediaDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strMediaDir);
-      DirectoryInfo SlideLayoutRelationsDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideLayoutsRelsDir);
-      DirectoryInfo SlideMastersDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideMastersDir);
-      DirectoryInfo SlideMasterRelationsDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideMastersRelsDir);
-      DirectoryInfo ThemesDirInfo
-        = Directory.CreateDirectory(FTempFolder + OoXMLStrings.strThemesDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.c_strPresDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strPresRelsDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strPresSlidesDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strMediaDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideLayoutsRelsDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideMastersDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strSlideMastersRelsDir);
+      Directory.CreateDirectory(FTempFolder + OoXMLStrings.strThemesDir);
 
       // Each run starts without the slides of an earlier run of this export.
       slides.Clear();
