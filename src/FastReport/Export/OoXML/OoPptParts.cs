@@ -36,7 +36,7 @@ namespace FastReport.Export.OoXML
   internal class PptShape : OoXMLBase
   {
     private const float EmuPerPixel = 9525f;
-    private PowerPoint2007Export ec;
+    private PowerPoint2007Export export;
     private List<List<string>> paragraphs = new List<List<string>>();
     private List<string> current;
 
@@ -45,13 +45,13 @@ namespace FastReport.Export.OoXML
     public string Name;
     public ReportComponentBase Object;
 
-    public PptShape(int id, int index, string name, ReportComponentBase obj, PowerPoint2007Export ec)
+    public PptShape(int id, int index, string name, ReportComponentBase obj, PowerPoint2007Export export)
     {
       Id = id;
       Index = index;
       Name = name;
       Object = obj;
-      this.ec = ec;
+      this.export = export;
     }
 
     public override string ContentType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image"; } }
@@ -59,8 +59,8 @@ namespace FastReport.Export.OoXML
 
     public float Width { get { return Object.Width; } }
     public float Height { get { return Object.Height; } }
-    internal long X { get { return ec.LeftMarginEmu + (long)(Object.AbsLeft * EmuPerPixel); } }
-    internal long Y { get { return ec.TopMarginEmu + (long)(Object.AbsTop * EmuPerPixel); } }
+    internal long X { get { return export.LeftMarginEmu + (long)(Object.AbsLeft * EmuPerPixel); } }
+    internal long Y { get { return export.TopMarginEmu + (long)(Object.AbsTop * EmuPerPixel); } }
     internal long CX { get { return (long)(Object.Width * EmuPerPixel); } }
     internal long CY { get { return (long)(Object.Height * EmuPerPixel); } }
     internal bool IsPicture { get { return Index > 0 && (Name.EndsWith(".png") || Name.EndsWith(".jpeg")); } }
@@ -127,11 +127,11 @@ namespace FastReport.Export.OoXML
   /// <summary>The base of slides: the export, the slide's relations and the shape writer.</summary>
   internal abstract class OoSlideBase : OoXMLBase
   {
-    protected PowerPoint2007Export ec;
+    protected PowerPoint2007Export export;
 
     protected OoSlideBase(PowerPoint2007Export export)
     {
-      ec = export;
+      this.export = export;
     }
 
     public abstract string SlidesFolder { get; }

@@ -34,7 +34,7 @@ namespace FastReport.Export.OoXML
 
         /// <summary>
         /// Both counters are pre-incremented on the shared export, so each new slide takes the next
-        /// free number. ShapeId lives on ec, so setting it to 1 restarts shape numbering for every
+        /// free number. ShapeId lives on the export, so setting it to 1 restarts shape numbering for every
         /// slide.
         /// </summary>
         internal OoPptSlide(PowerPoint2007Export export) : base(export)
@@ -64,13 +64,13 @@ namespace FastReport.Export.OoXML
         }
 
         /// <summary>
-        /// Stored on ec rather than on the slide, so every writer in this class advances one shared
+        /// Stored on the export rather than on the slide, so every writer in this class advances one shared
         /// counter.
         /// </summary>
         private int ShapeId
         {
-            get { return ec.currentShapeId; }
-            set { ec.currentShapeId = value; }
+            get { return export.currentShapeId; }
+            set { export.currentShapeId = value; }
         }
         
         public int SlideId
@@ -80,8 +80,8 @@ namespace FastReport.Export.OoXML
 
         public int ImageCount
         {
-            get { return ec.ImageCounter; }
-            set { ec.ImageCounter = value; }
+            get { return export.ImageCounter; }
+            set { export.ImageCounter = value; }
         }
 #endregion
 
@@ -90,10 +90,10 @@ namespace FastReport.Export.OoXML
         /// </summary>
         internal void InitializeCounters()
         {
-            ec.SlideNumberCounter = 1;
+            export.SlideNumberCounter = 1;
             slideNumber = 1;
-            slideId = ec.SlideIdCounter = 256;
-            ec.maxShapeId = 0x80000000;
+            slideId = export.SlideIdCounter = 256;
+            export.maxShapeId = 0x80000000;
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace FastReport.Export.OoXML
         /// text is reused so the text writer produces a plain rectangle at the band's absolute
         /// bounds.
         /// </summary>
-        private void WriteBandBase(StreamWriter fileStream, BandBase bandBase)
+        private void WriteBandBase(StreamWriter writer, BandBase bandBase)
         {
             if (bandBase.HasFill || bandBase.HasBorder)
             {
@@ -115,7 +115,7 @@ namespace FastReport.Export.OoXML
                     text.Border = bandBase.Border;
                     text.Text = "";
 
-                    WriteTextObject(fileStream, 0, text);
+                    WriteTextObject(writer, 0, text);
                 }
             }
         }
@@ -123,10 +123,10 @@ namespace FastReport.Export.OoXML
         /// <summary>
         /// Any ShapeKind not listed below throws, which stops the whole page.
         /// </summary>
-        private void WriteShapeObject(StreamWriter fileStream, ShapeObject shapeObj)
+        private void WriteShapeObject(StreamWriter writer, ShapeObject shapeObj)
         {
             string shapeTypeStr;
-            PptShape pptShape = new PptShape(ShapeId + 1, 0, shapeObj.ToString() + "_" + ShapeId, shapeObj, ec);
+            PptShape pptShape = new PptShape(ShapeId + 1, 0, shapeObj.ToString() + "_" + ShapeId, shapeObj, export);
             switch (shapeObj.Shape)
             {
                 case ShapeKind.Diamond:
@@ -157,12 +157,12 @@ namespace FastReport.Export.OoXML
             
             // WriteShape receives ShapeId before it is advanced. The +8 afterwards reserves the ids
             // this shape consumes.
-            WriteShape(fileStream, pptShape, shapeTypeStr, ShapeId);
+            WriteShape(writer, pptShape, shapeTypeStr, ShapeId);
             
             ShapeId += 8;
         }
 
-        private void WriteTextObject(StreamWriter fileStream, int shapeIndex, TextObject textObj)
+        private void WriteTextObject(StreamWriter writer, int shapeIndex, TextObject textObj)
         {
             PptShape pptShape;
             
@@ -179,7 +179,7 @@ namespace FastReport.Export.OoXML
             }
             else
             {
-                pptShape = new PptShape(ShapeId + 1, 0, "TextObject_" + ShapeId, textObj, ec);
+                pptShape = new PptShape(ShapeId + 1, 0, "TextObject_" + ShapeId, textObj, export);
             }
 
             // Font sizes are normalised to 96 dpi. At 144 dpi the scale is 0.667, so a 12 pt font
@@ -246,7 +246,7 @@ namespace FastReport.Export.OoXML
             }
 
             // WriteShape uses the current ShapeId, and the counter then moves on by 6.
-            WriteShape(fileStream, pptShape, "rect", ShapeId);
+            WriteShape(writer, pptShape, "rect", ShapeId);
             ShapeId = ShapeId + 6;
         }
 
@@ -254,35 +254,35 @@ namespace FastReport.Export.OoXML
         /// The extent is Width/Height times the multiplier, truncated, with the offset fixed at
         /// 0,0.
         /// </summary>
-        private void WriteLineObject(StreamWriter fileStream, LineObject lineObject)
+        private void WriteLineObject(StreamWriter writer, LineObject lineObject)
         {
-            PptShape pptShape = new PptShape(ShapeId + 1, 0, "LineObject_" + ShapeId, lineObject, ec);
-            fileStream.WriteLine("<p:sp>");
-            pptShape.WriteNvSpPr(fileStream);
+            PptShape pptShape = new PptShape(ShapeId + 1, 0, "LineObject_" + ShapeId, lineObject, export);
+            writer.WriteLine("<p:sp>");
+            pptShape.WriteNvSpPr(writer);
 
             if (lineObject.Diagonal)
             {
-                pptShape.WriteSpPr(fileStream, "leftRight");
+                pptShape.WriteSpPr(writer, "leftRight");
             }
             else
             {
-                pptShape.WriteSpPr(fileStream, "rightDown");
+                pptShape.WriteSpPr(writer, "rightDown");
             }
-            fileStream.WriteLine("<p:spPr>");
-            fileStream.WriteLine("<a:xfrm>");
-            fileStream.WriteLine("<a:off x=\"0\" y=\"0\"/>");
-            fileStream.WriteLine("<a:ext cx=\"" + (ulong)(pptShape.Width * convertTextSize) + "\" " + "cy=\"" + (ulong)(pptShape.Height * convertTextSize) + "\"/>");
-            fileStream.WriteLine("</a:xfrm>");
-            fileStream.WriteLine("<a:prstGeom prst=\"rect\">");
-            fileStream.WriteLine("</a:prstGeom>");
-            fileStream.WriteLine("</p:spPr>");
-            fileStream.WriteLine("</p:sp>");
+            writer.WriteLine("<p:spPr>");
+            writer.WriteLine("<a:xfrm>");
+            writer.WriteLine("<a:off x=\"0\" y=\"0\"/>");
+            writer.WriteLine("<a:ext cx=\"" + (ulong)(pptShape.Width * convertTextSize) + "\" " + "cy=\"" + (ulong)(pptShape.Height * convertTextSize) + "\"/>");
+            writer.WriteLine("</a:xfrm>");
+            writer.WriteLine("<a:prstGeom prst=\"rect\">");
+            writer.WriteLine("</a:prstGeom>");
+            writer.WriteLine("</p:spPr>");
+            writer.WriteLine("</p:sp>");
             ShapeId = ShapeId + 1;
         }
 
-        private PptShape SaveToPng(ReportComponentBase textObj, int shapeIndex, string fileName, bool useBackColor)
+        private PptShape SaveToPng(ReportComponentBase obj, int shapeIndex, string fileName, bool useBackColor)
         {
-            return SaveToPng(textObj, shapeIndex, fileName, useBackColor, 1);
+            return SaveToPng(obj, shapeIndex, fileName, useBackColor, 1);
         }
 
         /// <summary>
@@ -290,36 +290,36 @@ namespace FastReport.Export.OoXML
         /// "rect" and counter 5 in PNG mode, the file is media/imagerect5.png, and the shape refers
         /// to "rect5.png".
         /// </summary>
-        private PptShape SaveToPng(ReportComponentBase textObj, int shapeIndex, string fileName, bool useBackColor, float imageResolutionRatio)
+        private PptShape SaveToPng(ReportComponentBase obj, int shapeIndex, string fileName, bool useBackColor, float imageResolutionRatio)
         {
-            ec.ImageCounter = ec.ImageCounter + 1;
+            export.ImageCounter = export.ImageCounter + 1;
             string extension = ".png";
             System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Png;
-            if (ec.ImageFormat == PptImageFormat.Jpeg)
+            if (export.ImageFormat == PptImageFormat.Jpeg)
             {
                 extension = ".jpeg";
                 format = System.Drawing.Imaging.ImageFormat.Jpeg;
             }
 
-            string filePath = ec.TempFolder + "/media/image" + fileName + ec.ImageCounter + extension;
+            string filePath = export.TempFolder + "/media/image" + fileName + export.ImageCounter + extension;
 
             // Pixel size is the object size times the ratio, rounded. A 100-wide object at ratio 3
             // gives 300 px. A zero width or height makes Bitmap throw ArgumentException.
-            using (Image img = new Bitmap((int)Math.Round((textObj.Width * imageResolutionRatio)), (int)Math.Round((textObj.Height * imageResolutionRatio))))
+            using (Image img = new Bitmap((int)Math.Round((obj.Width * imageResolutionRatio)), (int)Math.Round((obj.Height * imageResolutionRatio))))
             using (Graphics g = Graphics.FromImage(img))
             using (var cache = new GraphicCache())
             {
                 // Shifts drawing so the object's absolute position lands at the bitmap origin,
                 // scaled by the same ratio.
-                g.TranslateTransform(-textObj.AbsLeft * imageResolutionRatio, -textObj.AbsTop * imageResolutionRatio);
+                g.TranslateTransform(-obj.AbsLeft * imageResolutionRatio, -obj.AbsTop * imageResolutionRatio);
                 // Without the clear, the bitmap keeps its initial transparent pixels.
                 if (useBackColor)
                     g.Clear(Color.White);
-                textObj.Draw(new FRPaintEventArgs(g, imageResolutionRatio, imageResolutionRatio, cache));
+                obj.Draw(new FRPaintEventArgs(g, imageResolutionRatio, imageResolutionRatio, cache));
                 img.Save(filePath, format);
             }
 
-            return new PptShape(ShapeId + 1, shapeIndex, fileName + ec.ImageCounter + extension, textObj, ec);
+            return new PptShape(ShapeId + 1, shapeIndex, fileName + export.ImageCounter + extension, obj, export);
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace FastReport.Export.OoXML
         /// the cached shape and are handed the current object. shapeIndex advances only when a new
         /// image is written, and the caller gets the updated value back through newShapeIndex.
         /// </summary>
-        private void WriteCheckBoxObject(StreamWriter fileStream, int shapeIndex, CheckBoxObject checkBoxObj, out int newShapeIndex)
+        private void WriteCheckBoxObject(StreamWriter writer, int shapeIndex, CheckBoxObject checkBoxObj, out int newShapeIndex)
         {
             PptShape pptShape;
             string objName = checkBoxObj.Name + checkBoxObj.Checked;
@@ -344,11 +344,11 @@ namespace FastReport.Export.OoXML
                 pptShape.SetData(checkBoxObj);
             }
             
-            fileStream.WriteLine("<p:pic>");
-            pptShape.WriteNvPicPr(fileStream, ShapeId);
-            pptShape.WriteBlipFill(fileStream);
-            pptShape.WriteSpPr(fileStream, "rect");
-            fileStream.WriteLine("</p:pic>");
+            writer.WriteLine("<p:pic>");
+            pptShape.WriteNvPicPr(writer, ShapeId);
+            pptShape.WriteBlipFill(writer);
+            pptShape.WriteSpPr(writer, "rect");
+            writer.WriteLine("</p:pic>");
 
             newShapeIndex = shapeIndex;
             ShapeId = ShapeId + 1;
@@ -358,17 +358,17 @@ namespace FastReport.Export.OoXML
         /// Images are rendered at three times the object size. Everything except PictureObject gets
         /// a white background first.
         /// </summary>
-        private void WriteImageToSlide(StreamWriter fileStream, int shapeIndex, ReportComponentBase textObj, string fileName)
+        private void WriteImageToSlide(StreamWriter writer, int shapeIndex, ReportComponentBase obj, string fileName)
         {
-            PptShape pptShape = SaveToPng(textObj, shapeIndex, fileName, !(textObj is PictureObject), 3);
+            PptShape pptShape = SaveToPng(obj, shapeIndex, fileName, !(obj is PictureObject), 3);
             
-            fileStream.WriteLine("<p:pic>");
+            writer.WriteLine("<p:pic>");
             // ImageCounter was just incremented inside SaveToPng, so this id matches the saved
             // file's number.
-            pptShape.WriteNvPicPr(fileStream, ec.ImageCounter);
-            pptShape.WriteBlipFill(fileStream);
-            pptShape.WriteSpPr(fileStream, "rect");
-            fileStream.WriteLine("</p:pic>");
+            pptShape.WriteNvPicPr(writer, export.ImageCounter);
+            pptShape.WriteBlipFill(writer);
+            pptShape.WriteSpPr(writer, "rect");
+            writer.WriteLine("</p:pic>");
             AddPartRelation(shapeIndex, pptShape);
             ShapeId = ShapeId + 1;
         }
@@ -377,7 +377,7 @@ namespace FastReport.Export.OoXML
         /// Tables are written in three passes: the background rectangle, then each cell, then the
         /// border drawn last so it sits above the cells.
         /// </summary>
-        private void WriteTableBaseObject(StreamWriter fileStream, FastReport.Table.TableBase tb)
+        private void WriteTableBaseObject(StreamWriter writer, FastReport.Table.TableBase tb)
         {
             using (TextObject text = new TextObject())
             {
@@ -394,7 +394,7 @@ namespace FastReport.Export.OoXML
                 text.Height = tb.Height;
                 text.Fill = tb.Fill;
                 text.Text = "";
-                WriteTextObject(fileStream, 0, text);
+                WriteTextObject(writer, 0, text);
 
                 float x = 0f;
                 for (int k = 0; k < tb.Columns.Count; k++)
@@ -411,7 +411,7 @@ namespace FastReport.Export.OoXML
                             // table.
                             cell.Left = x;
                             cell.Top = y;
-                            WriteTextObject(fileStream, 0, cell);
+                            WriteTextObject(writer, 0, cell);
                         }
                         y += tb.Rows[j].Height;
                     }
@@ -421,7 +421,7 @@ namespace FastReport.Export.OoXML
 
                 text.Fill = new SolidFill();
                 text.Border = tb.Border;
-                WriteTextObject(fileStream, 0, text);
+                WriteTextObject(writer, 0, text);
             }
         }
 
@@ -433,25 +433,25 @@ namespace FastReport.Export.OoXML
                 AddPartRelation(++shapeIndex, pptSlideLayout);
             }
             using (FileStream slideFile = new FileStream(pptExport.TempFolder + "/" + FileName, FileMode.Create))
-            using (StreamWriter fileStream = new StreamWriter(slideFile))
+            using (StreamWriter writer = new StreamWriter(slideFile))
             {
-                fileStream.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
-                fileStream.WriteLine("<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\">");
-                fileStream.WriteLine("<p:cSld>");
-                fileStream.WriteLine("<p:spTree>");
-                fileStream.WriteLine(" <p:nvGrpSpPr>");
-                fileStream.WriteLine(" <p:cNvPr id=\"1\" name=\"\"/>");
-                fileStream.WriteLine(" <p:cNvGrpSpPr/>");
-                fileStream.WriteLine(" <p:nvPr/>");
-                fileStream.WriteLine(" </p:nvGrpSpPr>");
-                fileStream.WriteLine(" <p:grpSpPr>");
-                fileStream.WriteLine(" <a:xfrm>");
-                fileStream.WriteLine(" <a:off x=\"0\" y=\"0\"/>");
-                fileStream.WriteLine(" <a:ext cx=\"4000500\" cy=\"4400550\"/>");
-                fileStream.WriteLine(" <a:chOff x=\"0\" y=\"0\"/>");
-                fileStream.WriteLine(" <a:chExt cx=\"4000500\" cy=\"4400550\"/>");
-                fileStream.WriteLine(" </a:xfrm>");
-                fileStream.WriteLine(" </p:grpSpPr>");
+                writer.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>");
+                writer.WriteLine("<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\">");
+                writer.WriteLine("<p:cSld>");
+                writer.WriteLine("<p:spTree>");
+                writer.WriteLine(" <p:nvGrpSpPr>");
+                writer.WriteLine(" <p:cNvPr id=\"1\" name=\"\"/>");
+                writer.WriteLine(" <p:cNvGrpSpPr/>");
+                writer.WriteLine(" <p:nvPr/>");
+                writer.WriteLine(" </p:nvGrpSpPr>");
+                writer.WriteLine(" <p:grpSpPr>");
+                writer.WriteLine(" <a:xfrm>");
+                writer.WriteLine(" <a:off x=\"0\" y=\"0\"/>");
+                writer.WriteLine(" <a:ext cx=\"4000500\" cy=\"4400550\"/>");
+                writer.WriteLine(" <a:chOff x=\"0\" y=\"0\"/>");
+                writer.WriteLine(" <a:chExt cx=\"4000500\" cy=\"4400550\"/>");
+                writer.WriteLine(" </a:xfrm>");
+                writer.WriteLine(" </p:grpSpPr>");
 
                 // A watermark not shown on top is written before the content, so it sits behind
                 // it. A watermark on top is written after the objects below.
@@ -459,7 +459,7 @@ namespace FastReport.Export.OoXML
                 {
                     if (!page.Watermark.ShowTextOnTop)
                     {
-                        WriteWatermark(fileStream, page);
+                        WriteWatermark(writer, page);
                     }
                 }
 
@@ -482,45 +482,45 @@ namespace FastReport.Export.OoXML
                         }
                         else if (reportComp is FastReport.Table.TableBase)
                         {
-                            WriteTableBaseObject(fileStream, reportComp as FastReport.Table.TableBase);
+                            WriteTableBaseObject(writer, reportComp as FastReport.Table.TableBase);
                         }
                         else if (reportComp is TextObject)
                         {
-                            WriteTextObject(fileStream, ++shapeIndex, reportComp as TextObject);
+                            WriteTextObject(writer, ++shapeIndex, reportComp as TextObject);
                         }
                         else if (reportComp is BandBase)
                         {
-                            WriteBandBase(fileStream, reportComp as BandBase);
+                            WriteBandBase(writer, reportComp as BandBase);
                         }
                         else if (reportComp is LineObject)
                         {
-                            WriteLineObject(fileStream, reportComp as LineObject);
+                            WriteLineObject(writer, reportComp as LineObject);
                         }
                         else if (reportComp is ShapeObject)
                         {
-                            WriteShapeObject(fileStream, reportComp as ShapeObject);
+                            WriteShapeObject(writer, reportComp as ShapeObject);
                         }
                         else if (reportComp is PictureObject)
                         {
-                            WriteImageToSlide(fileStream, ++shapeIndex, reportComp as PictureObject, "rect");
+                            WriteImageToSlide(writer, ++shapeIndex, reportComp as PictureObject, "rect");
                         }
                         else if (reportComp is FastReport.MSChart.MSChartObject)
                         {
-                            WriteImageToSlide(fileStream, ++shapeIndex, reportComp, "rect");
+                            WriteImageToSlide(writer, ++shapeIndex, reportComp, "rect");
                         }
                         else if (reportComp is RichObject)
                         {
-                            WriteImageToSlide(fileStream, ++shapeIndex, reportComp, "rect");
+                            WriteImageToSlide(writer, ++shapeIndex, reportComp, "rect");
                         }
                         else if (reportComp is CheckBoxObject)
                         {
                             // The index is passed in unchanged and read back, because the
                             // check-box writer decides whether to advance it.
-                            WriteCheckBoxObject(fileStream, shapeIndex, reportComp as CheckBoxObject, out shapeIndex);
+                            WriteCheckBoxObject(writer, shapeIndex, reportComp as CheckBoxObject, out shapeIndex);
                         }
                         else if (reportComp != null)
                         {
-                            WriteImageToSlide(fileStream, ++shapeIndex, reportComp, "rect");
+                            WriteImageToSlide(writer, ++shapeIndex, reportComp, "rect");
                         }
                     }
                 }
@@ -528,13 +528,13 @@ namespace FastReport.Export.OoXML
                 {
                     if (page.Watermark.ShowTextOnTop)
                     {
-                        WriteWatermark(fileStream, page);
+                        WriteWatermark(writer, page);
                     }
                 }
-                fileStream.WriteLine("</p:spTree>");
-                fileStream.WriteLine("</p:cSld>");
-                WriteColorMapOverride(fileStream);
-                fileStream.WriteLine("</p:sld>");
+                writer.WriteLine("</p:spTree>");
+                writer.WriteLine("</p:cSld>");
+                WriteColorMapOverride(writer);
+                writer.WriteLine("</p:sld>");
             }
 
                 // Written after the slide stream is closed.
@@ -545,7 +545,7 @@ namespace FastReport.Export.OoXML
         /// This changes the watermark's TextObject itself, setting its bounds and angle. A null
         /// TextObject writes nothing.
         /// </summary>
-        private void WriteWatermark(StreamWriter fileStream, ReportPage page)
+        private void WriteWatermark(StreamWriter writer, ReportPage page)
         {
             TextObject text = page.Watermark.TextObject;
 
@@ -571,17 +571,17 @@ namespace FastReport.Export.OoXML
                     // Radians are converted to degrees and truncated. For a 210 x 297 page,
                     // atan(1.414) ≈ 54.7°, giving 54 here and 360 - 54 = 306 for the forward
                     // diagonal.
-                    angle = 360 - (int)(Math.Atan((double)(watermarkTextRect.Height / watermarkTextRect.Width)) * 57.29577951308232);
+                    angle = 360 - (int)(Math.Atan(watermarkTextRect.Height / watermarkTextRect.Width) * 57.29577951308232);
                     break;
                 case WatermarkTextRotation.BackwardDiagonal:
-                    angle = (int)(Math.Atan((double)(watermarkTextRect.Height / watermarkTextRect.Width)) * 57.29577951308232);
+                    angle = (int)(Math.Atan(watermarkTextRect.Height / watermarkTextRect.Width) * 57.29577951308232);
                     break;
                 default:
                     break;
             }
             text.Angle = angle;
 
-            WriteTextObject(fileStream, 0, text);
+            WriteTextObject(writer, 0, text);
         }
     }
     
