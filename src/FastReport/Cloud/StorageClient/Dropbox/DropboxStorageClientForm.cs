@@ -71,15 +71,15 @@ namespace FastReport.Cloud.StorageClient.Dropbox
             cbFormat.SelectedIndex = 0;
 
             XmlItem root = Config.Root.FindItem(StringLookup.Get(17829)).FindItem(StringLookup.Get(17854));
-            string deviceKey = root.GetProp(StringLookup.Get(17471));
-            string deviceSecret = root.GetProp(StringLookup.Get(17500));
+            string appKey = root.GetProp(StringLookup.Get(17471));
+            string appSecret = root.GetProp(StringLookup.Get(17500));
             
             // The stored key and secret replace the AppInfo values only when both are present; one
             // alone is ignored.
-            if (!string.IsNullOrEmpty(deviceKey) && !string.IsNullOrEmpty(deviceSecret))
+            if (!string.IsNullOrEmpty(appKey) && !string.IsNullOrEmpty(appSecret))
             {
-                DropboxStorageClient.AppInfo.Key = deviceKey;
-                DropboxStorageClient.AppInfo.Secret = deviceSecret;
+                DropboxStorageClient.AppInfo.Key = appKey;
+                DropboxStorageClient.AppInfo.Secret = appSecret;
             }
             
             string isUserAuthorized = root.GetProp(StringLookup.Get(17885));
