@@ -84,16 +84,16 @@ namespace FastReport.Export.Pdf
             // share one /gstN entry.
             string alphaString = FloatToString(color.A / 255f);
 
-            int alpha = this.FillAlphaStates.IndexOf(alphaString);
-            if (alpha == -1)
+            int stateIndex = this.FillAlphaStates.IndexOf(alphaString);
+            if (stateIndex == -1)
             {
                 this.FillAlphaStates.Add(alphaString);
-                alpha = this.FillAlphaStates.Count - 1;
+                stateIndex = this.FillAlphaStates.Count - 1;
             }
 
             // N is the 0-based index into FillAlphaStates, so that list's order must match the
             // order the states are written out.
-            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" gs");
+            sb.Append("\n/gst").Append(stateIndex.ToString()).AppendLine(" gs");
             return sb.ToString();
         }
 
@@ -113,14 +113,14 @@ namespace FastReport.Export.Pdf
 
             string alphaString = FloatToString(color.A / 255f);
 
-            int alpha = this.StrokeAlphaStates.IndexOf(alphaString);
-            if (alpha == -1)
+            int stateIndex = this.StrokeAlphaStates.IndexOf(alphaString);
+            if (stateIndex == -1)
             {
                 this.StrokeAlphaStates.Add(alphaString);
-                alpha = this.StrokeAlphaStates.Count - 1;
+                stateIndex = this.StrokeAlphaStates.Count - 1;
             }
 
-            sb.Append("\n/gst").Append(alpha.ToString()).AppendLine(" gs");
+            sb.Append("\n/gst").Append(stateIndex.ToString()).AppendLine(" gs");
 
             return sb.ToString();
         }

@@ -334,21 +334,21 @@ namespace FastReport.Export.Pdf
         {
             if (!string.IsNullOrEmpty(page.Watermark.Text))
             {
-                using (TextObject b = new TextObject())
+                using (TextObject textObject = new TextObject())
                 {
-                    b.HorzAlign = HorzAlign.Center;
-                    b.VertAlign = VertAlign.Center;
+                    textObject.HorzAlign = HorzAlign.Center;
+                    textObject.VertAlign = VertAlign.Center;
                     // The watermark text box covers the whole sheet, margins included, and is
                     // centred both ways.
-                    b.Left = -PageLeftOffset / PixelScale;
-                    b.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
-                    b.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
-                    b.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
-                    b.Text = page.Watermark.Text;
-                    b.TextFill = page.Watermark.TextFill;
+                    textObject.Left = -PageLeftOffset / PixelScale;
+                    textObject.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
+                    textObject.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
+                    textObject.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
+                    textObject.Text = page.Watermark.Text;
+                    textObject.TextFill = page.Watermark.TextFill;
                     if (page.Watermark.TextRotation == WatermarkTextRotation.Vertical)
                     {
-                        b.Angle = 270;
+                        textObject.Angle = 270;
                     }
                     else if (page.Watermark.TextRotation == WatermarkTextRotation.ForwardDiagonal)
                     {
@@ -356,23 +356,23 @@ namespace FastReport.Export.Pdf
                         // fixes the diagonal's angle whatever the units. For A4 (210×297 mm),
                         // atan(297/210) gives 54.7°, cast to 54, so forward diagonal is 306 and
                         // backward diagonal is 54.
-                        b.Angle = 360 - (int)(Math.Atan(b.Height / b.Width) * 57.29577951308232);
+                        textObject.Angle = 360 - (int)(Math.Atan(textObject.Height / textObject.Width) * 57.29577951308232);
                     }
                     else if (page.Watermark.TextRotation == WatermarkTextRotation.BackwardDiagonal)
                     {
-                        b.Angle = (int)(Math.Atan(b.Height / b.Width) * 57.29577951308232);
+                        textObject.Angle = (int)(Math.Atan(textObject.Height / textObject.Width) * 57.29577951308232);
                     }
-                    b.Font = page.Watermark.Font;
+                    textObject.Font = page.Watermark.Font;
                     // A text colour is only taken from a solid fill; other fill types leave
                     // TextColor unchanged.
                     if (page.Watermark.TextFill is SolidFill)
                     {
-                        b.TextColor = (page.Watermark.TextFill as SolidFill).Color;
+                        textObject.TextColor = (page.Watermark.TextFill as SolidFill).Color;
                     }
                     // The transparent background means only the text is drawn over the page.
-                    b.Fill = new SolidFill(Color.Transparent);
-                    b.FillColor = Color.Transparent;
-                    WriteObject(stream, b, false);
+                    textObject.Fill = new SolidFill(Color.Transparent);
+                    textObject.FillColor = Color.Transparent;
+                    WriteObject(stream, textObject, false);
                 }
             }
         }
@@ -381,30 +381,30 @@ namespace FastReport.Export.Pdf
         {
             if (page.Watermark.Image != null)
             {
-                using (PictureObject b = new PictureObject())
+                using (PictureObject picture = new PictureObject())
                 {
-                    b.Left = -PageLeftOffset / PixelScale;
-                    b.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
-                    b.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
-                    b.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
+                    picture.Left = -PageLeftOffset / PixelScale;
+                    picture.Top = -page.TopMargin * MillimeterToPointScale / PixelScale;
+                    picture.Width = page.PaperWidth * MillimeterToPointScale / PixelScale;
+                    picture.Height = page.PaperHeight * MillimeterToPointScale / PixelScale;
 
-                    b.SizeMode = PictureBoxSizeMode.Normal;
+                    picture.SizeMode = PictureBoxSizeMode.Normal;
                     // The bitmap size is the box size truncated to whole units, and it starts
                     // cleared to transparent. The watermark image is drawn into it at scale 1.
-                    b.Image = new Bitmap((int)b.Width, (int)b.Height);
-                    using (Graphics g = Graphics.FromImage(b.Image))
+                    picture.Image = new Bitmap((int)picture.Width, (int)picture.Height);
+                    using (Graphics g = Graphics.FromImage(picture.Image))
                     {
                         g.Clear(Color.Transparent);
                         page.Watermark.DrawImage(
                             new FRPaintEventArgs(g, 1, 1, this.Report.GraphicCache),
-                            new RectangleF(0, 0, b.Width, b.Height), this.Report,
+                            new RectangleF(0, 0, picture.Width, picture.Height), this.Report,
                             true);
                     }
-                    b.Transparency = page.Watermark.ImageTransparency;
+                    picture.Transparency = page.Watermark.ImageTransparency;
 
-                    b.Fill = new SolidFill(Color.Transparent);
-                    b.FillColor = Color.Transparent;
-                    WriteObject(stream, b, false, DefaultObjectMode);
+                    picture.Fill = new SolidFill(Color.Transparent);
+                    picture.FillColor = Color.Transparent;
+                    WriteObject(stream, picture, false, DefaultObjectMode);
                 }
             }
         }
