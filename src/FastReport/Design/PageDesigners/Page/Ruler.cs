@@ -282,16 +282,16 @@ namespace FastReport.Design.PageDesigners.Page
             {
                 if (fSelectedGuide == -1)
                     return;
-                float d_x = e.X / zoom - fLastPoint.X;
-                float d_y = e.Y / zoom - fLastPoint.Y;
-                if (!SnapToGrid(ref d_x, ref d_y))
+                float deltaX = e.X / zoom - fLastPoint.X;
+                float deltaY = e.Y / zoom - fLastPoint.Y;
+                if (!SnapToGrid(ref deltaX, ref deltaY))
                     return;
                 fGuideMove = true;
-                UpdateGuide(d_x);
+                UpdateGuide(deltaX);
                 // The start point advances only by the applied (snapped) delta, so the leftover 3
                 // in the example above carries into the next move.
-                fLastPoint.X += d_x;
-                fLastPoint.Y += d_y;
+                fLastPoint.X += deltaX;
+                fLastPoint.Y += deltaY;
             }
         }
         protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs e)

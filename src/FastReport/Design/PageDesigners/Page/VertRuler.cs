@@ -13,7 +13,7 @@ namespace FastReport.Design.PageDesigners.Page
   {
     #region Private Fields
     
-    private PointF point;
+    private PointF lastPoint;
     private bool mouseDown;
     private bool bandMoved;
     private int guideIndex = -1;
@@ -95,7 +95,6 @@ namespace FastReport.Design.PageDesigners.Page
             s = (lineValue / 10).ToString();
           
           SizeF size = g.MeasureString(s, font);
-          // This local hides the field of the same name; the drag anchor is untouched.
           PointF point = new PointF(Width - size.Height - 7, Origin + yl + size.Width / 2);
           System.Drawing.Drawing2D.GraphicsState state = g.Save();
           g.TranslateTransform(point.X + size.Height / 2, point.Y + size.Width / 2);
@@ -177,11 +176,11 @@ namespace FastReport.Design.PageDesigners.Page
     /// The guide is removed only if dropped outside the ruler or now outside the band's 0..Height
     /// range; otherwise it is just deselected.
     /// </summary>
-    private void DeleteGuide(bool emergency)
+    private void DeleteGuide(bool outside)
     {
       float value = guideOwner.Guides[guideIndex];
       
-      if (emergency || value < 0 || value > guideOwner.Height)
+      if (outside || value < 0 || value > guideOwner.Height)
         guideOwner.Guides.RemoveAt(guideIndex);
 
       guideIndex = -1;
@@ -247,7 +246,7 @@ namespace FastReport.Design.PageDesigners.Page
         return;
 
       float factor = ReportWorkspace.Zoom;
-      point = new PointF(e.X / factor, e.Y / factor);
+      lastPoint = new PointF(e.X / factor, e.Y / factor);
       mouseDown = true;
       bandMoved = false;
 
@@ -300,8 +299,8 @@ namespace FastReport.Design.PageDesigners.Page
       }
       else if (e.Button == MouseButtons.Left)
       {
-        float deltaX = e.X / factor - point.X;
-        float deltaY = e.Y / factor - point.Y;
+        float deltaX = e.X / factor - lastPoint.X;
+        float deltaY = e.Y / factor - lastPoint.Y;
 
         // When snapping rejects the move, the anchor stays put, so small moves add up until a step
         // is reached.
@@ -322,8 +321,8 @@ namespace FastReport.Design.PageDesigners.Page
           }
         }
         // The anchor advances by the applied, possibly snapped, delta.
-        point.X += deltaX;
-        point.Y += deltaY;
+        lastPoint.X += deltaX;
+        lastPoint.Y += deltaY;
       }
     }
 
