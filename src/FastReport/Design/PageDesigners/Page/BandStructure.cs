@@ -18,7 +18,7 @@ namespace FastReport.Design.PageDesigners.Page
   {
     #region Private fields
 
-    private BandStructureNode treeView;
+    private BandStructureNode rootNode;
     private ReportPageDesigner designer;
     private int scrollOffset;	  
     public Button ConfigureButton;
@@ -50,7 +50,7 @@ namespace FastReport.Design.PageDesigners.Page
     public BandStructure(ReportPageDesigner pageDesigner)
     {
       designer = pageDesigner;
-      treeView = new BandStructureNode();
+      rootNode = new BandStructureNode();
       ConfigureButton = new Button();
       ConfigureButton.Height = 24;
       ConfigureButton.Dock = DockStyle.Top;
@@ -76,16 +76,16 @@ namespace FastReport.Design.PageDesigners.Page
 
     private void ConfigureButton_Click(object sender, EventArgs e)
     {
-      ConfigureBandsForm bsf = new ConfigureBandsForm(ActiveDesigner);
+      ConfigureBandsForm form = new ConfigureBandsForm(ActiveDesigner);
       try
       {
-        bsf.Page = Page;
-        bsf.ShowDialog();
+        form.Page = Page;
+        form.ShowDialog();
       }
       finally
       {
         // The dialog is disposed even if ShowDialog throws.
-        if (bsf != null) bsf.Dispose();
+        if (form != null) form.Dispose();
       }
     }
 	  
@@ -111,9 +111,9 @@ namespace FastReport.Design.PageDesigners.Page
       childNode.AddBand(band.Header);
       childNode.AddBand(band);
 
-      foreach (BandBase child_band in band.Bands)
+      foreach (BandBase childBand in band.Bands)
       {
-        ProcessChildBand(child_band, childNode);
+        ProcessChildBand(childBand, childNode);
       }
 
       childNode.AddBand(band.Footer);
@@ -154,32 +154,32 @@ namespace FastReport.Design.PageDesigners.Page
       // build bands tree
       if (Page.TitleBeforeHeader)
       {
-        AddBandToStructure(Page.ReportTitle, treeView);
-        AddBandToStructure(Page.PageHeader, treeView);
+        AddBandToStructure(Page.ReportTitle, rootNode);
+        AddBandToStructure(Page.PageHeader, rootNode);
       }
       else
       {
-        AddBandToStructure(Page.PageHeader, treeView);
-        AddBandToStructure(Page.ReportTitle, treeView);
+        AddBandToStructure(Page.PageHeader, rootNode);
+        AddBandToStructure(Page.ReportTitle, rootNode);
       }
 
-      AddBandToStructure(Page.ColumnHeader, treeView);
+      AddBandToStructure(Page.ColumnHeader, rootNode);
 
       foreach (BandBase band in Page.Bands)
       {
-        ProcessChildBand(band, treeView);
+        ProcessChildBand(band, rootNode);
       }
 
-      AddBandToStructure(Page.ColumnFooter, treeView);
-      AddBandToStructure(Page.ReportSummary, treeView);
-      AddBandToStructure(Page.PageFooter, treeView);
-      AddBandToStructure(Page.Overlay, treeView);
+      AddBandToStructure(Page.ColumnFooter, rootNode);
+      AddBandToStructure(Page.ReportSummary, rootNode);
+      AddBandToStructure(Page.PageFooter, rootNode);
+      AddBandToStructure(Page.Overlay, rootNode);
     }
 
     private void FlatTree(List<BandStructureNode> list, BandStructureNode node)
     {
       // The root only holds the tree and has no bands, so it is never drawn or hit-tested.
-      if (node != treeView)
+      if (node != rootNode)
         list.Add(node);
 
       foreach (BandStructureNode child in node.Children)
@@ -191,7 +191,7 @@ namespace FastReport.Design.PageDesigners.Page
     private void DrawStructure(Graphics g)
     {
       List<BandStructureNode> list = new List<BandStructureNode>();
-      FlatTree(list, treeView);
+      FlatTree(list, rootNode);
 
       // draw bands tree
       foreach (BandStructureNode node in list)
@@ -199,18 +199,18 @@ namespace FastReport.Design.PageDesigners.Page
         // The 24 matches the configure button's height, so boxes start below the button; the
         // scroll offset then shifts everything vertically.
         int offsetY = 24 + ScrollOffset;
-        RectangleF rect1 = new RectangleF(node.Left, node.Top + offsetY, Width - node.Left - 1, node.Height);
-        BandBase band_caption = null;
+        RectangleF nodeRect = new RectangleF(node.Left, node.Top + offsetY, Width - node.Left - 1, node.Height);
+        BandBase captionBand = null;
         // The caption comes from the first group header or data band; otherwise it is the node's
         // last band. Every node has at least one band, because callers return on null before
         // creating a child.
         foreach (BandBase band in node.Bands)
         {
-          band_caption = band;
+          captionBand = band;
           if (band is GroupHeaderBand) break;
           if (band is DataBand) break;
         }
-        band_caption.DrawBandTabCaption(g, rect1, false);
+        captionBand.DrawBandTabCaption(g, nodeRect, false);
         g.DrawRectangle(SystemPens.ControlDark, node.Left, node.Top + offsetY,
           Width - node.Left - 1, node.Height);
         float zoom = ReportWorkspace.ZoomFactor;
@@ -259,7 +259,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (designer.Locked) return;
       // The tree is rebuilt on every paint. Without Reset, nodes from earlier paints would
       // accumulate and be drawn again.
-      treeView.Reset();      
+      rootNode.Reset();      
       FillStructure();
       DrawStructure(e.Graphics);
     }
@@ -270,7 +270,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (designer.Locked) return;
       
       List<BandStructureNode> list = new List<BandStructureNode>();
-      FlatTree(list, treeView);
+      FlatTree(list, rootNode);
       float zoom = ReportWorkspace.ZoomFactor;
       // Must use the same 24-pixel button height and scroll offset as the drawing, or clicks
       // select a band other than the one shown under the cursor.
