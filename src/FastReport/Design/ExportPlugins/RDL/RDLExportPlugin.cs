@@ -187,27 +187,27 @@ namespace FastReport.Design.ExportPlugins.RDL
         /// The title's single Alignment value feeds both the horizontal and the vertical text
         /// alignment.
         /// </summary>
-        private void ExportMSChartTextStyle(System.Windows.Forms.DataVisualization.Charting.Title textObj, string tabs)
+        private void ExportMSChartTextStyle(System.Windows.Forms.DataVisualization.Charting.Title title, string tabs)
         {
             _writer.WriteLine(tabs + "<Style>");
             _writer.WriteLine(tabs + "<BorderColor>");
-            _writer.WriteLine(tabs + "\t<Default>" + UnitsConverter.ExportColor(textObj.BorderColor) + "</Default>");
+            _writer.WriteLine(tabs + "\t<Default>" + UnitsConverter.ExportColor(title.BorderColor) + "</Default>");
             _writer.WriteLine(tabs + "</BorderColor>");
             _writer.WriteLine(tabs + "<Border>");
-            _writer.WriteLine(tabs + "\t<Default>" + UnitsConverter.ExportChartLineStyle(textObj.BorderDashStyle) + "</Default>");
+            _writer.WriteLine(tabs + "\t<Default>" + UnitsConverter.ExportChartLineStyle(title.BorderDashStyle) + "</Default>");
             _writer.WriteLine(tabs + "</Border>");
             _writer.WriteLine(tabs + "<BorderWidth>");
-            _writer.WriteLine(tabs + "\t<Default>" + UnitsConverter.ExportPageUnits(textObj.BorderWidth) + "</Default>");
+            _writer.WriteLine(tabs + "\t<Default>" + UnitsConverter.ExportPageUnits(title.BorderWidth) + "</Default>");
             _writer.WriteLine(tabs + "</BorderWidth>");
-            _writer.WriteLine(tabs + "\t<BackgroundColor>" + UnitsConverter.ExportColor(textObj.BackColor) + "</BackgroundColor>");
-            _writer.WriteLine(tabs + "\t<BackgroundGradientType>" + UnitsConverter.ExportGradientStyle(textObj.BackGradientStyle) + "</BackgroundGradientType>");
-            _writer.WriteLine(tabs + "\t<BackgroundGradientEndColor>" + UnitsConverter.ExportColor(textObj.BackSecondaryColor) + "</BackgroundGradientEndColor>");
-            _writer.WriteLine(tabs + "\t<FontStyle>" + UnitsConverter.ExportTextType(textObj.Font.Style) + "</FontStyle>");
-            _writer.WriteLine(tabs + "\t<FontFamily>" + UnitsConverter.ExportFont(textObj.Font.FontFamily) + "</FontFamily>");
-            _writer.WriteLine(tabs + "\t<FontSize>" + UnitsConverter.ExportFontSize(textObj.Font.Size) + "</FontSize>");
-            _writer.WriteLine(tabs + "\t<TextAlign>" + UnitsConverter.ExportTextAlignment(textObj.Alignment) + "</TextAlign>");
-            _writer.WriteLine(tabs + "\t<VerticalAlign>" + UnitsConverter.ExportVertAlignment(textObj.Alignment) + "</VerticalAlign>");
-            _writer.WriteLine(tabs + "\t<Color>" + UnitsConverter.ExportColor(textObj.ForeColor) + "</Color>");
+            _writer.WriteLine(tabs + "\t<BackgroundColor>" + UnitsConverter.ExportColor(title.BackColor) + "</BackgroundColor>");
+            _writer.WriteLine(tabs + "\t<BackgroundGradientType>" + UnitsConverter.ExportGradientStyle(title.BackGradientStyle) + "</BackgroundGradientType>");
+            _writer.WriteLine(tabs + "\t<BackgroundGradientEndColor>" + UnitsConverter.ExportColor(title.BackSecondaryColor) + "</BackgroundGradientEndColor>");
+            _writer.WriteLine(tabs + "\t<FontStyle>" + UnitsConverter.ExportTextType(title.Font.Style) + "</FontStyle>");
+            _writer.WriteLine(tabs + "\t<FontFamily>" + UnitsConverter.ExportFont(title.Font.FontFamily) + "</FontFamily>");
+            _writer.WriteLine(tabs + "\t<FontSize>" + UnitsConverter.ExportFontSize(title.Font.Size) + "</FontSize>");
+            _writer.WriteLine(tabs + "\t<TextAlign>" + UnitsConverter.ExportTextAlignment(title.Alignment) + "</TextAlign>");
+            _writer.WriteLine(tabs + "\t<VerticalAlign>" + UnitsConverter.ExportVertAlignment(title.Alignment) + "</VerticalAlign>");
+            _writer.WriteLine(tabs + "\t<Color>" + UnitsConverter.ExportColor(title.ForeColor) + "</Color>");
             _writer.WriteLine(tabs + "</Style>");
         }
 
@@ -473,7 +473,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             FastReport.Matrix.MatrixObject matrix = _repObj as FastReport.Matrix.MatrixObject;
 
             ReportComponentBase old = _repObj;
-            FastReport.Table.TableCell reportObject;
+            FastReport.Table.TableCell cell;
 
             _writer.WriteLine("\t<ColumnGroupings>");
             _writer.WriteLine("\t\t<ColumnGrouping>");
@@ -486,38 +486,38 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t\t</Grouping>");
             _writer.WriteLine("\t\t\t\t<ReportItems>");
 
-            reportObject = matrix.GetCellAt(1, 0).CellReal;
-            _writer.WriteLine("\t\t\t\t\t<Textbox Name=\"" + reportObject.Name + "\">");
+            cell = matrix.GetCellAt(1, 0).CellReal;
+            _writer.WriteLine("\t\t\t\t\t<Textbox Name=\"" + cell.Name + "\">");
 
             // The matrix is restored into _repObj after each cell, because later steps read the
             // matrix back from _repObj.
-            _repObj = reportObject;
+            _repObj = cell;
             ExportGeneralDefaultStyles("\t\t\t\t\t\t");
             _repObj = old;
 
-            _writer.WriteLine("\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
-            _writer.WriteLine("\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(cell.CanGrow) + "</CanGrow>");
+            _writer.WriteLine("\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(cell.CanShrink) + "</CanShrink>");
+            _writer.WriteLine("\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(cell.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t<Subtotal>");
             _writer.WriteLine("\t\t\t\t\t<ReportItems>");
 
-            reportObject = matrix.GetCellAt(matrix.ColumnCount - 1, 0).CellReal;
-            _writer.WriteLine("\t\t\t\t\t\t<Textbox Name=\"" + reportObject.Name + "\">");
+            cell = matrix.GetCellAt(matrix.ColumnCount - 1, 0).CellReal;
+            _writer.WriteLine("\t\t\t\t\t\t<Textbox Name=\"" + cell.Name + "\">");
 
-            _repObj = reportObject;
+            _repObj = cell;
             ExportGeneralDefaultStyles("\t\t\t\t\t\t\t");
             _repObj = old;
 
-            _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(cell.CanGrow) + "</CanGrow>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(cell.CanShrink) + "</CanShrink>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(cell.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t</Subtotal>");
             // The Hidden flag for the dynamic columns follows the subtotal cell's Visible value.
-            ExportColumnVisibility(reportObject.Visible, "\t\t\t\t\t");
+            ExportColumnVisibility(cell.Visible, "\t\t\t\t\t");
             _writer.WriteLine("\t\t\t</DynamicColumns>");
             _writer.WriteLine("\t\t</ColumnGrouping>");
             _writer.WriteLine("\t</ColumnGroupings>");
@@ -532,7 +532,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             FastReport.Matrix.MatrixObject matrix = _repObj as FastReport.Matrix.MatrixObject;
 
             ReportComponentBase old = _repObj;
-            FastReport.Table.TableCell reportObject;
+            FastReport.Table.TableCell cell;
 
             _writer.WriteLine("\t<RowGroupings>");
             _writer.WriteLine("\t\t<RowGrouping>");
@@ -545,36 +545,36 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t\t</Grouping>");
             _writer.WriteLine("\t\t\t\t<ReportItems>");
 
-            reportObject = matrix.GetCellAt(0, 1).CellReal;
-            _writer.WriteLine("\t\t\t\t\t<Textbox Name=\"" + reportObject.Name + "\">");
+            cell = matrix.GetCellAt(0, 1).CellReal;
+            _writer.WriteLine("\t\t\t\t\t<Textbox Name=\"" + cell.Name + "\">");
 
-            _repObj = reportObject;
+            _repObj = cell;
             ExportGeneralDefaultStyles("\t\t\t\t\t\t");
             _repObj = old;
 
-            _writer.WriteLine("\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
-            _writer.WriteLine("\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(cell.CanGrow) + "</CanGrow>");
+            _writer.WriteLine("\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(cell.CanShrink) + "</CanShrink>");
+            _writer.WriteLine("\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(cell.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t<Subtotal>");
             _writer.WriteLine("\t\t\t\t\t<ReportItems>");
 
-            reportObject = matrix.GetCellAt(0, matrix.RowCount - 1).CellReal;
-            _writer.WriteLine("\t\t\t\t\t\t<Textbox Name=\"" + reportObject.Name + "\">");
+            cell = matrix.GetCellAt(0, matrix.RowCount - 1).CellReal;
+            _writer.WriteLine("\t\t\t\t\t\t<Textbox Name=\"" + cell.Name + "\">");
 
-            _repObj = reportObject;
+            _repObj = cell;
             ExportGeneralDefaultStyles("\t\t\t\t\t\t\t");
             _repObj = old;
 
-            _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(cell.CanGrow) + "</CanGrow>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(cell.CanShrink) + "</CanShrink>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(cell.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t</Subtotal>");
             // The Hidden flag for the dynamic rows follows the subtotal cell's Visible value.
-            ExportColumnVisibility(reportObject.Visible, "\t\t\t\t\t");
+            ExportColumnVisibility(cell.Visible, "\t\t\t\t\t");
             _writer.WriteLine("\t\t\t</DynamicRows>");
             _writer.WriteLine("\t\t</RowGrouping>");
             _writer.WriteLine("\t</RowGroupings>");
@@ -604,19 +604,19 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("\t\t\t<Height>" + UnitsConverter.ExportPageUnits(matrix.Rows[1].Height) + "</Height>");
             _writer.WriteLine("\t\t\t<MatrixCells>");
 
-            FastReport.Table.TableCell reportObject = matrix.GetCellAt(1, 1).CellReal;
+            FastReport.Table.TableCell cell = matrix.GetCellAt(1, 1).CellReal;
             _writer.WriteLine("\t\t\t\t<MatrixCell>");
             _writer.WriteLine("\t\t\t\t\t<ReportItems>");
-            _writer.WriteLine("\t\t\t\t\t\t<Textbox Name=\"" + reportObject.Name + "\">");
+            _writer.WriteLine("\t\t\t\t\t\t<Textbox Name=\"" + cell.Name + "\">");
 
             ReportComponentBase old = _repObj;
-            _repObj = reportObject;
+            _repObj = cell;
             ExportGeneralDefaultStyles("\t\t\t\t\t\t\t");
             _repObj = old;
 
-            _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(reportObject.CanGrow) + "</CanGrow>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(reportObject.CanShrink) + "</CanShrink>");
-            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(reportObject.Text) + "</Value>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<CanGrow>" + UnitsConverter.ExportBool(cell.CanGrow) + "</CanGrow>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<CanShrink>" + UnitsConverter.ExportBool(cell.CanShrink) + "</CanShrink>");
+            _writer.WriteLine("\t\t\t\t\t\t\t<Value>" + System.Security.SecurityElement.Escape(cell.Text) + "</Value>");
             _writer.WriteLine("\t\t\t\t\t\t</Textbox>");
             _writer.WriteLine("\t\t\t\t\t</ReportItems>");
             _writer.WriteLine("\t\t\t\t</MatrixCell>");
@@ -628,10 +628,10 @@ namespace FastReport.Design.ExportPlugins.RDL
 
         #region common
         /// <summary>
-        /// Every report item export uses this, not only charts. It writes the position, the style
+        /// Every report item export uses this. It writes the position, the style
         /// and, when hidden, the visibility, all for the current _repObj.
         /// </summary>
-        private void ExportChartPosition()
+        private void ExportPositionAndStyle()
         {
             _writer.WriteLine("\t\t\t<Top>" + UnitsConverter.ExportPageUnits(_repObj.Top) + "</Top>");
             _writer.WriteLine("\t\t\t<Left>" + UnitsConverter.ExportPageUnits(_repObj.Left) + "</Left>");
@@ -645,9 +645,9 @@ namespace FastReport.Design.ExportPlugins.RDL
         {
             _writer.WriteLine("<Line Name=\"" + line.Name + "\">");
 
-            // ExportChartPosition reads _repObj, so it has to be assigned first.
+            // ExportPositionAndStyle reads _repObj, so it has to be assigned first.
             _repObj = line;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             _writer.WriteLine("</Line>");
         }
@@ -657,7 +657,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Rectangle Name=\"" + shape.Name + "\">");
 
             _repObj = shape;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             _writer.WriteLine("</Rectangle>");
         }
@@ -667,7 +667,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Textbox Name=\"" + textObj.Name + "\">");
 
             _repObj = textObj;
-            ExportChartPosition();
+            ExportPositionAndStyle();
             _writer.WriteLine("\t<CanGrow>" + UnitsConverter.ExportBool(textObj.CanGrow) + "</CanGrow>");
             _writer.WriteLine("\t<CanShrink>" + UnitsConverter.ExportBool(textObj.CanShrink) + "</CanShrink>");
             _writer.WriteLine("\t<Value>" + CheckForSpecialCases(textObj.Text) + "</Value>");
@@ -683,7 +683,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Image Name=\"" + picture.Name + "\">");
 
             _repObj = picture;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             _writer.WriteLine("\t<Source>External</Source>");
             _writer.WriteLine("\t<Value>" + System.Security.SecurityElement.Escape(picture.ImageLocation) + "</Value>");
@@ -699,7 +699,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Subreport Name=\"" + subreport.Name + "\">");
 
             _repObj = subreport;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             _writer.WriteLine("\t<ReportName>" + subreport.Name + "</ReportName>");
             _writer.WriteLine("</Subreport>");
@@ -714,7 +714,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Chart Name=\"" + chart.Name + "\">");
 
             _repObj = chart;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             _writer.WriteLine("\t<ChartType>" + UnitsConverter.ExportChartType(chart.Series[0].SeriesSettings.ChartType) + "</ChartType>");
             ExportChartSettings();
@@ -746,7 +746,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Table Name=\"" + table.Name + "\">");
 
             _repObj = table;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             ExportTableColumns();
             ExportTableHeader();
@@ -761,7 +761,7 @@ namespace FastReport.Design.ExportPlugins.RDL
             _writer.WriteLine("<Matrix Name=\"" + matrix.Name + "\">");
 
             _repObj = matrix;
-            ExportChartPosition();
+            ExportPositionAndStyle();
 
             ExportMatrixColumnHeaders();
             ExportMatrixRowHeaders();
@@ -782,46 +782,46 @@ namespace FastReport.Design.ExportPlugins.RDL
             if (_repBand.AllObjects.Count != 0)
             {
                 _writer.WriteLine("\t\t\t<ReportItems>");
-                foreach (object ro in _repBand.AllObjects)
+                foreach (object obj in _repBand.AllObjects)
                 {
-                    if (ro is LineObject)
+                    if (obj is LineObject)
                     {
-                        ExportLineObject(ro as LineObject);
+                        ExportLineObject(obj as LineObject);
                     }
-                    else if (ro is ShapeObject)
+                    else if (obj is ShapeObject)
                     {
-                        ExportShapeObject(ro as ShapeObject);
+                        ExportShapeObject(obj as ShapeObject);
                     }
-                    else if (ro is TextObject)
+                    else if (obj is TextObject)
                     {
                         // AllObjects can yield TableCell instances, which are TextObjects too.
                         // They are skipped here because ExportTableCell writes them inside their
                         // table; exporting them here as well would duplicate each cell as a loose
                         // Textbox.
-                        if (!(ro is FastReport.Table.TableCell))
+                        if (!(obj is FastReport.Table.TableCell))
                         {
-                            ExportTextObject(ro as TextObject);
+                            ExportTextObject(obj as TextObject);
                         }
                     }
-                    else if (ro is PictureObject)
+                    else if (obj is PictureObject)
                     {
-                        ExportPictureObject(ro as PictureObject);
+                        ExportPictureObject(obj as PictureObject);
                     }
-                    else if (ro is SubreportObject)
+                    else if (obj is SubreportObject)
                     {
-                        ExportSubReportObject(ro as SubreportObject);
+                        ExportSubReportObject(obj as SubreportObject);
                     }
-                    else if (ro is FastReport.MSChart.MSChartObject)
+                    else if (obj is FastReport.MSChart.MSChartObject)
                     {
-                        ExportChartObject(ro as FastReport.MSChart.MSChartObject);
+                        ExportChartObject(obj as FastReport.MSChart.MSChartObject);
                     }
-                    else if (ro is FastReport.Table.TableObject)
+                    else if (obj is FastReport.Table.TableObject)
                     {
-                        ExportTableObject(ro as FastReport.Table.TableObject);
+                        ExportTableObject(obj as FastReport.Table.TableObject);
                     }
-                    else if (ro is FastReport.Matrix.MatrixObject)
+                    else if (obj is FastReport.Matrix.MatrixObject)
                     {
-                        ExportMatrixObject(ro as FastReport.Matrix.MatrixObject);
+                        ExportMatrixObject(obj as FastReport.Matrix.MatrixObject);
                     }
                     else
                     {
@@ -829,7 +829,7 @@ namespace FastReport.Design.ExportPlugins.RDL
                         // name, keeping its position, size and visibility so the layout still
                         // shows where it was.
                         TextObject textObject = new TextObject();
-                        ReportComponentBase comp = ro as ReportComponentBase;
+                        ReportComponentBase comp = obj as ReportComponentBase;
 
                         textObject.Name = comp.Name;
                         textObject.Text = comp.Name;
