@@ -867,7 +867,7 @@ namespace FastReport.Design.PageDesigners.Page
         if (!toggle)
         {
           Selection.Clear();
-          Selection.Add(obj != null ? (Base)obj : ReportPage);
+          Selection.Add(obj != null ? obj : ReportPage);
         }
         mode = Mode.Select;
         selectionRect = new RectangleF(p, SizeF.Empty);

@@ -39,8 +39,8 @@ namespace FastReport.Design.PageDesigners.Page
       float factor = ReportWorkspace.Grid.Units == PageUnits.Millimeters ||
         ReportWorkspace.Grid.Units == PageUnits.Centimeters ? Units.Millimeters * ReportWorkspace.Zoom : Units.TenthsOfInch * ReportWorkspace.Zoom;
             
-      int cm = (int)Math.Round(height / factor) / 10; 
-      string s = cm.ToString();
+      int spanCount = (int)Math.Round(height / factor) / 10; 
+      string s = spanCount.ToString();
       float labelHeight = g.MeasureString(s, font).Width;
 
       int lineValue = 0;
