@@ -74,7 +74,7 @@ namespace FastReport.Design
     /// </summary>
     /// <remarks>
     /// You can access the main form (casting this object to the <b>Form</b>) or the
-    /// report being designed (via the <b>ActiveReportPage</b> property).
+    /// report being designed (via the <b>ActiveReport</b> property).
     /// </remarks>
     public Designer Designer
     {

@@ -141,7 +141,7 @@ namespace FastReport.Design
       Done("Align");
     }
 
-    /// <summary>Aligns the left edges to the grid.</summary>
+    /// <summary>Aligns the left and top edges to the grid.</summary>
     public void AlignToGrid()
     {
       foreach (ComponentBase c in List)
