@@ -34,11 +34,6 @@ namespace FastReport.Design.PageDesigners.Page
       get { return ReportWorkspace.ReportSettings.PageUnits; }
     }
 
-    public PageUnits Units
-    {
-      get { return GridUnits; }
-    }
-
     public float SnapSize
     {
       get
@@ -160,16 +155,6 @@ namespace FastReport.Design.PageDesigners.Page
       get { return ReportSettings.Zoom * DrawUtils.ScreenDpi / 96f; }
     }
 
-    public static float Zoom
-    {
-      get { return ZoomFactor; }
-    }
-
-    public static float ScaleX
-    {
-      get { return ZoomFactor; }
-    }
-
     public static bool ShiftPressed
     {
       get { return (Control.ModifierKeys & Keys.Shift) == Keys.Shift; }
@@ -199,22 +184,12 @@ namespace FastReport.Design.PageDesigners.Page
       get { return pageDesigner.Designer; }
     }
 
-    public Designer ParentDesigner
-    {
-      get { return pageDesigner.Designer; }
-    }
-
     public ReportPage ReportPage
     {
       get { return pageDesigner.Page as ReportPage; }
     }
 
     public WorkspaceGuides Guides
-    {
-      get { return guides; }
-    }
-
-    public WorkspaceGuides GuideHelper
     {
       get { return guides; }
     }

@@ -91,11 +91,11 @@ namespace FastReport.Design.PageDesigners.Page
                 // Any unit other than millimeters or centimeters steps in tenths of an inch.
                 // Metric units step in millimeters. Either way one item is that unit times the
                 // zoom, in pixels.
-                itemSize = FastReport.Utils.Units.TenthsOfInch * ReportWorkspace.ScaleX;
+                itemSize = FastReport.Utils.Units.TenthsOfInch * ReportWorkspace.ZoomFactor;
             }
             else
             {
-                itemSize = FastReport.Utils.Units.Millimeters * ReportWorkspace.ScaleX;
+                itemSize = FastReport.Utils.Units.Millimeters * ReportWorkspace.ZoomFactor;
             }
             string text;
             // This is the count of ten-item spans across the width, used as the widest label to
@@ -196,12 +196,12 @@ namespace FastReport.Design.PageDesigners.Page
             {
                 System.Drawing.Bitmap bmp = FastReport.Utils.Res.GetImage(i == fSelectedGuide ? 174 : 74);
                 // The marker image is drawn 4 px left of the guide's pixel position.
-                graphics.DrawImage(bmp, (int)System.Math.Round(Origin + guides[i] * ReportWorkspace.ScaleX - 4), 16);
+                graphics.DrawImage(bmp, (int)System.Math.Round(Origin + guides[i] * ReportWorkspace.ZoomFactor - 4), 16);
             }
         }
         private void UpdateGuide(float deltaX)
         {
-            Workspace.GuideHelper.ModifyGuide(fSelectedGuide, deltaX);
+            Workspace.Guides.ModifyGuide(fSelectedGuide, deltaX);
             float guide = Workspace.ReportPage.Guides[fSelectedGuide];
             guide += deltaX;
             Workspace.ReportPage.Guides[fSelectedGuide] = FastReport.Utils.Converter.DecreasePrecision(guide, 2);
@@ -211,7 +211,7 @@ namespace FastReport.Design.PageDesigners.Page
         private void RemoveGuide(bool outside)
         {
             float guide = Workspace.ReportPage.Guides[fSelectedGuide];
-            if (outside || (guide < 0) || (guide > Workspace.Width / ReportWorkspace.ScaleX))
+            if (outside || (guide < 0) || (guide > Workspace.Width / ReportWorkspace.ZoomFactor))
             {
                 Workspace.ReportPage.Guides.RemoveAt(fSelectedGuide);
             }
@@ -239,7 +239,7 @@ namespace FastReport.Design.PageDesigners.Page
             base.OnMouseDown(e);
             if (Workspace.NotInDesign)
                 return;
-            float zoom = ReportWorkspace.ScaleX;
+            float zoom = ReportWorkspace.ZoomFactor;
             fLastPoint = new System.Drawing.PointF(e.X / zoom, e.Y / zoom);
             fMouseDown = true;
             fGuideMove = false;
@@ -247,7 +247,7 @@ namespace FastReport.Design.PageDesigners.Page
             {
                 // The objects on the guide are collected only if a guide was already hovered when
                 // the button went down.
-                Workspace.GuideHelper.BeginModificationGuide(fSelectedGuide);
+                Workspace.Guides.BeginModificationGuide(fSelectedGuide);
             }
         }
         protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs e)
@@ -255,7 +255,7 @@ namespace FastReport.Design.PageDesigners.Page
             base.OnMouseMove(e);
             if (Workspace.NotInDesign)
                 return;
-            float zoom = ReportWorkspace.ScaleX;
+            float zoom = ReportWorkspace.ZoomFactor;
             if (e.Button == System.Windows.Forms.MouseButtons.None)
             {
                 FastReport.Utils.FloatCollection guides = Workspace.ReportPage.Guides;
@@ -306,12 +306,12 @@ namespace FastReport.Design.PageDesigners.Page
                 // Releasing more than 5 px above or below the ruler removes the dragged guide.
                 // RemoveGuide also drops it when it ends outside 0..page width.
                 RemoveGuide(e.Y < -5 || e.Y > Height + 5);
-                Workspace.ParentDesigner.SetModified(null, App.Export.Excel.StringLookup.Get(55882));
+                Workspace.Designer.SetModified(null, App.Export.Excel.StringLookup.Get(55882));
             }
             else
             {
-                float guide = (e.X - Origin) / ReportWorkspace.ScaleX;
-                if (guide < Workspace.Width / ReportWorkspace.ScaleX && e.Y > 5)
+                float guide = (e.X - Origin) / ReportWorkspace.ZoomFactor;
+                if (guide < Workspace.Width / ReportWorkspace.ZoomFactor && e.Y > 5)
                 {
                     // New guides are added only by clicks in the band 5 < Y < 20.
                     if (e.Y < 20)
@@ -327,7 +327,7 @@ namespace FastReport.Design.PageDesigners.Page
                         if (Workspace.ReportPage.Guides == null)
                             Workspace.ReportPage.Guides = new FastReport.Utils.FloatCollection();
                         Workspace.ReportPage.Guides.Add(guide);
-                        Workspace.ParentDesigner.SetModified(null, App.Export.Excel.StringLookup.Get(55901));
+                        Workspace.Designer.SetModified(null, App.Export.Excel.StringLookup.Get(55901));
                     }
                 }
             }

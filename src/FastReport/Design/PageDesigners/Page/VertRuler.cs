@@ -36,8 +36,8 @@ namespace FastReport.Design.PageDesigners.Page
 
       // One tick is a millimetre for metric units and a tenth of an inch otherwise, scaled to
       // pixels by the zoom.
-      float factor = ReportWorkspace.Grid.Units == PageUnits.Millimeters ||
-        ReportWorkspace.Grid.Units == PageUnits.Centimeters ? Units.Millimeters * ReportWorkspace.Zoom : Units.TenthsOfInch * ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.Grid.GridUnits == PageUnits.Millimeters ||
+        ReportWorkspace.Grid.GridUnits == PageUnits.Centimeters ? Units.Millimeters * ReportWorkspace.ZoomFactor : Units.TenthsOfInch * ReportWorkspace.ZoomFactor;
             
       int spanCount = (int)Math.Round(height / factor) / 10; 
       string s = spanCount.ToString();
@@ -87,9 +87,9 @@ namespace FastReport.Design.PageDesigners.Page
         // inches. Hundredths of an inch are ten per tick.
         if (labelDivisionModulo != 0 && lineValue % labelDivisionModulo == 0)
         {
-          if (ReportWorkspace.Grid.Units == PageUnits.Millimeters)
+          if (ReportWorkspace.Grid.GridUnits == PageUnits.Millimeters)
             s = lineValue.ToString();
-          else if (ReportWorkspace.Grid.Units == PageUnits.HundrethsOfInch)
+          else if (ReportWorkspace.Grid.GridUnits == PageUnits.HundrethsOfInch)
             s = (lineValue * 10).ToString();
           else
             s = (lineValue / 10).ToString();
@@ -122,7 +122,7 @@ namespace FastReport.Design.PageDesigners.Page
       {
         Bitmap image = Res.GetImage(guideOwner == band && i == guideIndex ? 173 : 73);
         // Shifted up 4 px so the icon's middle sits on the guide.
-        g.DrawImage(image, 16, (int)Math.Round(Origin + (band.Top + guides[i]) * ReportWorkspace.Zoom - 4));
+        g.DrawImage(image, 16, (int)Math.Round(Origin + (band.Top + guides[i]) * ReportWorkspace.ZoomFactor - 4));
       }
     }
 
@@ -198,7 +198,7 @@ namespace FastReport.Design.PageDesigners.Page
 
       Graphics g = e.Graphics;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
       BandCollection bands = GetAllBands();
 
       foreach (BandBase band in bands)
@@ -245,7 +245,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (Workspace.ContentUpdateInProcess)
         return;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
       lastPoint = new PointF(e.X / factor, e.Y / factor);
       mouseDown = true;
       bandMoved = false;
@@ -261,7 +261,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (Workspace.ContentUpdateInProcess)
         return;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
 
       if (e.Button == MouseButtons.None)
       {
@@ -332,7 +332,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (Workspace.ContentUpdateInProcess)
         return;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
       mouseDown = false;
       
       if (bandMoved)
