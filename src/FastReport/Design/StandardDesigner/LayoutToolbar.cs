@@ -223,7 +223,7 @@ namespace FastReport.Design.StandardDesigner
     {
       bool componentSelected = Designer.SelectedComponents.Count > 0;
       bool threeOrMoreComponents = Designer.SelectedComponents.Count >= 3;
-      bool more1Component = Designer.SelectedComponents.Count > 1;
+      bool twoOrMoreComponents = Designer.SelectedComponents.Count > 1;
 
       // Only the first selected component's flags are checked, so the rest of the selection does
       // not affect these three values. The Count guard keeps First from being read on an empty
@@ -235,28 +235,28 @@ namespace FastReport.Design.StandardDesigner
       // Grid alignment, grid sizing and the two centering buttons need one selected object.
       // Aligning or sizing objects to each other needs at least two.
       ButtonAlignToGrid.Enabled = componentSelected && canMoveComponents;
-      ButtonAlignLeft.Enabled = more1Component && canMoveComponents;
-      ButtonAlignCenter.Enabled = more1Component && canMoveComponents;
-      ButtonAlignRight.Enabled = more1Component && canMoveComponents;
-      ButtonAlignTop.Enabled = more1Component && canMoveComponents;
-      ButtonAlignMiddle.Enabled = more1Component && canMoveComponents;
-      ButtonAlignBottom.Enabled = more1Component && canMoveComponents;
+      ButtonAlignLeft.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonAlignCenter.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonAlignRight.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonAlignTop.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonAlignMiddle.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonAlignBottom.Enabled = twoOrMoreComponents && canMoveComponents;
       
-      ButtonSameWidth.Enabled = more1Component && canResizeComponents;
-      ButtonSameHeight.Enabled = more1Component && canResizeComponents;
-      ButtonSameSize.Enabled = more1Component && canResizeComponents;
+      ButtonSameWidth.Enabled = twoOrMoreComponents && canResizeComponents;
+      ButtonSameHeight.Enabled = twoOrMoreComponents && canResizeComponents;
+      ButtonSameSize.Enabled = twoOrMoreComponents && canResizeComponents;
       ButtonSizeToGrid.Enabled = componentSelected && canResizeComponents;
       
       // Making the spacing even is enabled only from three objects, since two objects have a
       // single gap. Increasing, decreasing and removing spacing need only two.
       ButtonSpaceHorizontally.Enabled = threeOrMoreComponents && canMoveComponents;
-      ButtonIncreaseHorizontalSpacing.Enabled = more1Component && canMoveComponents;
-      ButtonDecreaseHorizontalSpacing.Enabled = more1Component && canMoveComponents;
-      ButtonRemoveHorizontalSpacing.Enabled = more1Component && canMoveComponents;
+      ButtonIncreaseHorizontalSpacing.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonDecreaseHorizontalSpacing.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonRemoveHorizontalSpacing.Enabled = twoOrMoreComponents && canMoveComponents;
       ButtonSpaceVertically.Enabled = threeOrMoreComponents && canMoveComponents;
-      ButtonIncreaseVerticalSpacing.Enabled = more1Component && canMoveComponents;
-      ButtonDecreaseVerticalSpacing.Enabled = more1Component && canMoveComponents;
-      ButtonRemoveVerticalSpacing.Enabled = more1Component && canMoveComponents;
+      ButtonIncreaseVerticalSpacing.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonDecreaseVerticalSpacing.Enabled = twoOrMoreComponents && canMoveComponents;
+      ButtonRemoveVerticalSpacing.Enabled = twoOrMoreComponents && canMoveComponents;
       ButtonCenterHorizontally.Enabled = componentSelected && canMoveComponents;
       ButtonCenterVertically.Enabled = componentSelected && canMoveComponents;
 
