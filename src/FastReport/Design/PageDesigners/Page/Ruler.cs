@@ -3,7 +3,7 @@ namespace FastReport.Design.PageDesigners.Page
     internal class RulerBase : System.Windows.Forms.Control
     {
         private ReportPageDesigner fDesigner;
-        private float fStartPos;
+        private float fOrigin;
         public RulerBase(ReportPageDesigner designer)
         {
             fDesigner = designer;
@@ -14,11 +14,11 @@ namespace FastReport.Design.PageDesigners.Page
         {
             get
             {
-                return fStartPos;
+                return fOrigin;
             }
             set
             {
-                fStartPos = value;
+                fOrigin = value;
             }
         }
         public ReportWorkspace Workspace
