@@ -13,7 +13,7 @@ namespace FastReport.Design.PageDesigners.Page
   {
     #region Private Fields
     
-    private PointF point;
+    private PointF lastPoint;
     private bool mouseDown;
     private bool bandMoved;
     private int guideIndex = -1;
@@ -36,11 +36,11 @@ namespace FastReport.Design.PageDesigners.Page
 
       // One tick is a millimetre for metric units and a tenth of an inch otherwise, scaled to
       // pixels by the zoom.
-      float factor = ReportWorkspace.Grid.Units == PageUnits.Millimeters ||
-        ReportWorkspace.Grid.Units == PageUnits.Centimeters ? Units.Millimeters * ReportWorkspace.Zoom : Units.TenthsOfInch * ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.Grid.GridUnits == PageUnits.Millimeters ||
+        ReportWorkspace.Grid.GridUnits == PageUnits.Centimeters ? Units.Millimeters * ReportWorkspace.ZoomFactor : Units.TenthsOfInch * ReportWorkspace.ZoomFactor;
             
-      int cm = (int)Math.Round(height / factor) / 10; 
-      string s = cm.ToString();
+      int spanCount = (int)Math.Round(height / factor) / 10; 
+      string s = spanCount.ToString();
       float labelHeight = g.MeasureString(s, font).Width;
 
       int lineValue = 0;
@@ -87,15 +87,14 @@ namespace FastReport.Design.PageDesigners.Page
         // inches. Hundredths of an inch are ten per tick.
         if (labelDivisionModulo != 0 && lineValue % labelDivisionModulo == 0)
         {
-          if (ReportWorkspace.Grid.Units == PageUnits.Millimeters)
+          if (ReportWorkspace.Grid.GridUnits == PageUnits.Millimeters)
             s = lineValue.ToString();
-          else if (ReportWorkspace.Grid.Units == PageUnits.HundrethsOfInch)
+          else if (ReportWorkspace.Grid.GridUnits == PageUnits.HundrethsOfInch)
             s = (lineValue * 10).ToString();
           else
             s = (lineValue / 10).ToString();
           
           SizeF size = g.MeasureString(s, font);
-          // This local hides the field of the same name; the drag anchor is untouched.
           PointF point = new PointF(Width - size.Height - 7, Origin + yl + size.Width / 2);
           System.Drawing.Drawing2D.GraphicsState state = g.Save();
           g.TranslateTransform(point.X + size.Height / 2, point.Y + size.Width / 2);
@@ -123,7 +122,7 @@ namespace FastReport.Design.PageDesigners.Page
       {
         Bitmap image = Res.GetImage(guideOwner == band && i == guideIndex ? 173 : 73);
         // Shifted up 4 px so the icon's middle sits on the guide.
-        g.DrawImage(image, 16, (int)Math.Round(Origin + (band.Top + guides[i]) * ReportWorkspace.Zoom - 4));
+        g.DrawImage(image, 16, (int)Math.Round(Origin + (band.Top + guides[i]) * ReportWorkspace.ZoomFactor - 4));
       }
     }
 
@@ -177,11 +176,11 @@ namespace FastReport.Design.PageDesigners.Page
     /// The guide is removed only if dropped outside the ruler or now outside the band's 0..Height
     /// range; otherwise it is just deselected.
     /// </summary>
-    private void DeleteGuide(bool emergency)
+    private void DeleteGuide(bool outside)
     {
       float value = guideOwner.Guides[guideIndex];
       
-      if (emergency || value < 0 || value > guideOwner.Height)
+      if (outside || value < 0 || value > guideOwner.Height)
         guideOwner.Guides.RemoveAt(guideIndex);
 
       guideIndex = -1;
@@ -199,7 +198,7 @@ namespace FastReport.Design.PageDesigners.Page
 
       Graphics g = e.Graphics;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
       BandCollection bands = GetAllBands();
 
       foreach (BandBase band in bands)
@@ -246,8 +245,8 @@ namespace FastReport.Design.PageDesigners.Page
       if (Workspace.ContentUpdateInProcess)
         return;
 
-      float factor = ReportWorkspace.Zoom;
-      point = new PointF(e.X / factor, e.Y / factor);
+      float factor = ReportWorkspace.ZoomFactor;
+      lastPoint = new PointF(e.X / factor, e.Y / factor);
       mouseDown = true;
       bandMoved = false;
 
@@ -262,7 +261,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (Workspace.ContentUpdateInProcess)
         return;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
 
       if (e.Button == MouseButtons.None)
       {
@@ -300,8 +299,8 @@ namespace FastReport.Design.PageDesigners.Page
       }
       else if (e.Button == MouseButtons.Left)
       {
-        float deltaX = e.X / factor - point.X;
-        float deltaY = e.Y / factor - point.Y;
+        float deltaX = e.X / factor - lastPoint.X;
+        float deltaY = e.Y / factor - lastPoint.Y;
 
         // When snapping rejects the move, the anchor stays put, so small moves add up until a step
         // is reached.
@@ -322,8 +321,8 @@ namespace FastReport.Design.PageDesigners.Page
           }
         }
         // The anchor advances by the applied, possibly snapped, delta.
-        point.X += deltaX;
-        point.Y += deltaY;
+        lastPoint.X += deltaX;
+        lastPoint.Y += deltaY;
       }
     }
 
@@ -333,7 +332,7 @@ namespace FastReport.Design.PageDesigners.Page
       if (Workspace.ContentUpdateInProcess)
         return;
 
-      float factor = ReportWorkspace.Zoom;
+      float factor = ReportWorkspace.ZoomFactor;
       mouseDown = false;
       
       if (bandMoved)
