@@ -125,6 +125,25 @@ namespace App.Tests
         }
 
         [Fact]
+        public void IncreaseHorizontalSpacingWidensEveryGapByAGridStep()
+        {
+            using (DesignerControl designer = new DesignerControl())
+            {
+                Report report = ReportTab.CreateNewReport();
+                DataBand band = DataBandOf(report);
+                TextObject a = AddText(band, 20), b = AddText(band, 200), c = AddText(band, 420);
+                designer.Report = report;
+                Select(designer, a, b, c);
+
+                designer.SelectedComponents.IncreaseHorizontalSpacing();
+                float step = ReportWorkspace.Grid.SnapSize;
+                Assert.Equal(20f, a.Left);
+                Assert.Equal(200 + step, b.Left, 3);
+                Assert.Equal(420 + 2 * step, c.Left, 3);
+            }
+        }
+
+        [Fact]
         public void DeleteSkipsRestrictedObjectsAndIsDisabledForOneOfThem()
         {
             using (DesignerControl designer = new DesignerControl())

@@ -263,7 +263,8 @@ namespace FastReport.Design
         ComponentBase c = list[i];
         float end = Pos(prev, vertical) + Size(prev, vertical);
         float current = Pos(c, vertical) - end;
-        float wanted = gap.HasValue ? gap.Value : current + delta;
+        // prev has already moved by (i - 1) * delta, which narrowed this gap by as much
+        float wanted = gap.HasValue ? gap.Value : current + delta * i;
         Move(c, vertical, end + wanted - Pos(c, vertical));
       }
       Done("Align");
